@@ -1,0 +1,45 @@
+/*
+ * Names the commands a development unit test can send and pairs one of them with a post-processing
+ * delay, so descriptors can return lists of required command entries.
+ */
+namespace DorsaTra.Shared.DevelopmentUnitDescriptor
+{
+    public enum PDIMCommands
+    {
+        SET_FREQ_AND_DUTY_CYCLE = 0,
+        SET_FREQUENCY_AND_AMPLITUDE = 1,
+        SET_OPTO_GROUPS = 2,
+        /// <summary>
+        /// Members after the explicit values keep counting up, so this one is 3 and
+        /// PDIM_SET_POLARITY_AND_AMPLITUDE is 15.
+        /// </summary>
+        SET_24V_ON,
+        SET_24V_OFF,
+        SET_MAX_VOLTS,
+        SET_AUTO_PWM,
+        READ_RPM,
+        READ_CURRENT_INPUTS,
+        READ_CURRENT_INPUTS_AND_RPM,
+        START_PERIODIC_RPM_READ,
+        START_PERIODIC_CURRENT_INPUTS_READ,
+        START_PERIODIC_CURRENT_INPUTS_AND_RPM_READ,
+        STOP_DEV_UNIT_TEST,
+        RESET_SERIAL_BOX,
+        PDIM_SET_POLARITY_AND_AMPLITUDE,
+    }
+
+    public class PDIMCommandEntry
+    {
+        public PDIMCommandEntry(PDIMCommands cmdId, int postProcessingDelay)
+        {
+            CmdId = cmdId;
+            // The delay is stored as given with no range check, so zero or negative values are
+            // kept.
+            PostProcessingDelay = postProcessingDelay;
+        }
+
+        public PDIMCommands CmdId { get; set; }
+
+        public int PostProcessingDelay { get; set; }
+    }
+}

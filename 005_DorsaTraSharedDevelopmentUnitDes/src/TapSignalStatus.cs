@@ -1,0 +1,34 @@
+/*
+ * Bit flags giving, for each of five taps, whether the tap was on with its signal off or off with
+ * its signal on, and several flags may combine.
+ */
+namespace DorsaTra.Shared.DevelopmentUnitDescriptor
+{
+    using System;
+
+    [Flags]
+    public enum TapSignalStatus : ushort
+    {
+        NONE = 0x00,
+
+        TAP1_ON_SIGNAL_OFF = 0x01,
+
+        TAP1_OFF_SIGNAL_ON = 0x02,
+
+        TAP2_ON_SIGNAL_OFF = 0x04,
+
+        TAP2_OFF_SIGNAL_ON = 0x08,
+
+        TAP3_ON_SIGNAL_OFF = 0X10,
+
+        TAP3_OFF_SIGNAL_ON = 0x20,
+
+        TAP4_ON_SIGNAL_OFF = 0x40,
+
+        TAP4_OFF_SIGNAL_ON = 0x80,
+
+        TAP5_ON_SIGNAL_OFF = 0x100,
+
+        TAP5_OFF_SIGNAL_ON = 0x200,
+    }
+}

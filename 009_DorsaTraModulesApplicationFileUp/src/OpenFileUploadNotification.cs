@@ -1,0 +1,14 @@
+/*
+ * Prism Confirmation subtype that is raised to open the file upload dialog.
+ */
+using Prism.Interactivity.InteractionRequest;
+
+namespace DorsaTra.Modules.ApplicationFileUpload.Presentation
+{
+    public class OpenFileUploadNotification : Confirmation
+    {
+        public OpenFileUploadNotification()
+        {
+        }
+    }
+}

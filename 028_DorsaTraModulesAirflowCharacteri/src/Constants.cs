@@ -1,0 +1,10 @@
+/*
+ * Holds the module name used by the Module attribute and the tracker calls.
+ */
+namespace DorsaTra.Modules.AirflowCharacterization
+{
+    internal static class Constants
+    {
+        public const string MODULE_NAME = "AirflowCharacterizationModule";
+    }
+}

@@ -1,0 +1,9 @@
+using Prism.Interactivity.InteractionRequest;
+
+namespace MELVAVEL.Shared.Shell.Notifications
+{
+    /// <inheritdoc />
+    public class OpenSettingNotificationBase : Confirmation
+    {
+    }
+}

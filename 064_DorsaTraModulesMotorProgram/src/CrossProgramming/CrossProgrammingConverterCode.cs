@@ -1,0 +1,14 @@
+/*
+ * Result codes of a program conversion: not required, success, general failure, or overrides not
+ * allowed.
+ */
+namespace DorsaTra.Modules.MotorProgram.CrossProgramming
+{
+    public enum CrossProgrammingConverterCode
+    {
+        XProgrammingConversionNotRequired,
+        XProgrammingConversionSuccess,
+        XProgrammingConversionGeneralFailure,
+        XProgrammingConversionOverridesNotAllowed,
+    }
+}

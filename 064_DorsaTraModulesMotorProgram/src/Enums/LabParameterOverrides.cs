@@ -1,0 +1,19 @@
+/*
+ * Whether a lab parameter is overridden, and if so, saved or only in memory.
+ */
+using System.ComponentModel;
+
+namespace DorsaTra.Modules.MotorProgram.Enums
+{
+	public enum LabParameterOverrides
+	{
+		[Description("Not Overridden")]
+		NotOverridden = 0,
+
+		[Description("Saved Overridden")]
+		SavedOverridden = 1,
+
+		[Description("In Memory Overridden")]
+		InMemoryOverridden = 2,
+	}
+}

@@ -1,0 +1,29 @@
+/*
+ * Contract for converting a motor program in a file to another motor type, and for reading its
+ * horsepower, voltage, notes and serialized factory label. Every call takes the same full file
+ * name and program name pair. Each returns a tuple that pairs a code or bool with the value.
+ */
+using System.Collections.Generic;
+using DorsaTra.Modules.MotorProgram.CrossProgramming;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+
+namespace DorsaTra.Modules.MotorProgram.Interfaces
+{
+    public interface ICrossProgrammingConverter
+    {
+        /// <summary>
+        /// Integer type codes that this converter lists as supported.
+        /// </summary>
+        IList<int> CrossProgrammingTypesSupported { get; }
+
+        (CrossProgrammingConverterCode, string) Convert(string fullFilename, string programName);
+
+        (bool, HorsePower) GetHorsepower(string fullFilename, string programName);
+
+        (bool, string) GetVoltage(string fullFilename, string programName);
+
+        (bool, string) GetProgramNotes(string fullFilename, string programName);
+
+        (bool, string) GetSerializedFactoryLabel(string fullFilename, string programName);
+    }
+}

@@ -1,0 +1,33 @@
+/*
+ * Models one motor's secondary user memory: construction copies the chip length from the map's
+ * metadata and applies read-mode values, after which named entries such as the tap count are read
+ * from it.
+ */
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+
+namespace DorsaTra.Motors.MPT51.Infrastructure.Models
+{
+    /// <summary>
+    /// MPT51 Secondary User Memory Map
+    /// </summary>
+    public class SecondaryUserMemoryMPT51 : SecondaryUserMemoryType6
+    {
+        /// <summary>
+        /// Builds a new map and chains to the other constructor, so the read mode defaults to
+        /// SmallSymmetric.
+        /// </summary>
+        public SecondaryUserMemoryMPT51() : this(new SecondaryMemoryMap<SecondaryMemoryMapDefinitionBase<SecondaryMemoryMapDefinitionEntryBase, SecondaryMemoryMapMetaDataBase>, SecondaryMemoryMapDefinitionEntryBase, SecondaryMemoryMapMetaDataBase>()){}
+
+        public SecondaryUserMemoryMPT51(SecondaryMemoryMap<SecondaryMemoryMapDefinitionBase<SecondaryMemoryMapDefinitionEntryBase, SecondaryMemoryMapMetaDataBase>, SecondaryMemoryMapDefinitionEntryBase, SecondaryMemoryMapMetaDataBase> map, SecondaryMemoryReadType readMode = SecondaryMemoryReadType.SmallSymmetric) : base(map, readMode){
+            // The map must already have its definitions and metadata, since chip length is read
+            // from them here.
+            EntireChipLength = map.MemoryMapDefinitions.MetaData.ChipLengthInt;
+            SetReadModeValues(map, readMode);
+        }
+
+        /// <summary>
+        /// Reads the byte under the eeNumTaps entry anew on every access.
+        /// </summary>
+        public byte NumTaps => ByteValueAt("eeNumTaps");
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Event for a connection reset; its payload is the base arguments.
+ */
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using Prism.Events;
+
+namespace DorsaTra.Shared.ModulesCommunication.Events
+{
+    public class ConnectionResetEvent : CommunicationEventBase<CommunicationEventArgsBase>
+    {}
+}

@@ -1,0 +1,10 @@
+namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
+{
+    public enum BlakBoxType
+    {
+        Type0 = 0,
+        Type1 = 1,
+        Type4 = 4,
+        Type6 = 6
+    }
+}

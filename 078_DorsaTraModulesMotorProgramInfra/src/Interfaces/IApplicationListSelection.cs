@@ -1,0 +1,9 @@
+namespace DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces
+{
+    public interface IApplicationListSelection
+    {
+        object SelectedModel { get; set; }
+
+       
+    }
+}

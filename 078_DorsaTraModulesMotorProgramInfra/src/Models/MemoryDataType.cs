@@ -1,0 +1,25 @@
+/*
+ * Data types a memory map entry can report as ParameterType; each Description gives a readable
+ * name, so LongWord reads "Long Word".
+ */
+using System;
+using System.ComponentModel;
+using System.Text;
+
+namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
+{
+    public enum MemoryDataType
+    {
+        [Description("Byte")]
+        Byte = 0,
+        [Description("Word")]
+        Word = 1,
+        [Description("Long Word")]
+        LongWord = 2,
+        [Description("Ascii")]
+        Ascii = 3,
+        [Description("Bit")]
+        Bit = 4
+    }
+
+}

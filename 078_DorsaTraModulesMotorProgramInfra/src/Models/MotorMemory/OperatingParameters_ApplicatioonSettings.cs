@@ -1,0 +1,214 @@
+/*
+ * Enumerations that name motor setting values: function mode, demand mode, taps, K factor
+ * selectors, feedback constants, master mode and control voltage. Most members take explicit codes
+ * starting at 0, so the first member is also the value of an unset field. Only MotorTap,
+ * ControlVoltage and ControlVoltageLevel set XML names, and the last two also give Description
+ * text.
+ */
+namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
+{
+    #region Fan Running Mode Setting
+    /// <summary>
+    /// This enumeration identifies the different functions the motor may have. This enumeration is used by two widgets:
+    /// the fan running mode widget and the inverter control mode widget. Should one eventually decide to implement more functions,
+    /// those functions may be added to this enumeration. 
+    /// </summary>
+    public enum FunctionMode
+    {
+        /// <summary>
+        /// Heat is 0 and so the default; Cool is 1.
+        /// </summary>
+        Heat =0x00, 
+        Cool = 0x01,
+    }
+    #endregion Fan Running Mode Setting
+
+    #region Humidify and Dehumidify Setting
+
+    public enum DemandMode
+    {
+        MinAltK2SpdLo = 0x00, 
+        MaxAltKEm = 0x01, 
+        Cool = 0x02, 
+        HeatPump = 0x03, 
+        BackUp = 0x04, 
+        /// <summary>
+        /// Last shares the value 4 with BackUp, so the two compare equal and ToString on 4 can
+        /// return either name.
+        /// </summary>
+        Last = 0x04,
+ 
+    }
+    /// <summary>
+    /// Starts at 1, so default(DemandLevel), which is 0, is not a named member.
+    /// </summary>
+    public enum DemandLevel
+    {
+        Min =1, 
+        Max=2,
+    }
+    /// <summary>
+    /// Codes run from 0 to 5, with Variable_Speed as the default.
+    /// </summary>
+    public enum DemandAdjustFactor
+    {
+        Variable_Speed =0x00, 
+        Fan_Only = 0x01, 
+        Humidity_Normal = 0x02, 
+        Humidity_High = 0x03, 
+        Heat_Pump = 0x04, 
+        Back_Up_Heat = 0x05, 
+    }
+
+    #endregion Humidify and Dehumidify Setting
+
+    #region Motor Taps
+    /// <summary>
+    /// XmlEnum writes each tap as its number, so Tb is stored as "10". Renaming a member leaves the
+    /// XML unchanged, but changing one of these strings changes what the XML must contain.
+    /// </summary>
+    public enum MotorTap
+    {
+        [System.Xml.Serialization.XmlEnum("0")]
+        T0 = 0, 
+        [System.Xml.Serialization.XmlEnum("1")]
+        T1 = 1, 
+        [System.Xml.Serialization.XmlEnum("2")]
+        T2 = 2, 
+        [System.Xml.Serialization.XmlEnum("3")]
+        T3 = 3, 
+        [System.Xml.Serialization.XmlEnum("4")]
+        T4 = 4, 
+        [System.Xml.Serialization.XmlEnum("5")]
+        T5 = 5, 
+        [System.Xml.Serialization.XmlEnum("6")]
+        T6 = 6, 
+        [System.Xml.Serialization.XmlEnum("7")]
+        T7 = 7, 
+        [System.Xml.Serialization.XmlEnum("8")]
+        T8 = 8, 
+        [System.Xml.Serialization.XmlEnum("9")]
+        Ta = 9, 
+        [System.Xml.Serialization.XmlEnum("10")]
+        Tb = 10, 
+        [System.Xml.Serialization.XmlEnum("11")]
+        Tc = 11,
+        [System.Xml.Serialization.XmlEnum("12")]
+        Td = 12,
+    }
+    #endregion Motor Taps
+
+    #region Air Flow Setting
+    /// <summary>
+    /// Six selectors coded 0 to 5 in declaration order, with Fan as the default.
+    /// </summary>
+    public enum MultiplierKFactor
+    {
+        Fan = 0x00, 
+        De_Hum = 0x01, 
+        Two_Spd_Hi = 0x02, 
+        Two_Spd_Lo = 0x03, 
+        Comb = 0x04, 
+        Emergency = 0x05, 
+    }
+    #endregion Air Flow Setting
+
+    #region Feedback Settings
+    /// <summary>
+    /// Index of a feedback constant: Kp is 0, Kd is 1 and Ki is 2, so Kd comes before Ki.
+    /// </summary>
+    public enum FeedbackConstantLetter
+    {
+        Kp = 0, 
+        Kd = 1, 
+        Ki = 2, 
+    }
+    #endregion Feedback Settings
+
+    #region Slave Mode Settings
+    /// <summary>
+    /// The master will enter the function mode (Heat, Cool etc...) defined in the 
+    /// Function Settings portion of the master program. The master will ignore the 
+    /// Command Override signal upon startup and will not participate in the function(?)
+    /// identification sequence. The master will still send the +5VDC "Function Mode" 
+    /// signal to all non-master motors. 
+    /// 
+    /// This mode allows the motor to operative completely independently from any 
+    /// non-master motors with which it is communicating. 
+    /// </summary>
+    public enum LineMasterMode
+    {
+        Master = 0x00, 
+        Non_Master = 0x01, 
+    }
+
+
+    public enum AlternateWMode
+    {
+        Normal = 0x00, 
+        HP_Cool_Delay = 0x01, 
+        Back = 0x02, 
+    }
+
+    #endregion Slave Mode Settings
+
+    #region Miscellaneous Stuff
+
+    public enum FieldSelectTap
+    {
+        /// <summary>
+        /// ICM2 is 0 and therefore the default, with ICM1 at 1, the reverse of the digits in their
+        /// names.
+        /// </summary>
+        ICM2 = 0x0, 
+        ICM1 = 0x01,
+    }
+
+    /// <summary>
+    /// Six members, Char0 to Char5, whose codes 0 to 5 match their suffixes.
+    /// </summary>
+    public enum IncktDateCodeChars
+    {
+        Char0 = 0x00, 
+        Char1 = 0x01, 
+        Char2 = 0x02, 
+        Char3 = 0x03, 
+        Char4 = 0x04, 
+        Char5 = 0x05,
+    }
+
+    /// <summary>
+    /// AC is 0, so an unset value reads as AC; the XML name and Description both use the member
+    /// names.
+    /// </summary>
+    public enum ControlVoltage
+    {
+        [System.Xml.Serialization.XmlEnum("AC")]
+        [System.ComponentModel.Description("AC")]
+        AC = 0, 
+        [System.Xml.Serialization.XmlEnum("DC")]
+        [System.ComponentModel.Description("DC")]
+        DC = 1
+    }
+
+    /// <summary>
+    /// Enumerator that represents the proper structure for the low voltage memory data in motor format.
+    /// </summary>
+    public enum ControlVoltageLevel
+    {
+        /// <summary>
+        /// High is 0, Low 1 and Both 2, so an unset value reads as High.
+        /// </summary>
+        [System.Xml.Serialization.XmlEnum("High")]
+        [System.ComponentModel.Description("High")]
+        High = 0,
+        [System.Xml.Serialization.XmlEnum("Low")]
+        [System.ComponentModel.Description("Low")]
+        Low = 1,
+        [System.Xml.Serialization.XmlEnum("Both")]
+        [System.ComponentModel.Description("Both")]
+        Both = 2,
+    }
+
+    #endregion Miscellaneous Stuff
+}

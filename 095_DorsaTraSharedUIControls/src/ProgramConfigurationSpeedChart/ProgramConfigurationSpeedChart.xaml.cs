@@ -1,0 +1,12 @@
+/*
+ * Declares the handler signature for routed events that carry CartesianChartRoutedEventArgs.
+ */
+using DorsaTra.Shared.MVVM.Views;
+using DorsaTra.Shared.UIControls.Models.DataSource;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
+{
+    public delegate void CartesianChartRoutedEventHandler(object sender, CartesianChartRoutedEventArgs e);
+}

@@ -1,0 +1,25 @@
+/*
+ * File path settings page with two constructors: one only loads the XAML, the other passes a
+ * FilePathViewModel to the base view.
+ */
+using DorsaTra.Shared.MVVM.Views;
+using DorsaTra.ViewModels.SettingViewModelUserControls;
+
+namespace DorsaTra.Views.SettingViewUserControls
+{
+    /// <summary>
+    /// Interaction logic for FilePathUserControl.xaml
+    /// </summary>
+    public partial class FilePathUserControl : UserControlViewBase
+    {
+        public FilePathUserControl()
+        {
+            InitializeComponent();
+        }
+
+        public FilePathUserControl(FilePathViewModel viewModel)
+            : base(viewModel)
+        {
+        }
+    }
+}
