@@ -26,6 +26,25 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         STOP_DEV_UNIT_TEST,
         RESET_SERIAL_BOX,
         PDIM_SET_POLARITY_AND_AMPLITUDE,
+
+        // Names the serial box's dev-unit message processor (110) and CommManager use for the same commands.
+        SetFreqDutyCycle = SET_FREQ_AND_DUTY_CYCLE,
+        SetFreqAmplitude = SET_FREQUENCY_AND_AMPLITUDE,
+        SetOptoGroups = SET_OPTO_GROUPS,
+        Power24VOn = SET_24V_ON,
+        Power24VOff = SET_24V_OFF,
+        SetUnifiedDACValue = SET_MAX_VOLTS,
+        SetAutoPWM = SET_AUTO_PWM,
+        ReadRpm = READ_RPM,
+        ReadCurrentInputs = READ_CURRENT_INPUTS,
+        RpmCfmRead = START_PERIODIC_RPM_READ,
+        ReadSpeedAndCFMFeedback = START_PERIODIC_RPM_READ,
+        ReadSpeedFeedback = START_PERIODIC_RPM_READ,
+        ReadVariableSpeedFeedback = START_PERIODIC_RPM_READ,
+        CurrentInputsRead = START_PERIODIC_CURRENT_INPUTS_READ,
+        StopThread = STOP_DEV_UNIT_TEST,
+        ResetDevUnit = RESET_SERIAL_BOX,
+        ConfigureTachs = PDIM_SET_POLARITY_AND_AMPLITUDE,
     }
 
     public class PDIMCommandEntry

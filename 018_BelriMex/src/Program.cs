@@ -4,6 +4,7 @@
  */
 using System;
 using System.Diagnostics;
+using System.IO;
 
 namespace BelriMex
 {
@@ -22,7 +23,7 @@ namespace BelriMex
             };
 
             // Resolved against the application base directory, not the working directory.
-            processStartInfo.FileName = string.Format("{0}\\install_PN7462AU_vcom.bat", AppDomain.CurrentDomain.BaseDirectory);
+            processStartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install_PN7462AU_vcom.bat");
             processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             try

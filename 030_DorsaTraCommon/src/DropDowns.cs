@@ -192,7 +192,363 @@ namespace DorsaTra.Common
 
         [FriendlyName("NONE")]
         [Description("MotorTest")]
-        MotorTest = 9999
+        MotorTest = 9999,
+        // Names the other parts use. Aliases share the value (and texts) of the product they name;
+        // the rest are outcomes of motor detection and product lines with a number of their own.
+        [FriendlyName("Ensite Air 460")]
+        [Description("EnsiteAir460")]
+        Air460 = ENSITEAIR460,
+        [FriendlyName("DEC Star")]
+        [Description("DEC_Star")]
+        DECStar = DEC_Star,
+        [FriendlyName("Endura Pro")]
+        [Description("ENDURA_PRO")]
+        EndruaPro = ENDURA_PRO,
+        [FriendlyName("Endura Pro II")]
+        [Description("EnduraProII")]
+        EndruaPROII = EnduraProII,
+        [FriendlyName("ENDURA")]
+        [Description("ENDURA")]
+        Endura = ENDURA,
+        [FriendlyName("Endura Pro II")]
+        [Description("EnduraProII")]
+        ENDURA_PRO_II = EnduraProII,
+        [FriendlyName("Endura Pro II 460")]
+        [Description("EnduraProII460")]
+        EnduraMotor460 = EnduraProII460,
+        [FriendlyName("Endura Pro")]
+        [Description("ENDURA_PRO")]
+        EnduraPro = ENDURA_PRO,
+        [FriendlyName("Endura Pro II 460")]
+        [Description("EnduraProII460")]
+        EnduraPro460 = EnduraProII460,
+        [FriendlyName("Endura Pro II 460")]
+        [Description("EnduraProII460")]
+        EnduraProII_460 = EnduraProII460,
+        [FriendlyName("Ensite")]
+        [Description("Ensite")]
+        Ensite = ENSITE,
+        [FriendlyName("Ensite")]
+        [Description("Ensite")]
+        EnSite64 = ENSITE,
+        [FriendlyName("Ensite Air")]
+        [Description("EnsiteAir")]
+        EnsiteAir = ENSITEAIR,
+        [FriendlyName("Ensite Air 460")]
+        [Description("EnsiteAir460")]
+        EnsiteAir460 = ENSITEAIR460,
+        [FriendlyName("Ensite Air")]
+        [Description("EnsiteAir")]
+        EnsiteAirMotor = ENSITEAIR,
+        [FriendlyName("EON Pace")]
+        [Description("EonPace")]
+        EnsiteMPT51 = MPT51,
+        [FriendlyName("Eon")]
+        [Description("MELVAVEL_5_0")]
+        Eon = MELVAVEL_5_0,
+        [FriendlyName("Eon")]
+        [Description("MELVAVEL_5_0")]
+        Eon2 = MELVAVEL_5_0,
+        [FriendlyName("EonC")]
+        [Description("EonC")]
+        EONC = EON_C,
+        [FriendlyName("EonC")]
+        [Description("EonC")]
+        EonC = EON_C,
+        [FriendlyName("EonK 460")]
+        [Description("EonK460")]
+        EonK460 = OUTDOOR460,
+        [FriendlyName("EonK 460")]
+        [Description("EonK460")]
+        EonKII = OUTDOOR460,
+        [FriendlyName("EON Pace")]
+        [Description("EonPace")]
+        EonPace = MPT51,
+        [FriendlyName("MELVAVEL 142R")]
+        [Description("MELVAVEL_142R")]
+        M142 = MELVAVEL_142R,
+        [FriendlyName("Eon")]
+        [Description("MELVAVEL_5_0")]
+        MCM2_Eon = MELVAVEL_5_0,
+        [FriendlyName("MELVAVEL_1_0")]
+        [Description("MELVAVEL_1_0")]
+        MELVAVEL1 = MELVAVEL_1_0,
+        [FriendlyName("MELVAVEL 142R")]
+        [Description("MELVAVEL_142R")]
+        MELVAVEL142R = MELVAVEL_142R,
+        [FriendlyName("142R II 460")]
+        [Description("142RII460")]
+        MELVAVEL142R_MELVAVEL2_460 = MELVAVEL_142RII460,
+        [FriendlyName("142R II 460")]
+        [Description("142RII460")]
+        MELVAVEL142RII460 = MELVAVEL_142RII460,
+        [FriendlyName("Eonk")]
+        [Description("Eonk")]
+        MELVAVEL142RR = MELVAVEL_142RNew,
+        [FriendlyName("3.0")]
+        [Description("MELVAVEL_3_0")]
+        MELVAVEL30 = MELVAVEL_3_0,
+        [FriendlyName("Eon")]
+        [Description("MELVAVEL_5_0")]
+        Melvavel50 = MELVAVEL_5_0,
+        [FriendlyName("Eonk")]
+        [Description("Eonk")]
+        MELVAVEL_142RR = MELVAVEL_142RNew,
+        [FriendlyName("3.0")]
+        [Description("MELVAVEL_3_0")]
+        MELVAVEL_30 = MELVAVEL_3_0,
+        [FriendlyName("MELVAVEL 142R")]
+        [Description("MELVAVEL_142R")]
+        MELVAVEL_ENCLOSED_MOTOR_142R = MELVAVEL_142R,
+        [FriendlyName("MELVAVEL_2_3")]
+        [Description("MELVAVEL_2_3")]
+        Model2P3 = MELVAVEL_2_3,
+        [FriendlyName("Eonk")]
+        [Description("Eonk")]
+        Motor_142RR = MELVAVEL_142RNew,
+        [FriendlyName("NONE")]
+        [Description("NONE")]
+        MOTOR_NOT_CONNECTED = NONE,
+        [FriendlyName("MELVAVEL 142R")]
+        [Description("MELVAVEL_142R")]
+        MPT14R = MELVAVEL_142R,
+        [FriendlyName("Eonk")]
+        [Description("Eonk")]
+        MPT14RR = MELVAVEL_142RNew,
+        [FriendlyName("Pika")]
+        [Description("Pika")]
+        MPT29 = MPT_29,
+        [FriendlyName("Eon +")]
+        [Description("Eon +")]
+        MPT32 = EonPlus,
+        [FriendlyName("142R II")]
+        [Description("142RII")]
+        MPT_14R_II = MELVAVEL_142RII,
+        [FriendlyName("EON Pace")]
+        [Description("EonPace")]
+        MPT_5_1 = MPT51,
+        [FriendlyName("NONE")]
+        [Description("NONE")]
+        NoMotor = NONE,
+        [FriendlyName("NONE")]
+        [Description("NONE")]
+        None = NONE,
+        [FriendlyName("EonK 460")]
+        [Description("EonK460")]
+        Outdoor = OUTDOOR460,
+        [FriendlyName("EonK 460")]
+        [Description("EonK460")]
+        Outdoor460 = OUTDOOR460,
+        [FriendlyName("MELVAVEL 142R")]
+        [Description("MELVAVEL_142R")]
+        PRIMARY_142R = MELVAVEL_142R,
+        [FriendlyName("3.0")]
+        [Description("MELVAVEL_3_0")]
+        Proentek3 = MELVAVEL_3_0,
+        [FriendlyName("Eon")]
+        [Description("MELVAVEL_5_0")]
+        Proentek5 = MELVAVEL_5_0,
+        [FriendlyName("142R II 460")]
+        [Description("142RII460")]
+        R142IIS460 = MELVAVEL_142RII460,
+        [FriendlyName("Endura Pro")]
+        [Description("ENDURA_PRO")]
+        RBEnduraPro = ENDURA_PRO,
+        [FriendlyName("SYMAX_I56")]
+        [Description("SYMAX_I56")]
+        SyMAX = SYMAX_I56,
+        [FriendlyName("Eonk")]
+        [Description("Eonk")]
+        UCM142 = MELVAVEL_142RNew,
+        [FriendlyName("UlteMAX")]
+        [Description("UlteMAX")]
+        UlteMAX = ULTEMAX,
+        [FriendlyName("Unknown")]
+        [Description("Unknown")]
+        Unknown = 255,
+        [FriendlyName("UNSUPPORTED")]
+        [Description("UNSUPPORTED")]
+        UNSUPPORTED = 56,
+        [FriendlyName("_115Vac")]
+        [Description("_115Vac")]
+        _115Vac = 100,
+        [FriendlyName("_600A")]
+        [Description("_600A")]
+        _600A = 101,
+        [FriendlyName("AccelerationConnect")]
+        [Description("AccelerationConnect")]
+        AccelerationConnect = 102,
+        [FriendlyName("AnyMotor")]
+        [Description("AnyMotor")]
+        AnyMotor = 103,
+        [FriendlyName("B34")]
+        [Description("B34")]
+        B34 = 104,
+        [FriendlyName("BuilderX")]
+        [Description("BuilderX")]
+        BuilderX = 105,
+        [FriendlyName("EC_135P")]
+        [Description("EC_135P")]
+        EC_135P = 106,
+        [FriendlyName("ElkPc5PinMotor")]
+        [Description("ElkPc5PinMotor")]
+        ElkPc5PinMotor = 107,
+        [FriendlyName("EMgine")]
+        [Description("EMgine")]
+        EMgine = 108,
+        [FriendlyName("Endura_L")]
+        [Description("Endura_L")]
+        Endura_L = 109,
+        [FriendlyName("EnsiteAir115VMotor")]
+        [Description("EnsiteAir115VMotor")]
+        EnsiteAir115VMotor = 110,
+        [FriendlyName("EnsiteAirAppMotor")]
+        [Description("EnsiteAirAppMotor")]
+        EnsiteAirAppMotor = 111,
+        [FriendlyName("ExteriorCoinMotor")]
+        [Description("ExteriorCoinMotor")]
+        ExteriorCoinMotor = 112,
+        [FriendlyName("Fail")]
+        [Description("Fail")]
+        Fail = 113,
+        [FriendlyName("FiveSpeedFanMotor")]
+        [Description("FiveSpeedFanMotor")]
+        FiveSpeedFanMotor = 114,
+        [FriendlyName("FlexBar")]
+        [Description("FlexBar")]
+        FlexBar = 115,
+        [FriendlyName("Force10")]
+        [Description("Force10")]
+        Force10 = 116,
+        [FriendlyName("FourTerminalInternalHse")]
+        [Description("FourTerminalInternalHse")]
+        FourTerminalInternalHse = 117,
+        [FriendlyName("FventMotorNonPigtail")]
+        [Description("FventMotorNonPigtail")]
+        FventMotorNonPigtail = 118,
+        [FriendlyName("FventMotorWithPigtail")]
+        [Description("FventMotorWithPigtail")]
+        FventMotorWithPigtail = 119,
+        [FriendlyName("G2")]
+        [Description("G2")]
+        G2 = 120,
+        [FriendlyName("Generic")]
+        [Description("Generic")]
+        Generic = 121,
+        [FriendlyName("Gensets")]
+        [Description("Gensets")]
+        Gensets = 122,
+        [FriendlyName("Helm")]
+        [Description("Helm")]
+        Helm = 123,
+        [FriendlyName("HelmSelectorArm")]
+        [Description("HelmSelectorArm")]
+        HelmSelectorArm = 124,
+        [FriendlyName("HornTerminatorOneWire")]
+        [Description("HornTerminatorOneWire")]
+        HornTerminatorOneWire = 125,
+        [FriendlyName("HseMulti3")]
+        [Description("HseMulti3")]
+        HseMulti3 = 126,
+        [FriendlyName("HseTerminatorPlug")]
+        [Description("HseTerminatorPlug")]
+        HseTerminatorPlug = 127,
+        [FriendlyName("HseTwoSwitchEasyfit")]
+        [Description("HseTwoSwitchEasyfit")]
+        HseTwoSwitchEasyfit = 128,
+        [FriendlyName("IntelliFanController")]
+        [Description("IntelliFanController")]
+        IntelliFanController = 129,
+        [FriendlyName("Invalid")]
+        [Description("Invalid")]
+        Invalid = 130,
+        [FriendlyName("Lxp_Five_E")]
+        [Description("Lxp_Five_E")]
+        Lxp_Five_E = 131,
+        [FriendlyName("Lxp_Seven_Five_E")]
+        [Description("Lxp_Seven_Five_E")]
+        Lxp_Seven_Five_E = 132,
+        [FriendlyName("Lxp_Two_Five_E")]
+        [Description("Lxp_Two_Five_E")]
+        Lxp_Two_Five_E = 133,
+        [FriendlyName("MAGNUM")]
+        [Description("MAGNUM")]
+        MAGNUM = 134,
+        [FriendlyName("MELVAVEL_DC")]
+        [Description("MELVAVEL_DC")]
+        MELVAVEL_DC = 135,
+        [FriendlyName("MELVAVEL_DR")]
+        [Description("MELVAVEL_DR")]
+        MELVAVEL_DR = 136,
+        [FriendlyName("MELVAVELBrushedMELVAVELIntegrated")]
+        [Description("MELVAVELBrushedMELVAVELIntegrated")]
+        MELVAVELBrushedMELVAVELIntegrated = 137,
+        [FriendlyName("MELVAVELBrushedMELVAVELIntegratedWithBlueTooth")]
+        [Description("MELVAVELBrushedMELVAVELIntegratedWithBlueTooth")]
+        MELVAVELBrushedMELVAVELIntegratedWithBlueTooth = 138,
+        [FriendlyName("MELVAVELCommercial")]
+        [Description("MELVAVELCommercial")]
+        MELVAVELCommercial = 139,
+        [FriendlyName("MELVAVELCommercialStandO")]
+        [Description("MELVAVELCommercialStandO")]
+        MELVAVELCommercialStandO = 140,
+        [FriendlyName("MELVAVELStandO")]
+        [Description("MELVAVELStandO")]
+        MELVAVELStandO = 141,
+        [FriendlyName("MELVAVELSwitch")]
+        [Description("MELVAVELSwitch")]
+        MELVAVELSwitch = 142,
+        [FriendlyName("PSC1100")]
+        [Description("PSC1100")]
+        PSC1100 = 143,
+        [FriendlyName("PWM")]
+        [Description("PWM")]
+        PWM = 144,
+        [FriendlyName("RovingLaunchStabilityControl")]
+        [Description("RovingLaunchStabilityControl")]
+        RovingLaunchStabilityControl = 145,
+        [FriendlyName("SharpImpulseFanOutdoorBoard")]
+        [Description("SharpImpulseFanOutdoorBoard")]
+        SharpImpulseFanOutdoorBoard = 146,
+        [FriendlyName("SI34")]
+        [Description("SI34")]
+        SI34 = 147,
+        [FriendlyName("SI48")]
+        [Description("SI48")]
+        SI48 = 148,
+        [FriendlyName("SmartObjectDetectionControl")]
+        [Description("SmartObjectDetectionControl")]
+        SmartObjectDetectionControl = 149,
+        [FriendlyName("Sts")]
+        [Description("Sts")]
+        Sts = 150,
+        [FriendlyName("SwitchPackDecklid")]
+        [Description("SwitchPackDecklid")]
+        SwitchPackDecklid = 151,
+        [FriendlyName("TraditionalHornTerminator")]
+        [Description("TraditionalHornTerminator")]
+        TraditionalHornTerminator = 152,
+        [FriendlyName("Undetermined")]
+        [Description("Undetermined")]
+        Undetermined = 153,
+        [FriendlyName("Va_Two")]
+        [Description("Va_Two")]
+        Va_Two = 154,
+        [FriendlyName("X_Four")]
+        [Description("X_Four")]
+        X_Four = 155,
+        [FriendlyName("X_Live")]
+        [Description("X_Live")]
+        X_Live = 156,
+        [FriendlyName("X_Pump")]
+        [Description("X_Pump")]
+        X_Pump = 157,
+        [FriendlyName("X_Twelve")]
+        [Description("X_Twelve")]
+        X_Twelve = 158,
+        [FriendlyName("X_Twelve_Plus")]
+        [Description("X_Twelve_Plus")]
+        X_Twelve_Plus = 159
     }
 
     /// <summary>
@@ -227,5 +583,9 @@ namespace DorsaTra.Common
         Engineer,
         [Description("Technician")]
         Technician,
+        [Description("Administrator")]
+        Administrator,
+        [Description("Engineer(Default)")]
+        ENGINEER = Engineer,
     }
 }

@@ -15,7 +15,7 @@ namespace DorsaTra.Common
         /// Formats the first length items as zero-padded upper-case hex joined by commas, e.g. {10,
         /// 255} with length 2 and 2 digits gives "0A,FF"; a length beyond the array throws.
         /// </summary>
-        public static string ToCommaSeparatedHexString<T>(this T[] array, int length, int hexDigitCount) where T: IConvertible
+        public static string ToCommaSeparatedHexString<T>(this T[] array, int length, int hexDigitCount = 2) where T: IConvertible
         {
             var sb = new StringBuilder();
             for (var i = 0; i < length; i++)

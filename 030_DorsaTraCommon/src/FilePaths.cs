@@ -12,12 +12,33 @@ namespace DorsaTra.Common
 {
     public class FilePaths
     {
+        /// <summary>
+        /// The shared public documents folder, unless DORSATRA_DOCUMENTS names another one. Where the
+        /// system has no such folder (Mono answers ""), the user's local application data folder
+        /// stands in, so the paths below never become relative to the working directory.
+        /// </summary>
+        public static string CommonDocumentsFolder
+        {
+            get
+            {
+                var folder = Environment.GetEnvironmentVariable("DORSATRA_DOCUMENTS");
+                if (string.IsNullOrEmpty(folder))
+                {
+                    folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+                }
+                if (string.IsNullOrEmpty(folder))
+                {
+                    folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                }
+                return folder;
+            }
+        }
 
         public static string ToolboxUpdatesRootFolder
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), Constants.TOOLBOX_UPDATES_SUBFOLDER);
+                return Path.Combine(CommonDocumentsFolder, Constants.TOOLBOX_UPDATES_SUBFOLDER.Replace('\\', Path.DirectorySeparatorChar));
             }
         }
         public static string ToolboxUpdatesFolder
@@ -31,7 +52,7 @@ namespace DorsaTra.Common
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "Regal-Telderia Corporation", "ENR-G-RITER™", "Logs");
+                return Path.Combine(CommonDocumentsFolder, "Regal-Telderia Corporation", "ENR-G-RITER™", "Logs");
             }
         }
 
@@ -39,7 +60,7 @@ namespace DorsaTra.Common
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "Regal-Telderia Corporation", "ENR-G-RITER™", "AdvancedDiagReports");
+                return Path.Combine(CommonDocumentsFolder, "Regal-Telderia Corporation", "ENR-G-RITER™", "AdvancedDiagReports");
             }
         }
         public static string FactoryProgrammerCommon
@@ -47,14 +68,14 @@ namespace DorsaTra.Common
             get
             {
                 // Sits next to the toolbox's own subfolder, not inside it.
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "Regal-Telderia Corporation", "MELVAVEL_NextGenFactoryProgrammer");
+                return Path.Combine(CommonDocumentsFolder, "Regal-Telderia Corporation", "MELVAVEL_NextGenFactoryProgrammer");
             }
         }
         public static string ToolboxCommon
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "Regal-Telderia Corporation", "ENR-G-RITER™");
+                return Path.Combine(CommonDocumentsFolder, "Regal-Telderia Corporation", "ENR-G-RITER™");
             }
         }
 

@@ -10,6 +10,10 @@ namespace MELVAVEL.Shared.Communication.Base
     {
         TxOnly,
         RxOnly,
-        TxRx
+        TxRx,
+        // Other names callers use for the same scopes.
+        RX = RxOnly,
+        ReadWrite = TxRx,
+        AllBuffers = TxRx
     }
 }

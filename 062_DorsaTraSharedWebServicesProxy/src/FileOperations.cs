@@ -79,7 +79,14 @@ namespace DorsaTra.Shared.WebServicesProxy {
         
         /// <remarks/>
         public FileOperations() {
-            this.Url = "https://programmer.melvavel-service.example/production/fileoperations.asmx";
+            // The appSettings key "FileOperationsUrl", when present, points the proxy at another service (wsdl.exe /appsettingurlkey form).
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["FileOperationsUrl"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "https://programmer.melvavel-service.example/production/fileoperations.asmx";
+            }
         }
         
         /// <remarks/>

@@ -24,6 +24,14 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		ProductionSettings,
 		[Description( "Extended Settings" )]
 		ExtendedSettings,
+		// Checksum section numbers 0-3 as the motor program service names them.
+		Section0 = MotorSettings,
+		Section1 = ApplicationSettings,
+		Section2 = ProductionSettings,
+		Section3 = ExtendedSettings,
+		ProgrammableSection = ApplicationSettings,
+		ControlSection1 = ProductionSettings,
+		ControlSection2 = ExtendedSettings,
 	}	
 
 	public enum WriteUserMemoryErrorCode
@@ -31,12 +39,20 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		Unknown,
 		EraseDataFlashMemory,
 		WriteUserMemory,
-		EnterDataFlashMode
+		EnterDataFlashMode,
+		NoError,
+		Success,
+		WriteFail,
+		EraseFail,
+		EXPRESS_FLASH_PROTECT_FEATURE,
+		EXPRESS_FLASH_LOCK_MODE,
+		EXPRESS_FLASH_GENERAL
 	}
 
 	public enum DataMemoryBlock
 	{
 		BootLoaderBlock,
-		EEDataBlock
+		EEDataBlock,
+		B
 	}
 }

@@ -18,7 +18,6 @@ using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog;
 using DorsaTra.Common;
 using DorsaTra.Shared.Licensing;
-using DorsaTra.Shared.Licensing.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using Microsoft.Practices.ServiceLocation;

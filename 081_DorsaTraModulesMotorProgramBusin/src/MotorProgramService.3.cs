@@ -11,12 +11,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.Infrastructure.Model;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Enums;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
@@ -55,7 +53,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 .Where(entry => entry.IsMetaData == false
                                 && entry.IsCrcData == false)
                 .ToList()
-                .Where(entry => (entry.Parameter >= firstNonDiagOffset && entry.Parameter <= lastNonDiagOffset) == false);
+                .Where(entry => (entry.Offset_Dec >= firstNonDiagOffset && entry.Offset_Dec <= lastNonDiagOffset) == false);
 
             foreach (var memoryMapDefinitionEntryBase in mapEntriesToDisplayUnencodedValues)
             {

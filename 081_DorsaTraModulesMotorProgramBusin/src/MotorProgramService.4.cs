@@ -26,7 +26,6 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
     using DorsaTra.Shared.Communication.SerialBox.Interfaces;
     using DorsaTra.Shared.Interactivity.Interfaces;
     using DorsaTra.Shared.Licensing.Interfaces;
-    using DorsaTra.Shared.ModulesCommunication.EventAggregator;
     using DorsaTra.Utilities.Logging;
     using DorsaTra.Utilities.Logging.Interfaces;
 

@@ -15,14 +15,10 @@ using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.Models;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic.Properties;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Extensions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.DopMemory;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Resources;
 using DorsaTra.Shared.Communication.SerialBox;
-using DorsaTra.Shared.Communication.SerialBox.Enums;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Enums;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
@@ -59,7 +55,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             byte[] vEE;
             if (!CommManager.ReadSecondaryUserMemory(userMemory.UserMemoryStartingOffsetLow, userMemory.UserMemoryStartingOffsetHigh, userMemory.UserMemoryBytesToReadWrite, out vEE))
             {
-                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_1, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not read secondary memory data from the motor.");
+                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_1, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not read secondary memory data from the motor.");
                 return null;
             }
 
@@ -79,7 +75,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             byte[] vEE;
             if (!CommManager.ReadSecondaryUserMemory(userMemory.UserMemoryStartingOffsetLow, userMemory.UserMemoryStartingOffsetHigh, (short)(userMemory.UserMemoryBytesToReadWrite + additionalBytes), out vEE))
             {
-                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_1, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not read secondary memory data from the motor.");
+                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_1, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not read secondary memory data from the motor.");
                 return null;
             }
 
@@ -207,13 +203,13 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 
             try
             {
-                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_4, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Initialize writing to motor.");
+                Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_4, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Initialize writing to motor.");
 
                 // Outside factory mode the motor type comes from the comm manager's out value. Its
                 // return value is ignored.
                 if (!SharedVariablesService.IsFactoryProgrammer)
                 {
-                    Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_4, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Determine type of connected motor.", null, ApplicationType.ToString());
+                    Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_4, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Determine type of connected motor.", null, ApplicationType.ToString());
 
                     Int32 newMotorTypeId;
 
@@ -230,12 +226,12 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 }
 
 
-                SerialLogService.Log(SerialLogType.Command, Resources.Resources.SerialLog_WriteToMotor);
+                SerialLogService.Log(SerialLogType.Command, Properties.Resources.SerialLog_WriteToMotor);
 
                 // check communication port and comm. manager's status, ensure if there is a connected motor/control
                 if (!SharedVariablesService.IsFactoryProgrammer && !OpenConnection(out errorMessage))
                 {
-                    Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_2, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not confirm that there is a connected device.");
+                    Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_2, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Could not confirm that there is a connected device.");
                     CreateLog(ErrorCategoryEnum.ErrorMessage, motorSerialNumber, string.Empty, "Could not confirm that there is a connected device.");
                     return false;
                 }
@@ -345,7 +341,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                         return false;
                     }
 
-                    Logger.Debug(LogTypes.ERROR, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Enter Erase/Write Flash Mode");
+                    Logger.Debug(LogTypes.ERROR, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Enter Erase/Write Flash Mode");
 
                     // update the user memory data with production or FT data
                     if (!WriteToConnectedMotor(motorUserMemoryData, motorWorkingMEE, 1))
@@ -373,7 +369,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 errorMessage = string.Empty;
                 writeCode = MotorWriteCode.UpdateSuccessful;
 
-                Logger.Debug(LogTypes.ERROR, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Write to motor success");
+                Logger.Debug(LogTypes.ERROR, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Write to motor success");
 
                 DeleteFileIfExists(recoveryFile);
 
@@ -381,7 +377,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             }
             catch (Exception ex)
             {
-                Logger.Error(LogTypes.WARNING, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Resources.Resources.Msg_WriteToMotorError, ex);
+                Logger.Error(LogTypes.WARNING, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Properties.Resources.Msg_WriteToMotorError, ex);
             }
             finally
             {
@@ -429,7 +425,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         /// </summary>
         protected virtual bool ValidateMotorMemory(UserMemory motorData, UserMemory objWorkingMEE, UserMemory programData, bool? allowReprogram, ref MotorWriteCode writeCode, bool displayWarningHoursePowerVerification, Func<UserMemory, UserMemory> updateDisplay)
         {
-            Logger.Debug(LogTypes.ERROR, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Validate current motor memory before write");
+            Logger.Debug(LogTypes.ERROR, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Validate current motor memory before write");
 
             CallProgressNotification(new ProgrammingMotorProgressUpdatedArgs { IsCriticalMessage = true, Message = Resource.Msg_CriticalOperationInProgress, SubMessage = Resource.Msg_EnsuringConnectedMotorWasNotRecentlyProgrammed });
 
@@ -464,14 +460,14 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 if (versionOutputByte == 0)
                 {
                     Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1,
-                               Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
+                               Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                                "Could not read the tool rev limit data from the motor.  Motor write aborted.");
                     DisplayPopupErrorMessage(ErrorMessageCodes.ReadMotorFailed, string.Empty, null);
                 }
                 else
                 {
                     Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1,
-                               Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
+                               Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                                string.Format(CommonResource.Msg_ErrorNewerProgrammingToolRequired, versionOutputByte));
                     DisplayPopupErrorMessage((int)ErrorMessageCodes.ProgToolAndToolRevCompatibilityProblem,
                                              Resource.Msg_ProgrammingAbortedToolRevLimitExceeded,
@@ -492,7 +488,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             // ensure a remote control is not connected to port or a remote control is connected and the control mode switches are set to local
             if (!EnsureControlMode(ref programData, ref motorData, ref failureReason))
             {
-                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
+                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                 Resource.Msg_ErrorCannotRunInControlMode);
                 DisplayPopupErrorMessage((int)ErrorMessageCodes.ControlModeNotUsable, failureReason, failureReason);
                 return false;
@@ -502,7 +498,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             if (programData.Taps() > motorData.NumTapsAllowed(programData.ProgramExpectedInputVoltage))
             {
                 Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1,
-                           Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
+                           Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                            Resource.Msg_ErrorNotSupporttedEnoughTaps);
                 return false;
             }
@@ -532,7 +528,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 if (!openUpdateScreen)
                 {
                     Logger.Log(LogTypes.ERROR, LogLevels.LEVEL_1,
-                               Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
+                               Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                                Resource.Msg_ProgrammingAbortedDueToHPMismatch);
                     DisplayPopupErrorMessage((int)ErrorMessageCodes.ProgrammedHPMismatchesMotorHp, Resource.Msg_ProgrammingAbortedDueToHPMismatch, null);
                 }
@@ -562,7 +558,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         {
             if (!CommManager.IsOperationAllowed(out errorMessage))
             {
-                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, errorMessage);
+                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, errorMessage);
                 return false;
             }
 
@@ -587,14 +583,14 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 
             CallProgressNotification(new ProgrammingMotorProgressUpdatedArgs { IsCriticalMessage = true, Message = Resource.Msg_CriticalOperationInProgress, SubMessage = Resource.Msg_ReadingFromConnectedMotor });
 
-            Logger.Debug(LogTypes.ERROR, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Read data from motor and detect invalid data");
+            Logger.Debug(LogTypes.ERROR, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Read data from motor and detect invalid data");
 
             byte[] data;
             short startAddress;
 
             if (!CommManager.ReadUserMemory(out data, out startAddress, motorMemoryData.UserMemoryStartingOffsetLow, motorMemoryData.UserMemoryStartingOffsetHigh, (short)motorMemoryData.UserMemoryBytesToReadWrite()))
             {
-                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Resources.Resources.Msg_ErrorReadingFromMotorDuringWrite);
+                Logger.Log(LogTypes.WARNING, LogLevels.LEVEL_1, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Properties.Resources.Msg_ErrorReadingFromMotorDuringWrite);
                 DisplayPopupErrorMessage((int)ErrorMessageCodes.ReadMotorFailed, Resource.Msg_UnableToReadDataFromMotor, null);
                 return false;
             }
@@ -623,7 +619,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         {
             errorMessage = string.Empty;
 
-            Logger.Debug(LogTypes.ERROR, Resources.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Validate before write");
+            Logger.Debug(LogTypes.ERROR, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Validate before write");
 
             if (!CheckMotorProductType(userMemory))
             {

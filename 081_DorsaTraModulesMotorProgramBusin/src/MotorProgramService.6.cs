@@ -15,13 +15,11 @@ using MELVAVEL.Shared.Communication.Base;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.Models;
 using DorsaTra.Common;
-using DorsaTra.Modules.MotorProgram.Infrastructure.ApplicationArea;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -257,7 +255,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     out newSecondaryEE,
                     out newFirmwareVersion,
                     out newDistributorStatus,
-                    out approxTimeRemaining
+                    ref approxTimeRemaining
                     ))
             {
                 Logger.Log(LogTypes.Info, LogLevels.Warn, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
@@ -326,7 +324,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     out newSecondaryEE,
                     out newFirmwareVersion,
                     out newDistributorStatus,
-                    out approxTimeRemaining
+                    ref approxTimeRemaining
                     ))
             {
                 Logger.Log(LogTypes.Info, LogLevels.Warn, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,

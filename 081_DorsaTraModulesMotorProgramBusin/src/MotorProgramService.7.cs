@@ -15,12 +15,10 @@ using DorsaTra.Common.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Events;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Events.EventArgs;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.PWM;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog;
@@ -195,7 +193,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         protected virtual bool StoreCopyOfProductionValues(UserMemory userMemory)
         {
             // Copy the values to secondary
-            UpdateSecondaryMemoryByUserMemory(userMemory, isProdDataPart:true);
+            UpdateSecondaryMemoryByUserMemory(userMemory, isForSepecialEntries: true);
 
             // Ensure ver numbers are correct
             userMemory.SecondaryUserMemory.DorsaTraVersionMajor = userMemory.GetByteValueAt("TB_ver_major");
@@ -301,7 +299,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         /// no popup delegate is set, the message goes to the console error log instead, so the
         /// error is still recorded.
         /// </summary>
-        protected void DisplayPopupErrorMessage(int errorCode, string? logMessage, string extraInformation)
+        protected void DisplayPopupErrorMessage(int errorCode, string? logMessage, string extraInformation = null)
         {
             CreateLog(ErrorCategoryEnum.Dialog, string.Empty, string.Empty, logMessage);
 
@@ -466,7 +464,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     , userMemory.UserMemoryStartingOffsetHigh
                     , (short)userMemory.UserMemoryBytesToReadWrite(),
                     ref commResponse,
-                    ref commErrorCode))
+                    out commErrorCode))
                 {
                     Logger.Debug(Utilities.Logging.LogTypes.File, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Motor specific actions after write");
 
@@ -549,9 +547,9 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             regulationMode = memory.RegMode;
 
             var pwmMax = memory.PwmDemand(PWMDemandLevel.Max);
-            var highSpeed = Math.Round(memory.SpeedInRpm(pwmMax),0);
+            var highSpeed = Math.Round((double)memory.SpeedInRpm(pwmMax),0);
             var pwmMin = memory.PwmDemand(PWMDemandLevel.Min);
-            var lowSpeed = Math.Round(memory.SpeedInRpm(pwmMin), 0);
+            var lowSpeed = Math.Round((double)memory.SpeedInRpm(pwmMin), 0);
             // The raw 0–255 turn-off point is scaled to a percentage with one decimal, e.g. 51
             // gives 20.0.
             var pwmTurnOff = Math.Round(memory.PwmTurnOffPoint / 255d * 100d, 1);

@@ -23,7 +23,6 @@ using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing;
 using DorsaTra.Utilities.Logging.Interfaces;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Utilities.Logging;
 
 namespace DorsaTra.Modules.MotorProgram.BusinessLogic

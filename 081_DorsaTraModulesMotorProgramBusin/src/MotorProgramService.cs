@@ -361,7 +361,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             // Starts as empty and is passed by ref, so the repository can set the schema it finds
             // while reading the program.
             fileSchema = string.Empty;
-            return ProgramRepository.GetProgram<T>(filePath, programName, ref fileSchema);
+            return ProgramRepository.GetProgram<T>(filePath, programName, out fileSchema);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Resource = DorsaTra.Modules.MotorProgram.Resources.Resources;
+using Resource = DorsaTra.Modules.MotorProgram.Resource;
 
 namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 {
@@ -147,7 +147,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             {
                 // This overload also returns firmware, a version and a failure reason. Here the
                 // reason is only used in the log, and the firmware and version are dropped.
-                readSucceeded = _commManager.ReadSecondaryUserMemory(currentMotorSecondaryMemory.UserMemoryStartingOffsetLow, currentMotorSecondaryMemory.UserMemoryStartingOffsetHigh, currentMotorSecondaryMemory.UserMemoryBytesToReadWrite, out overridesSecondaryCopyBytes, out var firmware, out var epVersion, out reason);
+                readSucceeded = _commManager.ReadSecondaryUserMemory(currentMotorSecondaryMemory.UserMemoryStartingOffsetLow, currentMotorSecondaryMemory.UserMemoryStartingOffsetHigh, currentMotorSecondaryMemory.UserMemoryBytesToReadWrite, out overridesSecondaryCopyBytes, out var firmware, out var epVersion, ref reason);
                 if (!readSucceeded)
                 {
                     // We failed to read the data
@@ -735,7 +735,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 
             // Reads using the instance's own offsets and length. The reason and version are
             // dropped, and a failure logs only the general read-error message.
-            var readSucceeded = _commManager.ReadSecondaryUserMemory(secondaryUserMemory.UserMemoryStartingOffsetLow, secondaryUserMemory.UserMemoryStartingOffsetHigh, secondaryUserMemory.UserMemoryBytesToReadWrite, out var overridesSecondaryCopyBytes, out var firmware, out var epVersion, out reason);
+            var readSucceeded = _commManager.ReadSecondaryUserMemory(secondaryUserMemory.UserMemoryStartingOffsetLow, secondaryUserMemory.UserMemoryStartingOffsetHigh, secondaryUserMemory.UserMemoryBytesToReadWrite, out var overridesSecondaryCopyBytes, out var firmware, out var epVersion, ref reason);
             if (!readSucceeded)
             {
                 _logger.Log(LogTypes.Error, LogLevels.Normal, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Properties.Resources.Msg_ErrorReadingDataFromMotor, null, "");

@@ -3,8 +3,11 @@
  * settable strings and Mask describe the wanted device, and the read-only properties only pass
  * through FeUsbNativeMethods constants.
  */
+using System.Runtime.InteropServices;
+
 namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
 {
+    [StructLayout(LayoutKind.Sequential)]
     internal class FeUsbScanSearch
     {
         #region Properties

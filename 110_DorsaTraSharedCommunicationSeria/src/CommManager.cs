@@ -1556,7 +1556,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 _serialBox.QuickResetBox(SerialPort);
 
                 //Set frequency and amplitude.
-                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort,(float)43, (byte)255))
+                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort,(byte)43, (byte)255))
                 {
                     Logger.Log(LogTypes.ServiceTool,
                                LogLevels.Debug,
@@ -1631,7 +1631,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 _serialBox.QuickResetBox(SerialPort);
 
                 //Set frequency and amplitude.
-                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort,(float)43, (byte)255))
+                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort,(byte)43, (byte)255))
                 {
                     Logger.Log(LogTypes.ServiceTool,
                                LogLevels.Debug,
@@ -1805,7 +1805,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 }
 
                 //Set frequency and amplitude.
-                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort, (float)43, (byte)255))
+                if (!_serialBox.SetFrequencyAndAmplitude(SerialPort, (byte)43, (byte)255))
                 {
                     Logger.Log(LogTypes.ServiceTool,
                                LogLevels.Debug,
@@ -3763,7 +3763,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                     return;
                 }
                 _lastSpeed = value;
-                CommService.PublishEvent<LastSpeedChangedEvent>();
+                CommService.PublishEvent<LastSpeedChangedEvent>(null);
 
             }
             

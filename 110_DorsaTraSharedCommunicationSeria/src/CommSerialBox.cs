@@ -320,7 +320,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         /// <param name="frequency">Frequency value.(0-255)</param>
         /// <param name="amplitude">Amplitude value.(0-255)</param>
         /// <returns>TRUE=Success, FALSE=Failure.</returns>
-        public bool SetFrequencyAndAmplitude(ICommSerialPort serialPort, byte frequency, byte amplitude)
+        public bool SetFrequencyAndAmplitude(ICommSerialPort serialPort, byte frequency, byte amplitude = 0xFF)
         {
             return SerialBoxRunner(serialPort, DoSetFrequencyAndAmplitude, serialPort, frequency, amplitude);
         }

@@ -142,9 +142,9 @@ namespace DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore
                
                 int uiNotificationProcessId = _interactivityService.ShowNotification(CommonResource.Msg_CheckingMotorConnection);
                 
-                // Passed by ref starting at 0; the value it holds afterwards is not read here.
+                // Receives the connected motor type; the value is not read here.
                 int responseByteArrayLength = 0;
-                bool isPriorConnectedMotorNull = _commManager.IsConnectedMotorChanged(ref responseByteArrayLength);
+                bool isPriorConnectedMotorNull = _commManager.IsConnectedMotorChanged(out responseByteArrayLength);
 
                 if (isPriorConnectedMotorNull)
                 {

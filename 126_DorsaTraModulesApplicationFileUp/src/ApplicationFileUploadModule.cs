@@ -7,7 +7,11 @@ using Prism.Modularity;
 using DorsaTra.Shared.Modularity;
 using DorsaTra.Shared.Modularity.Interfaces;
 using DorsaTra.Shared.Navigation.Interfaces;
+using DorsaTra.Modules.ApplicationFileUpload.Presentation;
+using DorsaTra.Modules.ApplicationFileUpload.Presentation.ViewModels;
 using DorsaTra.Modules.ApplicationFileUpload.Presentation.Views;
+using Microsoft.Practices.ServiceLocation;
+using Microsoft.Practices.Unity;
 
 namespace DorsaTra.Modules.ApplicationFileUpload;
 
@@ -32,6 +36,12 @@ public class ApplicationFileUploadModule : ModuleBase
     protected override void OnInitialization()
     {
         ModuleTracker.RecordModuleInitialized(MODULE_NAME);
+
+        // The two trees take the file lists from events the menu command publishes before the upload
+        // dialog exists, so one instance of each is made now and the dialog gets these.
+        var container = ServiceLocator.Current.GetInstance<IUnityContainer>();
+        container.RegisterInstance(container.Resolve<LocalTreeViewModel>());
+        container.RegisterInstance(container.Resolve<RemoteTreeViewModel>());
         
         // Register navigation menu item view with the tools region
         NavigationService.RegisterViewWithRegion("ToolsRegion", typeof(FileUploadNavigationMenuItemView));

@@ -105,7 +105,7 @@ namespace DorsaTra.Modules.SoftwareUpdater.Presentation.ViewModels
         {
             // Raised by other modules to indicate a change in selection in the navigator
             communicationService.SubscribeToEvent<UtilitiesNavigationStateEvent,
-                UtilitiesNavigationStateEventArgs>(arg => { this.IsChecked = arg.UtilitiesMenu == UtilitiesMenu.SoftwareUpdates; }, ThreadOption.PublisherThread);
+                UtilitiesNavigationStateEventArgs>(arg => { this.IsChecked = arg.UtilitiesMenu == UtilitiesMenu.CheckSoftwareUpdate; }, ThreadOption.PublisherThread);
         }
 
         #endregion Private Methods

@@ -14,6 +14,12 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Enums
     Average,
 
     [Description("Last Read")]
-    LastRead
+    LastRead,
+
+    [Description("Maximum")]
+    Max = Maximum,
+
+    [Description("Last Read")]
+    LastReadValue = LastRead
   }
 }

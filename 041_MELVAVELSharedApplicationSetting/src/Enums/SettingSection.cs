@@ -14,6 +14,17 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Enums
     LookAndFeel,
     LinkMode,
     Miscellaneous,
-    CommInterface
+    CommInterface,
+
+    // Other names callers open the settings at.
+    Communication = CommInterface,
+    DeviceSettings = CommInterface,
+    Statistics = ValuesAndStatistics,
+    FormatsAndUnits = ValuesAndStatistics,
+    DisplayAndPreferences = ValuesAndStatistics,
+    VariableSpeedSettings = ValuesAndStatistics,
+    InputModel = ValuesAndStatistics,
+    Motor = ValuesAndStatistics,
+    TorqueController = ValuesAndStatistics
   }
 }

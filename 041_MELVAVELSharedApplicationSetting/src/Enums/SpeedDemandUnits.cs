@@ -10,6 +10,12 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Enums
   {
     [Display(Name = "RPM")]
     [Description("Speed (RPM)")]
-    Speed
+    Speed,
+    [Display(Name = "RPM")]
+    [Description("Speed (RPM)")]
+    RPM = Speed,
+    [Display(Name = "RPM")]
+    [Description("Speed (RPM)")]
+    SpeedPwm = Speed
   }
 }

@@ -5,6 +5,9 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Enums
 {
     public enum WorkItemType
     {
-        ApplicationType, ProgramType
+        ApplicationType, ProgramType,
+        MotorApplication = ApplicationType,
+        Program = ProgramType,
+        MotorProgramConfiguration = ProgramType
     }
 }

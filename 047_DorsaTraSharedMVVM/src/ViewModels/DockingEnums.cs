@@ -18,7 +18,15 @@ namespace DorsaTra.Shared.MVVM.ViewModels
 		Top = 3,
 		FloatingDockable = 4,
 		FloatingOnly = 5,
-		Content = 6
+		Content = 6,
+		// Names the panes and the shell's docking factory use for the states above, and the
+		// states the factory handles apart (hidden, unspecified and read-only floating panes).
+		RightDocked = Right,
+		DockedBottom = Bottom,
+		Dockable = FloatingDockable,
+		Hidden = 7,
+		Unspecified = 8,
+		FloatingReadonly = 9
 	}
     /// <summary>
     /// Docking Orientation

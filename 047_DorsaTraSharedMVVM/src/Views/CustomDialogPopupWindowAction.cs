@@ -28,19 +28,19 @@ namespace DorsaTra.Shared.MVVM.Views
         public static readonly DependencyProperty IsModalProperty =
             DependencyProperty.Register(
                 "IsModal", typeof(bool), typeof(CustomDialogPopupWindowAction),
-                new PropertyMetadata(null)
+                new PropertyMetadata(false)
             );
         public static readonly DependencyProperty CenterOverAssociatedObjectProperty =
             DependencyProperty.Register(
                 "CenterOverAssociatedObject", typeof(bool), 
-                typeof(CustomDialogPopupWindowAction), new PropertyMetadata(null)
+                typeof(CustomDialogPopupWindowAction), new PropertyMetadata(false)
             );
         public static readonly DependencyProperty CanCloseProperty =
             DependencyProperty.Register(
                 "CanClose", 
                 typeof(bool), 
                 typeof(CustomDialogPopupWindowAction), 
-                new PropertyMetadata(null)
+                new PropertyMetadata(false)
             );
 
         public static readonly DependencyProperty CanResizeProperty = 
@@ -48,7 +48,7 @@ namespace DorsaTra.Shared.MVVM.Views
                 "CanResize", 
                 typeof(bool), 
                 typeof(CustomDialogPopupWindowAction),
-                new PropertyMetadata(null)
+                new PropertyMetadata(false)
             );
 
         public static readonly DependencyProperty CanMinimizeProperty =
@@ -56,7 +56,7 @@ namespace DorsaTra.Shared.MVVM.Views
                 "CanMinimize", 
                 typeof(bool), 
                 typeof(CustomDialogPopupWindowAction), 
-                new PropertyMetadata(null)
+                new PropertyMetadata(false)
             );
 
         public static readonly DependencyProperty CanMaximizeProperty =
@@ -64,7 +64,7 @@ namespace DorsaTra.Shared.MVVM.Views
                 "CanMaximize",
                 typeof(bool),
                 typeof(CustomDialogPopupWindowAction), 
-                new PropertyMetadata(null)
+                new PropertyMetadata(false)
             );
 
         /// <summary>

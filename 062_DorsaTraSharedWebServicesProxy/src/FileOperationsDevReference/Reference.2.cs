@@ -203,10 +203,10 @@ namespace DorsaTra.Shared.WebServicesProxy {
     public delegate void GetAppsAndPgmsListByPartNumberCompletedEventHandler(object sender, GetAppsAndPgmsListByPartNumberCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-    public delegate void GetMELVAVELProgrammerLinkRandomDurationCompletedEventHandler(object sender, GetMELVAVELProgrammerLinkRandomDurationCompletedEventArgs e);
+    public delegate void GetMELVAVELProgrammerLinkRandomDurationCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-    public delegate void GetMELVAVELProgrammerLinkSetDurationCompletedEventHandler(object sender, GetMELVAVELProgrammerLinkSetDurationCompletedEventArgs e);
+    public delegate void GetMELVAVELProgrammerLinkSetDurationCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     public delegate void GetFilesByOEMCodeCompletedEventHandler(object sender, GetFilesByOEMCodeCompletedEventArgs e);
@@ -269,16 +269,16 @@ namespace DorsaTra.Shared.WebServicesProxy {
     public delegate void GetRawFileContentsCompletedEventHandler(object sender, GetRawFileContentsCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-    public delegate void GetValidationCodeRandomDurationCompletedEventHandler(object sender, GetValidationCodeRandomDurationCompletedEventArgs e);
+    public delegate void GetValidationCodeRandomDurationCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-    public delegate void GetValidationCodeSetDurationCompletedEventHandler(object sender, GetValidationCodeSetDurationCompletedEventArgs e);
+    public delegate void GetValidationCodeSetDurationCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     public delegate void GetVoltsListCompletedEventHandler(object sender, GetVoltsListCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-    public delegate void IsCodeValidCompletedEventHandler(object sender, IsCodeValidCompletedEventArgs e);
+    public delegate void IsCodeValidCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     public delegate void LoadFileAndGetProgramDataCompletedEventHandler(object sender, LoadFileAndGetProgramDataCompletedEventArgs e);

@@ -21,5 +21,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         OverridesNotSupported = 431,
         CrossProgrammingConversionFailure = 432,
         UnableToDetectConnectedNfcDevice = 480,
+        // Names the motor program service uses.
+        ReadMotorFailed = UnableToReadDataFromMotor,
+        WriteToMotorFailed = AnAttemptToWriteToTheMotorHasFailed,
+        ProgrammedHPMismatchesMotorHp = MotorProductTypeMismatch,
+        MSG_140 = CommunicationsError_UnableToCommunicateWithProgrammingInterfaceModule,
+        MSG_150 = UnableToGetProgrammingInterfaceModuleToEnterPassthroughMode,
+        VoltageMismatch = 250,
+        ProgToolAndToolRevCompatibilityProblem = 260,
+        MotorAlreadyProgrammedByPt = 270,
+        ControlModeNotUsable = 290,
     }
 }

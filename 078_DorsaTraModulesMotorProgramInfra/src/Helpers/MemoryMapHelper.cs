@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using System.Globalization;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using MemoryMap = DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.MemoryMap;
 
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
 {

@@ -19,7 +19,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         [Description("Ascii")]
         Ascii = 3,
         [Description("Bit")]
-        Bit = 4
+        Bit = 4,
+        [Description("Binary")]
+        Binary = 5,
+        [Description("Raw")]
+        Raw = 6,
+        [Description("Reserved")]
+        Reserved = 7,
+        Short = Word,
+        Long = LongWord
     }
 
 }

@@ -17,5 +17,19 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         RecoveryFileSaveFailure = 0x08,
         MotorDidNotRespond = 0x10,
         MotorFlashRequired = 0x020,
+        RecoveryDataFileReadCorrectly = 0x040,
+        UserHasNotInitiatedRecovery = 0x080,
+        RecoveryFailure = 0x100,
+        FileEmpty = 0x200,
+        FileNotUsable = 0x400,
+        // Names the recovery code uses for the states above.
+        None = VerificationPassed,
+        Unknown = UnKnown,
+        ChecksumFailure = VerificationFailed,
+        CommFailure = MotorDidNotRespond,
+        UnrecoverableFailure = MotorFlashRequired,
+        RecoveryDataFileNotFound = RecoveryFileNotFound,
+        RecoveryDataReadFailed = RecoveryFileLoadFailure,
+        RecoveryFileNotSaved = RecoveryFileSaveFailure,
     }
 }

@@ -1,5 +1,6 @@
 /*
- * Release record in table storage, keyed only by the inherited partition and row keys.
+ * Release record in table storage, keyed by the inherited partition and row keys, carrying the
+ * released version.
  */
 using Microsoft.WindowsAzure.Storage.Table;
 
@@ -18,5 +19,10 @@ namespace DorsaTra.Modules.SoftwareUpdater.Infrastructure.Models
 			PartitionKey = partitionKey;
 			RowKey = rowKey;
 		}
+
+		/// <summary>
+		/// Version of the release the entity describes, as "Major.Minor.Build.Revision".
+		/// </summary>
+		public string Version { get; set; }
 	}
 }

@@ -24,6 +24,7 @@ using DorsaTra.Shared.UIControls.Converters;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
+using Point = System.Windows.Point;
 
 namespace DorsaTra.Shared.UIControls.ConfigurationGridChart
 {

@@ -16,7 +16,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using DorsaTra.Shared.UIControls.Converters;
-using DorsaTra.Shared.UIControls.Methods;
 using Telerik.Windows.Controls.Charting;
 
 namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart

@@ -2,7 +2,6 @@
  * Declares the handler signature for routed events that carry CartesianChartRoutedEventArgs.
  */
 using DorsaTra.Shared.MVVM.Views;
-using DorsaTra.Shared.UIControls.Models.DataSource;
 using System.Windows;
 using System.Windows.Controls;
 

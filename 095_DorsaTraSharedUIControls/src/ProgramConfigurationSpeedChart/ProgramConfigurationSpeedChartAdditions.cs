@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using DorsaTra.Shared.UIControls.Models.DataSource;
 
 namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
 {

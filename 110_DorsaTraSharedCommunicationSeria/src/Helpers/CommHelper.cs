@@ -167,7 +167,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Helpers
             {//DEV BLOCK...
                 // Dev path: one read for the whole expected length with the full rxDelay timeout,
                 // passing 0x21 as the termination byte.
-                totalRespBytesRead = serialPort.Read(responseBuffer, MaxExpectedResponseLength, 0x21, timeOut: rxDelay);
+                totalRespBytesRead = serialPort.Read(responseBuffer, MaxExpectedResponseLength, 0x21, timeoutMs: rxDelay);
             }
 
 
@@ -280,7 +280,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Helpers
 
             int totalRespBytesRead;
             // A single read bounded by rspLength and rxDelay that stops early at an 0x21 byte.
-            totalRespBytesRead = serialPort.Read(responseBuffer, rspLength, timeOut: rxDelay, terminationChar: 0x21);
+            totalRespBytesRead = serialPort.Read(responseBuffer, rspLength, timeoutMs: rxDelay, errorMarker: 0x21);
 
             if (totalRespBytesRead > 0 && cmdMetadata != null)
             {

@@ -9,7 +9,6 @@
 using MELVAVEL.Shared.Communication.Base;
 using DorsaTra.Common;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using DorsaTra.Shared.DevelopmentUnitDescriptor.Models;
 
 namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Interfaces
 {

@@ -48,7 +48,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Interfaces
         bool SendRaw(byte[] data, ICommSerialPort serialPort);
         bool SetAutoPWM(ICommSerialPort serialPort, short signal);
         bool SetAutoPWMX(ICommSerialPort serialPort, byte dutyCycle);
-        bool SetFrequencyAndAmplitude(ICommSerialPort serialPort, byte mode, byte amplitude);
+        bool SetFrequencyAndAmplitude(ICommSerialPort serialPort, byte mode, byte amplitude = 0xFF);
         bool SetOptoGroups(ICommSerialPort serialPort, byte group1, byte group2);
 
         /// <summary>

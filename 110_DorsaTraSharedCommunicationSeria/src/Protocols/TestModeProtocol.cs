@@ -44,6 +44,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Protocols
             REQUEST_SPEED = 0x53,  /* 'S' */
             REFRESH_RAM = 0x54,  /*  'T' */
             REQUEST_FIRMWARE_VERSION = 0x56,  /* 'V' */
+            READ_FIRMWARE_VERSION = REQUEST_FIRMWARE_VERSION,
             READ_DATA_FLASH_MEMORY = 0x57,  /* 'W' */
             EXIT_TEST_MODE = 0x58,  /* 'X' */
             REQUEST_STATUS_BYTE = 0x59,  /* 'Y' */
@@ -376,7 +377,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Protocols
         /// </summary>
         /// <param name="command">X13 command</param>
         /// <param name="commandData">Command Data</param>
-        public static byte[] BuildX13Message(MotorTestCommand command, byte[] commandData)
+        public static byte[] BuildX13Message(MotorTestCommand command, byte[] commandData = null)
         {
             // Message layout: [0] command, [1] length, [2 .. dataSize+1] data, then two checksum
             // bytes.

@@ -122,5 +122,66 @@ namespace DorsaTra.Shared.Communication.SerialLog.Enums
         /// </summary>
         [Description("Command Y")]
         Y = 22,
+
+        // The names the motor (test mode) and serial box code log under: each is the command letter it sends.
+        [Description("Unknown Command")]
+        UNKNOW = Unknown,
+        [Description("Command G")]
+        STARTMOT = G,
+        [Description("Command J")]
+        REQBOOTLOADERTYPE = J,
+        [Description("Command N")]
+        WRITEEEPROM_NFC = N,
+        [Description("Command O")]
+        OPTOTEST = O,
+        [Description("Command P")]
+        READOPTOTESTRESULTS = P,
+        [Description("Command P")]
+        OptoTestResults = P,
+        [Description("Command R")]
+        SETROTATION = R,
+        [Description("Command T")]
+        REFRESHRAM = T,
+        [Description("Command W")]
+        READEEPROM = W,
+        [Description("Command X")]
+        EXITTESTMOD = X,
+        [Description("Command Y")]
+        READFAULTBYTE = Y,
+        [Description("Command c")]
+        READTORQUE = c,
+        [Description("Command e")]
+        ERASEFLASH = e,
+        [Description("Command i")]
+        COPY2NFC = i,
+        [Description("Command r")]
+        Startkit = r,
+        [Description("Command t")]
+        QueryRPMandCFM = t,
+        [Description("Command f")]
+        ReadCurrentInputs = f,
+        [Description("Command e")]
+        SetFrequencyAndDutyCycle = e,
+        [Description("Command P")]
+        SetSignal24V = P,
+        [Description("Command N")]
+        SetPolarityAndMaxPWM = N,
+        [Description("Command Y")]
+        SetAutoPWM = Y,
+        [Description("Command X")]
+        SetAutoPWMX = X,
+        [Description("Command T")]
+        SetOptoGroups = T,
+        [Description("Command C")]
+        TestConnection = C,
+        [Description("Command B")]
+        OptoGroupTest = B,
+        [Description("Command q")]
+        SetBaud4800 = q,
+        /// <summary>
+        /// The serial box reset (DTR/RTS pulses), which sends no command letter
+        /// </summary>
+        [Description("Reset")]
+        ResetASCIcode = 23,
     }
 }

@@ -10,6 +10,15 @@ namespace DorsaTra.Shared.Communication.SerialLog.Enums
     {
         Sent,
         Received,
-        Info
+        Info,
+
+        // Other names the callers log under.
+        DataTransmitted = Sent,
+        Send = Sent,
+        DataReceived = Received,
+        Transmit = Info,
+        Command = Info,
+        ResultSuccess = Info,
+        False = Info
     }
 }

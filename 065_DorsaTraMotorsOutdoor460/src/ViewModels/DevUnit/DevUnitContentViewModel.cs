@@ -2495,8 +2495,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
             if (exportOptions.AllowImageOutput)
             {
                 var bitmap = ChartExportHelper.GetGraphAsBitmap(parameter as List<object>, exportOptions.ShowLegend, exportOptions.ShowDateTime, exportOptions.PrintingNotes);
-                string fileName;
-                if (interactivityService.SaveFileDialog(out fileName, "MELVAVEL Performance Graph.jpg", ".jpg", "JPG files (*.jpg)|*.jpg|All files (*.*)|*.*", null))
+                string fileName = null;
+                if (interactivityService.SaveFileDialog(ref fileName, "MELVAVEL Performance Graph.jpg", ".jpg", "JPG files (*.jpg)|*.jpg|All files (*.*)|*.*", null))
                 {
                     bitmap.Save(fileName);
                     bitmap.Dispose();
@@ -2533,8 +2533,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
             EnableFileLogging = !EnableFileLogging;
             if (!EnableFileLogging)
             {
-                string fileName;
-                if (interactivityService.SaveFileDialog(out fileName, "MELVAVEL Performance Log.csv", ".csv", "CSV files (*.csv)|*.csv|Text files (*.txt)|*.txt|All files (*.*)|*.*", null))
+                string fileName = null;
+                if (interactivityService.SaveFileDialog(ref fileName, "MELVAVEL Performance Log.csv", ".csv", "CSV files (*.csv)|*.csv|Text files (*.txt)|*.txt|All files (*.*)|*.*", null))
                 {
                     EnableFileLogging = true;
                     FileLoggingStateMessage = string.Format(Resources.Resources.DisableFileLoggingMessage, fileName);

@@ -23,6 +23,12 @@ namespace DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport
         /// <summary>
         /// Data to be printed into report.
         /// </summary>
-        Report = 0x08
+        Report = 0x08,
+
+        /// <summary>
+        /// A single value with its unit, and a single cell under a one-row header (motor program service tables).
+        /// </summary>
+        UnitValueOnly = 0x10,
+        SingleCellWithSingleRowHeader = 0x20
     }
 }

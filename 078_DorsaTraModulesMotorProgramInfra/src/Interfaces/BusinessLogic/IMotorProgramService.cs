@@ -165,7 +165,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic
         /// <returns></returns>
         bool GetPWMRequiredData(out RegulationMode? regulationMode, out OutputMode? outputMode, out Double slope, out Double intercept);
 
-        UserMemory CreateUserMemory(Byte[] memoryData);
+        UserMemory CreateUserMemory(Byte[] memoryData = null);
         /// <summary>
         /// This method is used by the cross programming detection process. Its purpose is to 
         /// attarct the connected motor type. 

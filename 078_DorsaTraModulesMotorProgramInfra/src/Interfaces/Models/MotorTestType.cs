@@ -9,5 +9,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Models
     {
         TestTypeProductMode = 0,
         TestTypeTestMode = 1,
+        ProductMode = TestTypeProductMode,
+        TestMode = TestTypeTestMode,
     }
 }

@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
+using Encryption = DorsaTra.Common.Encryption;
 
 
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory

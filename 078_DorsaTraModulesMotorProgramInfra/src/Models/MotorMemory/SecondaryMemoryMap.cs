@@ -380,6 +380,14 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         public bool Override { get; set; }
 
         /// <summary>
+        /// Marks the map's own metadata entries and its checksum (CRC) entries, which the raw
+        /// diagnostic view leaves out.
+        /// </summary>
+        public bool IsMetaData { get; set; }
+
+        public bool IsCrcData { get; set; }
+
+        /// <summary>
         /// Returns null when Parameter_Min is null or not an integer, for example "1.5" or "0x10".
         /// </summary>
         [XmlIgnore]

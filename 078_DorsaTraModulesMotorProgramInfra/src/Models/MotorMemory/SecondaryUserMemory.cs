@@ -15,8 +15,6 @@ using System.IO;
 using System.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Extensions;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.MapDefinition;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;

@@ -87,6 +87,14 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         #endregion
 
         /// <summary>
+        /// Validates the checksums: both checksum sections must match, as on the other BlaKBox types.
+        /// </summary>
+        public override bool Checksums_OK()
+        {
+            return Checksum0_OK() && Checksum2_OK();
+        }
+
+        /// <summary>
         /// 13 bit value = 8.192msec, 3-bit prescale = 8,
         /// 2^16 = 0.52429sec, /20480 = 25.6uS
         /// </summary>

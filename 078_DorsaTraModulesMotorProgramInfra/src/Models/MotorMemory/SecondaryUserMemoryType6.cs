@@ -12,9 +12,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Commands;
 using DorsaTra.Utilities.Miscellaneous;
-using DorsaTra.Utilities.Timer;
 
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 {

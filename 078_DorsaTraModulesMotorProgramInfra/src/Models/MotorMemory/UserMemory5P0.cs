@@ -456,21 +456,21 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 // OneFifth, is shown as "???".
                 switch (Horsepower)
                 {
-                    case Enums.HorsePower.OneThird:
+                    case HorsePower.OneThird:
                         return "1/3";
-                    case Enums.HorsePower.OneThirdSpecial:
+                    case HorsePower.OneThirdSpecial:
                         return "1/3 Up to 2700 RPM (15 Oz-Ft)";
-                    case Enums.HorsePower.OneHalf:
+                    case HorsePower.OneHalf:
                         return "1/2";
-                    case Enums.HorsePower.ThreeQuarter:
+                    case HorsePower.ThreeQuarter:
                         return "3/4";
-                    case Enums.HorsePower.ThreeQuarterSpecial:
+                    case HorsePower.ThreeQuarterSpecial:
                         return "3/4 Up to 1050 RPM (64 Oz-Ft)";
-                    case Enums.HorsePower.One:
+                    case HorsePower.One:
                         return "1";
-                    case Enums.HorsePower.OneSpecial:
+                    case HorsePower.OneSpecial:
                         return "1 Up to 1200 RPM (75 Oz-Ft)";
-                    case Enums.HorsePower.OneExtraSpecial:
+                    case HorsePower.OneExtraSpecial:
                         return "1 Up to 2000 RPM (41 Oz-Ft)";
                     default:
                         return "???";
@@ -689,6 +689,33 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             StoredChecksum1 = CalculatedChecksum1();
             StoredChecksum2 = CalculatedChecksum2();
             StoredChecksum3 = CalculatedChecksum3();
+        }
+
+        /// <summary>
+        /// A 5.x board has no tap table: tap slew rates read as S0, tap demands are not stored and
+        /// there is no low speed limit flag.
+        /// </summary>
+        public override SlewRate SlewOff(MotorTap tapNo)
+        {
+            return SlewRate.S0;
+        }
+
+        public override SlewRate SlewOn(MotorTap tapNo)
+        {
+            return SlewRate.S0;
+        }
+
+        public override void Demand(MotorTap tapNo, double value)
+        {
+        }
+
+        public override bool LowSpeedLimitFlag()
+        {
+            return false;
+        }
+
+        public override void LowSpeedLimitFlag(bool value)
+        {
         }
 
         /// <summary>
@@ -921,23 +948,23 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // case give 0, which makes DemandConvFactor infinite in Cfm mode.
             switch (Horsepower)
             {
-                case Enums.HorsePower.One:
+                case HorsePower.One:
                     return 2400;
-                case Enums.HorsePower.OneSpecial:
+                case HorsePower.OneSpecial:
                     return 2400;
-                case Enums.HorsePower.OneExtraSpecial:
+                case HorsePower.OneExtraSpecial:
                     return 2400;
-                case Enums.HorsePower.ThreeQuarter:
+                case HorsePower.ThreeQuarter:
                     return 2200;
-                case Enums.HorsePower.ThreeQuarterSpecial:
+                case HorsePower.ThreeQuarterSpecial:
                     return 2200;
-                case Enums.HorsePower.OneHalf:
+                case HorsePower.OneHalf:
                     return 1400;
-                case Enums.HorsePower.OneThird:
+                case HorsePower.OneThird:
                     return 1200;
-                case Enums.HorsePower.OneThirdSpecial:
+                case HorsePower.OneThirdSpecial:
                     return 1200;
-                case Enums.HorsePower.OneQuarter:
+                case HorsePower.OneQuarter:
                     return 1200;
                 default:
                     return 0;
@@ -985,25 +1012,25 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // mode. Any unlisted horsepower gives 0.
             switch (Horsepower)
             {
-                case Enums.HorsePower.One:
+                case HorsePower.One:
                     return 3500;
-                case Enums.HorsePower.OneSpecial:
+                case HorsePower.OneSpecial:
                     return 3500;
-                case Enums.HorsePower.OneExtraSpecial:
+                case HorsePower.OneExtraSpecial:
                     return 3500;
-                case Enums.HorsePower.ThreeQuarter:
+                case HorsePower.ThreeQuarter:
                     return 3000;
-                case Enums.HorsePower.ThreeQuarterSpecial:
+                case HorsePower.ThreeQuarterSpecial:
                     return 3000;
-                case Enums.HorsePower.OneHalf:
+                case HorsePower.OneHalf:
                     return 2500;
-                case Enums.HorsePower.OneThird:
+                case HorsePower.OneThird:
                     return 2200;
-                case Enums.HorsePower.OneThirdSpecial:
+                case HorsePower.OneThirdSpecial:
                     return 2200;
-                case Enums.HorsePower.OneQuarter:
+                case HorsePower.OneQuarter:
                     return 2000;
-                case Enums.HorsePower.OneQuarterSpecial:
+                case HorsePower.OneQuarterSpecial:
                     return 2000;
                 default:
                     return 0;
@@ -1021,23 +1048,23 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // unlisted horsepower gives 0.
             switch (Horsepower)
             {
-                case Enums.HorsePower.One:
+                case HorsePower.One:
                     return 80.0;
-                case Enums.HorsePower.OneSpecial:
+                case HorsePower.OneSpecial:
                     return 41.00;
-                case Enums.HorsePower.OneExtraSpecial:
+                case HorsePower.OneExtraSpecial:
                     return 75;
-                case Enums.HorsePower.ThreeQuarter:
+                case HorsePower.ThreeQuarter:
                     return 66;
-                case Enums.HorsePower.ThreeQuarterSpecial:
+                case HorsePower.ThreeQuarterSpecial:
                     return 64;
-                case Enums.HorsePower.OneHalf:
+                case HorsePower.OneHalf:
                     return 42;
-                case Enums.HorsePower.OneThird:
+                case HorsePower.OneThird:
                     return 28;
-                case Enums.HorsePower.OneThirdSpecial:
+                case HorsePower.OneThirdSpecial:
                     return 15;
-                case Enums.HorsePower.OneQuarter:
+                case HorsePower.OneQuarter:
                     return 14;
                 default:
                     return 0d;
@@ -1053,30 +1080,30 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // and any other unlisted horsepower return 0.
             switch (Horsepower)
             {
-                case Enums.HorsePower.OneFifth:
-                case Enums.HorsePower.OneThird:                                    
+                case HorsePower.OneFifth:
+                case HorsePower.OneThird:                                    
                         return 400;
-                case Enums.HorsePower.OneThirdSpecial:
+                case HorsePower.OneThirdSpecial:
                     return 400;
-                case Enums.HorsePower.OneHalf:
-                case Enums.HorsePower.ThreeQuarter:
+                case HorsePower.OneHalf:
+                case HorsePower.ThreeQuarter:
                     {
                         return 500;
                     }
-                case Enums.HorsePower.ThreeQuarterSpecial:
+                case HorsePower.ThreeQuarterSpecial:
                     {
                         return 500;
                     }
 
-                case Enums.HorsePower.One:
+                case HorsePower.One:
                     {
                         return 600;
                     }
-                case Enums.HorsePower.OneSpecial:
+                case HorsePower.OneSpecial:
                     {
                         return 600;
                     }
-                case Enums.HorsePower.OneExtraSpecial:
+                case HorsePower.OneExtraSpecial:
                     {
                         return 600;
                     }

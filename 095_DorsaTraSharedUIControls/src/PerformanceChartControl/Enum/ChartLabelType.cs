@@ -25,6 +25,13 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl.Enum
         /// <summary>
         ///     The Speed or Rate Change.
         /// </summary>
-        RateChanged
+        RateChanged,
+
+        // Names the dev-unit views and their annotation selectors use for the kinds above.
+        Start = StartStop,
+
+        Middle = Mark,
+
+        LastRead = Mark
     }
 }

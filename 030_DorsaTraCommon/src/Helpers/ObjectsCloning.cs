@@ -1,0 +1,20 @@
+/*
+ * Deep copy of an object through a JSON round trip (public members only).
+ */
+using Newtonsoft.Json;
+
+namespace DorsaTra.Common.Helpers
+{
+    public static class ObjectsCloning
+    {
+        public static T CloneJson<T>(T source)
+        {
+            if (ReferenceEquals(source, null))
+            {
+                return default(T);
+            }
+
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source));
+        }
+    }
+}
