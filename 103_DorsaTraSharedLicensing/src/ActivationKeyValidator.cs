@@ -1,17 +1,15 @@
 /*
  * Checks the activation key that ties the installation to this machine. The licence number shown
  * to the user is derived from the machine (processor ID and system drive serial number). The
- * activation key for it is the Base64 HMAC-SHA256 of the licence number under the owner's
- * activation secret, 44 characters; the secret is not part of the source: it comes from the
- * program's configuration (appSettings "ActivationSecret", Base64), and without it no key is
- * valid. An accepted key is kept in a file in the user's local application data folder and checked
+ * activation key for it is the owner's RSA signature (SHA-256, Base64) of the licence number,
+ * checked with the public key below; the private key is not part of the source, so no key can be
+ * made from it. An accepted key is kept in a file in the user's local application data folder and checked
  * again at every start. The class sits in the Interfaces namespace because that is the licensing
  * namespace both of its callers (the bootstrapper and the activation dialog) import.
  */
 namespace DorsaTra.Shared.Licensing.Interfaces
 {
     using System;
-    using System.Configuration;
     using System.IO;
     using System.Security.Cryptography;
     using System.Text;
@@ -19,6 +17,8 @@ namespace DorsaTra.Shared.Licensing.Interfaces
 
     public static class ActivationKeyValidator
     {
+        private const string ActivationPublicKeyModulus = "3qT0OGKH/anqT1g6t2V1Wh+TprFGQHoOhYZsbsmtxiex4ME1K96VaD/cLdSJV9Bp1eIEw9V6fyIhyKzrBMXsHZ7MYvV12r2HYYBRMc6x0UqS/Ef234s+mBJFQ2Efok7C/wpRMIGA196Pg/smBJjglYuUA1cy9vP3751NN51IjKTyaArH9OCA20rqrjSzgSuUkAsrhUr1I972smfdjYa9BISkks4IlgTZhW0rGoXBKE3bpoatgHmFZ4NlrnAqmvj719aKXbEkkhgFjh4j8KdkZUL/deH51oGrQkobATFyNM0H/O/IR0UWrWHFYZJZYy0IpYxa5zAdsl5/co/gGrSO5w==";
+
         private static string ActivationKeyFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DorsaTra", "ActivationKey.txt");
 
         /// <summary>
@@ -50,15 +50,22 @@ namespace DorsaTra.Shared.Licensing.Interfaces
         /// </summary>
         public static bool IsActivationKeyValid(string activationKey)
         {
-            var secret = ConfigurationManager.AppSettings["ActivationSecret"];
-            if (string.IsNullOrEmpty(secret) || string.IsNullOrEmpty(activationKey))
+            if (string.IsNullOrEmpty(activationKey))
             {
                 return false;
             }
 
-            using (var hmac = new HMACSHA256(Convert.FromBase64String(secret)))
+            try
             {
-                return string.Equals(Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(LicenseNumber))), activationKey.Trim(), StringComparison.Ordinal);
+                using (var rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.ImportParameters(new RSAParameters { Modulus = Convert.FromBase64String(ActivationPublicKeyModulus), Exponent = new byte[] { 1, 0, 1 } });
+                    return rsa.VerifyData(Encoding.UTF8.GetBytes(LicenseNumber), CryptoConfig.MapNameToOID("SHA256"), Convert.FromBase64String(activationKey.Trim()));
+                }
+            }
+            catch (FormatException)
+            {
+                return false;
             }
         }
 

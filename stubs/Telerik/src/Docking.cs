@@ -12,7 +12,7 @@ using System.Windows.Controls;
 namespace Telerik.Windows.Controls
 {
 
-    public class RadPane : HeaderedContentControl
+    public class RadPane : TabItem
     {
         public static readonly DependencyProperty IsActiveProperty =
             DependencyProperty.Register("IsActive", typeof(bool), typeof(RadPane),
