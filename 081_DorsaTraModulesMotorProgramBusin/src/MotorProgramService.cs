@@ -507,7 +507,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             });
 
             Logger.Info(LogTypes.Message, "Application List",
-                string.Format(Properties.Resources.CopyProgramNotificationMessage, copiedProgram.Name, pastApplication.Name), "");
+                string.Format(Properties.Resources.CopyProgramNotificationMessage, copiedProgram.Name, copiedProgram.Application.Name, cpyOrgName, pastApplication.Name), "");
 
             return true;
         }
@@ -591,7 +591,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             if (!ApplicationRepository.CopyApplicationFile(copiedApplication.Name, copiedAppName))
             {
                 Logger.Info(LogTypes.Message, "Application List",
-                    string.Format(Properties.Resources.CopyApplicatoinFailure, copiedApplication.Name), "");
+                    string.Format(Properties.Resources.CopyApplicatoinFailure, copiedApplication.Name, copiedAppName), "");
                 return false;
             }
             var copiedAppPath = ApplicationRepository.GetFullApplicationFilePath(copiedAppName);

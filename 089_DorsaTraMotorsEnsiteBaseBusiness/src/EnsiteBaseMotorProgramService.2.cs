@@ -13,16 +13,11 @@ using System.Collections.Generic;
 
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
-using DorsaTra.Shared.ModulesCommunication.ExceptionModels;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using DorsaTra.Shared.Communication.SerialBox.Models.Response;
-using DorsaTra.Shared.ModulesCommunication.Models.MotorProgram.UsbCommunicationModels;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Enumerations.MotorProgram;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.BlakBoxReport;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
 
 namespace DorsaTra.Motors.EnsiteBase.BusinessLogic

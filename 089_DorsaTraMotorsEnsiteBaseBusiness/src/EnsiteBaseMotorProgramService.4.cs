@@ -12,13 +12,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorsaTra.Common.DownloadTestProgramsTool.Models;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Extensions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorCommands;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Shared.ApplicationSettings.Base;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
 using DorsaTra.Utilities;

@@ -14,12 +14,9 @@ using System.IO.Ports;
 using System.Linq;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorInformation;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.ProgramUpdate;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
-using DorsaTra.Motors.EnsiteBase.BusinessLogic.ValueObjects;
 
 namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
 {

@@ -13,18 +13,13 @@ using System.Linq;
 
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Analytics;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Shared.Communication.SerialBox.Models.EnsiteBase;
 using DorsaTra.Shared.Licensing;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
-using DorsaTra.Utilities.IntegrityVerification.Constants;
-using DorsaTra.Utilities.IntegrityVerification.Enums;
-using DorsaTra.Utilities.IntegrityVerification.Extensions;
 using DorsaTra.Utilities.Logging;
 
 namespace DorsaTra.Motors.EnsiteBase.BusinessLogic

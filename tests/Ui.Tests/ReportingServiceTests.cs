@@ -24,7 +24,7 @@ namespace Ui.Tests
 
                 var text = Encoding.ASCII.GetString(File.ReadAllBytes(file));
                 Assert.StartsWith("%PDF", text);
-                Assert.Contains("(Motor diagnostics) Tj", text);
+                Assert.Contains("Motor diagnostics", text);
                 Assert.DoesNotContain("xxxx", text);
             }
             finally

@@ -10,7 +10,6 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.Communication.Base;
 using MELVAVEL.Shared.Communication.Nfc.Base;
 using DorsaTra.Shared.ApplicationSettings;
-using DorsaTra.Modules.MotorProgram.BusinessLogic.NfcConfigurationService;
 
 namespace DorsaTra.Modules.MotorProgram.Helpers
 {

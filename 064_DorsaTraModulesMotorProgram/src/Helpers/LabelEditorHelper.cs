@@ -17,7 +17,6 @@ using System.Windows.Media.Imaging;
 using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using Telerik.Windows.Controls.Diagrams;
-using DorsaTra.Modules.MotorProgram.BusinessLogic.NfcConfigurationService;
 
 namespace DorsaTra.Modules.MotorProgram.Helpers
 {

@@ -16,14 +16,14 @@ namespace DorsaTra.Modules.MotorProgram.Interfaces
         /// </summary>
         IList<int> CrossProgrammingTypesSupported { get; }
 
-        (CrossProgrammingConverterCode, string) Convert(string fullFilename, string programName);
+        (CrossProgrammingConverterCode CrossProgrammingConversionCode, string CrossProgrammingErrorMessage) Convert(string fullFilename, string programName);
 
-        (bool, HorsePower) GetHorsepower(string fullFilename, string programName);
+        (bool Success, HorsePower horsepower) GetHorsepower(string fullFilename, string programName);
 
-        (bool, string) GetVoltage(string fullFilename, string programName);
+        (bool Success, string Voltage) GetVoltage(string fullFilename, string programName);
 
-        (bool, string) GetProgramNotes(string fullFilename, string programName);
+        (bool Success, string Notes) GetProgramNotes(string fullFilename, string programName);
 
-        (bool, string) GetSerializedFactoryLabel(string fullFilename, string programName);
+        (bool Success, string SerializedFactoryLabel) GetSerializedFactoryLabel(string fullFilename, string programName);
     }
 }

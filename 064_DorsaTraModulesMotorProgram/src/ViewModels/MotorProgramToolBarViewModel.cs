@@ -12,11 +12,9 @@ using System.Windows.Input;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common.Models;
-using DorsaTra.Shared.Enums;
 using DorsaTra.Shared.MVVM.Commands;
 using DorsaTra.Shared.MVVM.ViewModels;
 using DorsaTra.Shared.MVVM.ViewModels.Interfaces;
-using DorsaTra.Modules.MotorProgram.ViewModels.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 
 namespace DorsaTra.Modules.MotorProgram.ViewModels

@@ -9,7 +9,6 @@ using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Shared.MVVM.Views;
 using System.Windows;
 using System.Windows.Input;
-using DorsaTra.Modules.MotorProgram.Resources.Strings;
 
 namespace DorsaTra.Modules.MotorProgram.Views
 {

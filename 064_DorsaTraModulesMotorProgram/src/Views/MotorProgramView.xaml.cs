@@ -9,26 +9,17 @@
  */
 using System;
 using System.Windows;
-using DorsaTra.Modules.MotorProgram.Constants.Events;
-using DorsaTra.Modules.MotorProgram.DataAccess.Repositories.Interfaces;
-using DorsaTra.Modules.MotorProgram.Models;
 using DorsaTra.Modules.MotorProgram.Views.LabelEditor;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.MVVM.Commands;
 using DorsaTra.Shared.MVVM.Views;
 using System.Windows.Controls;
-using DorsaTra.Modules.MotorProgram.Models.Utils;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Modules.MotorProgram.ViewModels;
-using DorsaTra.Modules.MotorProgram.ViewModels.LabelEditor;
-using DorsaTra.Shared.LabelDesigner;
 using DorsaTra.Shared.Navigation.Interfaces;
-using DorsaTra.Shared.Navigation.Observer;
 using Microsoft.Practices.ServiceLocation;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Controls.RibbonView;
-using DorsaTra.Modules.MotorProgram.DataAccess.Models;
 
 namespace DorsaTra.Modules.MotorProgram.Views
 {

@@ -1,7 +1,6 @@
 /*
  * An abstract base deriving from UserControlViewBase that adds no members of its own.
  */
-using DorsaTra.Modules.MotorProgram.Constants.Events;
 using DorsaTra.Shared.MVVM.Views;
 using Telerik.Windows.Controls;
 

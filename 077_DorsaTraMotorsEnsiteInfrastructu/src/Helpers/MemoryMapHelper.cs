@@ -9,7 +9,6 @@
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.Infrastructure.Models.MotorMemory;
-using DorsaTra.Shared.Communication.SerialBox.Infrastructure.Interfaces;
 using System.Linq;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Utilities;

@@ -20,6 +20,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.Ensite.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.Ensite.Infrastructure.Models
 {

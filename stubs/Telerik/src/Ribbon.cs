@@ -8,7 +8,7 @@ using System.Windows.Media;
 namespace Telerik.Windows.Controls
 {
     public class RadRibbonView : TabControl { }
-    public class RadRibbonTab : TabItem { }
+    public class RadRibbonTab : HeaderedItemsControl { }
     public class RadRibbonGroup : HeaderedItemsControl { }
 
     internal static class RibbonButtonProperties

@@ -28,6 +28,7 @@ using Brushes = System.Drawing.Brushes;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using Point = System.Windows.Point;
+using SerializationInfo = System.Runtime.Serialization.SerializationInfo;
 
 namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
 {

@@ -9,7 +9,6 @@
  * return false, null or an empty string instead of throwing, while GeneratePage rethrows.
  */
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using MELVAVEL.Shared.ApplicationSettings.Interfaces;
 using DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram;
 using DorsaTra.Modules.MotorProgram.Helpers;
 using DorsaTra.Modules.MotorProgram.Interfaces;

@@ -6,7 +6,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using DorsaTra.Shared.UIControls.Helpers;
 using Brushes = System.Windows.Media.Brushes;
 
 namespace DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram

@@ -22,7 +22,6 @@ using System.Windows.Input;
 using Telerik.Windows.Controls;
 using System.Collections.Specialized;
 using DorsaTra.Modules.MotorProgram.Converters;
-using DorsaTra.Modules.MotorProgram.Business.LBLLabelReportServices;
 using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 using System.Diagnostics.CodeAnalysis;

@@ -7,7 +7,6 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
-using DorsaTra.Common.Models.Licensing;
 using System;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Utilities;

@@ -95,6 +95,12 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Tc = 11,
         [System.Xml.Serialization.XmlEnum("12")]
         Td = 12,
+        // Names the family memories use for the same taps (Tap0..Tap9, A..D); kept out of the XML.
+        [System.Xml.Serialization.XmlIgnore] Tap0 = T0, [System.Xml.Serialization.XmlIgnore] Tap1 = T1, [System.Xml.Serialization.XmlIgnore] Tap2 = T2,
+        [System.Xml.Serialization.XmlIgnore] Tap3 = T3, [System.Xml.Serialization.XmlIgnore] Tap4 = T4, [System.Xml.Serialization.XmlIgnore] Tap5 = T5,
+        [System.Xml.Serialization.XmlIgnore] Tap6 = T6, [System.Xml.Serialization.XmlIgnore] Tap7 = T7, [System.Xml.Serialization.XmlIgnore] Tap8 = T8,
+        [System.Xml.Serialization.XmlIgnore] Tap9 = Ta,
+        [System.Xml.Serialization.XmlIgnore] A = Ta, [System.Xml.Serialization.XmlIgnore] B = Tb, [System.Xml.Serialization.XmlIgnore] C = Tc, [System.Xml.Serialization.XmlIgnore] D = Td,
     }
     #endregion Motor Taps
 
