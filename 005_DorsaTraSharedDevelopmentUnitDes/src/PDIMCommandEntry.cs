@@ -45,6 +45,22 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         StopThread = STOP_DEV_UNIT_TEST,
         ResetDevUnit = RESET_SERIAL_BOX,
         ConfigureTachs = PDIM_SET_POLARITY_AND_AMPLITUDE,
+
+        // Set-up steps the EON+ (129) and EonC (048) descriptors list; the dev-unit message
+        // processor (110) has no case for them and logs each as an unknown command.
+        PDIMPWMOutputMode = 16,
+        PDIMTachOutputMode,
+        PDIMCurrentLimitMode,
+        PDIMClockForwardMode,
+        PDIMClockReverseMode,
+        PDIMDisabledMode,
+        DisableTransmission,
+        SetPWMMode,
+        StartDutyCycleSampling,
+        StartMainLoop,
+        SetDutyCycle,
+        SetDiscreteMode,
+        SetSpeed,
     }
 
     public class PDIMCommandEntry

@@ -1,5 +1,6 @@
 /*
- * View for the File Upload tools-menu entry. Its XAML has no content; one constructor hands
+ * View for the File Upload tools-menu entry: its button runs the command and its trigger opens the
+ * upload dialog on OpenFileUploadRequest. One constructor hands
  * FileUploadNavigationMenuItemViewModel to UserControlViewBase, and the parameterless one passes
  * nothing.
  */

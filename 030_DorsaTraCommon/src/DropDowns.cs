@@ -571,7 +571,9 @@ namespace DorsaTra.Common
         [XmlEnum(Name = "Low"), Description("Low")]
         Low,
         [XmlEnum(Name = "High"), Description("High")]
-        High
+        High,
+        [XmlIgnore] LowSpeeds = Low,
+        [XmlIgnore] HighSpeeds = High,
     }
 
     /// <summary>

@@ -75,6 +75,17 @@ namespace DorsaTra.Common
             return index;
         }
 
+        /// <summary>
+        /// Adds the items in order to any collection (e.g. an ObservableCollection, which has no AddRange).
+        /// </summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
 
 
     }

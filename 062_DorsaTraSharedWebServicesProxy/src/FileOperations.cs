@@ -80,7 +80,9 @@ namespace DorsaTra.Shared.WebServicesProxy {
         /// <remarks/>
         public FileOperations() {
             // The appSettings key "FileOperationsUrl", when present, points the proxy at another service (wsdl.exe /appsettingurlkey form).
-            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["FileOperationsUrl"];
+            // Read from the program's configuration file itself: under Mono, System.Web.Services swaps the configuration
+            // system behind ConfigurationManager.AppSettings for the web one, which does not hold the program's keys.
+            string urlSetting = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["FileOperationsUrl"]?.Value;
             if ((urlSetting != null)) {
                 this.Url = urlSetting;
             }

@@ -26,6 +26,7 @@ using MELVAVEL.Shared.Communication.Nfc.Base;
 using DorsaTra.Common;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Modules.MotorProgram.Business.LabelEditor;
+using DorsaTra.Modules.MotorProgram.Enums;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram;
@@ -275,7 +276,7 @@ namespace DorsaTra.Modules.MotorProgram
             // FilePaths.ApplicationPath to configure the file watcher.
             DependenciesSetup();
 
-            _productTypeName = motorTypeIdentifier.As<ProductTypes>().ToString();
+            _productTypeName = ((ProductTypes)motorTypeIdentifier).ToString();
 
             CommManager = commManager;
             // Resolved after DependenciesSetup has registered the watcher, so the first module
@@ -461,7 +462,7 @@ namespace DorsaTra.Modules.MotorProgram
             ModuleTracker.RecordModuleInitialized(ModuleName);
 
             //If the software doesn't have a license, will stop the initialization.
-            if (!LicenseProvider.IsAppAndProgramFunctionsSupported(MotorType.TypeIdentifier.As<ProductTypes>()))
+            if (!LicenseProvider.IsAppAndProgramFunctionsSupported((ProductTypes)MotorType.TypeIdentifier))
                 return;
 
             // Reached only when the licence supports application and program functions for this
@@ -469,7 +470,7 @@ namespace DorsaTra.Modules.MotorProgram
             // never published, so other modules never learn of this motor type.
             RegisterMotorTemplates();
 
-            CommunicationService.PublishEvent(new MotorTypeRegisteredEvent(), new MotorTypeRegisteredEventArgs(MotorType));
+            CommunicationService.PublishEvent<MotorTypeRegisteredEvent, MotorTypeRegisteredEventArgs>(new MotorTypeRegisteredEventArgs(MotorType));
         }
 
         /// <summary>
@@ -880,7 +881,7 @@ namespace DorsaTra.Modules.MotorProgram
         {
             // Only the owning module acts, and only when the interface is not serial. On a serial
             // link the request is left unhandled.
-            if (args.Handled || args.MotorProductType != MotorTypeIdentifier)
+            if (args.Handled || (int)args.MotorProductType != MotorTypeIdentifier)
                 return;
 
             if (AppSettingsService.CommInterface.SelectedCommInterfaceType == CommInterfaceEnum.Serial)
@@ -971,7 +972,7 @@ namespace DorsaTra.Modules.MotorProgram
             // 1) NOTE: For MotorTypeId use 255 to list all programs.
             // 2) args.MotorPrograms are the outbound values.
             
-            if (args.MotorTypeId < 0 || args.MotorTypeId == (int)MotorTypeEnum.Unknown)
+            if (args.MotorTypeId < 0 || args.MotorTypeId == (int)ProductTypes.Unknown)
             {
                 // A negative id or Unknown means the caller wants all programs. The first module
                 // to see such a request claims it and fills the list. Requests for a specific
@@ -1088,7 +1089,7 @@ namespace DorsaTra.Modules.MotorProgram
             // Unknown motor type means the caller does not know what is connected. Every module
             // may then try, but OnReadFromMotor sets Handled before starting, so only the first
             // one reads.
-            if (args.MotorTypeId != MotorTypeIdentifier && args.MotorTypeId != (int)MotorTypeEnum.Unknown)
+            if (args.MotorTypeId != MotorTypeIdentifier && args.MotorTypeId != (int)ProductTypes.Unknown)
                 return;
             
             OnReadFromMotor(args);
@@ -1345,7 +1346,7 @@ namespace DorsaTra.Modules.MotorProgram
             double inercept = 0.0;
             // Request the info from the Motor Program module.
             if (!ServiceLocator.Current.GetInstance<IMotorProgramService>(MotorType.MotorTypeEnum.ToString())
-                .GetPWMRequiredData(ref regulationMode, ref outputMode, ref slope, ref inercept))
+                .GetPWMRequiredData(out regulationMode, out outputMode, out slope, out inercept))
             {
                 // Set the handled property to true to signify that this event was handled.
                 args.IsHandled = true;
@@ -1911,7 +1912,7 @@ namespace DorsaTra.Modules.MotorProgram
                     NotificationId = InteractivityService.ShowNotification(Resource.MSG_READ_FROM_MOTOR);
                     // GetDataRecoveryInfo is passed as a callback to the service, and errorCode
                     // receives the read outcome. A null memory counts as a failed read.
-                    var userMemory = (TUserMemory)MotorProgramService.ReadFromMotor(ref errorCode, GetDataRecoveryInfo);
+                    var userMemory = (TUserMemory)MotorProgramService.ReadFromMotor(out errorCode, GetDataRecoveryInfo);
                     bool success = userMemory != null;
                     InteractivityService.HideNotification(NotificationId);
                     NotificationId = 0;
@@ -1972,7 +1973,7 @@ namespace DorsaTra.Modules.MotorProgram
                 ProcessedInfo = processedInfo,
             };
 
-            CommunicationService.PublishEvent(new BlaKBoxDataProcessedEvent(), eventArg);
+            CommunicationService.PublishEvent<BlaKBoxDataProcessedEvent, BlaKBoxDataProcessedEventArgs>(eventArg);
         }
 
         /// <summary>
@@ -2034,14 +2035,14 @@ namespace DorsaTra.Modules.MotorProgram
                     beginOffset = firstSecondaryEntry.Offset_Dec;
 
                     result = CommManager.ReadSecondaryUserMemory((byte)(beginOffset & 0xFF), (byte)(beginOffset >> 8), 
-                        secondaryMemory.UserMemoryBytesToReadWrite, ref eeBytes);
+                        secondaryMemory.UserMemoryBytesToReadWrite, out eeBytes);
 
                     if (!result)
                     {
                         CommManager.CloseCommunication();
                         CommManager.OpenCommunication();
                         result = CommManager.ReadSecondaryUserMemory((byte) (beginOffset & 0xFF), 
-                            (byte) (beginOffset >> 8), secondaryMemory.UserMemoryBytesToReadWrite, ref eeBytes);
+                            (byte) (beginOffset >> 8), secondaryMemory.UserMemoryBytesToReadWrite, out eeBytes);
                     }
 
                     if (!result)
@@ -2163,7 +2164,7 @@ namespace DorsaTra.Modules.MotorProgram
             // A successful paste publishes a refresh event so the application list reloads.
             if (valid)
             {
-                CommunicationService.PublishEvent(new CopyPastApplicationListItemEvent(), new CommunicationEventArgsBase());
+                CommunicationService.PublishEvent<CopyPastApplicationListItemEvent>(new CommunicationEventArgsBase());
             }
         }
 
@@ -2226,13 +2227,13 @@ namespace DorsaTra.Modules.MotorProgram
             var result = crossProgramming.Convert(fullFilename, args.ProgramName);
             if (result.Item1 == CrossProgrammingConverterCode.XProgrammingConversionOverridesNotAllowed)
             {
-                MotorProgramService.DisplayPopupErrorMessage(ErrorMessageCodes.XProgrammingConversionOverridesNotAllowed);
+                MotorProgramService.DisplayPopupErrorMessage(ErrorMessageCodes.OverridesNotSupported);
                 args.Success = false;
                 return;
             }
             if (result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionSuccess && result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionXProgrammingNotAllowedWithInfo)
             {
-                MotorProgramService.DisplayPopupErrorMessage(ErrorMessageCodes.XProgramConversionError);
+                MotorProgramService.DisplayPopupErrorMessage(ErrorMessageCodes.CrossProgrammingConversionFailure);
                 args.Success = false;
                 return;
             }
@@ -2257,13 +2258,13 @@ namespace DorsaTra.Modules.MotorProgram
             {
                 // ProgramAMotor gets callbacks for recovery data, display update and progress,
                 // plus the cancellation token and the critical-operation hook. The serial number,
-                // the serial number reader and the post-program GUID come back through ref and are
+                // the serial number reader and the post-program GUID come back through out and are
                 // copied into args; the GUID is copied only on success.
                 args.Success = MotorProgramService.ProgramAMotor<TProgramConfigurationModel>(
                     args.ApplicationName, args.ProgramName, args.AllowReprogram, 
                     GetDataRecoveryInfo, UpdateDisplay, UpdateProgrammingProgress, 
-                    args.CancellationToken, args.CriticalOperationStart, ref serialNumberReader, 
-                    ref motorSerialNumber, ref postProgramMotorGuid);
+                    args.CancellationToken, args.CriticalOperationStart, out serialNumberReader, 
+                    out motorSerialNumber, out postProgramMotorGuid);
 
                 args.MotorSerialNumber = motorSerialNumber;
                 args.SerialNumberReader = serialNumberReader;
@@ -2301,7 +2302,7 @@ namespace DorsaTra.Modules.MotorProgram
         protected virtual void UpdateProgrammingProgress(ProgrammingMotorProgressUpdatedArgs args)
         {
             // Forwards progress to other modules through the event bus.
-            CommunicationService.PublishEvent(new ProgrammingMotorProgressUpdatedEvent(), args);
+            CommunicationService.PublishEvent<ProgrammingMotorProgressUpdatedEvent, ProgrammingMotorProgressUpdatedArgs>(args);
         }
 
         protected virtual DataRecoveryInfo GetDataRecoveryInfo()
@@ -2421,7 +2422,7 @@ namespace DorsaTra.Modules.MotorProgram
                 DrawablePicture shapes;
 
                 //Get the serialized diagram string from the selected label type
-                if (AppSettingsService.Printing.PrintLabelType == PrintLabelEnum.Factory)
+                if (AppSettingsService.Printing.PrintLabelType == (int)PrintLabelEnum.Factory)
                 {
                     // The print-label-type setting chooses between the factory and distributor
                     // labels. An empty stored label returns null, which
@@ -2582,7 +2583,7 @@ namespace DorsaTra.Modules.MotorProgram
             if (args.Label == null && args.PrintOption != PrintingOptions.PrintErrorLabel)
             {
                 Logger.Warn(LogTypes.Internal, Resources.LOGGING_MODULE_NAME,
-                    args.PrintOption == PrintingOptions.PrintingPreview
+                    args.PrintOption == PrintingOptions.PrintPreview
                     ? Resource.Msg_PreviewProgramNoLabel : Resource.Msg_PrintProgramNoLabel);
                 return;
             }
@@ -2635,7 +2636,7 @@ namespace DorsaTra.Modules.MotorProgram
                 // Exceptions are logged with a preview message or a print message, depending on
                 // the option.
                 Logger.Error(LogTypes.Internal, Resources.LOGGING_MODULE_NAME,
-                    args.PrintOption == PrintingOptions.PrintingPreview
+                    args.PrintOption == PrintingOptions.PrintPreview
                     ? Resource.Msg_PreviewLabelError : Resource.Msg_PrintLabelError, ex);
             }
         }

@@ -32,6 +32,14 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		ProgrammableSection = ApplicationSettings,
 		ControlSection1 = ProductionSettings,
 		ControlSection2 = ExtendedSettings,
+		// The three sections the motor program module (064) has verified before factory programming.
+		Factory = MotorSettings,
+		User = ApplicationSettings,
+		SecondaryUser = ExtendedSettings,
+		// The EON+ service (129) names the same three sections by their start address.
+		A100 = ApplicationSettings,
+		A120 = ProductionSettings,
+		A140 = ExtendedSettings,
 	}	
 
 	public enum WriteUserMemoryErrorCode

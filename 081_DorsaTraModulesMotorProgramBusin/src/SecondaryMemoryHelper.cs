@@ -729,6 +729,25 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             return true;
         }
 
+        /// <summary>
+        /// Compares the user area of two memories' secondary images (the range the reference
+        /// image reads and writes); false when either is missing or a byte differs.
+        /// </summary>
+        public static bool ValidateMotorSecondary(TUserMemory motorToValidate, TUserMemory motorToValidateAgainst)
+        {
+            var secondary = motorToValidate?.SecondaryUserMemory;
+            var reference = motorToValidateAgainst?.SecondaryUserMemory;
+            if (secondary == null || reference == null) return false;
+
+            var offset = (reference.UserMemoryStartingOffsetHigh << 8) + reference.UserMemoryStartingOffsetLow;
+            for (var i = 0; i < reference.UserMemoryBytesToReadWrite; i++)
+            {
+                if (secondary.ByteValueAt((short)(offset + i)) != reference.ByteValueAt((short)(offset + i)))
+                    return false;
+            }
+            return true;
+        }
+
         private static bool ReadSecondaryMemory(TSecondaryUserMemory secondaryUserMemory)
         {
             var reason = string.Empty;

@@ -34,6 +34,7 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging.Interfaces;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 
 namespace DorsaTra.Motors.EonPlus.BusinessLogic
 {

@@ -39,6 +39,8 @@ namespace Comm.Tests
     {
         public const string MotorProductType = "0x0033";
         public const string Firmware = "010203";
+        /// <summary>vEE section whose checksum the simulated motor reports as failed (ProductionSettings).</summary>
+        public const int BadChecksumSection = 2;
 
         // CodeBase, not Location: the test runner may run a shadow copy of the assembly.
         private static readonly string TestDir = Path.GetDirectoryName(new Uri(typeof(SerialBoxHarness).Assembly.CodeBase).LocalPath);
@@ -73,7 +75,7 @@ namespace Comm.Tests
 
             // Mono opens "COM" + n relative to the working directory.
             Environment.CurrentDirectory = WorkDir;
-            Devices("start", "--no-aldaza --timeout 120 --box-args \"--mpt " + MotorProductType + " --firmware " + Firmware + "\"");
+            Devices("start", "--no-aldaza --timeout 120 --box-args \"--mpt " + MotorProductType + " --firmware " + Firmware + " --bad-section " + BadChecksumSection + "\"");
         }
 
         public ICommManager CommManager => _container.Resolve<ICommManager>();

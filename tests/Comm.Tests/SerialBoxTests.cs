@@ -1,6 +1,7 @@
 /*
  * Serial box + motor jobs through CommManager against the device stand-in on COM7 (J28 connection
- * test, J17/J16 user memory write and read, J24 cable test, J40 torque test, J34 serial log), and
+ * test, J17/J16 user memory write and read and the vEE checksum check before it, J24 cable test,
+ * J40 torque test, J34 serial log), and
  * the connection test's failure on a port that does not exist.
  */
 using System;
@@ -8,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using DorsaTra.Common;
+using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialLog.Enums;
 using DorsaTra.Shared.Communication.SerialLog.Models;
 using Xunit;
@@ -53,6 +55,21 @@ namespace Comm.Tests
 
             Assert.Equal(data.Length, length);
             Assert.Equal(data, read.Take(data.Length).ToArray());
+        }
+
+        [Fact]
+        public void MemoryChecksumVerification_PassesGoodSections_AndReportsABadOne()
+        {
+            var cm = _harness.CommManager;
+
+            var good = cm.RequestMotorMemoryChecksumVerification(new[] { MemorySectionNumber.MotorSettings, MemorySectionNumber.ApplicationSettings });
+            var bad = cm.RequestMotorMemoryChecksumVerification(new[] { MemorySectionNumber.MotorSettings, MemorySectionNumber.ProductionSettings }, out var failedSections);
+            cm.CloseCommunication();
+
+            // The names the motor program service compares with (081 ValidateBeforeRead).
+            Assert.Equal(CommManagerCode.MotorInternalMemoryChecksumVerificationSuccess, good);
+            Assert.Equal(CommManagerCode.MotorMemoryInvalidChecksums, bad);
+            Assert.NotEmpty(failedSections);
         }
 
         [Fact]

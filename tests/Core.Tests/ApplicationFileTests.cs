@@ -33,7 +33,12 @@ namespace Core.Tests
             SaveApplicationWithPrograms(harness, "Pump", "Low speed", "High speed");
 
             Assert.Equal(new[] { "Pump" }, harness.Service.GetAllApplicationNames());
-            Assert.True(harness.Service.LoadApplication(new FileInfo(harness.FileOf("Pump")), out var listed));
+            // The application tree: the files cached by motor type, then this type's branch.
+            harness.MotorTypes.ClearLoadedApplications();
+            harness.MotorTypes.LoadAllApplications(out var corrupted);
+            Assert.Empty(corrupted);
+            var listed = harness.MotorTypes.GetPreservedApplications(harness.RegisteredMotor).Single();
+            Assert.Equal("Pump", listed.Name);
             Assert.Equal(new[] { "High speed", "Low speed" }, listed.Programs.Select(p => p.Name).OrderBy(n => n));
 
             Assert.True(harness.Service.GetProgramWithApplicationData<ApplicationDataModel, ProgramConfigurationModel>(

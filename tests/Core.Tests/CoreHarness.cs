@@ -9,8 +9,11 @@
  */
 using System;
 using System.IO;
+using System.Linq;
 using DorsaTra.Common;
+using DorsaTra.Modules.ApplicationList.BusinessLogic;
 using DorsaTra.Modules.ApplicationList.DataAccess;
+using DorsaTra.Modules.ApplicationList.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.ApplicationList.Infrastructure.Interfaces.DataAccess;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.DataAccess;
@@ -88,6 +91,7 @@ namespace Core.Tests
                 ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
 
                 // ApplicationListModule.DependanciesSetup
+                _container.RegisterType<IMotorTypesService, MotorTypesService>(new PerThreadLifetimeManager());
                 _container.RegisterType<IMotorTypeRepository, MotorTypeRepository>(new PerThreadLifetimeManager());
                 _container.RegisterType<IProgramRepository, ProgramRepository>(new PerThreadLifetimeManager());
                 _container.RegisterType<IApplicationRepository, ApplicationRepository>(new PerThreadLifetimeManager());
@@ -107,6 +111,10 @@ namespace Core.Tests
         }
 
         public IMotorProgramService Service { get; }
+
+        public IMotorTypesService MotorTypes => _container.Resolve<IMotorTypesService>();
+
+        public MotorType RegisteredMotor => SharedVariables.RegisteredMotors.Single(m => m.TypeIdentifier == MotorTypeId);
 
         public ISharedVariablesService SharedVariables => _container.Resolve<ISharedVariablesService>();
 

@@ -43,6 +43,14 @@ namespace Services.Tests
             Assert.Equal(EmailSendResult.EmailApplicationNotFound, result);
         }
 
+        [Fact]
+        public void MissingAttachmentGivesFailure()
+        {
+            var missing = Path.Combine(TestFolder.Create(), "BlakBoxReport.pdf");
+
+            Assert.Equal(EmailSendResult.Failure, new EmailService().SendingEmail(string.Empty, "BlaKBox Report", new List<string> { missing }));
+        }
+
         private static EmailSendResult WithPath(string path, Func<EmailSendResult> send)
         {
             var saved = Environment.GetEnvironmentVariable("PATH");

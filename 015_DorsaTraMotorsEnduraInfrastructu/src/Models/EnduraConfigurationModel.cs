@@ -8,7 +8,6 @@
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Motors.EnduraBase.Infrastructure.Models;
-using DorsaTra.Motors.EnduraBase.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Endura.Infrastructure.Helpers;
 using DorsaTra.Motors.Endura.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.Licensing;

@@ -7,7 +7,7 @@ namespace DorsaTra.Common.Helpers
 {
     public static class ObjectsCloning
     {
-        public static T CloneJson<T>(T source)
+        public static T CloneJson<T>(this T source)
         {
             if (ReferenceEquals(source, null))
             {

@@ -95,13 +95,13 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
             var sourceProgram = GetSourceProgram(fullFilename, programName);
             if (sourceProgram == null)
             {
-                return (false, HorsePower.DEFAULT);
+                return (false, HorsePower.Unknown);
             }
 
             HorsePower sourceProgramHorsepower;
             return Enum.TryParse(sourceProgram.Element("horsepower").Value, true, out sourceProgramHorsepower) 
                 ? (true, sourceProgramHorsepower) 
-                : (false, HorsePower.DEFAULT);
+                : (false, HorsePower.Unknown);
         }
 
         /// <summary>

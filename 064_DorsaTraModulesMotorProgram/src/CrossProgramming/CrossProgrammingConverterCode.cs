@@ -10,5 +10,6 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         XProgrammingConversionSuccess,
         XProgrammingConversionGeneralFailure,
         XProgrammingConversionOverridesNotAllowed,
+        XProgrammingConversionXProgrammingNotAllowedWithInfo,
     }
 }

@@ -917,10 +917,10 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
 
         protected virtual void OnOverriddenCommand()
         {
-            // Toggles the selected row. A non-overridden row becomes UserConfigOverridden, and a
+            // Toggles the selected row. A non-overridden row becomes InMemoryOverridden, and a
             // row in either overridden state becomes NotOverridden. The memory's override flag for
             // that offset is then set to match.
-            SelectedParameter.Overridden = SelectedParameter.Overridden == LabParameterOverrides.NotOverridden ? LabParameterOverrides.UserConfigOverridden : LabParameterOverrides.NotOverridden;
+            SelectedParameter.Overridden = SelectedParameter.Overridden == LabParameterOverrides.NotOverridden ? LabParameterOverrides.InMemoryOverridden : LabParameterOverrides.NotOverridden;
             UserMemory.Override(SelectedParameter.Offset_Dec, SelectedParameter.Overridden != LabParameterOverrides.NotOverridden);
 
             //Simply refreshing the filter, this will ensure we dont reset the overrides

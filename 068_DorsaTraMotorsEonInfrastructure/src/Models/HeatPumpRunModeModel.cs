@@ -7,7 +7,7 @@
 using System;
 using System.Xml.Serialization;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.Profile;
+using static DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.Profile;
 
 namespace DorsaTra.Motors.Eon.Infrastructure.Models
 {

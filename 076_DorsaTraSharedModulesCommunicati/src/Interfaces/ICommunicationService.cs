@@ -18,7 +18,7 @@ namespace DorsaTra.Shared.ModulesCommunication.Interfaces
         /// Subscribers to such events receive the base type and must cast it to read specific
         /// fields.
         /// </summary>
-        void PublishEvent<TEvent>(CommunicationEventArgsBase payload) where TEvent : CommunicationEventBase<CommunicationEventArgsBase>, new();
+        void PublishEvent<TEvent>(CommunicationEventArgsBase payload = null) where TEvent : CommunicationEventBase<CommunicationEventArgsBase>, new();
 
         void PublishEvent<TEvent, TArgs>(TArgs payload) where TEvent : CommunicationEventBase<TArgs>, new() where TArgs : CommunicationEventArgsBase, new();
 

@@ -7,6 +7,14 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
     {
         ThreeSpeeds = 3,
         FiveSpeeds = 5,
-        NineSpeeds = 9
+        NineSpeeds = 9,
+
+        // The other spellings the Ensite family's code uses for the same counts.
+        Five = FiveSpeeds,
+        FiveSpeed = FiveSpeeds,
+        _5 = FiveSpeeds,
+        Nine = NineSpeeds,
+        NineSpeed = NineSpeeds,
+        _9 = NineSpeeds
     }
 }

@@ -5,6 +5,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         Type0 = 0,
         Type1 = 1,
         Type4 = 4,
-        Type6 = 6
+        Type6 = 6,
+        // Names the EonPlus (114) and EonC (046) constants use.
+        BlackBox10 = 10,
+        EonC = 40
     }
 }

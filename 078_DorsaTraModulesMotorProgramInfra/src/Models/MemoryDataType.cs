@@ -27,7 +27,12 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         [Description("Reserved")]
         Reserved = 7,
         Short = Word,
-        Long = LongWord
+        Long = LongWord,
+        // Names the lab editor (064) uses.
+        BYTE = Byte,
+        WORD = Word,
+        LONG_WORD = LongWord,
+        DWord = LongWord
     }
 
 }

@@ -37,6 +37,17 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         /// this code is equivalent to ZALVOLOR_SYMBOLOGIE_QRCODE
         /// </summary>
         QRCode = 0x0A,
+
+        // Names the label editor (064) uses: Empty = not set; the others name the codes above,
+        // Pharmacode/Pharmacode2Tracks are label-editor-only symbologies with no ZALVOLOR code.
+        Empty = 0,
+        Barcode128 = Code128,
+        CODE_128b = Code128,
+        Codabar = CodaBar,
+        QR = QRCode,
+        HYBRID_QR = QRCode,
+        Pharmacode = 0x0B,
+        Pharmacode2Tracks = 0x0C,
     };
 
     /// <summary>
@@ -64,5 +75,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         /// The user speficies the pash of a text file .e Readme.txt and its content is printed
         /// </summary>
         TextFromFile1 = 0x05,
+
+        // Names the label editor (064) uses: Empty = not set; String and DefinedText = the shape's
+        // own (fixed) text; Date, DateTime, Motor, TextFromFile = the generated contents above.
+        Empty = 0,
+        String = Fixed,
+        DefinedText = Fixed,
+        Date = CurrentDate,
+        DateTime = CurrentDateTime,
+        Motor = SerialNumber,
+        TextFromFile = TextFromFile1,
     }
 }

@@ -3,7 +3,6 @@
  * limit flag and the maximum discrete speeds, so reading and writing share one spelling.
  */
 using DorsaTra.Common;
-using DorsaTra.Motors.Ensite.Infrastructure.Models.Applications;
 
 namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 {	

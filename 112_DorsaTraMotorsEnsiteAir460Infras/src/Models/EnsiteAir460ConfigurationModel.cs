@@ -19,6 +19,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.EnsiteAir460.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 {
@@ -78,7 +79,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         /// Constructor.
         /// </summary>
         public EnsiteAir460ConfigurationModel()
-            : this((UserMemoryEnsiteAir460)null, DEFAULT_TAPS_COUNT)
+            : this((UserMemoryEnsiteAir460)null, (MaxDiscreteSpeeds)DEFAULT_TAPS_COUNT)
         { }
 
         /// <summary>

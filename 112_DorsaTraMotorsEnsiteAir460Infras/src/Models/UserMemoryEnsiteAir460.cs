@@ -887,9 +887,9 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 				case TapState.ActiveButDisablesOtherFunction:
 					switch (tapNo)
 					{
-						case MotorTap.Four:
+						case MotorTap.T4:
 							return "Output";
-						case MotorTap.Five:
+						case MotorTap.T5:
 							return "+12v";
 					}
 					break;
@@ -992,9 +992,9 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 				case TapState.ActiveButDisablesOtherFunction:
 					switch (tapNo)
 					{
-						case MotorTap.Four:
+						case MotorTap.T4:
 							return "Output";
-						case MotorTap.Five:
+						case MotorTap.T5:
 							return "+12v";
 					}
 					break;

@@ -22,6 +22,11 @@ namespace Telerik.Windows.Controls.Barcode
         public bool RenderChecksum { get => (bool)GetValue(RenderChecksumProperty); set => SetValue(RenderChecksumProperty, value); }
     }
 
+}
+
+namespace QRClassLibrary.Modes
+{
+    // Telerik's QR options live in this namespace of its barcode assembly.
     public enum ErrorCorrectionLevel { L, M, Q, H }
     public enum Mode { Alphanumeric, Byte, Kanji, Numeric }
 }
@@ -29,6 +34,7 @@ namespace Telerik.Windows.Controls.Barcode
 namespace Telerik.Windows.Controls
 {
     using Telerik.Windows.Controls.Barcode;
+    using QRClassLibrary.Modes;
 
     public class RadBarcode128 : BarcodeBase { }
     public class RadBarcode39Extended : BarcodeBase { }

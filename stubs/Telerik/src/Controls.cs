@@ -211,7 +211,13 @@ namespace Telerik.Windows.Controls
         public static MessageBoxResult Show(Window owner, string text, string caption, MessageBoxButton button, MessageBoxImage icon) => MessageBox.Show(owner, text, caption, button, icon);
     }
 
-    public class LayoutControlExpanderGroup : Expander { }
+    /// <summary>A collapsible group of stacked child controls.</summary>
+    public class LayoutControlExpanderGroup : ItemsControl
+    {
+        public static readonly DependencyProperty IsExpandedProperty =
+            DependencyProperty.Register("IsExpanded", typeof(bool), typeof(LayoutControlExpanderGroup), new PropertyMetadata(true));
+        public bool IsExpanded { get => (bool)GetValue(IsExpandedProperty); set => SetValue(IsExpandedProperty, value); }
+    }
 }
 
 namespace Telerik.Windows.Controls.Windows8TouchPalette

@@ -139,6 +139,56 @@ namespace Telerik.Windows.Diagrams.Core
         public static Point TopLeft(this Rect rect) => rect.TopLeft;
     }
 
+
+    /// <summary>Numeric helpers of the diagram core.</summary>
+    public static class Utils
+    {
+        public static bool IsNanOrInfinity(this double value) => double.IsNaN(value) || double.IsInfinity(value);
+    }
+
+    /// <summary>Rebuilds diagram items from a SerializationInfo that names the item's type under "Type".</summary>
+    public class SerializationService
+    {
+        public static SerializationService Default { get; } = new SerializationService();
+
+        public IEnumerable<IDiagramItem> DeserializeItems(SerializationInfo info, bool generateNewIds)
+        {
+            var type = info?["Type"] == null ? null : Type.GetType(info["Type"].ToString());
+            if (type == null) return null;
+            var item = (IDiagramItem)Activator.CreateInstance(type, true);
+            item.Deserialize(info);
+            if (generateNewIds) item.Id = Guid.NewGuid().ToString();
+            return new[] { item };
+        }
+    }
+
+    /// <summary>Reads clipboard text written as one diagram item ("Type" plus Key/Value pairs, as RadDiagram.Save writes an Item).</summary>
+    public interface IDataTransferService
+    {
+        bool TryGetDiagramSerializationInfo(string data, ref SerializationInfo info);
+    }
+
+    public class DataTransferService : IDataTransferService
+    {
+        public bool TryGetDiagramSerializationInfo(string data, ref SerializationInfo info)
+        {
+            try
+            {
+                var element = System.Xml.Linq.XElement.Parse(data ?? string.Empty);
+                if (element.Name != "Item") element = element.Element("Item");
+                if (element == null) return false;
+                info = new SerializationInfo();
+                info["Type"] = (string)element.Attribute("Type");
+                foreach (var value in element.Elements("Value")) info[(string)value.Attribute("Key")] = value.Value;
+                return true;
+            }
+            catch (System.Xml.XmlException)
+            {
+                return false;
+            }
+        }
+    }
+
     public class DiagramServiceLocator
     {
         private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
@@ -152,6 +202,25 @@ namespace Telerik.Windows.Controls.Diagrams
     using Telerik.Windows.Diagrams.Core;
     using Telerik.Windows.Controls;
 
+
+    public enum CommonShapeType { RectangleShape, EllipseShape }
+
+    /// <summary>Unit-size outlines of the common shapes (stretched to the shape's size).</summary>
+    public static class ShapeFactory
+    {
+        public static Geometry GetShapeGeometry(CommonShapeType shapeType)
+        {
+            return shapeType == CommonShapeType.EllipseShape
+                ? (Geometry)new EllipseGeometry(new Rect(0, 0, 1, 1))
+                : new RectangleGeometry(new Rect(0, 0, 1, 1));
+        }
+    }
+
+    /// <summary>The diagram's routed commands.</summary>
+    public static class DiagramCommands
+    {
+        public static RoutedUICommand Paste { get; } = new RoutedUICommand("Paste", "Paste", typeof(DiagramCommands));
+    }
 
     /// <summary>The fonts a diagram's settings offer (the system font families).</summary>
     public class DiagramFontFamilyExtension
@@ -349,6 +418,7 @@ namespace Telerik.Windows.Controls
                 if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset) base.Items.Clear();
             };
             ServiceLocator.Register<IToolService>(new ToolService(this));
+            ServiceLocator.Register<IDataTransferService>(new DataTransferService());
         }
 
         private readonly DiagramItemCollection _items;

@@ -37,6 +37,12 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
         [XmlAttribute]
         public float PageSettings_MarginBottom;
 
+        /// <summary>
+        /// The tool that wrote the label ("NewMELVAVELTool" for labels saved by this editor).
+        /// </summary>
+        [XmlAttribute]
+        public string Source;
+
         [XmlIgnore]
         public Color BackColor = Color.White;
 

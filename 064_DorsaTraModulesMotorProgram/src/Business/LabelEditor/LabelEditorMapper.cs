@@ -11,6 +11,7 @@
 using DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram;
 using DorsaTra.Modules.MotorProgram.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Shared.UIControls.Helpers;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -6,6 +6,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
+using DorsaTra.Shared.UIControls.Helpers;
 using Brushes = System.Windows.Media.Brushes;
 
 namespace DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram

@@ -9,6 +9,7 @@
  */
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
@@ -421,13 +422,13 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             {
                 switch (SettingsService.ValuesAndStatistics.AirFlowDemandUnits)
                 {
-                    case Enumerations.NewAirFlowDemandUnitEnum.Percent:
+                    case AirflowDemandUnits.Percent:
                         return Math.Round(DemandUnitConverterHelper.DemandToPercentage(value), 0);
 
-                    case Enumerations.NewAirFlowDemandUnitEnum.Cfm:
+                    case AirflowDemandUnits.CFM:
                         return Math.Round(DemandUnitConverterHelper.DemandToCfm(value, _userMemory.GetFullOutput()), 0);
 
-                    case Enumerations.NewAirFlowDemandUnitEnum.M3ph:
+                    case AirflowDemandUnits.M3H:
                         return Math.Round(DemandUnitConverterHelper.DemandToCmh(value, _userMemory.GetFullOutput()), 0);
 
                     default:
@@ -437,13 +438,13 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
 
             switch (SettingsService.ValuesAndStatistics.TorqueDemandUnits)
             {
-                case Enumerations.NewTorqueDemandUnitEnum.Percent:
+                case TorqueDemandUnits.Percent:
                     return Math.Round(DemandUnitConverterHelper.DemandToPercentage(value), 1);
 
-                case Enumerations.NewTorqueDemandUnitEnum.Ounces:
+                case TorqueDemandUnits.English:
                     return Math.Round(DemandUnitConverterHelper.DemandToOz(value, MaxTorque), 1);
 
-                case Enumerations.NewTorqueDemandUnitEnum.NewtonMeters:
+                case TorqueDemandUnits.Metrics:
                     return Math.Round(DemandUnitConverterHelper.DemandToNewton(value, MaxTorque), 3);
 
                 default:
@@ -462,15 +463,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             {
                 switch (SettingsService.ValuesAndStatistics.AirFlowDemandUnits)
                 {
-                    case Enumerations.NewAirFlowDemandUnitEnum.Percent:
+                    case AirflowDemandUnits.Percent:
                         dValue = DemandUnitConverterHelper.PercentageToDemand(value);
                         break;
 
-                    case Enumerations.NewAirFlowDemandUnitEnum.Cfm:
+                    case AirflowDemandUnits.CFM:
                         dValue = DemandUnitConverterHelper.CfmToDemand(value, _userMemory.GetFullOutput());
                         break;
 
-                    case Enumerations.NewAirFlowDemandUnitEnum.M3ph:
+                    case AirflowDemandUnits.M3H:
                         dValue = DemandUnitConverterHelper.CmhToDemand(value, _userMemory.GetFullOutput());
                         break;
 
@@ -483,15 +484,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             {
                 switch (SettingsService.ValuesAndStatistics.TorqueDemandUnits)
                 {
-                    case Enumerations.NewTorqueDemandUnitEnum.Percent:
+                    case TorqueDemandUnits.Percent:
                         dValue = DemandUnitConverterHelper.PercentageToDemand(value);
                         break;
 
-                    case Enumerations.NewTorqueDemandUnitEnum.Ounces:
+                    case TorqueDemandUnits.English:
                         dValue = DemandUnitConverterHelper.OzToDemand(value, MaxTorque);
                         break;
 
-                    case Enumerations.NewTorqueDemandUnitEnum.NewtonMeters:
+                    case TorqueDemandUnits.Metrics:
                         dValue = DemandUnitConverterHelper.NewtonToDemand(value, MaxTorque);
                         break;
 

@@ -341,6 +341,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         High_1_3_kHz,
         PwmLow,
         PwmHigh,
+        PWM_RANGE_100_1000 = Low,
+        PWM_RANGE_640_2500 = High,
     }
 
     /// <summary>

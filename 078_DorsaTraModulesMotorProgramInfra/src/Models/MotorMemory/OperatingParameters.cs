@@ -10,6 +10,17 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 
     #region TestMode Settings
     /// <summary>
+    /// Test demand source of the Eon user memory, by the code held in the low two bits of _nvFlg3_23.
+    /// </summary>
+    public enum TestMode
+    {
+        RampUpAndDown = 0,
+        RampUp = 1,
+        RampDown = 2,
+        None = 3,
+    }
+
+    /// <summary>
     /// Codes are explicit, not contiguous and not in size order: OneHalf is 0x04, FiveEights 0x0B
     /// and ThreePointSeven 0x0F. Ratings therefore can't be compared or range-checked by numeric
     /// value. Every rating except Unknown fits in one byte, the largest being Fifteen at 0xD7,
@@ -121,6 +132,52 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         /// never yields it. It has no XmlEnum or Description, so XML uses the name Unknown and
         /// reading its Description finds no attribute.
         /// </summary>
+        // Larger ratings and the short names that the Ensite, EnsiteAir460 and 460-volt code uses.
+        [System.ComponentModel.Description("1 1/2 HP")]
+        OneAndHalf = 0x08,
+        [System.ComponentModel.Description("2 HP")]
+        Two = 0x09,
+        [System.ComponentModel.Description("2 1/2 HP")]
+        TwoAndHalf = 0x0A,
+        [System.ComponentModel.Description("2 1/2 HP")]
+        TwoDotFive = TwoAndHalf,
+        [System.ComponentModel.Description("4 HP")]
+        Four = 0x0C,
+        [System.ComponentModel.Description("1/8 HP")]
+        _1_8 = OneEighth,
+        [System.ComponentModel.Description("1/6 HP")]
+        _1_6 = OneSixth,
+        [System.ComponentModel.Description("1/5 HP")]
+        _1_5 = OneFifth,
+        [System.ComponentModel.Description("1/4 HP")]
+        _1_4 = OneQuarter,
+        [System.ComponentModel.Description("1/3 HP")]
+        _1_3 = OneThird,
+        [System.ComponentModel.Description("1/2 HP")]
+        _1_2 = OneHalf,
+        [System.ComponentModel.Description("3 HP")]
+        _3 = Three,
+        // MELVAVEL30 motor models (UserMemoryMELVAVEL30.GetFullOutputTorque), on the free five-bit _nvContType codes.
+        [System.ComponentModel.Description("MELVAVEL30 80-050-0027 EC IL")]
+        MELVAVEL30_80_050_0027_EC_IL = 0x0D,
+        [System.ComponentModel.Description("MELVAVEL30 80-050-0027 EC OC")]
+        MELVAVEL30_80_050_0027_EC_OC = 0x0E,
+        [System.ComponentModel.Description("MELVAVEL30 66-050-0015 EC IL")]
+        MELVAVEL30_66_050_0015_EC_IL = 0x10,
+        [System.ComponentModel.Description("MELVAVEL30 66-050-0015 EC OC")]
+        MELVAVEL30_66_050_0015_EC_OC = 0x17,
+        [System.ComponentModel.Description("MELVAVEL30 35-050-0007 EC IL")]
+        MELVAVEL30_35_050_0007_EC_IL = 0x18,
+        [System.ComponentModel.Description("MELVAVEL30 42-050-0013 EC IL")]
+        MELVAVEL30_42_050_0013_EC_IL = 0x19,
+        [System.ComponentModel.Description("MELVAVEL30 42-050-0013 EC OC")]
+        MELVAVEL30_42_050_0013_EC_OC = 0x1A,
+        [System.ComponentModel.Description("MELVAVEL30 28-050-0007 EC IL")]
+        MELVAVEL30_28_050_0007_EC_IL = 0x1B,
+        [System.ComponentModel.Description("MELVAVEL30 28-050-0007 EC OC")]
+        MELVAVEL30_28_050_0007_EC_OC = 0x1C,
+        [System.ComponentModel.Description("TRANCO EC 3P000 3/8 7.1 M5/8 IL")]
+        TRANCO_EC_3P000_3_8_7_1_M5_8_IL = 0x1D,
         Unknown = Int32.MaxValue, 
     }
     /// <summary>
@@ -142,6 +199,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         V277 = 3, 
         [System.ComponentModel.Description("460 V")]
         V460 = 4,
+        [System.ComponentModel.Description("80 VDC")]
+        V80VDC = 5,
     }
 
     #endregion actual settings

@@ -194,7 +194,14 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         AC = 0, 
         [System.Xml.Serialization.XmlEnum("DC")]
         [System.ComponentModel.Description("DC")]
-        DC = 1
+        DC = 1,
+        // 142R control input: 24 V or 5 V (bit 0x80 of _nvFlg1).
+        [System.Xml.Serialization.XmlEnum("P24")]
+        [System.ComponentModel.Description("24 V")]
+        P24 = 2,
+        [System.Xml.Serialization.XmlEnum("P5")]
+        [System.ComponentModel.Description("5 V")]
+        P5 = 3,
     }
 
     /// <summary>
@@ -214,6 +221,13 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("Both")]
         [System.ComponentModel.Description("Both")]
         Both = 2,
+        // 142R expected input voltage levels.
+        [System.Xml.Serialization.XmlEnum("ControlVolt5")]
+        [System.ComponentModel.Description("5 V")]
+        ControlVolt5 = 3,
+        [System.Xml.Serialization.XmlEnum("ControlVolt24")]
+        [System.ComponentModel.Description("24 V")]
+        ControlVolt24 = 4,
     }
 
     #endregion Miscellaneous Stuff

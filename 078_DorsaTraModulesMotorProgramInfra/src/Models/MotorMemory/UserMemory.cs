@@ -98,24 +98,25 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         public abstract byte ProductionCopyBStartingOffsetLow { get; }
         public abstract byte ProductionCopyBStartingOffsetHigh { get; }
         public abstract string RptHorsepower { get; }
-        public abstract short SpeedInByte(int speedInRPM);
-        public abstract short SpeedInByte(int speedInRPM, short spdFactor);
-        public abstract int SpeedInRPM(short speed);
-        public abstract int SpeedInRPM(short speed, short spdFactor);
+        public virtual short SpeedInByte(int speedInRPM) => 0;
+        public virtual short SpeedInByte(int speedInRPM, short spdFactor) => 0;
+        public virtual short TorqueAsByte(double torque) => 0;
+        public virtual int SpeedInRPM(short speed) => 0;
+        public virtual int SpeedInRPM(short speed, short spdFactor) => 0;
         public abstract short UserMemoryPassMarksBytesToReadWrite { get; }
         public abstract byte UserMemoryPassMarksStartingOffsetHigh { get; }
         public abstract OperatingMode OpMode { get; set; }
         public abstract byte UserMemoryStartingOffsetLow { get; }
         public abstract byte UserMemoryStartingOffsetHigh { get; }
-        public abstract TapState TapActive(MotorTap tapNo, int numTaps = 0);
+        public virtual TapState TapActive(MotorTap tapNo, int numTaps = 0) => default(TapState);
         public abstract OutputMode OutputState { get; set; }
-        public abstract int SpeedInRpm(int speed);
-        public abstract bool LowSpeedLimitFlag();
-        public abstract void LowSpeedLimitFlag(bool value);
-        public abstract SlewRate SlewOff(MotorTap tapNo);
-        public abstract void SlewOff(MotorTap tapNo, SlewRate value);
-        public abstract SlewRate SlewOn(MotorTap tapNo);
-        public abstract void SlewOn(MotorTap tapNo, SlewRate value);
+        public virtual int SpeedInRpm(int speed) => 0;
+        public virtual bool LowSpeedLimitFlag() => false;
+        public virtual void LowSpeedLimitFlag(bool value) { }
+        public virtual SlewRate SlewOff(MotorTap tapNo) => default(SlewRate);
+        public virtual void SlewOff(MotorTap tapNo, SlewRate value) { }
+        public virtual SlewRate SlewOn(MotorTap tapNo) => default(SlewRate);
+        public virtual void SlewOn(MotorTap tapNo, SlewRate value) { }
         public abstract void Demand(MotorTap tapNo, double value);
         public abstract bool Checksums_OK();
         /// <summary>

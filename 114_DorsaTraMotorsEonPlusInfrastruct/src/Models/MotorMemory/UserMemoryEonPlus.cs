@@ -39,9 +39,9 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory
       // Sets the product type and loads the definition files before anything reads memory. The
       // byte-array constructor relies on this by chaining here first.
       this.MotorProductType = DorsaTra.Common.ProductTypes.PSC1100; 
-      base.Intialize(MotorMemory.Constants.DefinitionFile, MotorMemory.Constants.SecondaryDefinitionFile,
-                     MotorMemory.Constants.BlakBoxType, readMode);
-      ProgramExpectedVoltage = MotorMemory.Constants.MOTOR_PROGRAM_EXPECTED_VOLTAGE;
+      base.Intialize(Infrastructure.Constants.DefinitionFile, Infrastructure.Constants.SecondaryDefinitionFile,
+                     Infrastructure.Constants.BlakBoxType, readMode);
+      ProgramExpectedVoltage = Infrastructure.Constants.MOTOR_PROGRAM_EXPECTED_VOLTAGE;
     }
 
     /// <summary>

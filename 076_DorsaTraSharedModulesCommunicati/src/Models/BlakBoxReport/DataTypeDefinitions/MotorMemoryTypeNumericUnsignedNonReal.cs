@@ -9,7 +9,7 @@ namespace DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefi
         public MotorMemoryTypeNumericUnsignedNonReal(uint value) : this(new[] { value })
         { }
 
-        public MotorMemoryTypeNumericUnsignedNonReal(uint[] value)
+        public MotorMemoryTypeNumericUnsignedNonReal(params uint[] value)
         {
             Initialize();
             SetData(value);

@@ -9,7 +9,7 @@ namespace DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefi
         public MotorMemoryTypeText(string value) : this(new[] { value })
         { }
 
-        public MotorMemoryTypeText(string[] value)
+        public MotorMemoryTypeText(params string[] value)
         {
             Initialize();
             SetData(value);
