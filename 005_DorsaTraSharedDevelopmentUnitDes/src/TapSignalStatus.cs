@@ -30,5 +30,13 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         TAP5_ON_SIGNAL_OFF = 0x100,
 
         TAP5_OFF_SIGNAL_ON = 0x200,
+
+        // Names the EonC descriptor (048) uses: TapNOff = tap on but its signal off, TapNOn the reverse.
+        Tap1Off = TAP1_ON_SIGNAL_OFF,
+        Tap1On = TAP1_OFF_SIGNAL_ON,
+        Tap2Off = TAP2_ON_SIGNAL_OFF,
+        Tap2On = TAP2_OFF_SIGNAL_ON,
+        Tap3Off = TAP3_ON_SIGNAL_OFF,
+        Tap3On = TAP3_OFF_SIGNAL_ON,
     }
 }

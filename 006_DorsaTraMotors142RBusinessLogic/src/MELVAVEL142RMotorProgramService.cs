@@ -239,7 +239,7 @@ namespace DorsaTra.Motors._142R.BusinessLogic
         /// When the caller passes an id, the base lookup runs directly; otherwise the id is read
         /// from the motor and written back through the ref parameter before the lookup.
         /// </summary>
-        protected override (bool success, string applicationName, string programName, Guid programId) LocateProgram(List<string> applicationNames, ref Guid programId)
+        protected override (bool, string, string, Guid) LocateProgram(List<string> applicationNames, ref Guid programId)
         {
             if (programId != Guid.Empty)
             {

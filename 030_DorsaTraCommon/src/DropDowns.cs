@@ -571,9 +571,7 @@ namespace DorsaTra.Common
         [XmlEnum(Name = "Low"), Description("Low")]
         Low,
         [XmlEnum(Name = "High"), Description("High")]
-        High,
-        [XmlIgnore] LowSpeeds = Low,
-        [XmlIgnore] HighSpeeds = High,
+        High
     }
 
     /// <summary>

@@ -10,14 +10,12 @@ using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.HardwareMonitoring;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonC.Infrastructure.Models;
 using DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
-using DorsaTra.Utilities.IntegrityVerification.Interfaces;
 using DorsaTra.Utilities.Logging.Interfaces;
 
 namespace DorsaTra.Motors.EonC.BusinessLogic

@@ -45,6 +45,8 @@ using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using LogLevels = DorsaTra.Utilities.Logging.LogLevels;
+using MemoryMapHelper = DorsaTra.Motors.EonC.Infrastructure.Helpers.MemoryMapHelper;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
 
 namespace DorsaTra.Motors.EonC.BusinessLogic
@@ -437,7 +439,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
                 }
 
                 //check to make sure that the motor faults will allow safe programming
-                if (!ValidateMotorMemory(motorUserMemory, programMemoryData, programMemoryData, allowReprogram, out writeCode, displayWarningHorsepowerVerification, updateDisplay))
+                if (!ValidateMotorMemory(motorUserMemory, programMemoryData, programMemoryData, allowReprogram, ref writeCode, displayWarningHorsepowerVerification, updateDisplay))
                 {
                     NfcCommManager.AlertUser();
                     return false;
@@ -1307,7 +1309,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
         /// area, tool-version fields, GUID. Each stage runs only if the previous one returned true,
         /// and the first false ends the method with false, leaving later areas unwritten.
         /// </summary>
-        protected override bool WriteAndVerifySecondaryUserMemoryToMotor(SecondaryUserMemory secondaryUserMemory)
+        protected virtual bool WriteAndVerifySecondaryUserMemoryToMotor(SecondaryUserMemory secondaryUserMemory)
         {
             // Recalculate all checksums
             secondaryUserMemory.RecalculateStoredChecksums();
@@ -1563,8 +1565,8 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
 
                 bool readSuccessful = CommManager.ReadSecondaryUserMemory(currentMotorSecondaryMemory.UserMemoryStartingOffsetLow,
                     currentMotorSecondaryMemory.UserMemoryStartingOffsetHigh,
-                    currentMotorSecondaryMemory.UserMemoryBytesToReadWrite, ref seeSectionDataBytes, ref readResponse,
-                    ref length, ref errorMessage);
+                    currentMotorSecondaryMemory.UserMemoryBytesToReadWrite, out seeSectionDataBytes, out readResponse,
+                    out length, ref errorMessage);
                 
                 if (!readSuccessful)
                 {
@@ -1930,7 +1932,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
         /// the ref programId so the caller sees it, and then looked up. Any read or unlock failure
         /// returns (false, empty, empty, Guid.Empty) and leaves programId unchanged.
         /// </summary>
-        protected override (bool success, string applicationName, string programName, Guid programId) LocateProgram(
+        protected override (bool foundProgram, string applicationName, string programName, Guid programId) LocateProgram(
             List<string> applicationNames, ref Guid programId)
         {
             // If we have an ID already, we're good
@@ -1983,8 +1985,8 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
                 string readResponse = null;
                 short readLength = 0;
                 string errorMessage = string.Empty;
-                if (CommManager.ReadSecondaryUserMemory(offsetLow, offsetHigh, size, ref dataSee, ref readResponse,
-                    ref readLength, ref errorMessage))
+                if (CommManager.ReadSecondaryUserMemory(offsetLow, offsetHigh, size, out dataSee, out readResponse,
+                    out readLength, ref errorMessage))
                 {
                     programId = new Guid(dataSee.Take(16).ToArray());
                     return base.LocateProgram(applicationNames, ref programId);

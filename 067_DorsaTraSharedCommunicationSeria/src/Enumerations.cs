@@ -40,6 +40,14 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		A100 = ApplicationSettings,
 		A120 = ProductionSettings,
 		A140 = ExtendedSettings,
+		// The EonC service (048) names its three: the primary EE, then the two secondary sections.
+		EE = ApplicationSettings,
+		EESecondary = ProductionSettings,
+		EESecondary3 = ExtendedSettings,
+		// The EnduraPro service (074) names the X13 checksum sections 0-2 as Endura (082) does with Section0..Section2.
+		UserMemory = MotorSettings,
+		Eeprom1 = ApplicationSettings,
+		Eeprom2 = ProductionSettings,
 	}	
 
 	public enum WriteUserMemoryErrorCode

@@ -43,6 +43,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
+using MemoryMapHelper = DorsaTra.Motors.EnduraPro.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.EnduraPro.BusinessLogic
 {
@@ -103,13 +105,13 @@ namespace DorsaTra.Motors.EnduraPro.BusinessLogic
 					CommonResource.LOGGING_MOT_PROG_MODULE_NAME,
 					"Could not read data from the motor memory.",
 					exception: null,
-					logFileName: "");
+					applicationName: "");
 
 				Logger.Error(LogTypes.Internal,
 					CommonResource.LOGGING_MOT_PROG_MODULE_NAME,
 					ex.Message,
 					ex,
-					logFileName: "");
+					applicationName: "");
 			}
 
 			return configurationModelFilter;
@@ -248,7 +250,7 @@ namespace DorsaTra.Motors.EnduraPro.BusinessLogic
 					Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
 					CommonResource.ParamNotRecognizedInAppFile,
 					null,
-					logFileName: "");
+					applicationName: "");
 				return false;
 			}
 			return true;

@@ -263,6 +263,15 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 		}
 
 		/// <summary>
+		/// The programmed-by bits of the interface the motor is programmed through, ORed by the
+		/// EonC and MPT51 services into the eeProgBy byte: none for the serial box, 0x10 for an NFC reader.
+		/// </summary>
+		protected byte GetProgByInterfaceType()
+		{
+			return ApplicationSettingService.CommInterface.SelectedCommInterfaceType == MELVAVEL.Shared.ApplicationSettings.Base.Enums.CommInterfaceEnum.Serial ? (byte)0 : (byte)0x10;
+		}
+
+		/// <summary>
 		/// Validates the motor secondary.
 		/// </summary>
 		/// <param name="motorToValidate">The motor to validate.</param>

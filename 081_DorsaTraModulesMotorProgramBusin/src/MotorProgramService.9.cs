@@ -319,18 +319,18 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         /// </summary>
         protected virtual bool WriteUserMemoryToMotorFlash(UserMemory userMemory)
         {
-            return WriteToConnectedMotor(userMemory, CreateUserMemory(userMemory.VEE.ToArray()));
+            return WriteToConnectedMotor(userMemory, userMemory);
         }
 
         /// <summary>
-        /// Reads the user memory back from the motor into motorUserMemoryToValidate and compares
-        /// it byte for byte with what was written.
+        /// Reads the user memory range back from the motor and compares it byte for byte with what
+        /// was written; the working copy passed beside it is left as it is.
         /// </summary>
         protected virtual bool VerifyReadFromMotorAfterWrite(UserMemory userMemory, UserMemory motorUserMemoryToValidate)
         {
             byte[] data;
-            short startAddress;
-            if (!CommManager.ReadUserMemory(out data, out startAddress, userMemory.UserMemoryStartingOffsetLow,
+            short bytesRead;
+            if (!CommManager.ReadUserMemory(out data, out bytesRead, userMemory.UserMemoryStartingOffsetLow,
                     userMemory.UserMemoryStartingOffsetHigh, (short)userMemory.UserMemoryBytesToReadWrite()))
             {
                 Logger.Log(LogTypes.File, LogLevels.Error, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
@@ -338,8 +338,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 return false;
             }
 
-            motorUserMemoryToValidate.UpdateVEE(data, startAddress);
-            return motorUserMemoryToValidate.VEE.SequenceEqual(userMemory.VEE);
+            return data.Take(bytesRead).SequenceEqual(userMemory.VEE.Take(bytesRead));
         }
     }
 }

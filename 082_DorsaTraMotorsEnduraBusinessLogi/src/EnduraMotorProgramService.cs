@@ -240,7 +240,7 @@ namespace DorsaTra.Motors.Endura.BusinessLogic
         /// ReadProgramIdentifier fills programId, so the caller sees the id that was read back
         /// through ref.
         /// </summary>
-        protected override (bool programFound, string applicationPath, string programName, Guid programId) LocateProgram(List<string> applicationNames, ref Guid programId)
+        protected override (bool, string, string, Guid) LocateProgram(List<string> applicationNames, ref Guid programId)
         {
             if (programId != Guid.Empty)
             {

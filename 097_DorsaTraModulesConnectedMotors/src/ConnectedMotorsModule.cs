@@ -61,7 +61,7 @@ namespace DorsaTra.Modules.ConnectedMotors
 			// Restoring defaults always brings back ConnectedMotorsView, whatever interface is
 			// currently selected.
 			CommunicationService.SubscribeToEvent<RestoreApplicationPanelsDefaultsEvent> (arg => NavigationService.RegisterViewWithRegionOrActive ("ContentRegion", typeof (ConnectedMotorsView)));
-			CommunicationService.SubscribeToEvent <CommInterfaceSettingsChangedEvent> (HandleCommInterfaceChangedEvent, ignoreSubscriberReferences: true);
+			CommunicationService.SubscribeToEvent <CommInterfaceSettingsChangedEvent> (HandleCommInterfaceChangedEvent, keepSubscriberReferenceAlive: true);
 		}
 		#endregion
 		#region ModuleBase implementation

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.BusinessLogic;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
@@ -48,6 +51,26 @@ namespace Core.Tests
             Assert.Equal("notes of High speed", program.Notes);
             Assert.Equal("4711", program.PartNumber);
             Assert.True(program.Validate());
+        }
+
+        [Fact]
+        public void SavingAnApplicationFileIsReportedToTheApplicationList()
+        {
+            var harness = new CoreHarness();
+            var changed = new System.Collections.Concurrent.BlockingCollection<string>();
+            harness.CommunicationService.SubscribeToEvent<ApplicationFolderContentChangedEvent, ApplicationFolderContentChangedEventArgs>(
+                args => changed.Add(args.ApplicationName), true);
+            var watcher = new ApplicationFilesWatcher(harness.ApplicationFolder, "*.MELVAVEL_Application|*.X13_Application");
+            try
+            {
+                SaveApplicationWithPrograms(harness, "Pump");
+                Assert.True(changed.TryTake(out var name, 10000));
+                Assert.Equal("Pump.MELVAVEL_Application", name);
+            }
+            finally
+            {
+                watcher.Stop();
+            }
         }
 
         [Fact]

@@ -112,6 +112,8 @@ namespace Core.Tests
 
         public IMotorProgramService Service { get; }
 
+        public ICommunicationService CommunicationService => _container.Resolve<ICommunicationService>();
+
         public IMotorTypesService MotorTypes => _container.Resolve<IMotorTypesService>();
 
         public MotorType RegisteredMotor => SharedVariables.RegisteredMotors.Single(m => m.TypeIdentifier == MotorTypeId);

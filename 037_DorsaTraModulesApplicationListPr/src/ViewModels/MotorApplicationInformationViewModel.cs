@@ -35,6 +35,7 @@ using DorsaTra.Modules.ApplicationList.Infrastructure;
 using DorsaTra.Modules.ApplicationList.Presentation.Models;
 using DorsaTra.Modules.ApplicationList.Resources;
 using DorsaTra.Shared.MVVM.ViewModels;
+using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using Prism.Events;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;

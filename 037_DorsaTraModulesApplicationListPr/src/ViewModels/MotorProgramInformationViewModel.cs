@@ -210,7 +210,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
                     string editedBy = Environment.UserName;
                     // The service hands back the name it actually stored through
                     // renamedProgramName, and that name is used from here on instead of EditName.
-                    _motorProgramService.RenameProgram(Name, Application.Name, EditName, ref renamedProgramName);
+                    _motorProgramService.RenameProgram(Name, Application.Name, EditName, out renamedProgramName);
                     var eventAggregator = ServiceLocator.Current.GetInstance<ICommunicationService>();
                     // The event is published before Name is updated, so OldProgramName still
                     // carries the previous name.
@@ -722,9 +722,9 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             if (Name.Length < 128)
             {
                 string programNameWithTimeStamp = Name + "-" + DateTime.UtcNow.ToString("yyyy-MM-dd HH-mm-ss-fff", System.Globalization.CultureInfo.InvariantCulture);
-                // The same variable is passed as the new name and as the ref result, so the name
+                // The same variable is passed as the new name and as the out result, so the name
                 // the service reports back replaces the requested one.
-                _motorProgramService.RenameProgram(Name, Application.Name, programNameWithTimeStamp, ref programNameWithTimeStamp);
+                _motorProgramService.RenameProgram(Name, Application.Name, programNameWithTimeStamp, out programNameWithTimeStamp);
                 Name = programNameWithTimeStamp;
             }
             if (deleteSuccessful)

@@ -476,7 +476,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
 	    {
             // NewProgramEventArgs is published through the NewApplicationOrProgramBaseEventArgs
             // channel of NewProgramEvent, carrying this node's motor type.
-            _communicationService.PublishEvent<NewProgramEvent, NewApplicationOrProgramBaseEventArgs>(new NewProgramEventArgs(MotorType));
+            _communicationService.PublishEvent<NewProgramEvent, NewApplicationOrProgramBaseEventArgs>(new NewProgramEventArgs(MotorType, 0));
         }
 
         #endregion

@@ -15,7 +15,7 @@ using System.Windows.Input;
 using DorsaTra.Common;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Common.Interfaces;
-using DorsaTra.Resources;
+using DorsaTra.Shared.MVVM.Resources;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialLog.Enums;
@@ -30,7 +30,10 @@ using DorsaTra.Shared.MVVM.ViewModels;
 using DorsaTra.Utilities.Miscellaneous;
 using DorsaTra.Utilities.Miscellaneous.Interfaces;
 using DorsaTra.Shared.HelpService.Interfaces;
+using DorsaTra.Shared.Interactivity.Interfaces;
+using Microsoft.Practices.ServiceLocation;
 using Prism.Commands;
+using System.IO;
 
 namespace DorsaTra.Modules.SerialLog.Presentation.ViewModels
 {
@@ -256,9 +259,39 @@ namespace DorsaTra.Modules.SerialLog.Presentation.ViewModels
 
         private Command _clearContent;
 
+        private const string SAVE_EXTENSION = ".txt";
+        private const string SAVE_FILTER = "Text Files (*.txt)|*.txt|All Files (*.*)|*.*";
+        private const string SAVE_FILE_NAME = "SerialLog_{0:yyyyMMddHHmmss}";
+        private const string SAVE_LOG_FORMAT = "{0:yyyy-MM-dd HH:mm:ss.fff} | {1}\t| {2}\t| {3}";
+
+        /// <summary>
+        /// Writes the listed entries (already trimmed and filtered on arrival), oldest first, one
+        /// SAVE_LOG_FORMAT line each, to the file the save dialog returns; nothing when the list is
+        /// empty or the dialog is cancelled.
+        /// </summary>
         private void OnContentSave() 
         { 
-            
+            if (SerialLogEntities.Count == 0)
+            {
+                return;
+            }
+
+            var interactivityService = ServiceLocator.Current.GetInstance<IInteractivityService>();
+            using (var file = interactivityService.SaveFileDialog(string.Format(SAVE_FILE_NAME, DateTime.Now), SAVE_EXTENSION, SAVE_FILTER))
+            {
+                if (file == null)
+                {
+                    return;
+                }
+
+                using (var sw = new StreamWriter(file))
+                {
+                    foreach (var entity in SerialLogEntities.ToList())
+                    {
+                        sw.WriteLine(SAVE_LOG_FORMAT, entity.DateTime, entity.SerialLogType, entity.SerialLogCommandType, entity.Message);
+                    }
+                }
+            }
         }
 
         private void OnContentClear()

@@ -3,7 +3,7 @@
  * in Constants, and hands out copies of them (CloneJson), never the cached maps themselves.
  */
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Utilities.Miscellaneous.Helpers;
+using DorsaTra.Common.Helpers;
 using MemoryMapHelperBase = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.EonC.Infrastructure.Helpers

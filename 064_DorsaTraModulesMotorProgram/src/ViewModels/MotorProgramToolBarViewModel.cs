@@ -124,12 +124,12 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             set { _writeToMotorCommand = value; }
         }
 
-        private Command _loadAldazaCommand;
+        private ICommand _loadAldazaCommand;
         /// <summary>
         /// Typed as the concrete Command rather than ICommand, unlike the other commands, but built
         /// the same lazy way.
         /// </summary>
-        public Command LoadAldazaCommand
+        public ICommand LoadAldazaCommand
         {
             get
             {
@@ -167,7 +167,7 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             {
                 // Built lazily like the others; its can-execute check returns true, so it is never
                 // disabled.
-                return _ReadFromMotorCommand ?? (_ReadFromMotorCommand = new Command(OnWriteToMotorCommand, CanReadToMotorCommandExecute));
+                return _ReadFromMotorCommand ?? (_ReadFromMotorCommand = new Command(OnReadToMotorCommand, CanReadToMotorCommandExecute));
             }
             set { _ReadFromMotorCommand = value; }
         }

@@ -172,9 +172,10 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             CommandsProxy = new CommandsProxy();
 
             // Registering this tab's commands with the shared proxy lets a proxy-level command
-            // reach the write and load handlers defined here.
+            // reach the write, load and read handlers defined here.
             CommandsProxy.WriteToMotor.RegisterCommand(WriteToMotorCommand);
             CommandsProxy.LoadAldazaCommand.RegisterCommand(LoadAldazaCommand);
+            CommandsProxy.ReadFromMotor.RegisterCommand(ReadFromMotorCommand);
             Model = model;
             // With no model, an empty application data view model is used. Otherwise the
             // application and program configuration are cast to their concrete model types for
@@ -599,6 +600,8 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             MotorProgramToolBarViewModel.SaveCommand = CommandsProxy.Save;
             MotorProgramToolBarViewModel.SaveAsCommand = CommandsProxy.SaveAs;
             MotorProgramToolBarViewModel.WriteToMotorCommand = CommandsProxy.WriteToMotor;
+            MotorProgramToolBarViewModel.ReadFromMotorCommand = CommandsProxy.ReadFromMotor;
+            MotorProgramToolBarViewModel.LoadAldazaCommand = CommandsProxy.LoadAldazaCommand;
         }
 
         #endregion

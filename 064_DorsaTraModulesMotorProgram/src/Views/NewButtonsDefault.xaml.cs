@@ -17,6 +17,7 @@ namespace DorsaTra.Modules.MotorProgram.Views
         /// </summary>
         public NewButtonsDefault(NewButtonsBaseViewModel viewModel)
         {
+            InitializeComponent();
             DataContext = viewModel;
         }
     }

@@ -53,7 +53,7 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models
                 // Assigned through base.UserMemory, so the created image is stored whatever its
                 // runtime type. If it is not a UserMemoryEon, the typed UserMemory getter below
                 // yields null, and the setters that test for null then skip their writes.
-                base.UserMemory = MemoryMapHelper.CreateUserMemory();
+                base.UserMemory = Helpers.MemoryMapHelper.CreateUserMemory();
 
                 // A new image is stamped with the model's Guid, so model and memory share one
                 // identifier from the start.

@@ -31,5 +31,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         ProgToolAndToolRevCompatibilityProblem = 260,
         MotorAlreadyProgrammedByPt = 270,
         ControlModeNotUsable = 290,
+        // Names the EonC program service (048) uses.
+        Err_Msg_Code_50_Could_Not_Read_Data_From_Motor = UnableToReadDataFromMotor,
+        Err_Msg_Code_80_Could_No_Write_Data_To_Motor = UnableToWriteDataToMotor,
+        Err_Msg_Code_200_Could_Not_Verify_The_Data_Written_To_The_Motor = UnableToValidateDataWritten,
+        Err_Msg_Code_240_Unexpected_Motor_Product_Type_Detected = MotorProductTypeMismatch,
+        Err_Msg_Code_430_One_Or_More_Overrides_In_The_Program_File_Cannot_Be_Supported = SpecificOverrideNotAllowed,
+        Err_Msg_Code_480_No_Nfc_Device_Detected = UnableToDetectConnectedNfcDevice,
+        MELVAVEL_PROGRAM_IS_FOR_A_DIFFERENT_CUSTOMER_THAN_THE_MOTOR_BEING_PROGRAMMED = CustomerMismatch,
+        EonC_DiscreteMotorNotAllowed = ControlModeNotUsable,
+        EonC_MotorDoesNotSupportBraking = FeatureSet3Mismatch,
     }
 }

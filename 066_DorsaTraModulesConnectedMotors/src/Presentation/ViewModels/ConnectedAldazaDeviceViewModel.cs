@@ -16,15 +16,14 @@ using Prism.Mvvm;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.Communication.Nfc.Base;
-using MELVAVEL.Shared.Communication.Nfc.Base.NfcTags;
 using DorsaTra.Common;
-using DorsaTra.Modules.ConnectedMotors.Resources;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.MVVM.Commands;
+using DorsaTra.Shared.MVVM.Resources;
 using DorsaTra.Shared.MVVM.ViewModels;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
@@ -180,7 +179,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                     }
                     // Holds the shared busy flag for the whole probe; the Guid returned here is
                     // handed back to ReleaseBusy in the finally block.
-                    currentBusyPurpose = _sharedVariablesService.ConnectedMotor.SetBusyWithWait();
+                    currentBusyPurpose = _sharedVariablesService.ConnectedMotor.SetBusyWithWait(Constants.MOTOR_BUSY_RECHECK_INTERVAL);
                     if (_commManager.OpenCommunication())
                     {
                         // The port opened, so the reader counts as connected even if the later

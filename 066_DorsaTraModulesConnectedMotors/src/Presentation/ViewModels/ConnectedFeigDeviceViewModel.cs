@@ -12,7 +12,6 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.Communication.Nfc.Base;
 using DorsaTra.Common.Models;
-using DorsaTra.Modules.ConnectedMotors.Resources;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
@@ -412,8 +411,8 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                 case MyDeviceState.NO_CONNECTION:
                     _logger.Error(LogTypes.Application, Resources.LOGGING_MODULE_NAME, Resources.Msg_NfcDeviceNotDetected, "");
                     break;
-                case MyDeviceState.TAG_PRESENT:
-                case MyDeviceState.CONNECTED:
+                case MyDeviceState.TAG_IN_PROXIMITY:
+                case MyDeviceState.FEIG_CONNECTION:
                     _logger.Info(LogTypes.Application, Resources.LOGGING_MODULE_NAME, Resources.Msg_FeigDeviceConnected, "");
                     break;
             }
@@ -444,7 +443,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                 // A tag in range takes precedence: IsConnected = true with TagInProximity = true
                 // gives TAG_PRESENT, and IsConnected = false with TagInProximity = true gives
                 // TAG_PRESENT as well.
-                DeviceConnectionState = args.TagInProximity ? MyDeviceState.TAG_PRESENT : MyDeviceState.CONNECTED;
+                DeviceConnectionState = args.TagInProximity ? MyDeviceState.TAG_IN_PROXIMITY : MyDeviceState.FEIG_CONNECTION;
                 // A null DeviceInfo makes the comparison false, as does a list with fewer than
                 // four entries, so the previous info strings stay; entries after the fourth are
                 // ignored.

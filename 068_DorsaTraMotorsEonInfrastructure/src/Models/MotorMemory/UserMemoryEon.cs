@@ -152,7 +152,7 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory
                 // Bit 6 (mask 0x40) of _nvFlg4_23 selects the direction: clear means
                 // CounterClockwise and set means Clockwise, so 0x45 reads Clockwise.
                 return (GetByteValueAt("_nvFlg4_23") & 0x40) == 0x00 ? 
-                    RotationDirection.CounterClockwise : RotationDirection.Clockwise;
+                    RotationDirection.CCW : RotationDirection.CW;
             }
             set
             {
@@ -251,10 +251,10 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory
         {
             switch (rotation)
             {
-                case RotationDirection.Clockwise:
+                case RotationDirection.CW:
                     UpdateByteValueAt("_nvFlg4_23", (byte)(GetByteValueAt("_nvFlg4_23") | 0x40));
                     break;
-                case RotationDirection.CounterClockwise:
+                case RotationDirection.CCW:
                     // 0xBF clears only bit 6, so the other flags in _nvFlg4_23 keep their values.
                     UpdateByteValueAt("_nvFlg4_23", (byte)(GetByteValueAt("_nvFlg4_23") & 0xBF));//AND with 0xBF
                     break;

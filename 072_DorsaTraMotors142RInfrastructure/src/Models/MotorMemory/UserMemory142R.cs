@@ -69,10 +69,10 @@ namespace DorsaTra.Motors._142R.Infrastructure.Models.MotorMemory
         {
             switch (speedRange)
             {
-                case SpeedRange.LowSpeeds:
+                case SpeedRange.Low:
                     UpdateByteValueAt("_nvMFlg1", (byte)(GetByteValueAt("_nvMFlg1") & ~0x20));
                     break;
-                case SpeedRange.HighSpeeds:
+                case SpeedRange.High:
                     UpdateByteValueAt("_nvMFlg1", (byte)(GetByteValueAt("_nvMFlg1") | 0x20));
                     break;
             }

@@ -178,6 +178,52 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         MELVAVEL30_28_050_0007_EC_OC = 0x1C,
         [System.ComponentModel.Description("TRANCO EC 3P000 3/8 7.1 M5/8 IL")]
         TRANCO_EC_3P000_3_8_7_1_M5_8_IL = 0x1D,
+        // EonC (046) motor models: the same _nvContType codes as the ratings they carry.
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_1_STD_A_P_S_1_Seal_TB = OneFifth,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_3_STD_A_P_S_3_Seal_TB = OneThird,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_4_STD_A_P_S_4_Seal_TB = OneHalf,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_5_STD_A_P_S_5_Seal_TB = ThreeQuarter,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_6_STD_A_P_S_6_Seal_TB = One,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB = OneThirdSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_20_I_STD_A_P_S_20_Seal_TB = OneHalfSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB = ThreeQuarterSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB = OneSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_67_I_DL_A_P_S = OneThirdExtraSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_69_I_DL_A_P_S = ThreeQuarterExtraSpecial,
+        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_70_I_DL_A_P_S = OneExtraSpecial,
+        // Endura (Hp*) and EnduraPro (hp*) ratings of the audit torque tables (082, 074); codes are stand-ins of this build.
+        [System.ComponentModel.Description("5 HP")]
+        Hp5 = 0x30,
+        [System.ComponentModel.Description("7 HP")]
+        Hp7 = 0x31,
+        [System.ComponentModel.Description("10 HP")]
+        Hp10 = 0x32,
+        [System.ComponentModel.Description("15 HP")]
+        Hp15 = 0x33,
+        [System.ComponentModel.Description("9 HP")]
+        Hp9 = 0x34,
+        [System.ComponentModel.Description("12 HP")]
+        Hp12 = 0x35,
+        [System.ComponentModel.Description("18 HP")]
+        Hp18 = 0x36,
+        [System.ComponentModel.Description("25 HP")]
+        Hp25 = 0x37,
+        [System.ComponentModel.Description("6 HP")]
+        hp6 = 0x38,
+        [System.ComponentModel.Description("5 HP")]
+        hp5 = 0x39,
+        [System.ComponentModel.Description("4 HP")]
+        hp4 = 0x3A,
+        [System.ComponentModel.Description("3 HP")]
+        hp3 = 0x3B,
+        [System.ComponentModel.Description("1.7 HP")]
+        hp1_7 = 0x3C,
+        [System.ComponentModel.Description("2.5 HP")]
+        hp2_5 = 0x3D,
+        [System.ComponentModel.Description("3.8 HP")]
+        hp3_8 = 0x3E,
+        [System.ComponentModel.Description("5.1 HP")]
+        hp5_1 = 0x3F,
         Unknown = Int32.MaxValue, 
     }
     /// <summary>
@@ -201,6 +247,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         V460 = 4,
         [System.ComponentModel.Description("80 VDC")]
         V80VDC = 5,
+        [System.ComponentModel.Description("Slave")]
+        Slave = 6,
     }
 
     #endregion actual settings

@@ -37,7 +37,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         /// return either name.
         /// </summary>
         Last = 0x04,
- 
+        // Names the Eon configuration uses.
+        Min = MinAltK2SpdLo, Max = MaxAltKEm, CooL = Cool,
     }
     /// <summary>
     /// Starts at 1, so default(DemandLevel), which is 0, is not a named member.
@@ -46,6 +47,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     {
         Min =1, 
         Max=2,
+        // Names the Eon configuration uses.
+        [System.Xml.Serialization.XmlIgnore] Low = Min, [System.Xml.Serialization.XmlIgnore] High = Max,
     }
     /// <summary>
     /// Codes run from 0 to 5, with Variable_Speed as the default.
@@ -58,6 +61,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Humidity_High = 0x03, 
         Heat_Pump = 0x04, 
         Back_Up_Heat = 0x05, 
+        // Names the Eon configuration uses.
+        [System.Xml.Serialization.XmlIgnore] VSpeed = Variable_Speed, [System.Xml.Serialization.XmlIgnore] Fan = Fan_Only, [System.Xml.Serialization.XmlIgnore] Hum_Norm = Humidity_Normal,
+        [System.Xml.Serialization.XmlIgnore] Hum_High_Hum = Humidity_High, [System.Xml.Serialization.XmlIgnore] Hpump = Heat_Pump, [System.Xml.Serialization.XmlIgnore] Back = Back_Up_Heat,
     }
 
     #endregion Humidify and Dehumidify Setting
@@ -101,6 +107,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlIgnore] Tap6 = T6, [System.Xml.Serialization.XmlIgnore] Tap7 = T7, [System.Xml.Serialization.XmlIgnore] Tap8 = T8,
         [System.Xml.Serialization.XmlIgnore] Tap9 = Ta,
         [System.Xml.Serialization.XmlIgnore] A = Ta, [System.Xml.Serialization.XmlIgnore] B = Tb, [System.Xml.Serialization.XmlIgnore] C = Tc, [System.Xml.Serialization.XmlIgnore] D = Td,
+        // The EonC three-tap names (Max, Medium, Min = TAP_1..TAP_3 = Tap1..Tap3).
+        [System.Xml.Serialization.XmlIgnore] Max = T1, [System.Xml.Serialization.XmlIgnore] Medium = T2, [System.Xml.Serialization.XmlIgnore] Min = T3,
+        [System.Xml.Serialization.XmlIgnore] TAP_1 = T1, [System.Xml.Serialization.XmlIgnore] TAP_2 = T2, [System.Xml.Serialization.XmlIgnore] TAP_3 = T3,
     }
     #endregion Motor Taps
 
@@ -116,6 +125,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Two_Spd_Lo = 0x03, 
         Comb = 0x04, 
         Emergency = 0x05, 
+        // Names the Eon configuration uses.
+        [System.Xml.Serialization.XmlIgnore] KFan = Fan, [System.Xml.Serialization.XmlIgnore] KDeHum = De_Hum, [System.Xml.Serialization.XmlIgnore] K2SpdHi = Two_Spd_Hi, [System.Xml.Serialization.XmlIgnore] K2SpdLo = Two_Spd_Lo, [System.Xml.Serialization.XmlIgnore] KComb = Comb, [System.Xml.Serialization.XmlIgnore] KEmergency = Emergency,
     }
     #endregion Air Flow Setting
 
@@ -128,6 +139,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Kp = 0, 
         Kd = 1, 
         Ki = 2, 
+        // One-letter names the 5P0-based configurations use.
+        [System.Xml.Serialization.XmlIgnore] P = Kp, [System.Xml.Serialization.XmlIgnore] D = Kd, [System.Xml.Serialization.XmlIgnore] I = Ki,
     }
     #endregion Feedback Settings
 
@@ -228,6 +241,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("ControlVolt24")]
         [System.ComponentModel.Description("24 V")]
         ControlVolt24 = 4,
+        // EonC expected input voltage level.
+        [System.Xml.Serialization.XmlEnum("V_3_3")]
+        [System.ComponentModel.Description("3.3 V")]
+        V_3_3 = 5,
     }
 
     #endregion Miscellaneous Stuff
