@@ -3,7 +3,6 @@
  * judges the cable and opto tests from the two status bytes the comm manager returns.
  */
 using DorsaTra.Common;
-using DorsaTra.Motors.Ensite.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Motors.EnsiteAir.Infrastructure.Models;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 

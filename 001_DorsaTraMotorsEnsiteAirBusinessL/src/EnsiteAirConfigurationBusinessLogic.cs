@@ -10,7 +10,6 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
-using DorsaTra.Motors.Ensite.Infrastructure.Interfaces.Models;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Utilities.Logging;

@@ -38,5 +38,16 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         Tap2On = TAP2_OFF_SIGNAL_ON,
         Tap3Off = TAP3_ON_SIGNAL_OFF,
         Tap3On = TAP3_OFF_SIGNAL_ON,
+        // Names the Ensite family's descriptors use: TNFailed = tap on but its signal off, TNDetected the reverse.
+        T1Failed = TAP1_ON_SIGNAL_OFF,
+        T1Detected = TAP1_OFF_SIGNAL_ON,
+        T2Failed = TAP2_ON_SIGNAL_OFF,
+        T2Detected = TAP2_OFF_SIGNAL_ON,
+        T3Failed = TAP3_ON_SIGNAL_OFF,
+        T3Detected = TAP3_OFF_SIGNAL_ON,
+        T4Failed = TAP4_ON_SIGNAL_OFF,
+        T4Detected = TAP4_OFF_SIGNAL_ON,
+        T5Failed = TAP5_ON_SIGNAL_OFF,
+        T5Detected = TAP5_OFF_SIGNAL_ON,
     }
 }

@@ -42,6 +42,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 
 namespace DorsaTra.Motors._142R.BusinessLogic
 {

@@ -132,7 +132,7 @@ namespace DorsaTra.Motors.MELVAVEL30.BusinessLogic
         public override bool RunOptoTest(ICommManager commManager)
         {
             byte CW, CCW;
-            if (commManager.RunOptoTest(out CW, out CCW, interactivity: false) != CommManagerCode.SUCCESS) return false;
+            if (commManager.RunOptoTest(out CW, out CCW, invertComm: false) != CommManagerCode.SUCCESS) return false;
             // The test runs with interactivity turned off, and both the clockwise and
             // counter-clockwise bytes must have the pass bit set; one failing direction fails the
             // whole test.

@@ -7,7 +7,6 @@
  */
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using DorsaTra.Common;
-using DorsaTra.Common.Constants;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.Views;
 using DorsaTra.Shared.Licensing.Interfaces;

@@ -559,7 +559,10 @@ namespace DorsaTra.Common
         [Description("CCW")]
         CCW,
         [Description("CW")]
-        CW
+        CW,
+        // Written by the EnduraPro converter (043) for a source program without a rotation.
+        [Description("Not Supported")]
+        NotSupported
     }
 
     /// <summary>

@@ -2,6 +2,8 @@
  * Configures the shared metadata repository to load one motor model's metadata file.
  */
 using DorsaTra.Modules.MotorProgram.DataAccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Models;
+using DorsaTra.Motors.EonPlus.Infrastructure.Models;
 
 namespace DorsaTra.Motors.EonPlus.DataAccess
 {
@@ -11,5 +13,7 @@ namespace DorsaTra.Motors.EonPlus.DataAccess
     {
       MetaDataFileName = "EonPlusMetadataConfiguration.bin1";
     }
+
+    protected override IMetadataConfiguration InitiateMetadataConfigurationObject() => new EonPlusMetadataConfiguration();
   }
 }

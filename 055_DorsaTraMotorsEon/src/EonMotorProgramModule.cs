@@ -42,6 +42,7 @@ using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Motors.Eon.Infrastructure.Helpers;
 using MELVAVEL.Shared.ApplicationSettings.Base;
+using Constants = DorsaTra.Motors.Eon.Infrastructure.Constants;
 
 namespace DorsaTra.Motors.Eon
 {
@@ -204,7 +205,7 @@ namespace DorsaTra.Motors.Eon
             // Read-motor-data path: runs only when a type ID is supplied and equals 0. The filter
             // also receives GetDataRecoveryInfo. The early return keeps the connected-motor branch
             // below from filtering a second time.
-            if (args.ReadMotorData && null != args.MotorTypeId && MotorType.TypeIdentifier == args.MotorTypeId.Value)
+            if (args.ReadMotorData && null != args.MotorTypeId && MotorType.TypeIdentifier == args.MotorTypeId)
             {
 
                 // The service must implement IEonMotorProgramService here, because the result of

@@ -22,7 +22,6 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
-using DorsaTra.Motors.EnsiteAir460.Resources;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Events.Args;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
@@ -30,7 +29,6 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
@@ -171,7 +169,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
             }
             LicenseProvider = licenseProvider;
 
-            MetadataConfigurations = configurationBusinessLogic.GetMetadataConfiguration();
+            MetadataConfigurations = configurationBusinessLogic.GetMetadataConfiguration() as EnsiteAir460MetadataConfiguration;
 
 
             // Resolved from the service locator rather than injected. Only FillDemandTaps reads
@@ -455,7 +453,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
             }
             catch (Exception exception)
             {
-                throw new CorruptedMetadataException(exception: exception, message: "Corrupted metadata");
+                throw new CorruptedMetadataException("Corrupted metadata", exception);
             }
         }
 
@@ -673,6 +671,20 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
         {
             return Model.UserMemory.ConvertDemand(demandValue, fromUnit, toUnit);
         }
+
+        /// <summary>
+        /// The demand units of the settings, as the EnsiteAir460 memory converts them: a percentage
+        /// (of full torque or airflow), an output torque, or a speed / airflow in the regulation mode.
+        /// </summary>
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, TorqueDemandUnits toUnit) => ConvertDemand(demandValue, ToMemoryUnit(fromUnit), toUnit == TorqueDemandUnits.Percentage ? UnitsType.Percentage : UnitsType.OutputTorque);
+
+        private double ConvertDemand(double demandValue, TorqueDemandUnits fromUnit, UnitsType toUnit) => ConvertDemand(demandValue, fromUnit == TorqueDemandUnits.Percentage ? UnitsType.Percentage : UnitsType.OutputTorque, ToMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, AirflowDemandUnits toUnit) => ConvertDemand(demandValue, ToMemoryUnit(fromUnit), toUnit == AirflowDemandUnits.Percentage ? UnitsType.Percentage : UnitsType.Speed);
+
+        private double ConvertDemand(double demandValue, AirflowDemandUnits fromUnit, UnitsType toUnit) => ConvertDemand(demandValue, fromUnit == AirflowDemandUnits.Percentage ? UnitsType.Percentage : UnitsType.Speed, ToMemoryUnit(toUnit));
+
+        private static UnitsType ToMemoryUnit(UnitsType unit) => unit == UnitsType.Demand ? UnitsType.Percentage : unit == UnitsType.Airflow ? UnitsType.Speed : unit;
 
         #endregion
 

@@ -48,6 +48,10 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		UserMemory = MotorSettings,
 		Eeprom1 = ApplicationSettings,
 		Eeprom2 = ProductionSettings,
+		// The 142R service (006) names the same three.
+		User_Memory_Section = MotorSettings,
+		Secondary_User_Memory_Section = ApplicationSettings,
+		Third_User_Memory_Section = ProductionSettings,
 	}	
 
 	public enum WriteUserMemoryErrorCode

@@ -40,6 +40,8 @@ using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
+using MemoryMapHelper = DorsaTra.Motors.Endura.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.Endura.BusinessLogic
 {
@@ -113,9 +115,9 @@ namespace DorsaTra.Motors.Endura.BusinessLogic
             message = string.Empty;
 
             byte txData = 0, rxData = 0;
-            // The comm manager fills txData and rxData through ref, and they are checked only when
+            // The comm manager fills txData and rxData through out, and they are checked only when
             // the call itself succeeds.
-            CommManagerCode error = CommManager.RunCableTestBothDirections(ref txData, ref rxData);
+            CommManagerCode error = CommManager.RunCableTestBothDirections(out txData, out rxData);
             if (error == CommManagerCode.Success)
             {
                 // The transmit byte must have its top four bits set and the receive byte its top
@@ -131,7 +133,7 @@ namespace DorsaTra.Motors.Endura.BusinessLogic
         {
             message = string.Empty;
             byte txData = 0, rxData = 0;
-            var code = CommManager.RunExpressCableTestBothDirections(ref txData, ref rxData);
+            var code = CommManager.RunExpressCableTestBothDirections(out txData, out rxData);
             if (code != CommManagerCode.Success)
             {
                 // Unlike the standard test, a failed call reports the comm manager code's name in
@@ -182,10 +184,10 @@ namespace DorsaTra.Motors.Endura.BusinessLogic
                 ? $"{applicationName}.MELVAVEL_Application" : $"{applicationName}.X13_Application";
             var appPath = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, fileName);
             string appName = null;
-            // GetProgramData fills appName through ref, and Decode needs it, so the load must come
+            // GetProgramData fills appName through out, and Decode needs it, so the load must come
             // first.
             var config =
-                GetProgramData<EnduraConfigurationModel>(appPath, programName, ref appName);
+                GetProgramData<EnduraConfigurationModel>(appPath, programName, out appName);
             Encryption.Decode(config, appName);
             // Any mode other than discrete or variable speed, FaultClear included, is labelled "No
             // Run".

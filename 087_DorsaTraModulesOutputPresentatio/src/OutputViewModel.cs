@@ -33,6 +33,7 @@ namespace DorsaTra.Modules.Output.Presentation
     using DorsaTra.Shared.MVVM.Commands;
     using DorsaTra.Shared.MVVM.ViewModels;
     using DorsaTra.Shared.MVVM.ViewModels.Interfaces;
+    using DorsaTra.Shared.MVVM.Resources;
     using DorsaTra.Shared.Resources.Helpers;
     using DorsaTra.Utilities.Logging;
     using DorsaTra.Utilities.Logging.Interfaces;
@@ -439,7 +440,7 @@ namespace DorsaTra.Modules.Output.Presentation
         {
             // Resources.Culture is static, so every later lookup through this Resources class,
             // including Header, uses the configured language.
-            Resources.Culture = new System.Globalization.CultureInfo(Constants.Languages.GetCode(applicationSettingsService.MiscellaneousSettings.Language));
+            Resources.Culture = new System.Globalization.CultureInfo(MELVAVEL.Shared.ApplicationSettings.Base.Constants.Languages.GetCode(applicationSettingsService.MiscellaneousSettings.Language));
 
             if (logger == null)
             {

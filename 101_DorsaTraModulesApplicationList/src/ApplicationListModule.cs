@@ -272,7 +272,7 @@ namespace DorsaTra.Modules.ApplicationList
                 var corruptedApplicationFiles = new System.Collections.Generic.List<string>();
                 // LoadAllApplications fills the list passed by ref with the names of files it
                 // could not read, and continues with the remaining files.
-                ServiceLocator.Current.GetInstance<IMotorTypesService>().LoadAllApplications(ref corruptedApplicationFiles);
+                ServiceLocator.Current.GetInstance<IMotorTypesService>().LoadAllApplications(out corruptedApplicationFiles);
                 if (corruptedApplicationFiles.Count > 0)
                 {
                     foreach (var corruptedApplicationFile in corruptedApplicationFiles)

@@ -38,6 +38,8 @@ using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using M = DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
+using MemoryMapHelper = DorsaTra.Motors.Eon.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.Eon.BusinessLogic
 {

@@ -329,6 +329,9 @@ namespace DorsaTra
             moduleType = typeof(DevelopmentUnitAndAnalyzerModule);
             ModuleCatalog.AddModule(new ModuleInfo(moduleType.Name, moduleType.AssemblyQualifiedName));
 
+            moduleType = typeof(DorsaTra.Modules.PWM.PWMModule);
+            ModuleCatalog.AddModule(new ModuleInfo(moduleType.Name, moduleType.AssemblyQualifiedName));
+
             moduleType = typeof(ConnectedMotorsModule);
             ModuleCatalog.AddModule(new ModuleInfo(moduleType.Name, moduleType.AssemblyQualifiedName));
 

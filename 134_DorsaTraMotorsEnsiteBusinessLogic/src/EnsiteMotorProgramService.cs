@@ -16,6 +16,7 @@ using MELVAVEL.Shared.Communication.Nfc.Base;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;

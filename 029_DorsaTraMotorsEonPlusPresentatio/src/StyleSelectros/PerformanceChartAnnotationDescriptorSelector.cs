@@ -4,6 +4,7 @@
  * descriptors are set as properties, typically in XAML.
  */
 using Telerik.Windows.Controls.ChartView;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
 using DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit;
 
 namespace DorsaTra.Motors.EonPlus.Presentation.StyleSelectros

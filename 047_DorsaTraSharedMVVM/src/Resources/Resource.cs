@@ -17,5 +17,9 @@ namespace DorsaTra.Shared.MVVM.Resources
         public static string SerialLogHelpPageUrl => ResourceManager.GetString("SerialLogHelpPageUrl", Culture);
 
         public static string OutputHelpPageUrl => ResourceManager.GetString("OutputHelpPageUrl", Culture);
+
+        public static string TorqueSimpleModeHelpPageUrl => ResourceManager.GetString("TorqueSimpleModeHelpPageUrl", Culture);
+
+        public static string TorqueAdvancedModeHelpPageUrl => ResourceManager.GetString("TorqueAdvancedModeHelpPageUrl", Culture);
     }
 }

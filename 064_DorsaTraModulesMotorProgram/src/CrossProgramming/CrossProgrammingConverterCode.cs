@@ -11,5 +11,10 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         XProgrammingConversionGeneralFailure,
         XProgrammingConversionOverridesNotAllowed,
         XProgrammingConversionXProgrammingNotAllowedWithInfo,
+        // Names the EnduraPro converter (043) returns.
+        Success = XProgrammingConversionSuccess,
+        None = XProgrammingConversionNotRequired,
+        Unable = XProgrammingConversionGeneralFailure,
+        Skipped = XProgrammingConversionOverridesNotAllowed,
     }
 }

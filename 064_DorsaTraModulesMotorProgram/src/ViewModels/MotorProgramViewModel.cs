@@ -141,6 +141,24 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
         }
 
         /// <summary>
+        /// The form the family view models (EON+, 142RR) call: their model and motor type, every
+        /// service resolved from the service locator as the convenience constructor above does.
+        /// </summary>
+        public MotorProgramViewModel(MotorProgramModel model, MotorType motorType, bool isEditMode = false, bool loadFromModel = false)
+            : this(model, ServiceLocator.Current.GetInstance<ICommunicationService>(),
+                ServiceLocator.Current.GetInstance<IMotorProgramService>(motorType.MotorTypeEnum.ToString()),
+                ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>(),
+                ServiceLocator.Current.GetInstance<IMiscellaneous>(),
+                ServiceLocator.Current.GetInstance<ISharedVariablesService>(),
+                ServiceLocator.Current.GetInstance<IAppLogger>(),
+                ServiceLocator.Current.GetInstance<IReportingService>(),
+                ServiceLocator.Current.GetInstance<IInteractivityService>(), motorType,
+                ServiceLocator.Current.GetInstance<IHelpService>(), ServiceLocator.Current.GetInstance<ILicenseProvider>(),
+                ServiceLocator.Current.GetInstance<ICommManager>(), isEditMode, loadFromModel)
+        {
+        }
+
+        /// <summary>
         /// Constructor for the MotorProgramViewModel
         /// </summary>
         /// <param name="model">Model.</param>

@@ -1022,7 +1022,7 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
             // The current product type goes in by ref. The comm manager may replace it, and the
             // result is stored back in _currentConnectedMotor.
             var productType = (int) _currentConnectedMotor;
-            _commManager.IsConnectedMotorChanged(ref productType);
+            _commManager.IsConnectedMotorChanged(out productType);
             _currentConnectedMotor = (ProductTypes) productType;
             // A type of ProductTypes.Unknown counts as no motor connected.
             return (int) _currentConnectedMotor != (int) ProductTypes.Unknown;

@@ -7,6 +7,7 @@
  */
 using System.Windows.Input;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using DorsaTra.Common;
 using DorsaTra.Modules.MiscModules.Presentation.OutputMemory;
 using DorsaTra.Shared.MVVM.Commands;
@@ -30,7 +31,7 @@ namespace DorsaTra.Modules.MiscModules.Presentation.ViewModels
             // Set on every navigation event: true only for OutputMotorMemory while it is active,
             // so an event for another utility clears it.
             communicationService.SubscribeToEvent<UtilitiesNavigationStateEvent, UtilitiesNavigationStateEventArgs>(
-                arg => { IsChecked = (arg.UtilitiesMenu == UtilitiesMenu.OutputMotorMemory) && arg.IsActive; });
+                arg => { IsChecked = (arg.UtilitiesMenu == UtilitiesMenu.OutputMemory) && arg.IsActive; });
         }
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace DorsaTra.Modules.MiscModules.Presentation.ViewModels
             var communicationType = ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>().CommInterface;
             // Example: CommInterface null gives NFC; SelectedCommInterfaceType SerialBox gives the
             // serial box; any other type gives NFC.
-            if (communicationType == null || communicationType.SelectedCommInterfaceType != CommunicationInterfaceTypes.SerialBox)
+            if (communicationType == null || communicationType.SelectedCommInterfaceType != CommInterfaceEnum.SerialBox)
             {
                 // A new context and strategy are created per click, so nothing carries over
                 // between runs.

@@ -67,7 +67,7 @@ namespace DorsaTra.Modules.MiscModules.Presentation.ViewModels
 
             // IsChecked is true only while the active utilities menu is SoftwareRollback.
             communicationService.SubscribeToEvent<UtilitiesNavigationStateEvent, UtilitiesNavigationStateEventArgs>(
-                arg => { IsChecked = (arg.UtilitiesMenu == UtilitiesMenu.SoftwareRollback) && arg.IsActive; });
+                arg => { IsChecked = (arg.UtilitiesMenu == UtilitiesMenu.ToolboxDowngrade) && arg.IsActive; });
             // Later profile changes keep IsAllowed up to date; the constructor's own call sets it
             // from the current profile right away.
             communicationService.SubscribeToEvent<UserProfileChangedEvent, UserProfileChangedEventArgs>(OnUserProfileChanged);

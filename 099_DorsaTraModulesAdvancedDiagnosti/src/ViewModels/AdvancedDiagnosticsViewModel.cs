@@ -27,6 +27,7 @@ using DorsaTra.Common;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Common.Models;
 using DorsaTra.Modules.AdvancedDiagnostics.Presentation.Models;
+using MotorType = DorsaTra.Modules.AdvancedDiagnostics.Presentation.Models.MotorType;
 using DorsaTra.Modules.AdvancedDiagnostics.Presentation.Reports;
 using DorsaTra.Modules.AdvancedDiagnostics.Presentation.Views;
 using DorsaTra.Modules.MotorProgram;
@@ -53,6 +54,7 @@ using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using Telerik.Reporting;
+using Telerik.Windows.Controls;
 using Prism.Events;
 using Prism.Interactivity.InteractionRequest;
 
@@ -1378,7 +1380,7 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.ViewModels
 
                     // The test-mode run is a torque test with no set direction. Its result
                     // directly becomes the running flag.
-                    IsMotorInRunMode = CommManager.RunTorqueTest(RotationDirection.Unknown, 50);
+                    IsMotorInRunMode = CommManager.RunTorqueTest(RotationDirection.NotSupported, 50, null);
 
                     // A false result without an exception is treated like the exception path,
                     // except that no test is recorded here.

@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Data;
 using System.Linq;
 using DorsaTra.Modules.BlakBoxReport.Presentation.Models;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;

@@ -730,7 +730,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 		                int connectedMotor = 0;
 
 		                // query the data layer to determine which motor is connected
-		                _commManager.IsConnectedMotorChanged(ref connectedMotor);
+		                _commManager.IsConnectedMotorChanged(out connectedMotor);
 		                ProductTypes modelType = (ProductTypes) connectedMotor;
 
 		                // If the motor is null, then the motor has lost communication and we should abort gracefully.

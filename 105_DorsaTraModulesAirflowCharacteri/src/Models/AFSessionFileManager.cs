@@ -815,7 +815,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
                 case "OneExtraSpecial":
                     return MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneExtraSpecial;
                 default:
-                    return MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.UnSet;
+                    return MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Unknown;
             }
         }
 
@@ -828,11 +828,11 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
             switch ((value ?? ""))
             {
                 case "CW":
-                    return RotationDirection.Clockwise;
+                    return RotationDirection.CW;
                 case "CCW":
-                    return RotationDirection.CounterClockwise;
+                    return RotationDirection.CCW;
                 default:
-                    return RotationDirection.CounterClockwise;
+                    return RotationDirection.CCW;
             }
         }
 

@@ -43,7 +43,6 @@ using OxyPlot.Series;
 using OxyPlot.Axes;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
-using DorsaTra.Modules.MotorProgram.Infrastructure.ViewModels;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.Navigation.Interfaces;
 using Microsoft.Practices.ServiceLocation;
@@ -657,8 +656,8 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             {
                 return new List<RotationDirection>
                 {
-                    RotationDirection.ClockWise,
-                    RotationDirection.CounterClockWise
+                    RotationDirection.CW,
+                    RotationDirection.CCW
                 };
             }
         }
@@ -1128,7 +1127,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                 session.Info.CutbackSlope = (Info.CutbackSlopeOptions)(int)CutbackSlope;
                 session.Info.DirectionOfRotation = Rotation;
                 session.Info.MotorProductType = MotorProductType;
-                session.Info.Horsepower = HorsePower.HP70; // Defaulting to 70.
+                session.Info.Horsepower = HorsePower.OneExtraSpecial; // Defaulting to 70.
                 // A new session is built from the filled Info before steps are added, rather than
                 // appending to the session used by an earlier save.
                 session = new Session(session.Info);
@@ -1579,7 +1578,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             _communicationService.PublishEvent<ToolsNavigationStateEvent, ToolsNavigationStateEventArgs>(
                 new ToolsNavigationStateEventArgs()
                 {
-                    ToolsMenu = ToolsMenu.AirFlowCharacterization,
+                    ToolsMenu = ToolsMenu.AirflowCharacterization,
                     IsActive = false
                 }
             );

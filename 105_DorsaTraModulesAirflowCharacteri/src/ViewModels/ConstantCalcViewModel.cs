@@ -12,6 +12,7 @@
 using DorsaTra.Common;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.Interfaces;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.MVVM.Commands;
 using DorsaTra.Shared.MVVM.ViewModels;

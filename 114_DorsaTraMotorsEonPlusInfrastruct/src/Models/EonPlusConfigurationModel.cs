@@ -165,7 +165,7 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
         /// </summary>
         public EonPlusConfigurationModel()
         {
-            UserMemory = new UserMemoryEonPlus();
+            UserMemory = new UserMemoryEonPlus((byte[])null);
             // Takes a snapshot of the memory's blink multiplier at construction time. Later
             // changes to AuxOutBlink leave this value unchanged.
             AuxOutBlinkDefaultValue = UserMemory.MultAuxOutBlink();

@@ -479,7 +479,7 @@ namespace DorsaTra.ViewModels
                             );
 
                                int status = 0;
-                               _commManager.IsConnectedMotorChanged(ref status);
+                               _commManager.IsConnectedMotorChanged(out status);
                            }
                        },
                         () => !IsPowerOn));

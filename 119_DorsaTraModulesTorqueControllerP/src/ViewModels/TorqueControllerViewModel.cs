@@ -33,6 +33,7 @@ using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.MVVM.Commands;
 using DorsaTra.Shared.MVVM.ViewModels;
+using DorsaTra.Shared.MVVM.Resources;
 using DorsaTra.Shared.Navigation.Interfaces;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Utilities.Miscellaneous.Helpers;
@@ -171,7 +172,7 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
         private void IntializeProperties()
         {
             IsAdvancedModeActive = false;
-            DirectionOfRotation = RotationDirection.Clockwise;
+            DirectionOfRotation = RotationDirection.CW;
             IsTestRunning = false;
             TorquePercentage = 50;
             ConfirmedTorquePercentage = 50;
@@ -605,7 +606,7 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
             var notify = _interactivityService.ShowNotification(CommonResource.Msg_CheckingMotorConnection);
             // Fills actualConnectedMotorType. The request time below is taken after this call and
             // is passed on as PriorOperationTime if emulation is changed.
-            _commManager.IsConnectedMotorChanged(ref actualConnectedMotorType);
+            _commManager.IsConnectedMotorChanged(out actualConnectedMotorType);
 
             TorqueControllerStartEventArgs args = new TorqueControllerStartEventArgs
             {

@@ -44,6 +44,7 @@ namespace Telerik.Windows.Controls
 
         public event EventHandler<GridViewCellEditEndedEventArgs> CellEditEnded;
         public event EventHandler<EventArgs> DataLoaded;
+        public event EventHandler<Telerik.Windows.Controls.GridView.GridViewAddingNewEventArgs> AddingNewDataItem;
 
         protected override void OnItemsSourceChanged(System.Collections.IEnumerable oldValue, System.Collections.IEnumerable newValue)
         {
@@ -54,6 +55,7 @@ namespace Telerik.Windows.Controls
         protected override void OnAddingNewItem(AddingNewItemEventArgs e)
         {
             var args = new Telerik.Windows.Controls.GridView.GridViewAddingNewEventArgs();
+            AddingNewDataItem?.Invoke(this, args);
             if (args.NewObject != null) e.NewItem = args.NewObject;
             base.OnAddingNewItem(e);
         }

@@ -483,9 +483,9 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
             var maximumDemand = this._eonPlusConfigurationViewModel.MaximumDemand;
             // The line runs through two points: the minimum duty cycle paired with the speed at
             // minimum demand, and duty 100 paired with the speed at maximum demand.
-            var anchorY2 = Math.Round(_userMemory.SpeedInRpm((int)maximumDemand), 0);
+            var anchorY2 = Math.Round((double)_userMemory.SpeedInRpm((int)maximumDemand), 0);
             var minimumDemand = this._eonPlusConfigurationViewModel.MinimumDemand;
-            var anchorY1 = Math.Round(_userMemory.SpeedInRpm((int)minimumDemand), 0);
+            var anchorY1 = Math.Round((double)_userMemory.SpeedInRpm((int)minimumDemand), 0);
             var anchorX1 = this._eonPlusConfigurationViewModel.MinimumDutyCycle;
             // Example: a minimum duty cycle of 20 with speeds of 300 and 1100 rpm gives a slope of
             // (1100 - 300) / 80 = 10 and an intercept of 300 - 10 * 20 = 100, so duty 50 maps to
@@ -1135,7 +1135,7 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
 
                                 // The service fills _userMemory in place and reports an abort
                                 // through motorReadCode.
-                                if (_motorProgramService.ReadFromMotor(_userMemory, ref motorReadCode))
+                                if (_motorProgramService.ReadFromMotor(_userMemory, out motorReadCode))
                                 {
                                     // Invoke is synchronous, so result is set before the checks
                                     // below run. A new configuration is built from the freshly

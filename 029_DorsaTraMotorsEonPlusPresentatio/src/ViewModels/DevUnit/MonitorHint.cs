@@ -3,6 +3,7 @@
  * a label kind that the annotation selector uses to pick a grid-line style.
  */
 using System;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
 
 namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
 {

@@ -225,6 +225,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.ComponentModel.Description("5.1 HP")]
         hp5_1 = 0x3F,
         Unknown = Int32.MaxValue, 
+        // "No horsepower" as the cross-programming converters (043) return it.
+        None = Unknown,
     }
     /// <summary>
     /// Voltage classes are numbered 1 to 4, with Unknown at 0, so a default or unset value reads as

@@ -215,6 +215,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("P5")]
         [System.ComponentModel.Description("5 V")]
         P5 = 3,
+        // EnsiteAir460 control input: 230 V AC.
+        [System.Xml.Serialization.XmlEnum("Voltage230")]
+        [System.ComponentModel.Description("230 V")]
+        Voltage230 = 4,
     }
 
     /// <summary>

@@ -1,0 +1,155 @@
+/*
+ * EnsiteAir460 motor program service on top of the EnsiteAir460 base service: fixes the motor
+ * type and the secondary memory mapping file, builds UserMemoryEnsiteAir460 images and
+ * EnsiteAir460ConfigurationModels, and adds the application speed lookup (five or nine speeds, read
+ * from the application's first program), the same-speed move rule, the program list filter and the
+ * five-/nine-speed licence gates, as the Ensite service does for its family.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
+using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Motors.EnsiteAir460.Infrastructure.BusinessLogic.Interfaces;
+using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
+using DorsaTra.Motors.EnsiteBase.BusinessLogic;
+using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.Communication.SerialLog.Interfaces;
+using DorsaTra.Shared.Interactivity.Interfaces;
+using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Utilities.IntegrityVerification;
+using DorsaTra.Utilities.Logging;
+using DorsaTra.Utilities.Logging.Interfaces;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
+using MemoryMapHelper = DorsaTra.Motors.EnsiteAir460.Infrastructure.Helpers.MemoryMapHelper;
+
+namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
+{
+    public class EnsiteAir460MotorProgramService<TUserMemory, TSecondaryUserMemory> : EnsiteAir460BaseMotorProgramService<TUserMemory, TSecondaryUserMemory>, IEnsiteAir460MotorProgramService
+    {
+        public EnsiteAir460MotorProgramService(IApplicationSettingsServiceBase applicationSettingService, IApplicationRepository applicationRepository,
+            IProgramRepository programRepository, ICommunicationService communicationService, ISharedVariablesService sharedVariablesService,
+            IAppLogger logger, ISerialLogService serialLogService, ICommManager commManager, ILicenseProvider licenseProvider,
+            IInteractivityService interactivityService, IIntegrityVerification integrityVerificationService, IProgrammingLog programmingLog)
+            : base(applicationSettingService, applicationRepository, programRepository, communicationService, sharedVariablesService, logger,
+                serialLogService, commManager, licenseProvider, interactivityService, integrityVerificationService, programmingLog)
+        {
+            MotorTypeId = (int)ProductTypes.EnsiteAir460;
+            MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT50_sEE_Type6_Def.bin1";
+        }
+
+        public override ProgramConfigurationModel InitializeConfigurationModel(UserMemory userMemory)
+        {
+            var userMemoryEnsiteAir460 = userMemory as UserMemoryEnsiteAir460;
+            return new EnsiteAir460ConfigurationModel(userMemoryEnsiteAir460, userMemoryEnsiteAir460.MaxDiscreteSpeeds);
+        }
+
+        public override UserMemory CreateUserMemory(byte[] memoryData)
+        {
+            return new UserMemoryEnsiteAir460(memoryData);
+        }
+
+        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath)
+        {
+            try
+            {
+                var application = GetApplicationData<ApplicationDataModel>(applicationFilePath);
+                var firstProgram = application?.ProgramConfigurations?.FirstOrDefault();
+                if (firstProgram == null)
+                {
+                    return null;
+                }
+
+                var program = GetProgramData<EnsiteAir460ConfigurationModel>(applicationFilePath, firstProgram.Name);
+                Encryption.Decode(program);
+                return program.MaxDiscreteSpeedsSupported;
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(LogTypes.File, "EnsiteAir460 Motor Program", ex.Message, ex);
+                return null;
+            }
+        }
+
+        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application)
+        {
+            return application == null ? null : GetApplicationSpeed(application.FilePath);
+        }
+
+        /// <summary>
+        /// A program may move into an application of the same speed layout only.
+        /// </summary>
+        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName)
+        {
+            var target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
+            if (!File.Exists(target))
+            {
+                target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".X13_Application");
+            }
+
+            var targetSpeed = GetApplicationSpeed(target);
+            return targetSpeed == null || GetApplicationSpeed(programInformation.Application) == targetSpeed;
+        }
+
+        public EnsiteAir460ConfigurationModel FilterPrograms(UpdateProgramsListEventArgs args, EnsiteAir460ConfigurationModel configurationModelFilter, Func<DataRecoveryInfo> getDataRecoveryInfo = null)
+        {
+            try
+            {
+                var filter = new ProgramFilterModel
+                {
+                    ApplicationName = args.ApplicationName,
+                    MotorTypeId = args.MotorTypeId,
+                    ProgramStatus = args.ProgramStatus,
+                    CrossProgrammingMotorTypes = CrossProgrammingTypesSupported?.ToList(),
+                };
+                List<MotorProgramInformation> filteredPrograms = FilterPrograms(filter);
+                if (filteredPrograms?.Count > 0)
+                {
+                    args.MotorPrograms.AddRange(filteredPrograms);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(LogTypes.File, "EnsiteAir460 Motor Program", ex.Message, ex);
+            }
+
+            return configurationModelFilter;
+        }
+
+        protected override bool IsValidatelicense(byte numOfTaps)
+        {
+            switch (numOfTaps)
+            {
+                case 5:
+                    return LicenseProvider.IsFiveSpeedModeSupported(ProductTypes.EnsiteAir460);
+                case 9:
+                    return LicenseProvider.IsNineSpeedModeSupported(ProductTypes.EnsiteAir460);
+                default:
+                    return false;
+            }
+        }
+
+        public override bool ProgramIsValid(string applicationPathPath, string programName)
+        {
+            var motorProgram = GetProgramData<EnsiteAir460ConfigurationModel>(applicationPathPath, programName);
+            Encryption.Decode(motorProgram);
+            return IsValidatelicense((byte)motorProgram.MaxDiscreteSpeedsSupported);
+        }
+
+        public override bool ApplicationIsValid(string applicationPathPath)
+        {
+            var maxDiscreteSpeeds = GetApplicationSpeed(applicationPathPath);
+            return maxDiscreteSpeeds == null || IsValidatelicense((byte)maxDiscreteSpeeds.Value);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+/*
+ * Licence double for the Ensite family's tests: no licence file is made; the test names the
+ * features the licence does not grant, and whether it is an internal-use licence.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DorsaTra.Common;
+using DorsaTra.Shared.Licensing;
+using DorsaTra.Shared.Licensing.Interfaces;
+
+namespace Families.Tests
+{
+    internal sealed class EnsiteLicense : ILicenseProvider
+    {
+        private readonly HashSet<string> _refused;
+
+        public EnsiteLicense(bool internalUse = false, params string[] refusedFeatures)
+        {
+            IsInternalUse = internalUse;
+            _refused = new HashSet<string>(refusedFeatures);
+        }
+
+        private bool Grants(string feature) => !_refused.Contains(feature);
+
+        public LicenseState LicenseStatus => default(LicenseState);
+        public string FullFilename => string.Empty;
+        public IReadOnlyCollection<ProductTypes> SupportedProducts => new List<ProductTypes> { ProductTypes.Ensite, ProductTypes.EnsiteAir, ProductTypes.EnsiteAir460 };
+        public bool IsInternalUse { get; }
+        public string CustomerID => "TST";
+        public string CustomerName => "Ensite Test";
+        public string RAM_EMail => string.Empty;
+        public IList<string> RelatedCustomerIDs { get; } = new List<string>();
+        public IList<string> AlternativeCustomerNames { get; } = new List<string>();
+        public DateTime NDA_Agreement_Signed_On => DateTime.MinValue;
+        public string NDA_Agreement_Signed_By => string.Empty;
+        public int NDA_Agreement_Duration_In_Years => 0;
+        public int Year_NDA_Agreement_Expires => 0;
+        public bool IsAppAndProgramFunctionsSupported(ProductTypes productType) => true;
+        public bool IsDistributorProgrammingSupported(ProductTypes productType) => true;
+        public bool IsDSIControllerSupported(ProductTypes productTypes) => true;
+        public bool IsVariableSpeedSupported(ProductTypes productType) => Grants("VariableSpeed");
+        public bool IsPWMControllerSupported(ProductTypes productType) => true;
+        public bool IsVirtualDevBoxSupported(ProductTypes productType) => true;
+        public bool IsHighSpeedAllowed(ProductTypes productType) => Grants("HighSpeed");
+        public bool IsLowerSpeedSupported(ProductTypes productType) => Grants("LowerSpeed");
+        public bool IsFiveSpeedModeSupported(ProductTypes productType) => Grants("FiveSpeed");
+        public bool IsNineSpeedModeSupported(ProductTypes productType) => Grants("NineSpeed");
+        public bool IsExtendedOffDelaysAllowed(ProductTypes productType) => Grants("ExtendedOffDelays");
+        public bool IsOnDelaysAllowed(ProductTypes productType) => true;
+        public bool IsExtendedOnDelaysAllowed(ProductTypes productType) => Grants("ExtendedOnDelays");
+        public bool IsFiveEightsHPSupported(ProductTypes productType) => true;
+        public bool IsSpeedRegModeSupported(ProductTypes productType) => true;
+        public bool Is0_10VSupported(ProductTypes productType) => true;
+        public bool IsAutoswitchSupported(ProductTypes productType) => true;
+        public bool IsCCFMSupported(ProductTypes productType) => true;
+        public bool IsCCFM2Supported(ProductTypes productType) => true;
+        public bool Is115VSupported(ProductTypes productType) => Grants("115V");
+    }
+}

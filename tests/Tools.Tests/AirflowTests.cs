@@ -1,0 +1,138 @@
+// J44/J45 (tools17): the airflow characterization tool (105) from its view models down. A session is run
+// on the simulated motor (serial box + motor stand-in on COM7), recorded, saved and loaded again; the
+// CCFM2 constants are fitted from measured points by the constant calculator and checked by hand.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DorsaTra.Common;
+using DorsaTra.Modules.AirflowCharacterization.Presentation.Models;
+using DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels;
+using DorsaTra.Shared.ApplicationSettings;
+using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.Interactivity.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Tests.Devices;
+using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using Microsoft.Practices.Unity;
+using Xunit;
+using Point = DorsaTra.Common.Point;
+
+namespace Tools.Tests
+{
+    public class AirflowTests
+    {
+        private static AirflowCharacterizationViewModel NewAirflowViewModel(AirflowDataRepository repository, string sessionsFolder)
+        {
+            var c = ToolsHarness.Container;
+            ToolsHarness.Settings.FilePaths = new FilePathsDouble { AFSessionsFilePath = sessionsFolder };
+            ToolsHarness.Settings.Appearance = new AppearanceDouble();
+            return new AirflowCharacterizationViewModel(repository, c.Resolve<IAppLogger>(), c.Resolve<ICommunicationService>(),
+                c.Resolve<IApplicationSettingsService>(), c.Resolve<ISharedVariablesService>(), c.Resolve<ICommManager>(),
+                new ToolsLicenseDouble(ProductTypes.EonPace));
+        }
+
+        [Fact]
+        public void Session_RunOnSimulatedMotor_RecordedSavedAndLoadedAgain()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "afsessions-" + Guid.NewGuid().ToString("N"));
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
+            {
+                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+                var commManager = ToolsHarness.Container.Resolve<ICommManager>();
+                commManager.OpenPortName = "COM7";
+                var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
+                motor.IsConnected = true;
+                var vm = NewAirflowViewModel(new AirflowDataRepository(), folder);
+                vm.Name = "Blower A";
+                vm.Rotation = RotationDirection.CW;
+                vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
+                vm.AddNewItem();
+                vm.SelectedItem = vm.AirflowDataPointCollection[0];
+                vm.TorquePercentage = 40f;
+
+                try
+                {
+                    Assert.True(vm.RunTorqueCommand.CanExecute());
+                    vm.RunTorqueCommand.Execute();
+                    var deadline = DateTime.Now.AddSeconds(15);
+                    while (!(vm.IsTestRunning && commManager.LastSpeed > 0) && DateTime.Now < deadline) Thread.Sleep(100);
+                    Assert.True(vm.RecordCommand.CanExecute());
+                    vm.RecordCommand.Execute();
+                }
+                finally
+                {
+                    vm.StopCommand.Execute();
+                    motor.IsConnected = false;
+                }
+                Assert.False(vm.IsTestRunning);
+                Assert.False(motor.IsBusy);
+                vm.SaveCommandExecute();
+            }
+
+            var recorded = ToolsHarness.Container.Resolve<ICommManager>().LastSpeed;
+            var file = Path.Combine(folder, "Blower A." + AFSessionFileManager.FileExt);
+            var info = (Info)new AFSessionFileManager().GetSessionInfos(file)[0];
+            var loaded = new AirflowDataRepository();
+            Assert.True(AFSessionFileManager.Convert(file, loaded, out var error), error);
+
+            Assert.Equal("Blower A", info.Name);
+            Assert.Equal(RotationDirection.CW, info.DirectionOfRotation);
+            var point = Assert.Single(loaded.CharacterizationData);
+            Assert.Equal(40f, point.Torque);
+            Assert.InRange(point.Speed, 1, 65533);
+            Assert.Equal(AlgorithmVersionEnum.CCFM1, loaded.AlgorithmVersion);
+            Assert.Equal(new[] { 1.5, 0.25, 0.0004, 0.8 }, new[] { loaded.CCFM1_A1, loaded.CCFM1_A2, loaded.CCFM1_A3, loaded.CCFM1_A4 });
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ConstantCalculator_FitsCcfm2FromMeasuredPoints_EstimatesMatchHandWorkedTorque()
+        {
+            // Points measured on a blower whose torque follows the CCFM2 model
+            // T = a0 + a1*q + a2*s + a4*s^a6 + a3*q^1.95 + a5*q*s (q cfm, s rpm, T percent).
+            double a0 = 2, a1 = 0.01, a2 = 0.02, a4 = 0.0005, a6 = 1.5, a3 = 1e-6, a5 = 1e-5;
+            var repository = new AirflowDataRepository();
+            foreach (var q in new[] { 400.0, 800, 1200, 1600, 2000 })
+                foreach (var s in new[] { 300.0, 600, 900, 1200 })
+                    repository.CharacterizationData.Add(new Point("Black", 0, q, q, s,
+                        (float)(a0 + a1 * q + a2 * s + a4 * Math.Pow(s, a6) + a3 * Math.Pow(q, 1.95) + a5 * q * s), "Normal", "", true, 0));
+            var c = ToolsHarness.Container;
+            var calc = new ConstantCalcViewModel(repository, c.Resolve<IAppLogger>(), c.Resolve<ISharedVariablesService>(),
+                c.Resolve<IInteractivityService>(), NewAirflowViewModel(repository, Path.GetTempPath()));
+            calc.AlgorithmVersion = 2;
+
+            calc.CalculateCCFM2CommandExecute();
+
+            // The stored (half-word) constants come back as the model's constants.
+            Assert.Equal(a0, CCFM2.A0, 2);
+            Assert.Equal(a1, CCFM2.A1, 4);
+            Assert.Equal(a2, CCFM2.A2, 4);
+            Assert.Equal(a6, CCFM2.A6, 2);
+            Assert.Equal(a4, CCFM2.A3, 4);
+            Assert.Equal(a3, CCFM2.A4, 7);
+            Assert.Equal(a5, CCFM2.A5, 7);
+            // By hand at q = 1200 cfm, s = 900 rpm: 2 + 12 + 18 + 0.0005*900^1.5 (13.5) + 1e-6*1200^1.95 (1.01) + 10.8 = 57.31 %.
+            var point = repository.CharacterizationData.Single(p => p.MeasuredAirflow == 1200 && p.Speed == 900);
+            Assert.InRange(point.TorqueEstimated, 57.31 - 0.3, 57.31 + 0.3);
+            Assert.True(point.ErrorPerc < 1.0);
+        }
+
+        [Fact]
+        public void CsvImport_SkipsRowsThatDoNotParse_AndRaisesMaxAirflowByTenPercent()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllLines(file, new[] { "Airflow,Speed,Torque,Old", "2500,900,55.5,0", "bad,row,x,y", "1000,600,30,0" });
+            var repository = new AirflowDataRepository();
+
+            Assert.True(AFSessionFileManager.Convert(file, repository, out var error), error);
+            File.Delete(file);
+
+            Assert.Equal(new[] { 900.0, 600.0 }, repository.CharacterizationData.Select(p => p.Speed).ToArray());
+            Assert.Equal(55.5f, repository.CharacterizationData[0].Torque);
+            Assert.Equal((short)2750, repository.MaxAirflow);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// J48 (tools17): the PWM controller test (073 PWMViewModel) against the serial box + motor stand-in on COM7:
+// duty cycle applied and speed read by the view model's reading timer, points charted and logged to CSV,
+// then powered off. The reading timer is a DispatcherTimer (WindowsBase, which Mono has); the test runs it
+// by pumping the test thread's dispatcher. Power-on itself builds the chart list on Application.Current's
+// dispatcher (PresentationFramework, absent in Mono): the test makes the same box calls it makes
+// (OpenCommunication, SendPwmRunCommand) and gives the chart list the family module's answer would give.
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Threading;
+using DorsaTra.Common;
+using DorsaTra.Modules.PWM.Presentation.ViewModels;
+using DorsaTra.Shared.ApplicationSettings;
+using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Models;
+using DorsaTra.Tests.Devices;
+using DorsaTra.Utilities.Logging.Interfaces;
+using DorsaTra.Utilities.Miscellaneous.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Tools.Tests
+{
+    public class PwmTests
+    {
+        private static void Pump(TimeSpan time)
+        {
+            var frame = new DispatcherFrame();
+            var timer = new DispatcherTimer { Interval = time };
+            timer.Tick += (s, e) => { timer.Stop(); frame.Continue = false; };
+            timer.Start();
+            Dispatcher.PushFrame(frame);
+        }
+
+        [Fact]
+        public void PwmSession_StartedAndStopped_WritesItsCsvLog()
+        {
+            var log = Path.Combine(Path.GetTempPath(), "pwm-" + Guid.NewGuid().ToString("N") + ".csv");
+            var c = ToolsHarness.Container;
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
+            {
+                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+                var commManager = c.Resolve<ICommManager>();
+                commManager.OpenPortName = "COM7";
+                var vm = new PWMViewModel(c.Resolve<ICommunicationService>(), c.Resolve<IApplicationSettingsService>(),
+                    c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), commManager,
+                    new InteractivityDouble { SaveTo = log }, new ToolsLicenseDouble(ProductTypes.EonPace), c.Resolve<IMiscellaneous>());
+
+                // Power-on: box calls, powered state and the charts for the tests the motor offers.
+                Assert.True(commManager.OpenCommunication());
+                Assert.True(commManager.SendPwmRunCommand());
+                vm.IsPowerOn = true;
+                vm.ChartItems = new ObservableCollection<PerformanceChartControlItem>
+                {
+                    new PerformanceChartControlItem { ChartType = PerformanceTestTypes.Speed },
+                    new PerformanceChartControlItem { ChartType = PerformanceTestTypes.DutyCycle }
+                };
+                vm.ReadingTimer.Start();
+
+                vm.IsLogEnabled = true;
+                vm.StartCommand.Execute(null);
+                vm.DutyCycle = 60;
+                vm.ApplyDutyCycleCommand.Execute(null);
+                var deadline = DateTime.Now.AddSeconds(10);
+                while (vm.ChartItems[1].PointsSource.LastOrDefault()?.VerticalValue != 60 && DateTime.Now < deadline)
+                {
+                    Pump(TimeSpan.FromMilliseconds(250));
+                    vm.RefreshCommand.Execute(null);
+                }
+                vm.StopCommand.Execute(null);
+                vm.PowerOffCommand.Execute();
+
+                Assert.False(vm.IsPowerOn);
+                Assert.False(vm.ReadingTimer.IsEnabled);
+                Assert.Empty(vm.ChartItems[0].PointsSource);
+            }
+
+            var lines = File.ReadAllLines(log);
+            File.Delete(log);
+            Assert.Equal(" Time (ms),Speed (RPM),Duty Cycle(  %),Mark", lines[2]);
+            var last = lines.Last().Split(',');
+            Assert.Equal("60", last[2]);
+            Assert.True(uint.TryParse(last[1], out _));
+        }
+    }
+}
