@@ -608,7 +608,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             this.MotorTaps[this.MotorTaps.Count - 1].OffSlewRate = 0;
             this.MotorTaps[this.MotorTaps.Count - 1].OnSlewRate = 0;
             this.MotorTaps[this.MotorTaps.Count - 1].DemandValue = 0;
-            this.MotorTaps[this.MotorTaps.Count - 1].RotationDirectionValue = RotationDirection.Direction1;
+            this.MotorTaps[this.MotorTaps.Count - 1].RotationDirectionValue = RotationDirection.CW;
             // Model and view-model lists shrink together so tap positions keep matching between
             // them.
             this.Model.RemoveTap();
@@ -649,7 +649,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             // 2 and 3. Unlike ConfigureMotorTaps, it takes the voltage from SelectedVoltage and
             // the horsepower maximum whatever the regulation mode.
             var tap = new MotorTapViewModel(
-               this.Model.AddTap(0, 0, 0, RotationDirection.Direction1, withDefaultValues: true),
+               this.Model.AddTap(0, 0, 0, RotationDirection.CW, withDefaultValues: true),
                this.MotorTaps.Count + 1,
                (int)this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
                (ControlVoltage)this.SelectedVoltage.Id,

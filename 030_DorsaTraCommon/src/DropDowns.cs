@@ -562,7 +562,12 @@ namespace DorsaTra.Common
         CW,
         // Written by the EnduraPro converter (043) for a source program without a rotation.
         [Description("Not Supported")]
-        NotSupported
+        NotSupported,
+        // Default direction of a new 142RR tap (034) and the cleared direction of a removed Outdoor460 tap (065).
+        [Description("Brake")]
+        Brake,
+        [Description("Undefined")]
+        Undefined
     }
 
     /// <summary>

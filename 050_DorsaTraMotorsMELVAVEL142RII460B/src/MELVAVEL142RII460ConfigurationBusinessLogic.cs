@@ -123,7 +123,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.BusinessLogic
             {
                 // Logged with the license-restrictions message and the exception, under the "142R
                 // II 460 Metadata" source.
-                AppLogger.Error(Shared.Interactivity.Infrastructure.Constants.LogTypes.Error, "142R II 460 Metadata",
+                AppLogger.Error(Utilities.Logging.LogTypes.Error, "142R II 460 Metadata",
                     CommonResource.Msg_LicenseFileRestrictionsApply, ex);
 
                 return null;

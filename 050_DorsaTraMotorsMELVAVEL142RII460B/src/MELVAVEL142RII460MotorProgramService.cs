@@ -149,9 +149,9 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.BusinessLogic
             {
                 // Failures are logged twice, as an info read error and then as an error with the
                 // exception, and then swallowed; args keeps whatever programs it already had.
-                Logger.Log(Shared.Interactivity.Infrastructure.Constants.LogTypes.Log, Utilities.Logging.LogLevels.Info, DorsaTra.Motors.Outdoor460.BusinessLogic.Resource.LOGGING_MODULE_NAME,
+                Logger.Log(Utilities.Logging.LogTypes.Log, Utilities.Logging.LogLevels.Info, DorsaTra.Motors.Outdoor460.BusinessLogic.Resource.LOGGING_MODULE_NAME,
                     DorsaTra.Common.CommonResource.Msg_ReadFromMotorError, null);
-                Logger.Error(Shared.Interactivity.Infrastructure.Constants.LogTypes.Error, DorsaTra.Motors.Outdoor460.BusinessLogic.Resource.LOGGING_MODULE_NAME, ex.Message, ex);
+                Logger.Error(Utilities.Logging.LogTypes.Error, DorsaTra.Motors.Outdoor460.BusinessLogic.Resource.LOGGING_MODULE_NAME, ex.Message, ex);
             }
 
             return configurationModelFilter;

@@ -421,7 +421,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         /// </summary>
         public UserMemory ReadFromMotor(out MotorReadCode readCode, Func<DataRecoveryInfo> recoveryCb = null)
         {
-            var userMemory = (TUserMemory)Activator.CreateInstance(typeof(TUserMemory), null, SecondaryMemoryReadType.New);
+            var userMemory = (TUserMemory)CreateUserMemory(null);
             return ReadFromMotor(userMemory, out readCode, enterRecoveryMode: true, recoveryCb: recoveryCb) ? userMemory : null;
         }
 

@@ -41,8 +41,23 @@ namespace Tools.Tests
     /// </summary>
     public sealed class DevicesFixture : IDisposable
     {
+        /// <summary>Product type in the footer of the tag before the Aldaza reader (an Ensite motor).</summary>
+        public const byte TagProductType = 0x22;
+
         private readonly DeviceStandIns _devices = new DeviceStandIns(
-            "--box-args \"--mpt 0x33 --firmware 010203 --box-version 29 --map-type 3 --blakbox-type 2\" --aldaza-args \"--firmware 1.4.2\"");
+            "--box-args \"--mpt 0x33 --firmware 010203 --box-version 29 --map-type 3 --blakbox-type 2\" --aldaza-args \"--firmware 1.4.2 --tag-image " + TagImage() + "\"");
+
+        /// <summary>A 2 KiB motor tag whose last 16 bytes are the footer MotorIdentityService (081) looks for: magic E73B, product type.</summary>
+        private static string TagImage()
+        {
+            var image = new byte[2048];
+            image[2048 - 16 + 2] = TagProductType;
+            image[2048 - 16 + 12] = 0x3B;
+            image[2048 - 16 + 13] = 0xE7;
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tools-tests-tag-" + Guid.NewGuid().ToString("N") + ".bin");
+            System.IO.File.WriteAllBytes(file, image);
+            return file;
+        }
 
         public void Dispose()
         {
@@ -64,11 +79,20 @@ namespace Tools.Tests
         {
             get
             {
-                if (_container != null) return _container;
+                // Other test classes in this assembly point the service locator at containers of their own.
+                if (_container != null)
+                {
+                    ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
+                    return _container;
+                }
+                // The program's documents folder (logs, applications) goes to a temporary folder of the test run.
+                Environment.SetEnvironmentVariable("DORSATRA_DOCUMENTS", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dorsatra-tools-tests"));
                 var c = new UnityContainer();
                 c.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-                c.RegisterType<ICallbackLogger, AppLogger>(new ContainerControlledLifetimeManager());
-                c.RegisterType<IAppLogger, AppLogger>(new ContainerControlledLifetimeManager());
+                // One logger behind both interfaces: what is logged reaches the callback (the Output panel's).
+                c.RegisterType<AppLogger>(new ContainerControlledLifetimeManager());
+                c.RegisterType<ICallbackLogger, AppLogger>();
+                c.RegisterType<IAppLogger, AppLogger>();
                 c.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
                 c.RegisterInstance<IMiscellaneous>(new MiscellaneousDouble());
                 c.RegisterType<IIntegrityVerification, FletcherChecksum>(new ContainerControlledLifetimeManager());

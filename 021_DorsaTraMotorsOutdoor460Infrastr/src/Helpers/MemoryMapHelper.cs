@@ -14,8 +14,6 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.Infrastructure.Models.MotorMemory;
-using DorsaTra.Motors.Ensite.Infrastructure.Models.MotorMemory.Entries;
-using DorsaTra.Motors.Ensite.Infrastructure.Models.MotorMemory.SecondaryEntries;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
 using DorsaTra.Utilities.Miscellaneous.Helpers;
 

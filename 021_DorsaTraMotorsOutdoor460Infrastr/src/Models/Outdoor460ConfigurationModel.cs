@@ -22,6 +22,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.Outdoor460.Infrastructure.Helpers.MemoryMapHelper;
 using UserMemory = DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.UserMemory;
 
 namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
@@ -353,7 +354,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 		/// <param name="slewOn">Slew rate applied when the speed goes up. By Default 1.</param>
 		/// <param name="slewOff">Slew rate applied when the speed goes down. By Default 1.</param>
 		/// <returns></returns>
-		public MotorTapModel AddTap(double offDelay = 0, double onDelay = 0, double demand = 0, RotationDirection dir = RotationDirection.Clockwise, int slewOn = 1, int slewOff = 1)
+		public MotorTapModel AddTap(double offDelay = 0, double onDelay = 0, double demand = 0, RotationDirection dir = RotationDirection.CW, int slewOn = 1, int slewOff = 1)
 		{
 			
 			// Each new tap gets the next number after the current count, so numbers stay 1..Count

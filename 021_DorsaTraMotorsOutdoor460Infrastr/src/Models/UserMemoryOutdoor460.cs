@@ -19,8 +19,9 @@ using DorsaTra.Common;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.Outdoor460.Infrastructure.Helpers.MemoryMapHelper;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
-using Constants = DorsaTra.Motors.Outdoor460.Infrastructure.Models.Constants;
+using Constants = DorsaTra.Motors.Outdoor460.Infrastructure.Constants;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 
 namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
@@ -863,13 +864,13 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
         {
             var rc = GetByteValueAt("_nvVspFlgs");
             // Bit 0 of _nvVspFlgs set means counter-clockwise.
-            return (rc & 0x01) > 0 ? RotationDirection.CounterClockwise : RotationDirection.Clockwise;
+            return (rc & 0x01) > 0 ? RotationDirection.CCW : RotationDirection.CW;
         }
 
         protected void SetPwmRotation(RotationDirection direction)
         {
             // Changes only bit 0.
-            UpdateByteValueAt("_nvVspFlgs", direction == RotationDirection.CounterClockwise ? Convert.ToByte(GetByteValueAt("_nvVspFlgs") | 0x01) : Convert.ToByte(GetByteValueAt("_nvVspFlgs") & 0xFE));
+            UpdateByteValueAt("_nvVspFlgs", direction == RotationDirection.CCW ? Convert.ToByte(GetByteValueAt("_nvVspFlgs") | 0x01) : Convert.ToByte(GetByteValueAt("_nvVspFlgs") & 0xFE));
         }
 
         public override RotationDirection Rotation(MotorTap tapNo)

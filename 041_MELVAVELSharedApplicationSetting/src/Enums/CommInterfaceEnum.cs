@@ -30,8 +30,9 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Enums
         [Display(Name = "Serial/Dalrinix Box")] [Description("Serial/Dalrinix Box")] SerialBoxInterface = SerialBox,
         [Display(Name = "Serial/Dalrinix Box")] [Description("Serial/Dalrinix Box")] ProcomTcpIp = SerialBox,
         [Display(Name = "Serial/Dalrinix Box")] [Description("Serial/Dalrinix Box")] GSERIAL = SerialBox,
+        // The BlaKBox module the serial box reaches (MotorProgramService.ReadBlaKBox reads the secondary memory over it).
+        [Display(Name = "Serial/Dalrinix Box")] [Description("Serial/Dalrinix Box")] Module = SerialBox,
         [Display(Name = "AldazaTM")] [Description("AldazaTM")] AldazaUsb = Aldaza,
-        [Display(Name = "AldazaTM")] [Description("AldazaTM")] Module = Aldaza,
         [Display(Name = "AldazaTM")] [Description("AldazaTM")] WiTray = Aldaza,
         [Display(Name = "AldazaTM")] [Description("AldazaTM")] BlueToothBox = Aldaza,
         [Display(Name = "AldazaTM")] [Description("AldazaTM")] CANbus_1939 = Aldaza,

@@ -8,6 +8,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         Type6 = 6,
         // Names the EonPlus (114) and EonC (046) constants use.
         BlackBox10 = 10,
-        EonC = 40
+        EonC = 40,
+        // 142RR (034) BlaKBox layout (033 Constants.BLAK_BOX_TYPE = 4).
+        VariableSpeed = Type4
     }
 }

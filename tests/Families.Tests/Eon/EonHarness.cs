@@ -8,7 +8,8 @@
  * The memory-map definitions the family reads beside the program (vEE5P0Def.bin1, sEE_Type1_Def.bin1)
  * are not in the repository: the harness writes them once, as XML of the project's own map classes,
  * encrypted with the project's own DorsaTra.Common.Encryption. The map lists every parameter the Eon
- * memory classes name, 4 bytes apart in the vEE block, with each section's checksum word at its end.
+ * memory classes name, 4 bytes apart in the vEE block, with each section's checksum word at its end
+ * and a non-blank word at its start.
  */
 using System;
 using System.Collections.Generic;
@@ -137,12 +138,16 @@ namespace Families.Tests.Eon
                 }
             };
             for (short section = 0; section < 4; section++)
+            {
                 Add(primary.Entries, "_nvChecksum" + section, (short)(section * 0x100 + 0xFE));
+                // A section of only 0x00/0xFF bytes reads as blank memory.
+                Add(primary.Entries, "_nvRev" + section, (short)(section * 0x100 + 0x04), "165");
+            }
             short offset = 0x10;
             foreach (var name in PrimaryParameters.Concat(Numbered("GUID_", 16)).Concat(Numbered("_nvLtr", 9).Skip(1))
                          .Concat(new[] { "_nvVspmin", "_nvVspmax", "_nvCool", "_nvHP", "_nvBack" }.SelectMany(p => Numbered(p, 4))))
             {
-                if (offset % 0x100 >= 0xFC) offset += 4;
+                if (offset % 0x100 >= 0xFC) offset += 0xC;
                 Add(primary.Entries, name, offset);
                 offset += 4;
             }
@@ -168,8 +173,8 @@ namespace Families.Tests.Eon
 
         private static IEnumerable<string> Numbered(string stem, int count) => Enumerable.Range(0, count).Select(i => stem + i);
 
-        private static void Add(List<MemoryMapDefinitionEntryBase> entries, string name, short offset) =>
-            entries.Add(new MemoryMapDefinitionEntryBase { Id = entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = "0", Parameter_Default_Hex = "0", Offset_Dec = offset, Offset_Hex = offset.ToString("X"), GUI_Customer = "N", GUI_Lab = "N", Parameter_Description = name, Units = "" });
+        private static void Add(List<MemoryMapDefinitionEntryBase> entries, string name, short offset, string defaultValue = "0") =>
+            entries.Add(new MemoryMapDefinitionEntryBase { Id = entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = defaultValue, Parameter_Default_Hex = "0", Offset_Dec = offset, Offset_Hex = offset.ToString("X"), GUI_Customer = "N", GUI_Lab = "N", Parameter_Description = name, Units = "" });
 
         private static void Encrypt<T>(T value, string file)
         {

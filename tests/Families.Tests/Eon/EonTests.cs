@@ -27,6 +27,18 @@ namespace Families.Tests.Eon
             return program;
         }
 
+        /// <summary>The simulated motor's first memory, as the project's own code writes it (Motorola S-records).</summary>
+        private static string MotorImage(EonHarness harness, string testMode)
+        {
+            var image = harness.Service.CreateUserMemory();
+            new EonConfigurationModel((UserMemoryEon)image) { TestMode = testMode, T1RotationOfDirection = "CCW" };
+            image.RecalculateStoredChecksums();
+            Assert.True(image.Checksums_OK(), "DEBUG " + image.Checksum0_OK() + image.Checksum1_OK() + image.Checksum2_OK() + image.Checksum3_OK() + " " + image.StoredChecksum3 + " " + image.CalculatedChecksum3());
+            var file = Path.Combine(harness.ApplicationFolder, "eon.s19");
+            image.SaveToMotorolaHexFile(file);
+            return file;
+        }
+
         [Fact]
         public void ProgramFromConfigurationIsSavedAndReadBackWithTheSameSettings()
         {
@@ -45,16 +57,34 @@ namespace Families.Tests.Eon
         }
 
         [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            var harness = new EonHarness();
+            var program = NewProgram(harness);
+
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "RampUpAndDown") + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                var memory = harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var read = new EonConfigurationModel((UserMemoryEon)memory);
+                Assert.Equal(TestMode.RampUp, read.UserMemory.TestMode);
+                Assert.Equal(RotationDirection.CCW, read.UserMemory.Rotation);
+            }
+        }
+
+        [Fact]
         public void MotorIsReadIntoANewProgram()
         {
             var harness = new EonHarness();
-            var image = harness.Service.CreateUserMemory();
-            var settings = new EonConfigurationModel((UserMemoryEon)image) { TestMode = "RampDown", T1RotationOfDirection = "CCW" };
-            image.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.ApplicationFolder, "eon.s19");
-            image.SaveToMotorolaHexFile(file);
 
-            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + file + "\""))
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "RampDown") + "\""))
             {
                 harness.CommManager.OpenPortName = "COM7";
                 var memory = harness.Service.ReadFromMotor(out var readCode);

@@ -137,23 +137,36 @@ namespace Families.Tests.EonPlus
     {
         public static void Write(string folder)
         {
+            // Four checksum sections of 0x100 bytes, each closed by its checksum word (_nvChecksum0..3
+            // at 0xFE, 0x1FE, ...); the other parameters are spread over the sections, and each section
+            // holds a marker byte so that no section reads as blank.
             var primary = new SerializableMemoryMapDefinitionBase<MemoryMapDefinitionEntryBase, MemoryMapMetaDataBase>
             {
                 Entries = new List<MemoryMapDefinitionEntryBase>(),
                 MetaData = new MemoryMapMetaDataBase
                 {
-                    MemoryMapType = 5, BlockVEEBegin = 0x2800, BlockVEELength = 0x400, NumberCheckSumSection = 3,
-                    ChksumSection0Begin = "0", ChksumSection0End = "FF",
-                    ChksumSection1Begin = "100", ChksumSection1End = "1FF",
-                    ChksumSection2Begin = "200", ChksumSection2End = "2FF",
-                    ChksumSection3Begin = "300", ChksumSection3End = "3FF"
+                    MemoryMapType = 5, BlockVEEBegin = 0x2800, BlockVEELength = 0x400, NumberCheckSumSection = 4,
+                    ChksumSection0Begin = "0", ChksumSection0End = "FD",
+                    ChksumSection1Begin = "100", ChksumSection1End = "1FD",
+                    ChksumSection2Begin = "200", ChksumSection2End = "2FD",
+                    ChksumSection3Begin = "300", ChksumSection3End = "3FD"
                 }
             };
-            short offset = 0x10;
-            foreach (var name in PrimaryParameters)
+            var next = new short[] { 0x00, 0x100, 0x200, 0x300 };
+            void AddPrimary(string name, short offset, string dflt) =>
+                primary.Entries.Add(new MemoryMapDefinitionEntryBase { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = dflt, Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
+            for (var section = 0; section < 4; section++)
             {
-                primary.Entries.Add(new MemoryMapDefinitionEntryBase { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = Default(name), Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
-                offset += 4;
+                AddPrimary("_nvChecksum" + section, (short)(section * 0x100 + 0xFE), "0");
+                AddPrimary("TestSectionMarker" + section, next[section], "90");
+                next[section] += 4;
+            }
+            var i = 0;
+            foreach (var name in PrimaryParameters.Where(n => !n.StartsWith("_nvChecksum")))
+            {
+                AddPrimary(name, next[i % 4], Default(name));
+                next[i % 4] += 4;
+                i++;
             }
             Encrypt(primary, Path.Combine(folder, Constants.DefinitionFile));
 
@@ -195,6 +208,9 @@ namespace Families.Tests.EonPlus
         }
 
         private static readonly string[] PrimaryParameters = {
+            "_nvA1", "_nvA2", "_nvA3", "_nvA4", "_nvLtr1", "_nvToolRevLim",
+            "GUID_0", "GUID_1", "GUID_2", "GUID_3", "GUID_4", "GUID_5", "GUID_6", "GUID_7",
+            "GUID_8", "GUID_9", "GUID_10", "GUID_11", "GUID_12", "GUID_13", "GUID_14", "GUID_15",
             "GUID_", "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin", "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI",
             "_NPMTinitial", "_nv", "_nvCfmScl", "_nvChecksum0", "_nvChecksum1", "_nvChecksum2", "_nvChecksum3", "_nvChecksum4",
             "_nvContRev", "_nvContType", "_nvCutExp", "_nvCutNL", "_nvCutOff", "_nvCutSR", "_nvCutSRoffSpd", "_nvCutoff",

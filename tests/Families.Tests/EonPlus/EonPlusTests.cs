@@ -4,6 +4,10 @@
  * memory refuses an operating mode the motor does not have.
  */
 using System.ComponentModel;
+using System.IO;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
+using DorsaTra.Tests.Devices;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
@@ -37,6 +41,64 @@ namespace Families.Tests.EonPlus
             Assert.True(read.RescueMode);
             Assert.Equal(900, read.RescueModeSpeed);
             Assert.Equal(1200, read.HighLimitSpeed);
+        }
+
+        [Fact]
+        public void ProgramIsWrittenToTheMotorAndReadBackWithTheSameSettings()
+        {
+            var harness = new EonPlusHarness();
+            var program = (EonPlusConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
+            program.RescueMode = true;
+            program.RescueModeSpeed = 120;
+            program.OnDemandInterpolation = true;
+            var blank = Path.Combine(harness.ApplicationFolder, "blank.s19");
+            var motor = new EonPlusConfigurationModel().UserMemory;
+            motor.RecalculateStoredChecksums();
+            motor.SaveToMotorolaHexFile(blank);
+
+            UserMemoryEonPlus memory;
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --image " + blank + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var written = harness.Service.WriteToMotor(program.UserMemory, null, m => m, program, out var error, out var writeCode,
+                    out _, out _, out _, true, false);
+                Assert.True(written, writeCode + ": " + error + "; " + string.Join(" | ", harness.Interactivity.Messages));
+                memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonPlus;
+                Assert.True(memory != null, "read code " + readCode);
+            }
+
+            var read = new EonPlusConfigurationModel(memory);
+            Assert.Equal(RegulationMode.Torque, read.RegulationMode);
+            Assert.True(read.RescueMode);
+            Assert.Equal(120, read.RescueModeSpeed);
+            Assert.True(read.OnDemandInterpolation);
+        }
+
+        [Fact]
+        public void MotorIsReadIntoAProgram()
+        {
+            var harness = new EonPlusHarness();
+            var motor = new EonPlusConfigurationModel();
+            motor.RescueMode = true;
+            motor.RescueModeSpeed = 150;
+            motor.OnDemandInterpolation = true;
+            motor.RegulationMode = RegulationMode.Speed;
+            var image = Path.Combine(harness.ApplicationFolder, "motor.s19");
+            motor.UserMemory.SaveToMotorolaHexFile(image);
+
+            UserMemoryEonPlus memory;
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --image " + image + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonPlus;
+                Assert.True(memory != null, "read code " + readCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
+            }
+
+            var read = new EonPlusConfigurationModel(memory);
+            Assert.True(read.RescueMode);
+            Assert.Equal(150, read.RescueModeSpeed);
+            Assert.True(read.OnDemandInterpolation);
+            Assert.Equal(RegulationMode.Speed, read.RegulationMode);
         }
 
         [Fact]

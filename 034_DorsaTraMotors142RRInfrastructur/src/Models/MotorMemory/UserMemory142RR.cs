@@ -112,13 +112,13 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
                 // Bit 1 (mask 2) of _nvVspFlgs: set means LargeTurbine, clear means
                 // HighRpmTurbine. DemandSpeedFactor reads the same bit (22 when set, 44 when
                 // clear), so changing the range also changes speed-unit conversions.
-                return (GetByteValueAt("_nvVspFlgs") & 2) > 0 ? SpeedRange.LargeTurbine : SpeedRange.HighRpmTurbine;
+                return (GetByteValueAt("_nvVspFlgs") & 2) > 0 ? SpeedRange.Low : SpeedRange.High;
             }
             set
             {
                 // Only bit 1 is set or cleared; the other bits of _nvVspFlgs, including
                 // OnDemandInterpolation's bit 3, are kept.
-                if (value == SpeedRange.LargeTurbine)
+                if (value == SpeedRange.Low)
                 {
                     UpdateByteValueAt("_nvVspFlgs", (byte)(GetByteValueAt("_nvVspFlgs") | System.Convert.ToByte(2)));
                 }
@@ -1638,10 +1638,10 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             // 0 and 3, used by the rescue and zero-duty-cycle flags, are kept.
             switch (range)
             {
-                case PWMFrequencyRange.Low:
+                case Modules.MotorProgram.Infrastructure.Models.MotorMemory.PWMFrequencyRange.Low:
                     UpdateByteValueAt("_nvMFlg1", (byte)((GetByteValueAt("_nvMFlg1") & 0xBF)));
                     break;
-                case PWMFrequencyRange.High:
+                case Modules.MotorProgram.Infrastructure.Models.MotorMemory.PWMFrequencyRange.High:
                     UpdateByteValueAt("_nvMFlg1", (byte)(GetByteValueAt("_nvMFlg1") | 0x40));
                     break;
             }

@@ -224,6 +224,22 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         hp3_8 = 0x3E,
         [System.ComponentModel.Description("5.1 HP")]
         hp5_1 = 0x3F,
+        // Outdoor460 (021) model ratings (UserMemoryOutdoor460.GetFullOutputTorque): the 1, 3/4, 1/2 and 1/3 HP codes.
+        [System.Xml.Serialization.XmlIgnore]
+        _46HP = One,
+        [System.Xml.Serialization.XmlIgnore]
+        _36HP = ThreeQuarter,
+        [System.Xml.Serialization.XmlIgnore]
+        _26HP = OneHalf,
+        [System.Xml.Serialization.XmlIgnore]
+        _16HP = OneThird,
+        // 142RR (034) model ratings (UserMemory142RR.GetFullOutputTorque): the 1/2, 1/3 and 1/5 HP codes.
+        [System.Xml.Serialization.XmlIgnore]
+        Q20 = OneHalf,
+        [System.Xml.Serialization.XmlIgnore]
+        Q13 = OneThird,
+        [System.Xml.Serialization.XmlIgnore]
+        Q8 = OneFifth,
         Unknown = Int32.MaxValue, 
         // "No horsepower" as the cross-programming converters (043) return it.
         None = Unknown,

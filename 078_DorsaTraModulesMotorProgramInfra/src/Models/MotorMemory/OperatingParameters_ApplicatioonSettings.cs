@@ -110,6 +110,17 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         // The EonC three-tap names (Max, Medium, Min = TAP_1..TAP_3 = Tap1..Tap3).
         [System.Xml.Serialization.XmlIgnore] Max = T1, [System.Xml.Serialization.XmlIgnore] Medium = T2, [System.Xml.Serialization.XmlIgnore] Min = T3,
         [System.Xml.Serialization.XmlIgnore] TAP_1 = T1, [System.Xml.Serialization.XmlIgnore] TAP_2 = T2, [System.Xml.Serialization.XmlIgnore] TAP_3 = T3,
+        // 142RR (034) tap names: high, medium, low, extra-low speed and the large-turbine tap.
+        [System.Xml.Serialization.XmlIgnore]
+        HighSpeed = T1,
+        [System.Xml.Serialization.XmlIgnore]
+        MediumSpeed = T2,
+        [System.Xml.Serialization.XmlIgnore]
+        LowSpeed = T3,
+        [System.Xml.Serialization.XmlIgnore]
+        ExtraLowSpeed = T4,
+        [System.Xml.Serialization.XmlIgnore]
+        LargeTurbineSpeed = T5,
     }
     #endregion Motor Taps
 
@@ -219,6 +230,11 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("Voltage230")]
         [System.ComponentModel.Description("230 V")]
         Voltage230 = 4,
+        // Outdoor460 (021): low/high control voltage, the same bit 7 of _nvFlg1 as AC/DC.
+        [System.Xml.Serialization.XmlIgnore]
+        LowVoltage = AC,
+        [System.Xml.Serialization.XmlIgnore]
+        HighVoltage = DC,
     }
 
     /// <summary>
@@ -249,6 +265,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("V_3_3")]
         [System.ComponentModel.Description("3.3 V")]
         V_3_3 = 5,
+        // 142RR (034): the input voltage of the motor's specification.
+        SpecificationVoltage = 6,
     }
 
     #endregion Miscellaneous Stuff

@@ -1,7 +1,7 @@
 /*
  * Which part of a motor's secondary (BlakBox/EE) memory a read covers, as the motor-program
  * services and memory classes name it. Callers switch over several of these names in one
- * statement, so each name keeps a value of its own.
+ * statement, so each name keeps a value of its own (except Old and New, see below).
  */
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 {
@@ -37,10 +37,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Inputs,
         Motor,
         MotorMemory,
-        New,
         NfcArea,
         OEM,
-        Old,
         OnlyMandatory,
         OutputMotorMemory,
         PRODUCTION_CHECKSUM,
@@ -64,5 +62,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         UserAreaSmallChip,
         UserReadWrite,
         WriteMemory,
+        // The BlaKBox read (Old: the motor's current data) and the reset/import/read-back memories (New)
+        // cover the whole secondary memory, as a Full read does (MotorProgramService.3).
+        Old = Full,
+        New = Full,
     }
 }

@@ -1,15 +1,20 @@
 /*
- * Licence double for the Ensite family's tests: no licence file is made; the test names the
- * features the licence does not grant, and whether it is an internal-use licence.
+ * Doubles for the Ensite family's tests: the licence provider (no licence file is made; the test
+ * names the features the licence does not grant, and whether it is an internal-use licence) and the
+ * interactivity service (no windows: messages are recorded, questions answered no).
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using DorsaTra.Common;
+using DorsaTra.Shared.Interactivity;
+using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing;
 using DorsaTra.Shared.Licensing.Interfaces;
+using Prism.Interactivity.InteractionRequest;
 
-namespace Families.Tests
+namespace Families.Tests.Ensite
 {
     internal sealed class EnsiteLicense : ILicenseProvider
     {
@@ -56,5 +61,45 @@ namespace Families.Tests
         public bool IsCCFMSupported(ProductTypes productType) => true;
         public bool IsCCFM2Supported(ProductTypes productType) => true;
         public bool Is115VSupported(ProductTypes productType) => Grants("115V");
+    }
+
+    internal sealed class EnsiteInteractivity : IInteractivityService
+    {
+        public List<string> Messages { get; } = new List<string>();
+
+        private bool Answer(string message)
+        {
+            Messages.Add(message);
+            return false;
+        }
+
+        public void ErrorDialog(string message, string title) => Messages.Add(message);
+        public void MessageDialog(string message, string title, string extraInformation = null, MessageType messageType = MessageType.Information) => Messages.Add(message);
+        public bool InfoDialog(string message, string title) => Answer(message);
+        public bool WarningDialog(string message, string title, bool allowCancel = false) => Answer(message);
+        public bool ConfirmationDialog(string message, string title) => Answer(message);
+        public bool? ConfirmationDialogWithCancel(string message, string title) => Answer(message);
+        public bool? CreateNewApplicationDialog(string message, string title) => Answer(message);
+        public int ShowNotification(string message) { Messages.Add(message); return 1; }
+        public void HideNotification(int notificationId) { }
+
+        public bool OpenFileDialog(out string[] fileNames, bool multiselect, string title = null, string fileName = null, string fileExtension = null, string filter = null, string initialDirectory = null, Action<string> reportConsoleMessage = null)
+        {
+            fileNames = new string[0];
+            return false;
+        }
+
+        public bool SaveFileDialog(ref string fileName, string defaultFileName, string fileExtension, string filter, string initialDirectory = null) => false;
+        public Stream SaveFileDialog(string defaultFileName = null, string fileExtension = null, string filter = null, string initialDirectory = null, Action<string> reportConsoleMessage = null) => null;
+
+        public bool OpenFolderDialog(string initialPath, out string selectedPath)
+        {
+            selectedPath = null;
+            return false;
+        }
+
+        public void ShowRecoveryWindow(IInteractionRequestAware viewModel, INotification notification) { }
+        public void ShowMotorPromptWindow(IInteractionRequestAware viewModel, INotification notification) { }
+        public void ShowToastNotification(object viewModel) { }
     }
 }

@@ -15,11 +15,17 @@ using DorsaTra.Shared.DevelopmentUnitDescriptor;
 using DorsaTra.Utilities.Logging;
 using Xunit;
 
-namespace Families.Tests
+namespace Families.Tests.Ensite
 {
     public class EnsiteTests
     {
-        private static EnsiteMetadataConfiguration ReadEnsiteMetadata(EnsiteLicense license)
+        private static readonly string MetadataFile = WriteEnsiteMetadata();
+
+        /// <summary>
+        /// The Ensite choices beside the data-access assembly, where MetadataRepositoryBase looks for them
+        /// (written once: the repository leaves the file open).
+        /// </summary>
+        private static string WriteEnsiteMetadata()
         {
             var metadata = new EnsiteMetadataConfiguration();
             metadata.Voltages.Add(new IdValueText { Id = 1, Text = "115V" });
@@ -29,15 +35,21 @@ namespace Families.Tests
             metadata.ConfigModes.Add(new IdValueText { Id = 1, Text = "Discrete Speeds" });
             metadata.ConfigModes.Add(new IdValueText { Id = 2, Text = "Variable Speed" });
 
-            // Beside the data-access assembly, where MetadataRepositoryBase looks for it.
             var folder = Path.GetDirectoryName(typeof(EnsiteMetadataRepository).BaseType.Assembly.Location);
             var xml = Path.Combine(folder, "EnsiteMetadataConfiguration.xml");
             using (var writer = new StreamWriter(xml))
             {
                 new XmlSerializer(typeof(EnsiteMetadataConfiguration)).Serialize(writer, metadata);
             }
-            Encryption.EncryptTextFile(xml, Path.Combine(folder, "EnsiteMetadataConfiguration.bin1"));
+            var file = Path.Combine(folder, "EnsiteMetadataConfiguration.bin1");
+            Encryption.EncryptTextFile(xml, file);
+            File.Delete(xml);
+            return file;
+        }
 
+        private static EnsiteMetadataConfiguration ReadEnsiteMetadata(EnsiteLicense license)
+        {
+            Assert.True(File.Exists(MetadataFile));
             var logic = new EnsiteConfigurationBusinessLogic(new EnsiteMetadataRepository(), license, new AppLogger());
             return (EnsiteMetadataConfiguration)logic.GetMetadataConfiguration();
         }

@@ -1,0 +1,170 @@
+// BlaKBox report (054/075/102) from its services down, against the serial box + motor stand-in with an
+// EON+ motor: as the report's Read does, the connected motor's type is determined (DetermineConnectedMotorTypeEvent,
+// answered by the motor program's MotorIdentityService), then the family's motor program service (EON+, 129, as
+// the family module calls it) reads the secondary memory into the report model (J36); the report service (075)
+// writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
+// EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
+using System;
+using System.IO;
+using System.Linq;
+using DorsaTra.Common;
+using DorsaTra.Modules.BlakBoxReport.BusinessLogic;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.EonPlus.BusinessLogic;
+using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
+using DorsaTra.Shared.ApplicationSettings;
+using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.Communication.SerialLog.Interfaces;
+using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Utilities.IntegrityVerification;
+using DorsaTra.Utilities.Logging.Interfaces;
+using DorsaTra.Tests.Devices;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Tools.Tests
+{
+    internal static class BlakBoxHarness
+    {
+        private static bool _filesWritten;
+
+        /// <summary>The EON+ program service over the harness's comm manager, behind a licence for EON+ only.</summary>
+        public static EonPlusMotorProgramService Service()
+        {
+            if (!_filesWritten)
+            {
+                Families.Tests.EonPlus.EonPlusFiles.Write(AppDomain.CurrentDomain.BaseDirectory);
+                _filesWritten = true;
+            }
+
+            var c = ToolsHarness.Container;
+            ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+            c.Resolve<ICommManager>().OpenPortName = "COM7";
+            // The memory classes ask the service locator for the licence, as the program registers it.
+            var license = new ToolsLicenseDouble(ProductTypes.EonPlus);
+            c.RegisterInstance<ILicenseProvider>(license);
+            return new EonPlusMotorProgramService(c.Resolve<IApplicationSettingsServiceBase>(), null, null, c.Resolve<ICommunicationService>(),
+                c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(), c.Resolve<ICommManager>(),
+                license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
+        }
+
+        /// <summary>What the report's Read asks first: the connected motor's product type.</summary>
+        public static int DetermineConnectedMotorType()
+        {
+            var args = new DetermineConnectedMotorTypeEventArgs();
+            ToolsHarness.Container.Resolve<ICommunicationService>().PublishEvent<DetermineConnectedMotorTypeEvent, DetermineConnectedMotorTypeEventArgs>(args);
+            return args.MotorType;
+        }
+    }
+
+    /// <summary>A serial box with an EON+ motor (0x20) that keeps BlaKBox data (BlaKBox type 1).</summary>
+    public sealed class EonPlusMotorFixture : IDisposable
+    {
+        private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
+        private readonly DeviceStandIns _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --firmware 010203 --blakbox-type 1\"");
+
+        public void Dispose()
+        {
+            ToolsHarness.Container.Resolve<ICommManager>().CloseCommunication();
+            _devices.Dispose();
+            Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
+        }
+    }
+
+    [CollectionDefinition("eonplus motor")]
+    public class EonPlusMotorCollection : ICollectionFixture<EonPlusMotorFixture>
+    {
+    }
+
+    [Collection("eonplus motor")]
+    public class BlakBoxTests
+    {
+        [Fact]
+        public void ReadFromMotor_FillsTheReportModelFromTheSecondaryMemory_AndItsCsvImportsBackEqual()
+        {
+            var service = BlakBoxHarness.Service();
+            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
+            // What the motor holds: a known pattern in its secondary memory.
+            var window = new UserMemoryEonPlus(null, SecondaryMemoryReadType.Old).SecondaryUserMemory;
+            var pattern = Enumerable.Range(0, window.UserMemoryBytesToReadWrite).Select(i => (byte)(i * 7 + 3)).ToArray();
+            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
+            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, pattern));
+            commManager.CloseCommunication();
+
+            Assert.Equal((int)ProductTypes.EonPlus, BlakBoxHarness.DetermineConnectedMotorType());
+            var read = service.ReadBlaKBoxMotorDiagnostic();
+
+            var model = Assert.Single(read.Models);
+            Assert.Equal(string.Join("", pattern.Select(b => b + "|")), model.RawBytes);
+            Assert.Equal("01.02.03", model.FirmwareVersion);
+            Assert.NotEmpty(model.DiagnosticsInfo);
+
+            // J38: export (with header), import, and the family rebuilds the record from the rows.
+            var file = Path.Combine(Path.GetTempPath(), "blakbox-" + Guid.NewGuid().ToString("N") + ".csv");
+            var reportService = new BlakBoxReportService(ToolsHarness.Container.Resolve<IApplicationSettingsService>());
+            Assert.True(reportService.ExportToCSV(model, file, false));
+            var rows = reportService.ImportFromCSV(file, out var blakBoxType);
+            var imported = Assert.Single(service.ImportBlaKBoxMotorDiagnostic(rows).Models);
+
+            Assert.Equal(model.BlakBoxType, blakBoxType);
+            Assert.Equal(model.RawBytes, imported.RawBytes);
+            Assert.Equal(model.SerialNumberBase36, imported.SerialNumberBase36);
+            Assert.Equal(model.FirmwareVersion, imported.FirmwareVersion);
+            Assert.Equal(model.DiagnosticsInfo.Select(g => g.GroupName), imported.DiagnosticsInfo.Select(g => g.GroupName));
+        }
+
+        [Fact]
+        public void ExportToCsv_Appending_AddsARowUnderTheHeaderOfTheDay()
+        {
+            var service = BlakBoxHarness.Service();
+            BlakBoxHarness.DetermineConnectedMotorType();
+            var model = Assert.Single(service.ReadBlaKBoxMotorDiagnostic().Models);
+            var file = Path.Combine(Path.GetTempPath(), "blakbox-" + Guid.NewGuid().ToString("N") + ".csv");
+            var reportService = new BlakBoxReportService(ToolsHarness.Container.Resolve<IApplicationSettingsService>());
+
+            reportService.ExportToCSV(model, file, false);
+            reportService.ExportToCSV(model, file, true);
+
+            Assert.Equal(3, File.ReadAllLines(file).Length);
+            Assert.Equal(2, reportService.ImportFromCSV(file, out _).Count);
+        }
+    }
+
+    /// <summary>A motor without BlaKBox support (the motor answers the secondary-memory read "unsupported").</summary>
+    public sealed class NoBlakBoxDevicesFixture : IDisposable
+    {
+        private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
+        private readonly DeviceStandIns _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --blakbox-type 0\"");
+
+        public void Dispose()
+        {
+            ToolsHarness.Container.Resolve<ICommManager>().CloseCommunication();
+            _devices.Dispose();
+            Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
+        }
+    }
+
+    [CollectionDefinition("no-blakbox motor")]
+    public class NoBlakBoxCollection : ICollectionFixture<NoBlakBoxDevicesFixture>
+    {
+    }
+
+    [Collection("no-blakbox motor")]
+    public class NoBlakBoxTests
+    {
+        [Fact]
+        public void ReadFromMotor_WithoutBlakBoxSupport_GivesNoReportModel()
+        {
+            var service = BlakBoxHarness.Service();
+
+            Assert.Equal((int)ProductTypes.EonPlus, BlakBoxHarness.DetermineConnectedMotorType());
+            Assert.Null(service.ReadBlaKBoxMotorDiagnostic());
+        }
+    }
+}
