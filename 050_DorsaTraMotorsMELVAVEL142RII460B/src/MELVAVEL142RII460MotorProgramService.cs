@@ -24,6 +24,8 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Interfaces;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Helpers.MemoryMapHelper;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.BusinessLogic;
 using DorsaTra.Motors.Outdoor460.Infrastructure.BusinessLogic;

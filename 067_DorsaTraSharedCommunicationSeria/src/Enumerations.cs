@@ -52,6 +52,10 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		User_Memory_Section = MotorSettings,
 		Secondary_User_Memory_Section = ApplicationSettings,
 		Third_User_Memory_Section = ProductionSettings,
+		// The MELVAVEL142RII460 service (050) names its three: RAM, FLASH, EEPROM.
+		RAM_49 = MotorSettings,
+		FLASH_50 = ApplicationSettings,
+		EEPROM_51 = ProductionSettings,
 	}	
 
 	public enum WriteUserMemoryErrorCode

@@ -1,5 +1,5 @@
 // J28/J29: the connection test of the My Devices panel (066) through its view models, against the
-// serial box + motor simulator on COM7 and the Aldaza simulator on COM8 (DevicesFixture).
+// serial box + motor simulator on COM7, the Aldaza simulator on COM8 (DevicesFixture) and the Feig stand-in library.
 using System;
 using System.Threading;
 using DorsaTra.Modules.ConnectedMotors;
@@ -47,6 +47,18 @@ namespace Tools.Tests
             Assert.Equal("1.4.2", vm.AldazaFirmwareVersion);
             Assert.Equal("COM8", vm.DisplayedPort);
             Assert.NotEmpty(vm.LastRefreshTimestamp);
+        }
+
+        [Fact]
+        public void TestConnection_WithFeigReader_FindsTheTag()
+        {
+            ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.Feig;
+            var vm = ToolsHarness.Container.Resolve<ConnectedFeigDeviceViewModel>();
+            ToolsHarness.DetachDispatcherHandlers(vm);
+
+            RunAndWaitForConnectionReset(() => vm.TestConnectionCommand.Execute());
+
+            Assert.Equal(MyDeviceState.TAG_IN_PROXIMITY, vm.DeviceConnectionState);
         }
 
         private static void RunAndWaitForConnectionReset(Action start)

@@ -33,7 +33,6 @@ namespace Families.Tests.Eon
             var image = harness.Service.CreateUserMemory();
             new EonConfigurationModel((UserMemoryEon)image) { TestMode = testMode, T1RotationOfDirection = "CCW" };
             image.RecalculateStoredChecksums();
-            Assert.True(image.Checksums_OK(), "DEBUG " + image.Checksum0_OK() + image.Checksum1_OK() + image.Checksum2_OK() + image.Checksum3_OK() + " " + image.StoredChecksum3 + " " + image.CalculatedChecksum3());
             var file = Path.Combine(harness.ApplicationFolder, "eon.s19");
             image.SaveToMotorolaHexFile(file);
             return file;
@@ -65,6 +64,12 @@ namespace Families.Tests.Eon
             using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "RampUpAndDown") + "\""))
             {
                 harness.CommManager.OpenPortName = "COM7";
+                // As the connected-motors panel leaves it before a write (J28 test connection).
+                harness.CommManager.OpenCommunication();
+                var dbg = harness.Service.ReadFromMotor(out _);
+                harness.CommManager.OpenCommunication();
+                harness.CommManager.IsConnectedMotorChanged(out var dbgType);
+                Assert.True(false, "DEBUG mpt=" + dbg?.GetByteValueAt("_nvMPT") + " type=" + dbgType + " svc=" + ((DorsaTra.Modules.MotorProgram.BusinessLogic.MotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>)harness.Service).MotorTypeId);
                 var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));

@@ -179,7 +179,7 @@ namespace Families.Tests.EonPlus
                     ChksumSection0Begin = "0", ChksumSection0End = "FF", ChksumSection2Begin = "100", ChksumSection2End = "1FF"
                 }
             };
-            offset = 0x10;
+            short offset = 0x10;
             foreach (var name in SecondaryParameters)
             {
                 secondary.Entries.Add(new SecondaryMemoryMapDefinitionEntryBase { Id = secondary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = "0", Parameter_Description = name, Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
@@ -196,8 +196,11 @@ namespace Families.Tests.EonPlus
             Encrypt(metadata, Path.Combine(Path.GetDirectoryName(typeof(MetadataRepositoryBase).Assembly.Location), "EonPlusMetadataConfiguration.bin1"));
         }
 
-        /// <summary>The defaults of a new EON+ program: a 1/2 HP motor, everything else zero.</summary>
-        private static string Default(string parameter) => parameter == "_nvContType" ? ((int)HorsePower.OneHalf).ToString() : "0";
+        /// <summary>The defaults of a new EON+ program: an EON+ (product type 0x20) 1/2 HP motor, everything else zero.</summary>
+        private static string Default(string parameter) =>
+            parameter == "_nvContType" ? ((int)HorsePower.OneHalf).ToString()
+            : parameter == "_nvMPT" ? ((int)Constants.MotorTypeIdentifier).ToString()
+            : "0";
 
         private static void Encrypt<T>(T value, string file)
         {
@@ -208,7 +211,7 @@ namespace Families.Tests.EonPlus
         }
 
         private static readonly string[] PrimaryParameters = {
-            "_nvA1", "_nvA2", "_nvA3", "_nvA4", "_nvLtr1", "_nvToolRevLim",
+            "_nvA1", "_nvA2", "_nvA3", "_nvA4", "_nvLtr1", "_nvLtr2", "_nvLtr3", "_nvLtr4", "_nvLtr5", "_nvToolRevLim",
             "GUID_0", "GUID_1", "GUID_2", "GUID_3", "GUID_4", "GUID_5", "GUID_6", "GUID_7",
             "GUID_8", "GUID_9", "GUID_10", "GUID_11", "GUID_12", "GUID_13", "GUID_14", "GUID_15",
             "GUID_", "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin", "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI",

@@ -92,7 +92,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                     // event handler below overwrites it with the long form such as "14:05:32".
                     LastRefreshTimestamp = DateTime.Now.ToShortTimeString();
                     Thread.Sleep(200);
-                    // Only NFC_COMM_BASE_No_Error counts as a tag in range and sets TAG_PRESENT
+                    // Only NFC_COMM_BASE_No_Error counts as a tag in range and sets TAG_IN_PROXIMITY
                     // via the handler, called here on the worker thread. Any other code leaves the
                     // displayed state as it was.
                     if(_commManager.ProbeTagPresence(200) == NfcCommManagerCodes.NFC_COMM_BASE_No_Error)
@@ -111,7 +111,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                     if (isInteractive)
                     {
                         // Logs from DeviceConnectionState, which this probe may just have set to
-                        // TAG_PRESENT or which still reflects earlier events.
+                        // TAG_IN_PROXIMITY or which still reflects earlier events.
                         LogTestConnectionMessage();
                     }
                     // Published with no payload after every attempt, whether it succeeded or
@@ -441,8 +441,8 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
             if (args.IsConnected || args.TagInProximity)
             {
                 // A tag in range takes precedence: IsConnected = true with TagInProximity = true
-                // gives TAG_PRESENT, and IsConnected = false with TagInProximity = true gives
-                // TAG_PRESENT as well.
+                // gives TAG_IN_PROXIMITY, and IsConnected = false with TagInProximity = true gives
+                // TAG_IN_PROXIMITY as well.
                 DeviceConnectionState = args.TagInProximity ? MyDeviceState.TAG_IN_PROXIMITY : MyDeviceState.FEIG_CONNECTION;
                 // A null DeviceInfo makes the comparison false, as does a list with fewer than
                 // four entries, so the previous info strings stay; entries after the fourth are
