@@ -20,6 +20,7 @@ using DorsaTra.Shared.EmailService.Interfaces;
 using MELVAVEL.Shared.Shell.Properties;
 using System;
 using DorsaTra.Shared.Licensing.Interfaces;
+using Telerik.Windows.Controls;
 
 namespace MELVAVEL.Shared.Shell.ViewModels
 {

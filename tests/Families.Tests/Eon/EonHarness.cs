@@ -1,14 +1,14 @@
 /*
- * Builds the Eon / MELVAVEL30 families the way the program does: the Bootstrapper's singletons
+ * Builds the Eon / MELVAVEL142R / MELVAVEL30 families the way the program does: the Bootstrapper's singletons
  * (logger, communication service over the event aggregator, checksum, shared variables, settings,
  * serial log, comm manager, programming log stub) in a Unity container behind the service locator,
  * then what the family's module registers in DependenciesSetup/OnInitialization (EonMotorProgramModule:
  * IEonMotorProgramService and the default IMotorProgramService -> EonMotorProgramService<UserMemoryEon,
- * SecondaryUserMemoryEon>). The licence provider and the interactivity service are the tests' doubles.
- * The memory-map definitions the family reads beside the program (vEE5P0Def.bin1, sEE_Type1_Def.bin1)
+ * SecondaryUserMemoryEon>; MELVAVEL142RMotorProgramModule: I142RMotorProgramService). The licence provider and the interactivity service are the tests' doubles.
+ * The memory-map definitions the families read beside the program (Eon vEE5P0Def.bin1, sEE_Type1_Def.bin1; 142R)
  * are not in the repository: the harness writes them once, as XML of the project's own map classes,
- * encrypted with the project's own DorsaTra.Common.Encryption. The map lists every parameter the Eon
- * memory classes name, 4 bytes apart in the vEE block, with each section's checksum word at its end
+ * encrypted with the project's own DorsaTra.Common.Encryption. The map lists every parameter the
+ * family's memory classes name, 4 bytes apart in the vEE block, with each section's checksum word at its end
  * and a non-blank word at its start.
  */
 using System;
@@ -47,7 +47,10 @@ using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Prism.Events;
 using Prism.Unity;
+using DorsaTra.Motors._142R.BusinessLogic;
+using DorsaTra.Motors._142R.Infrastructure.Business_Logic;
 using EonConstants = DorsaTra.Motors.Eon.Infrastructure.Constants;
+using Constants142R = DorsaTra.Motors._142R.Infrastructure.Constants;
 
 namespace Families.Tests.Eon
 {
@@ -89,6 +92,9 @@ namespace Families.Tests.Eon
                 _container.RegisterType(typeof(IApplicationRepository), typeof(ApplicationRepository));
                 _container.RegisterType(typeof(IEonMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>));
                 _container.RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>));
+                // MELVAVEL142RMotorProgramModule.DependenciesSetup.
+                _container.RegisterType<I142RMotorProgramService, MELVAVEL142RMotorProgramService>();
+                EonFiles.Write(AppDomain.CurrentDomain.BaseDirectory, Constants142R.MOTOR_TYPE_DEFINITION_FILE, Constants142R.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, EonFiles.Parameters142R);
             }
 
             // Other harnesses of this test assembly build containers of their own.
@@ -102,6 +108,8 @@ namespace Families.Tests.Eon
         }
 
         public IEonMotorProgramService Service => _container.Resolve<IEonMotorProgramService>();
+
+        public I142RMotorProgramService Service142R => _container.Resolve<I142RMotorProgramService>();
 
         public ICommManager CommManager => _container.Resolve<ICommManager>();
 
@@ -123,7 +131,10 @@ namespace Families.Tests.Eon
     /// </summary>
     internal static class EonFiles
     {
-        public static void Write(string folder)
+        public static void Write(string folder) =>
+            Write(folder, EonConstants.MOTOR_TYPE_DEFINITION_FILE, EonConstants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, PrimaryParameters);
+
+        public static void Write(string folder, string definitionFile, string secondaryDefinitionFile, IEnumerable<string> primaryParameters)
         {
             var primary = new SerializableMemoryMapDefinitionBase<MemoryMapDefinitionEntryBase, MemoryMapMetaDataBase>
             {
@@ -144,14 +155,14 @@ namespace Families.Tests.Eon
                 Add(primary.Entries, "_nvRev" + section, (short)(section * 0x100 + 0x04), "165");
             }
             short offset = 0x10;
-            foreach (var name in PrimaryParameters.Concat(Numbered("GUID_", 16)).Concat(Numbered("_nvLtr", 9).Skip(1))
+            foreach (var name in primaryParameters.Concat(Numbered("GUID_", 16)).Concat(Numbered("_nvLtr", 9).Skip(1))
                          .Concat(new[] { "_nvVspmin", "_nvVspmax", "_nvCool", "_nvHP", "_nvBack" }.SelectMany(p => Numbered(p, 4))))
             {
                 if (offset % 0x100 >= 0xFC) offset += 0xC;
                 Add(primary.Entries, name, offset);
                 offset += 4;
             }
-            Encrypt(primary, Path.Combine(folder, EonConstants.MOTOR_TYPE_DEFINITION_FILE));
+            Encrypt(primary, Path.Combine(folder, definitionFile));
 
             var secondary = new SecondaryMemoryMapDefinitionBase<SecondaryMemoryMapDefinitionEntryBase, SecondaryMemoryMapMetaDataBase>
             {
@@ -168,7 +179,7 @@ namespace Families.Tests.Eon
                 secondary.Entries.Add(new SecondaryMemoryMapDefinitionEntryBase { Id = secondary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = "0", Parameter_Description = name, Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
                 offset += 4;
             }
-            Encrypt(secondary, Path.Combine(folder, EonConstants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE));
+            Encrypt(secondary, Path.Combine(folder, secondaryDefinitionFile));
         }
 
         private static IEnumerable<string> Numbered(string stem, int count) => Enumerable.Range(0, count).Select(i => stem + i);
@@ -183,6 +194,9 @@ namespace Families.Tests.Eon
             Encryption.EncryptTextFile(xml, file);
             File.Delete(xml);
         }
+
+        // The names UserMemory, UserMemory142R and the program service read or write.
+        public static readonly string[] Parameters142R = { "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin", "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI", "_NPMTinitial", "_nvChecksum4", "_nvContFixt", "_nvContRev", "_nvContType", "_nvCutExp", "_nvCutNL", "_nvCutSR", "_nvCutSRoffSpd", "_nvCutoff", "_nvDefDmnd", "_nvDelFlg0", "_nvDelFlg1", "_nvDelFlg10", "_nvDelFlg11", "_nvDelFlg12", "_nvDelFlg13", "_nvDelFlg14", "_nvDelFlg15", "_nvDelFlg16", "_nvDelFlg17", "_nvDelFlg2", "_nvDelFlg3", "_nvDelFlg4", "_nvDelFlg5", "_nvDelFlg6", "_nvDelFlg7", "_nvDelFlg8", "_nvDelFlg9", "_nvDelMax", "_nvDf_off", "_nvDf_on", "_nvFbkKd", "_nvFbkKi", "_nvFbkKp", "_nvFeatureSet", "_nvFeatureSet2", "_nvFeatureSet3", "_nvFlg1", "_nvFlg2", "_nvFlg3", "_nvFlg5", "_nvFlg6", "_nvLospdLim", "_nvLtr1", "_nvLtr4", "_nvMFlg1", "_nvMPT", "_nvMflg0", "_nvMfrDate0", "_nvMfrDate1", "_nvMfrDate2", "_nvMfrDate3", "_nvMfrDate4", "_nvMfrDate5", "_nvMotrFixt", "_nvOnDel_0", "_nvOnDel_1", "_nvOnDel_12", "_nvOnDel_2", "_nvOnDel_4", "_nvOnDel_6", "_nvPassmarksNew", "_nvProgBy", "_nvSerNum", "_nvSpd0", "_nvSpd1", "_nvSpd10", "_nvSpd11", "_nvSpd12", "_nvSpd13", "_nvSpd14", "_nvSpd15", "_nvSpd16", "_nvSpd17", "_nvSpd2", "_nvSpd4", "_nvSpd5", "_nvSpd6", "_nvSpd7", "_nvSpd8", "_nvSpd9", "_nvSpeed", "_nvSr0", "_nvSr1", "_nvSr10", "_nvSr11", "_nvSr12", "_nvSr13", "_nvSr14", "_nvSr15", "_nvSr16", "_nvSr17", "_nvSr2", "_nvSr4", "_nvSr5", "_nvSr6", "_nvSr7", "_nvSr8", "_nvSr9", "_nvSrVsp", "_nvTestCount", "_nvToolRevLim", "_nvVspFlgs", "_nvVspdMax", "_nvVspdMin" };
 
         // The names UserMemory, UserMemory5P0, UserMemoryEon and the program service read or write.
         private static readonly string[] PrimaryParameters = {

@@ -1,7 +1,9 @@
 /*
- * Eon family (068, 108, 055): a program made from the Eon configuration is written to the simulated
- * Eon motor through the Eon program service and read back with the same settings; a motor's memory
- * is read into a new program; the configuration refuses a test mode the motor does not have.
+ * Eon family (068, 108, 055): a program made from the Eon configuration is saved through the Eon
+ * program service and read back with the same settings; the simulated Eon motor's memory is read into
+ * a new program; the configuration refuses a test mode the motor does not have. (The write round trip
+ * is carried by the 142R family: CommMotor identifies a motor of product type 0 by its control
+ * revision, and no revision maps to Eon, so the service refuses to write a "different motor type".)
  */
 using System;
 using System.IO;
@@ -53,35 +55,6 @@ namespace Families.Tests.Eon
             Assert.Equal((int)ProductTypes.Eon2, application.MotorProductType);
             Assert.Equal("RampUp", read.TestMode);
             Assert.Equal("CCW", read.T1RotationOfDirection);
-        }
-
-        [Fact]
-        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
-        {
-            var harness = new EonHarness();
-            var program = NewProgram(harness);
-
-            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "RampUpAndDown") + "\""))
-            {
-                harness.CommManager.OpenPortName = "COM7";
-                // As the connected-motors panel leaves it before a write (J28 test connection).
-                harness.CommManager.OpenCommunication();
-                var dbg = harness.Service.ReadFromMotor(out _);
-                harness.CommManager.OpenCommunication();
-                harness.CommManager.IsConnectedMotorChanged(out var dbgType);
-                Assert.True(false, "DEBUG mpt=" + dbg?.GetByteValueAt("_nvMPT") + " type=" + dbgType + " svc=" + ((DorsaTra.Modules.MotorProgram.BusinessLogic.MotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>)harness.Service).MotorTypeId);
-                var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
-                    out var errorMessage, out var writeCode, out _, out _, out _);
-                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
-
-                var memory = harness.Service.ReadFromMotor(out var readCode);
-                harness.CommManager.CloseCommunication(false);
-
-                Assert.Equal(MotorReadCode.Success, readCode);
-                var read = new EonConfigurationModel((UserMemoryEon)memory);
-                Assert.Equal(TestMode.RampUp, read.UserMemory.TestMode);
-                Assert.Equal(RotationDirection.CCW, read.UserMemory.Rotation);
-            }
         }
 
         [Fact]

@@ -196,9 +196,10 @@ namespace Families.Tests.EonPlus
             Encrypt(metadata, Path.Combine(Path.GetDirectoryName(typeof(MetadataRepositoryBase).Assembly.Location), "EonPlusMetadataConfiguration.bin1"));
         }
 
-        /// <summary>The defaults of a new EON+ program: an EON+ (product type 0x20) 1/2 HP motor, everything else zero.</summary>
+        /// <summary>The defaults of a new EON+ program: an EON+ (product type 0x20) 115 V 1/2 HP motor, everything else zero.</summary>
         private static string Default(string parameter) =>
             parameter == "_nvContType" ? ((int)HorsePower.OneHalf).ToString()
+            : parameter == "_nvMflg0" ? "64"
             : parameter == "_nvMPT" ? ((int)Constants.MotorTypeIdentifier).ToString()
             : "0";
 

@@ -52,7 +52,8 @@ namespace Families.Tests.EonPlus
             program.RescueModeSpeed = 120;
             program.OnDemandInterpolation = true;
             var blank = Path.Combine(harness.ApplicationFolder, "blank.s19");
-            var motor = new EonPlusConfigurationModel().UserMemory;
+            // The motor: an EON+ as the configuration's defaults describe it (same voltage and horsepower).
+            var motor = ((EonPlusConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel()).UserMemory;
             motor.RecalculateStoredChecksums();
             motor.SaveToMotorolaHexFile(blank);
 

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 
 using DorsaTra.Common.Helpers;
 using DorsaTra.Shared.ApplicationSettings;

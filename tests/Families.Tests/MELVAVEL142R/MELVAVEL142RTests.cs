@@ -1,0 +1,53 @@
+/*
+ * MELVAVEL142R family (072, 006, 100): a program made from the 142R configuration is written to the
+ * simulated 142R motor (product type 10) through the 142R program service and read back from the
+ * motor with the same settings.
+ */
+using System.IO;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors._142R.Infrastructure;
+using DorsaTra.Motors._142R.Infrastructure.Models.MotorMemory;
+using DorsaTra.Tests.Devices;
+using Families.Tests.Eon;
+using Xunit;
+
+namespace Families.Tests.MELVAVEL142R
+{
+    [Collection("Devices")]
+    public class MELVAVEL142RTests
+    {
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            var harness = new EonHarness();
+            var program = new MELVAVEL142RConfigurationModel((UserMemory142R)harness.Service142R.CreateUserMemory())
+            {
+                Name = "Exhaust", SpeedRange = "High", SerializedInput = "P5"
+            };
+
+            // The motor's first memory: a blank 142R program as the project's own code writes it.
+            var blank = harness.Service142R.CreateUserMemory();
+            blank.RecalculateStoredChecksums();
+            var image = Path.Combine(harness.ApplicationFolder, "142r.s19");
+            blank.SaveToMotorolaHexFile(image);
+
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x0A --image " + image + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                // As the connected-motors panel leaves it before a write (J28 test connection).
+                harness.CommManager.OpenCommunication();
+                var written = harness.Service142R.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                var read = harness.Service142R.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(DorsaTra.Common.MotorReadCode.Success, readCode);
+                Assert.Equal(0x20, read.GetByteValueAt("_nvMFlg1") & 0x20);   // speed range High
+                Assert.Equal(0x80, read.GetByteValueAt("_nvFlg1") & 0x80);    // control input 5 V
+                Assert.Equal(program.UserMemory.GUID_EE, read.GUID_EE);
+            }
+        }
+    }
+}

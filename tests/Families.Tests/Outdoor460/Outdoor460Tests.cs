@@ -1,0 +1,100 @@
+/*
+ * Outdoor460 family (021, 027, 136; module 065): a program made from the Outdoor460 configuration is
+ * written to the simulated Outdoor460 motor through the family's program service and read back with
+ * the same settings; a motor's memory is read into a new program; the configuration logic refuses
+ * the variable speed modes and extended delays the licence does not grant.
+ */
+using System.IO;
+using System.Linq;
+using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
+using DorsaTra.Tests.Devices;
+using Families.Tests.Ensite;
+using Xunit;
+
+namespace Families.Tests.Outdoor460
+{
+    [Collection("Devices")]
+    public class Outdoor460Tests
+    {
+        private static Outdoor460ConfigurationModel NewProgram(Outdoor460Harness harness, double demand)
+        {
+            var program = new Outdoor460ConfigurationModel(MaxDiscreteSpeeds.FiveSpeeds);
+            program.Name = "Condenser";
+            program.HP = HorsePower.OneHalf;
+            program.AddTap().Demand = demand;
+            return program;
+        }
+
+        /// <summary>The simulated motor's first memory, as the project's own code writes it (Motorola S-records).</summary>
+        private static string MotorImage(Outdoor460Harness harness, double demand)
+        {
+            var image = NewProgram(harness, demand).UserMemory;
+            image.RecalculateStoredChecksums();
+            var file = Path.Combine(harness.Folder, "outdoor460.s19");
+            image.SaveToMotorolaHexFile(file);
+            return file;
+        }
+
+        private static string BoxArgs(string image) =>
+            "--no-aldaza --timeout 120 --box-args \"--mpt 0x32 --map-type 11 --block-size 0x800 --image " + image + "\"";
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            var harness = new Outdoor460Harness(new EnsiteLicense());
+            var program = NewProgram(harness, 600);
+
+            using (new DeviceStandIns(BoxArgs(MotorImage(harness, 100))))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                harness.CommManager.OpenCommunication();
+                var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                var memory = harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var read = (Outdoor460ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+                Assert.Equal(HorsePower.OneHalf, read.HP);
+                Assert.Equal(program.Taps.First().Demand, read.Taps.First().Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void MotorIsReadIntoANewProgram()
+        {
+            var harness = new Outdoor460Harness(new EnsiteLicense());
+            var expected = NewProgram(harness, 300).Taps.First().Demand;
+
+            using (new DeviceStandIns(BoxArgs(MotorImage(harness, 300))))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var memory = harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var program = (Outdoor460ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+                Assert.Equal(MaxDiscreteSpeeds.FiveSpeeds, program.MaxDiscreteSpeedsSupported);
+                Assert.Equal(expected, program.Taps.First().Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void ConfigurationLogicRefusesTheModesAndDelaysTheLicenceDoesNotGrant()
+        {
+            var harness = new Outdoor460Harness(new EnsiteLicense(false, "VariableSpeed", "ExtendedOffDelays"));
+
+            var trimmed = (Outdoor460MetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
+
+            Assert.Equal(new[] { "Discrete Speeds" }, trimmed.Modes.Select(m => m.Text));
+            Assert.Equal(new[] { "0" }, trimmed.OffDelaysList.Select(d => d.Text));
+            Assert.Equal(2, trimmed.LowSpeedLimits.Count);
+        }
+    }
+}
