@@ -29,8 +29,6 @@ using DorsaTra.Notifications;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Utilities.Miscellaneous.Helpers;
 using DorsaTra.ViewModels.SettingViewModelUserControls;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Practices.ServiceLocation;
 
 namespace DorsaTra.ViewModels
@@ -189,7 +187,7 @@ namespace DorsaTra.ViewModels
 				cfg.CreateMap<MiscellaneousViewModel, MiscellaneousSettings>();
 				cfg.CreateMap<FileUpload, FileUploadViewModel>();
 				cfg.CreateMap<FileUploadViewModel, FileUpload>();
-			}, new NullLoggerFactory());
+			});
 
 			mapper = config.CreateMapper();
 

@@ -25,8 +25,10 @@ namespace Families.Tests.MELVAVEL142R
                 Name = "Exhaust", SpeedRange = "High", SerializedInput = "P5"
             };
 
-            // The motor's first memory: a blank 142R program as the project's own code writes it.
+            // The motor's first memory: a blank 142R program as the project's own code writes it,
+            // with the motor's product type (10) in _nvMPT as the factory leaves it.
             var blank = harness.Service142R.CreateUserMemory();
+            blank.UpdateByteValueAt("_nvMPT", 10);
             blank.RecalculateStoredChecksums();
             var image = Path.Combine(harness.ApplicationFolder, "142r.s19");
             blank.SaveToMotorolaHexFile(image);

@@ -123,25 +123,25 @@ namespace Families.Tests.Outdoor460
                 Entries = new List<MemoryMapDefinitionEntryBase>(),
                 MetaData = new MemoryMapMetaDataBase
                 {
-                    MemoryMapType = 11, BlockVEEBegin = 0x2800, BlockVEELength = 0x800, NumberCheckSumSection = 4,
-                    ChksumSection0Begin = "0", ChksumSection0End = "1FD",
-                    ChksumSection1Begin = "200", ChksumSection1End = "3FD",
-                    ChksumSection2Begin = "400", ChksumSection2End = "5FD",
-                    ChksumSection3Begin = "600", ChksumSection3End = "7FD"
+                    MemoryMapType = 11, BlockVEEBegin = 0x2800, BlockVEELength = 0x600, NumberCheckSumSection = 4,
+                    ChksumSection0Begin = "0", ChksumSection0End = "17D",
+                    ChksumSection1Begin = "180", ChksumSection1End = "2FD",
+                    ChksumSection2Begin = "300", ChksumSection2End = "47D",
+                    ChksumSection3Begin = "480", ChksumSection3End = "5FD"
                 }
             };
             for (short section = 0; section < 4; section++)
             {
-                Add(primary.Entries, "_nvChecksum" + section, (short)(section * 0x200 + 0x1FE));
+                Add(primary.Entries, "_nvChecksum" + section, (short)(section * 0x180 + 0x17E));
                 // A section of only 0x00/0xFF bytes reads as blank memory.
-                Add(primary.Entries, "_nvRev" + section, (short)(section * 0x200 + 0x04), "165");
+                Add(primary.Entries, "_nvRev" + section, (short)(section * 0x180 + 0x04), "165");
             }
             short offset = 0x10;
             var slots = Enumerable.Range(0, 18).ToList();
             foreach (var name in PrimaryParameters.Concat(Numbered("GUID_", 16)).Concat(Numbered("_nvLtr", 9).Skip(1))
                          .Concat(new[] { "_nvSpd", "_nvDelFlg", "_nvOnDel_", "_nvSr", "_nvsr" }.SelectMany(p => Numbered(p, 18))).Distinct())
             {
-                if (offset % 0x200 >= 0x1FC) offset += 0x14;
+                if (offset % 0x180 >= 0x17C) offset += 0x14;
                 Add(primary.Entries, name, offset);
                 offset += 4;
             }

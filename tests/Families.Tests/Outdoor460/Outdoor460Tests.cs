@@ -40,7 +40,7 @@ namespace Families.Tests.Outdoor460
         }
 
         private static string BoxArgs(string image) =>
-            "--no-aldaza --timeout 120 --box-args \"--mpt 0x32 --map-type 11 --block-size 0x800 --image " + image + "\"";
+            "--no-aldaza --timeout 120 --box-args \"--mpt 0x32 --map-type 11 --image " + image + "\"";
 
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
