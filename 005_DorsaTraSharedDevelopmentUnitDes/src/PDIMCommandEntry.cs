@@ -61,6 +61,8 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         SetDutyCycle,
         SetDiscreteMode,
         SetSpeed,
+        // Set-up steps the 142RR descriptor (107) lists; likewise logged as unknown by the processor (110).
+        PrepareModeForProgramming, DiscreteSpeedsTestStart, VariableSpeedStart, SpeedTapsChanged, InputLinesChanged, InputLinesMaskChanged, DutyCycleChanged,
     }
 
     public class PDIMCommandEntry

@@ -11,6 +11,7 @@ using System.Data;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.MPT51.Infrastructure.Enums;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 

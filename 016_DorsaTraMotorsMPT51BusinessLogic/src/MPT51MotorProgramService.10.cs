@@ -10,10 +10,12 @@
  * service in the shared _configurationManager field.
  */
 using DorsaTra.Common;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.MPT51.Infrastructure.Helpers.MemoryMapHelper;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
@@ -487,7 +489,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         private double GetMaxTorqueForHorsePower(HorsePower hp)
         {
             _configurationManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IConfigurationBusinessLogic>(ProductTypes.MPT_5_1.ToString());
-            return _configurationManager.GetMetadataConfiguration().Horsepowers.FirstOrDefault(h => h.Id == (int)hp)?.Max ?? 0.0;
+            return ((MetadataConfiguration)_configurationManager.GetMetadataConfiguration()).Horsepowers.FirstOrDefault(h => h.Id == (int)hp)?.Max ?? 0.0;
         }
 
         #endregion

@@ -17,13 +17,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using MELVAVEL.Shared.ApplicationSettings.Base.ApplicationSettings.Communication;
 using MELVAVEL.Shared.Communication.Nfc.Base;
-using MELVAVEL.Shared.Licensing;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Enums.MotorData;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
@@ -268,7 +265,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                     // Stored checksums are recalculated so the backup written to the recovery file
                     // matches its content. If the file cannot be created, the run stops before any
                     // write.
-                    if (!CreateRecoveryFile(motorUserMemory, "nfc_", ref recoveryFileFullPath))
+                    if (!CreateRecoveryFile(motorUserMemory, "nfc_", out recoveryFileFullPath))
                     {
                         NfcCommManager.AlertUser();
                         return false;

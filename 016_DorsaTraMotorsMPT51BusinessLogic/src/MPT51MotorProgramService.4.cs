@@ -11,13 +11,11 @@
 #region
 
 using MELVAVEL.Shared.Communication.Nfc.Base;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.Interfaces;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
-using DorsaTra.Modules.MotorProgram.Infrastructure.BusinessLogic.IntegrityVerification;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using System;
@@ -267,12 +265,12 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         /// </summary>
         public static bool SpeedTooHigh(ref UserMemory objmEe, ref UserMemory objEe)
         {
-            return (objmEe.SpeedInRpm(objEe.Demand(MotorTap.Z)) > (1200)
-                    || objmEe.SpeedInRpm(objEe.Demand(MotorTap.Start2)) > (1200)
-                    || objmEe.SpeedInRpm(objEe.Demand(MotorTap.Start3)) > (1200));
+            return (objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Z)) > (1200)
+                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Start2)) > (1200)
+                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Start3)) > (1200));
         }
 
-        protected override bool WriteAndVerifySecondaryUserMemoryToMotor(SecondaryUserMemory secondaryUserMemory)
+        protected virtual bool WriteAndVerifySecondaryUserMemoryToMotor(SecondaryUserMemory secondaryUserMemory)
         {
             // The checksums are set on this same object before any area is sent, because every
             // update below writes from it.

@@ -23,6 +23,7 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
+using DorsaTra.Motors.MPT51.Infrastructure.Enums;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Shared.Licensing;
 using DorsaTra.Utilities.IntegrityVerification;

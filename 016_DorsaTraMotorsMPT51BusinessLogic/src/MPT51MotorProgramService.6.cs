@@ -15,7 +15,6 @@ using System.Linq;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.Communication.Base;
 using MELVAVEL.Shared.Communication.Nfc.Base;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.Infrastructure.BusinessLogic.Interface;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
@@ -32,9 +31,6 @@ using DorsaTra.Utilities;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging;
 using System.Runtime.InteropServices;
-using MELVAVEL.Shared.Interactivity;
-using MotorModelLocationService = DorsaTra.Modules.MotorProgram.BusinessLogic.MotorModelLocationService;
-using Resource = DorsaTra.Modules.MotorProgram.Resources.Resource;
 
 namespace DorsaTra.Motors.MPT51.BusinessLogic
 {
@@ -50,7 +46,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
     /// then passed to the base class. Any read failure yields a failure tuple with empty strings
     /// and Guid.Empty, and leaves the ref ID unchanged.
     /// </summary>
-    protected override (bool success, string programName, string programVersion, Guid programId) LocateProgram(List<string> applicationNames,
+    protected override (bool foundProgram, string applicationName, string programName, Guid programId) LocateProgram(List<string> applicationNames,
                                                                                                     ref Guid      programId)
     {
       // If the program Id is already identified, just pass it to the parent class for consolidation
@@ -105,10 +101,10 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         if (CommManager.ReadSecondaryUserMemory((byte)(       euGuidOffset & 0xFF),
                                                 (byte)((euGuidOffset >> 8) & 0xFF),
                                                 16,
-                                                ref uuid,
+                                                out uuid,
                                                 out var iCommFocusCommand,
                                                 out var iCommFocusResponsePacket,
-                                                out euGuidResult))
+                                                ref euGuidResult))
         {
           // The Guid(byte[]) constructor takes exactly 16 bytes and reads its first three fields
           // little-endian, so both interfaces map the stored bytes to the ID in the same way.
@@ -449,7 +445,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
       userHandled = false;
 
       // Verify the data written to the motor and see if it is ok
-      if (CommManager.RequestMotorMemoryChecksumVerification(MemorySections, showError: false) == CommManagerCode.NoErrors)
+      if (CommManager.RequestMotorMemoryChecksumVerification(MemorySections) == CommManagerCode.NoErrors)
       {
         Logger.Log(LogTypes.Error, LogLevels.Info, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, Resource.Msg_MotorRecoverySuccessful);
         return true;
@@ -478,7 +474,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
       // The result of the repeated write is not checked, so this second checksum request alone
       // decides the outcome. Across both helpers, the data can be written up to three times.
-      if (CommManager.RequestMotorMemoryChecksumVerification(MemorySections, showError: false) == CommManagerCode.NoErrors)
+      if (CommManager.RequestMotorMemoryChecksumVerification(MemorySections) == CommManagerCode.NoErrors)
       {
         Logger.Log(LogTypes.Error, LogLevels.Info, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, "Motor recovery successful.");
         return true;

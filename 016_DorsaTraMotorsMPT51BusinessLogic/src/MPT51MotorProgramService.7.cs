@@ -21,12 +21,13 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
     using DorsaTra.Motors.EnsiteBase.BusinessLogic;
     using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
     using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
+    using MemoryMapHelper = DorsaTra.Motors.MPT51.Infrastructure.Helpers.MemoryMapHelper;
+    using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
     using DorsaTra.Motors.MPT51.Infrastructure.Models;
     using DorsaTra.Shared.Interactivity;
     using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
     using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
     using DorsaTra.Utilities.Logging;
-    using DorsaTra.Utilities.Logging.Extensions;
     using System;
     using System.Collections.Generic;
     using System.IO;

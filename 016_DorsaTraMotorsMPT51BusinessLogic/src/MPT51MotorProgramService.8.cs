@@ -12,7 +12,6 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
@@ -66,7 +65,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 if (!CommManager.ReadSecondaryUserMemory(currentMotorSecondaryMemory.UserMemoryStartingOffsetLow,
                     currentMotorSecondaryMemory.UserMemoryStartingOffsetHigh,
                     currentMotorSecondaryMemory.UserMemoryBytesToReadWrite, out productionData,
-                    out var motorStatus, out var numBytesWritten, out currentStatus))
+                    out var motorStatus, out var numBytesWritten, ref currentStatus))
                 {
                     Logger.Log(LogTypes.Error, LogLevels.Error, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                         Resource.Msg_ErrorWritingDataToMotor);

@@ -10,17 +10,17 @@
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Motors.Ensite.BusinessLogic.Helpers;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.MPT51.Infrastructure.Helpers.MemoryMapHelper;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
-using DorsaTra.Resources;
 using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog;
@@ -48,7 +48,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
     /// The diagnostic methods never let an exception escape. They log it and return null, so
     /// callers must check for null before using the result.
     /// </summary>
-    public class MPT51MotorProgramService<TUserMemory, TSecondaryUserMemory> : EnsiteBaseMotorProgramService<UserMemoryMPT51, SecondaryUserMemoryMPT51>, IMPT51MotorProgramService
+    public partial class MPT51MotorProgramService<TUserMemory, TSecondaryUserMemory> : EnsiteBaseMotorProgramService<UserMemoryMPT51, SecondaryUserMemoryMPT51>, IMPT51MotorProgramService
     {
         private IConfigurationBusinessLogic _configurationManager;
 
@@ -228,7 +228,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 return true;
             }
 
-            this.Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
+            Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
             return false;
         }
         #region Protected Methods
@@ -477,7 +477,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             }
             else
             {
-                this.Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
+                Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
                 return false;
             }
         }
@@ -493,7 +493,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             }
             else
             {
-                this.Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
+                Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
                 return false;
             }
         }
@@ -512,7 +512,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             }
             else
             {
-                this.Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
+                Logger.Log(DorsaTra.Utilities.Logging.LogTypes.FileAndStatus, LogLevels.Error, Resource.LOGGING_MODULE_NAME, Resource.Msb_ApplicationAndProgramDifferentSpeeds, null);
                 return false;
             }
         }

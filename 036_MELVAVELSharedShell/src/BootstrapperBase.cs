@@ -3,8 +3,8 @@
  * It holds the licence provider, logger and module initialization handler the program's
  * bootstrapper sets, maps the shell's region host controls to their adapters, subscribes the panel
  * and shutdown handlers, registers the panels before the modules, and after Prism has built the
- * modules runs the module initialization stages and shows the shell. After Shutdown no module is
- * initialized and no shell is shown.
+ * modules runs the module initialization stages, shows the shell and announces it (BootstrapperCompletedEvent,
+ * ShellLoadedEvent). After Shutdown no module is initialized and no shell is shown.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -66,8 +66,11 @@ namespace MELVAVEL.Shared.Shell
             base.InitializeModules();
             ModuleInitializationHandler?.Initialize();
 
-            Container.Resolve<ICommunicationService>().PublishEvent<BootstrapperCompletedEvent>();
+            ICommunicationService communicationService = Container.Resolve<ICommunicationService>();
+            communicationService.PublishEvent<BootstrapperCompletedEvent>();
             (Shell as RadWindow)?.Show();
+            // The shell's regions (its toolbar among them) exist from here on.
+            communicationService.PublishEvent<ShellLoadedEvent>();
         }
 
         /// <summary>Ends the program; the run stops before any module is initialized.</summary>

@@ -43,7 +43,8 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
 
         // The file is opened read-only with shared read access, so other readers are not blocked,
         // and PKCS7 padding is requested for decryption.
-        using (Stream decryptedStream = Encryption.DecryptStream(new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read), PaddingMode.PKCS7))
+        using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+        using (Stream decryptedStream = Encryption.DecryptStream(fileStream, PaddingMode.PKCS7))
         {
           objMetadataInstance = (IMetadataConfiguration) serializer.Deserialize(decryptedStream);
         }

@@ -48,6 +48,14 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		UserMemory = MotorSettings,
 		Eeprom1 = ApplicationSettings,
 		Eeprom2 = ProductionSettings,
+		// The MPT51 service (016) names checksum sections 0-2 MemorySection0..MemorySection2.
+		MemorySection0 = MotorSettings,
+		MemorySection1 = ApplicationSettings,
+		MemorySection2 = ProductionSettings,
+		// The EnduraProII service (109) names the same three AppInfo, UserSpace, UserSpaceSec.
+		AppInfo = MotorSettings,
+		UserSpace = ApplicationSettings,
+		UserSpaceSec = ProductionSettings,
 		// The 142R service (006) names the same three.
 		User_Memory_Section = MotorSettings,
 		Secondary_User_Memory_Section = ApplicationSettings,

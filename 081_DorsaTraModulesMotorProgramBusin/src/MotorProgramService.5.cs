@@ -334,7 +334,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 {
                     // The entry assembly's version is passed down and stamped into memory with the
                     // customer ID.
-                    var version = Assembly.GetEntryAssembly().GetName().Version;
+                    var version = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
 
                     if (!UpdateUserMemoryBeforeWrite(motorUserMemoryData, motorWorkingMEE, version))
                     {

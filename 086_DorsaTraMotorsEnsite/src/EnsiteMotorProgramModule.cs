@@ -90,21 +90,21 @@ namespace DorsaTra.Motors.Ensite
         /// <summary>
         /// Gets the LabelConverter
         /// </summary>
-        protected Utilities.LegacyLabelConverter.ILegacyLabelConverter LabelConverter
+        protected DorsaTra.Utilities.LegacyLabelConverter.ILegacyLabelConverter LabelConverter
         {
             // Resolved from the service locator only on first access and then cached in
             // _legacyLabelConverter, so every later read returns the same instance.
             get
             {
                 //if we haven't created one already
-                return _legacyLabelConverter ?? (_legacyLabelConverter = ServiceLocator.Current.GetInstance<Utilities.LegacyLabelConverter.ILegacyLabelConverter>());
+                return _legacyLabelConverter ?? (_legacyLabelConverter = ServiceLocator.Current.GetInstance<DorsaTra.Utilities.LegacyLabelConverter.ILegacyLabelConverter>());
             }
         }
 
         /// <summary>
         /// Defines the _legacyLabelConverter
         /// </summary>
-        private Utilities.LegacyLabelConverter.ILegacyLabelConverter _legacyLabelConverter;
+        private DorsaTra.Utilities.LegacyLabelConverter.ILegacyLabelConverter _legacyLabelConverter;
 
         /// <summary>
         /// Gets the CrossProgrammingConverter
@@ -988,7 +988,7 @@ namespace DorsaTra.Motors.Ensite
                 ServiceLocator.Current.GetInstance<ISharedVariablesService>(),
                 ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>(),
                 ServiceLocator.Current.GetInstance<IDevUnitDescriptor>(ProductTypes.Ensite.ToString()),
-                ServiceLocator.Current.GetInstance<Utilities.Miscellaneous.Interfaces.IMiscellaneous>(),
+                ServiceLocator.Current.GetInstance<DorsaTra.Utilities.Miscellaneous.Interfaces.IMiscellaneous>(),
                 ServiceLocator.Current.GetInstance<IUserMemoryService>(),
                 ServiceLocator.Current.GetInstance<IHelpService>(),
                 ServiceLocator.Current.GetInstance<IEnsiteMotorProgramService>(),
@@ -1042,11 +1042,11 @@ namespace DorsaTra.Motors.Ensite
                     // fill the same userMemory and set readCode by reference.
                     if (!IsSerialTypeInterface)
                     {
-                        result = MotorProgramService.ReadFromMotorNfc(userMemory, ref readCode);
+                        result = MotorProgramService.ReadFromMotorNfc(userMemory, out readCode);
                     }
                     else
                     {
-                        result = MotorProgramService.ReadFromMotor(userMemory, ref readCode);
+                        result = MotorProgramService.ReadFromMotor(userMemory, out readCode);
                     }
 
                     InteractivityService.HideNotification(NotificationId);

@@ -28,6 +28,8 @@ using DorsaTra.Motors.Ensite.BusinessLogic;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnduraProII.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.EnduraProII.Infrastructure.Helpers;
+using MemoryMapHelper = DorsaTra.Motors.EnduraProII.Infrastructure.Helpers.MemoryMapHelper;
+using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Motors.EnduraProII.Infrastructure.Models;
 using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;

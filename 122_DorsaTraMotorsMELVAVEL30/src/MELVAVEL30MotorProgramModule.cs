@@ -76,6 +76,10 @@ namespace DorsaTra.Motors.MELVAVEL30
                 BlaKBoxType             = Constants.BLAK_BOX_TYPE
             };
 
+            // The base's handlers (read, write, BlaKBox, factory programming) go through this service,
+            // as the other family modules set it in their constructors.
+            MotorProgramService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<MELVAVEL30MotorProgramService>();
+
             // With PublisherThread the handler runs synchronously on the publishing thread, so its
             // changes to Handled, NotificationID and the sent data are made before the publish
             // call returns.

@@ -24,6 +24,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Interfaces;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
+using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -58,6 +59,8 @@ namespace DorsaTra.Motors.Outdoor460.BusinessLogic
             MotorProductType = ProductTypes.Outdoor;
             MotorTypeId = (int)MotorProductType;
             MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT50_sEE_Type6_Def.bin1";
+            // The motor's checksummed memory sections, in the order RAM, FLASH, EEPROM (as MELVAVEL142RII460 names them).
+            MemorySections = new[] { MemorySectionNumber.RAM_49, MemorySectionNumber.FLASH_50, MemorySectionNumber.EEPROM_51 };
             ConfigurationManager = configurationManager;
         }
 

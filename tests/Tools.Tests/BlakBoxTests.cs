@@ -54,6 +54,20 @@ namespace Tools.Tests
                 license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
         }
 
+        /// <summary>
+        /// The comm manager is one for the whole test run, as in the program: a link (or its passthru/test-mode
+        /// state) left by an earlier test would still belong to that test's stand-in. Opening and closing it on
+        /// this stand-in resets the box and clears that state.
+        /// </summary>
+        public static void ResetLink()
+        {
+            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
+            commManager.CloseCommunication();
+            commManager.OpenPortName = "COM7";
+            commManager.OpenCommunication();
+            commManager.CloseCommunication();
+        }
+
         /// <summary>What the report's Read asks first: the connected motor's product type.</summary>
         public static int DetermineConnectedMotorType()
         {
@@ -67,7 +81,13 @@ namespace Tools.Tests
     public sealed class EonPlusMotorFixture : IDisposable
     {
         private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
-        private readonly DeviceStandIns _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --firmware 010203 --blakbox-type 1\"");
+        private readonly DeviceStandIns _devices;
+
+        public EonPlusMotorFixture()
+        {
+            _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --firmware 010203 --blakbox-type 1\"");
+            BlakBoxHarness.ResetLink();
+        }
 
         public void Dispose()
         {
@@ -140,7 +160,13 @@ namespace Tools.Tests
     public sealed class NoBlakBoxDevicesFixture : IDisposable
     {
         private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
-        private readonly DeviceStandIns _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --blakbox-type 0\"");
+        private readonly DeviceStandIns _devices;
+
+        public NoBlakBoxDevicesFixture()
+        {
+            _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --blakbox-type 0\"");
+            BlakBoxHarness.ResetLink();
+        }
 
         public void Dispose()
         {

@@ -271,7 +271,8 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 		private void DemandTapsToUserMemoryDemand(MotorTap tap, int numtaps, double? tapValue)
 		{
 			// Inactive taps always get demand 0; an active tap with no demand also gets 0.
-			if (UserMemory.TapActive(tap, numtaps) == TapState.Active)
+			// The Outdoor460 memory reports its live taps as Voltage10Tap.
+			if (UserMemory.TapActive(tap, numtaps) == TapState.Voltage10Tap)
 			{
 				UserMemory.Demand(tap, tapValue ?? 0.0, MaxDiscreteSpeedsSupported);
 			}

@@ -48,7 +48,7 @@ namespace DorsaTra.Motors.EnsiteAir.CrossProgramming
         /// <param name="fullFilename">The full path of the application file.</param>
         /// <param name="programName">The name of the program being cross programmed.</param>
         /// <returns>The conversion code and the temporary file holding the converted application.</returns>
-        protected override (CrossProgrammingConverterCode ConversionCode, string TempFile) CrossProgrammingConvert(
+        protected override (CrossProgrammingConverterCode result, string filename) CrossProgrammingConvert(
             string fullFilename,
             string programName)
         {
@@ -202,7 +202,7 @@ namespace DorsaTra.Motors.EnsiteAir.CrossProgramming
             return true;
         }
 
-        protected override (CrossProgrammingConverterCode ConversionCode, string TempFile) ConvertProgram(
+        protected override (CrossProgrammingConverterCode result, string filename) ConvertProgram(
             IEnumerable<XElement> enduraApp,
             int                   schemaVer,
             string                fullFilename,

@@ -16,5 +16,16 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         None = XProgrammingConversionNotRequired,
         Unable = XProgrammingConversionGeneralFailure,
         Skipped = XProgrammingConversionOverridesNotAllowed,
+        // Names the Ensite converter (086) returns.
+        ProgramAlreadyInMptFormat = XProgrammingConversionNotRequired,
+        ProgramConvertedSuccessfully = XProgrammingConversionSuccess,
+        CannotConvert = XProgrammingConversionGeneralFailure,
+        UnsupportedOverrides = XProgrammingConversionOverridesNotAllowed,
+        // Names the EnsiteAir converter (031) returns.
+        NotRequired = XProgrammingConversionNotRequired,
+        Unsupported = XProgrammingConversionGeneralFailure,
+        OverridesNotAllowed = XProgrammingConversionOverridesNotAllowed,
+        // Name the MPT51 service (016) checks.
+        NoConversion = XProgrammingConversionNotRequired,
     }
 }

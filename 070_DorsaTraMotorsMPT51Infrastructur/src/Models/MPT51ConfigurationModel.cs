@@ -171,7 +171,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
                 // builds.
                 this.MaxDiscreteSpeedsSupported = maxDiscreteSpeeds;
 
-                this.UserMemory = MemoryMapHelper.CreateUserMemory(maxDiscreteSpeeds);
+                this.UserMemory = Helpers.MemoryMapHelper.CreateUserMemory(maxDiscreteSpeeds);
                 // The new map takes the model's Guid, the reverse of the adopting branch below.
                 this.UserMemory.GUID_EE = this.Guid;
 

@@ -41,5 +41,20 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         MELVAVEL_PROGRAM_IS_FOR_A_DIFFERENT_CUSTOMER_THAN_THE_MOTOR_BEING_PROGRAMMED = CustomerMismatch,
         EonC_DiscreteMotorNotAllowed = ControlModeNotUsable,
         EonC_MotorDoesNotSupportBraking = FeatureSet3Mismatch,
+        // Names the MPT51 program service (016) uses.
+        E050_MOTOR_NFC_READ_FAILED = UnableToReadDataFromMotor,
+        E080_MOTOR_NFC_WRITE_FAILED = UnableToWriteDataToMotor,
+        E200_VERIFICATION_ERROR = UnableToValidateDataWritten,
+        E240_REPROGRAMMING_HORSEPOWER_INCOMPATIBILITY = MotorProductTypeMismatch,
+        E280_MOTOR_SBPD_FEATURE_NOT_SUPPORTED = FeatureSet1Mismatch,
+        E281_MOTOR_ENDURA_EMULATION_NOT_SUPPORTED = FeatureSet3Mismatch,
+        E300_AUTHORIZED_USER_FEATURE_MISMATCH = CustomerMismatch,
+        E410_REPROGRAMMING_MODULE_INCOMPATIBILITY = FeatureLicensingMismatch,
+        E430_PARAM_OVERRIDE_NOT_SUPPORTED = SpecificOverrideNotAllowed,
+        E480_NFC_TAG_NOT_FOUND = UnableToDetectConnectedNfcDevice,
+        EnduraEmulationConfigurationIsNotSupported = FeatureSet3Mismatch,
+        MotorDoesNotSupportBreaking = FeatureSet3Mismatch,
+        ProgrammingFailedTransferAborted = AnAttemptToWriteToTheMotorHasFailed,
+        WrongCustomerProgramUsed = CustomerMismatch,
     }
 }

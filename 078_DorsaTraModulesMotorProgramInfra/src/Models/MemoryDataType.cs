@@ -32,7 +32,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         BYTE = Byte,
         WORD = Word,
         LONG_WORD = LongWord,
-        DWord = LongWord
+        DWord = LongWord,
+        // Names the MPT51 program service (016) uses.
+        ASCII = Ascii,
+        AsciiString = Ascii
     }
 
 }

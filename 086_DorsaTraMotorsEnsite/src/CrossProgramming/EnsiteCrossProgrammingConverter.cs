@@ -9,6 +9,7 @@
  * pass before any conversion starts.
  */
 using DorsaTra.Common;
+using MotorProductTypes = DorsaTra.Common.ProductTypes;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Interfaces;
@@ -116,7 +117,7 @@ namespace DorsaTra.Motors.Ensite.CrossProgramming
 		/// <param name="programName">The name of the motor program contained in the file.  This will be
 		/// used to validate that the correct program is contained in the file.</param>
 		/// <returns></returns>
-		public override (CrossProgrammingConverterCode result, string filename) Convert(string fullFilename, string programName)
+		public override (CrossProgrammingConverterCode CrossProgrammingConversionCode, string CrossProgrammingErrorMessage) Convert(string fullFilename, string programName)
 		{
 			// Arguments are checked before the file is opened; all conversion work and its result
 			// codes come from CrossProgrammingConvert.

@@ -24,7 +24,6 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Resources;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
@@ -33,7 +32,6 @@ using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Events.Args;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
-using DorsaTra.Motors.Ensite.Resources;
 using DorsaTra.Shared.MVVM.Commands;
 using Prism.Commands;
 

@@ -12,29 +12,22 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common;
 using DorsaTra.Common.Helpers;
-using DorsaTra.Motors.EnduraBase.ViewModels;
 using DorsaTra.Motors.Endura.Infrastructure;
 using DorsaTra.Motors.EnduraPro.Infrastructure;
-using DorsaTra.Motors.Ensite.Commands;
 using DorsaTra.Motors.Ensite.Infrastructure;
 using DorsaTra.Motors.Ensite.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.Models;
-using DorsaTra.Motors.Ensite.Notifications;
 using DorsaTra.Motors.Ensite.Report;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Constants;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Notifications;
 using DorsaTra.Modules.MotorProgram.ViewModels;
-using DorsaTra.Modules.MotorProgram.Views.Base;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
-using DorsaTra.Shared.Interactivity.Models;
-using DorsaTra.Shared.Interactivity.ViewModels;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.ReportingService.Interfaces;
@@ -380,7 +373,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels
                 var tap0 = motorTaps?.FirstOrDefault();
                 if (tap0 != null)
                 {
-                    var torqueUnit = EnumUtils<TorqueDemandUnits>.GetDisplayName(tap0.TorqueUnit);
+                    var torqueUnit = EnumUtils<TorqueDemandUnits>.GetDisplayName((TorqueDemandUnits)tap0.TorqueUnit);
                     reportModel.TorqueUnit = $"Torque({torqueUnit})";
                 }
             }

@@ -9,7 +9,7 @@
 using DorsaTra.Motors.Ensite.ViewModels;
 using DorsaTra.Shared.MVVM.Views;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using DorsaTra.Common.Extensions;
+using static DorsaTra.Common.Extensions;
 using DorsaTra.Shared.UIControls.ConfigurationGridChart;
 using Microsoft.Practices.ServiceLocation;
 using System;

@@ -22,8 +22,7 @@ namespace Families.Tests.Ensite
         private static readonly string MetadataFile = WriteEnsiteMetadata();
 
         /// <summary>
-        /// The Ensite choices beside the data-access assembly, where MetadataRepositoryBase looks for them
-        /// (written once: the repository leaves the file open).
+        /// The Ensite choices beside the data-access assembly, where MetadataRepositoryBase looks for them.
         /// </summary>
         private static string WriteEnsiteMetadata()
         {
@@ -63,6 +62,8 @@ namespace Families.Tests.Ensite
             Assert.Equal(new[] { "0" }, trimmed.OffDelaysList.Select(d => d.Text));
             Assert.Equal(2, trimmed.ConfigModes.Count);
 
+            // The repository closes the file it read, so the choices can be written again.
+            WriteEnsiteMetadata();
             var internalUse = ReadEnsiteMetadata(new EnsiteLicense(true, "115V", "ExtendedOffDelays"));
             Assert.Equal(2, internalUse.Voltages.Count);
             Assert.Equal(2, internalUse.OffDelaysList.Count);

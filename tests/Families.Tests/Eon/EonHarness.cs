@@ -51,6 +51,7 @@ using DorsaTra.Motors._142R.BusinessLogic;
 using DorsaTra.Motors._142R.Infrastructure.Business_Logic;
 using EonConstants = DorsaTra.Motors.Eon.Infrastructure.Constants;
 using Constants142R = DorsaTra.Motors._142R.Infrastructure.Constants;
+using Constants30 = DorsaTra.Motors.MELVAVEL30.Infrastructure.Constants;
 
 namespace Families.Tests.Eon
 {
@@ -95,6 +96,9 @@ namespace Families.Tests.Eon
                 // MELVAVEL142RMotorProgramModule.DependenciesSetup.
                 _container.RegisterType<I142RMotorProgramService, MELVAVEL142RMotorProgramService>();
                 EonFiles.Write(AppDomain.CurrentDomain.BaseDirectory, Constants142R.MOTOR_TYPE_DEFINITION_FILE, Constants142R.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, EonFiles.Parameters142R);
+                EonFiles.Write(AppDomain.CurrentDomain.BaseDirectory, Constants30.MOTOR_TYPE_DEFINITION_FILE, Constants30.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, EonFiles.ParametersMELVAVEL30);
+                // The vEE-to-sEE copy map the 142R service names (no entries to copy).
+                EonFiles.Encrypt(new MemorySecondaryMemoryMapDefinitionBase<MemorySecondaryMemoryMapEntryBase>(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "vEE_sEE_Type0_Def.bin1"));
             }
 
             // Other harnesses of this test assembly build containers of their own.
@@ -182,12 +186,16 @@ namespace Families.Tests.Eon
             Encrypt(secondary, Path.Combine(folder, secondaryDefinitionFile));
         }
 
+        // The program's own settings (flags, speeds, slew rates, delays), which a write copies from the
+        // program into the motor (GUI_Customer "Y"); the motor's identity (type, serial, dates) stays.
+        private static readonly string[] CustomerSettings = { "_nvFlg", "_nvMFlg", "_nvSpd", "_nvSr", "_nvDelFlg", "_nvDf_", "_nvOnDel", "_nvVsp", "_nvLospdLim" };
+
         private static IEnumerable<string> Numbered(string stem, int count) => Enumerable.Range(0, count).Select(i => stem + i);
 
         private static void Add(List<MemoryMapDefinitionEntryBase> entries, string name, short offset, string defaultValue = "0") =>
-            entries.Add(new MemoryMapDefinitionEntryBase { Id = entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = defaultValue, Parameter_Default_Hex = "0", Offset_Dec = offset, Offset_Hex = offset.ToString("X"), GUI_Customer = "N", GUI_Lab = "N", Parameter_Description = name, Units = "" });
+            entries.Add(new MemoryMapDefinitionEntryBase { Id = entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = defaultValue, Parameter_Default_Hex = "0", Offset_Dec = offset, Offset_Hex = offset.ToString("X"), GUI_Customer = CustomerSettings.Any(name.StartsWith) ? "Y" : "N", GUI_Lab = "N", Parameter_Description = name, Units = "" });
 
-        private static void Encrypt<T>(T value, string file)
+        public static void Encrypt<T>(T value, string file)
         {
             var xml = file + ".xml";
             using (var writer = new StreamWriter(xml)) new XmlSerializer(typeof(T)).Serialize(writer, value);
@@ -195,8 +203,38 @@ namespace Families.Tests.Eon
             File.Delete(xml);
         }
 
+        // The names UserMemory and UserMemoryMELVAVEL30 read or write.
+        public static readonly string[] ParametersMELVAVEL30 = {
+            "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin", "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI", "_NPMTinitial",
+            "_nvChecksum4", "_nvContRev", "_nvContType", "_nvCutExp", "_nvCutNL", "_nvCutSR", "_nvCutSRoffSpd", "_nvCutoff",
+            "_nvDelFlg0", "_nvDelFlg1", "_nvDelFlg10", "_nvDelFlg11", "_nvDelFlg12", "_nvDelFlg13", "_nvDelFlg14", "_nvDelFlg15",
+            "_nvDelFlg16", "_nvDelFlg17", "_nvDelFlg2", "_nvDelFlg3", "_nvDelFlg4", "_nvDelFlg5", "_nvDelFlg6", "_nvDelFlg7",
+            "_nvDelFlg8", "_nvDelFlg9", "_nvDelMax", "_nvDf_off", "_nvDf_on", "_nvFeatureSet", "_nvFeatureSet2", "_nvFeatureSet3",
+            "_nvFlg1", "_nvFlg2", "_nvFlg3", "_nvFlg5", "_nvFlg6", "_nvLospdLim", "_nvLtr4", "_nvMPT", "_nvMflg0", "_nvMfrDate0",
+            "_nvMfrDate1", "_nvMfrDate2", "_nvMfrDate3", "_nvMfrDate4", "_nvMfrDate5", "_nvOnDel_0", "_nvOnDel_1", "_nvOnDel_12",
+            "_nvOnDel_2", "_nvOnDel_4", "_nvOnDel_6", "_nvPassmarksNew", "_nvProgBy", "_nvSerNum", "_nvSpd12", "_nvSpd13",
+            "_nvSpd14", "_nvSpd15", "_nvSpd16", "_nvSpd17", "_nvSpd2", "_nvSpd4", "_nvSpd5", "_nvSpd6", "_nvSr1", "_nvSr12",
+            "_nvSr13", "_nvSr14", "_nvSr15", "_nvSr16", "_nvSr17", "_nvSr2", "_nvSr4", "_nvSr5", "_nvSr6", "_nvSrVsp", "_nvVspFlgs",
+            "_nvVspdMax", "_nvVspdMin"
+        };
+
         // The names UserMemory, UserMemory142R and the program service read or write.
-        public static readonly string[] Parameters142R = { "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin", "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI", "_NPMTinitial", "_nvChecksum4", "_nvContFixt", "_nvContRev", "_nvContType", "_nvCutExp", "_nvCutNL", "_nvCutSR", "_nvCutSRoffSpd", "_nvCutoff", "_nvDefDmnd", "_nvDelFlg0", "_nvDelFlg1", "_nvDelFlg10", "_nvDelFlg11", "_nvDelFlg12", "_nvDelFlg13", "_nvDelFlg14", "_nvDelFlg15", "_nvDelFlg16", "_nvDelFlg17", "_nvDelFlg2", "_nvDelFlg3", "_nvDelFlg4", "_nvDelFlg5", "_nvDelFlg6", "_nvDelFlg7", "_nvDelFlg8", "_nvDelFlg9", "_nvDelMax", "_nvDf_off", "_nvDf_on", "_nvFbkKd", "_nvFbkKi", "_nvFbkKp", "_nvFeatureSet", "_nvFeatureSet2", "_nvFeatureSet3", "_nvFlg1", "_nvFlg2", "_nvFlg3", "_nvFlg5", "_nvFlg6", "_nvLospdLim", "_nvLtr1", "_nvLtr4", "_nvMFlg1", "_nvMPT", "_nvMflg0", "_nvMfrDate0", "_nvMfrDate1", "_nvMfrDate2", "_nvMfrDate3", "_nvMfrDate4", "_nvMfrDate5", "_nvMotrFixt", "_nvOnDel_0", "_nvOnDel_1", "_nvOnDel_12", "_nvOnDel_2", "_nvOnDel_4", "_nvOnDel_6", "_nvPassmarksNew", "_nvProgBy", "_nvSerNum", "_nvSpd0", "_nvSpd1", "_nvSpd10", "_nvSpd11", "_nvSpd12", "_nvSpd13", "_nvSpd14", "_nvSpd15", "_nvSpd16", "_nvSpd17", "_nvSpd2", "_nvSpd4", "_nvSpd5", "_nvSpd6", "_nvSpd7", "_nvSpd8", "_nvSpd9", "_nvSpeed", "_nvSr0", "_nvSr1", "_nvSr10", "_nvSr11", "_nvSr12", "_nvSr13", "_nvSr14", "_nvSr15", "_nvSr16", "_nvSr17", "_nvSr2", "_nvSr4", "_nvSr5", "_nvSr6", "_nvSr7", "_nvSr8", "_nvSr9", "_nvSrVsp", "_nvTestCount", "_nvToolRevLim", "_nvVspFlgs", "_nvVspdMax", "_nvVspdMin" };
+        public static readonly string[] Parameters142R = {
+            "TB_ver_major", "TB_ver_minor", "TB_ver_build", "TB_ver_rev", "_NFBurnin", "_NFCTHipot", "_NFMTHipot", "_NPBurnin",
+            "_NPCTInitial", "_NPCustInitial", "_NPMTPostBI", "_NPMTinitial", "_nvChecksum4", "_nvContFixt", "_nvContRev",
+            "_nvContType", "_nvCutExp", "_nvCutNL", "_nvCutSR", "_nvCutSRoffSpd", "_nvCutoff", "_nvDefDmnd", "_nvDelFlg0",
+            "_nvDelFlg1", "_nvDelFlg10", "_nvDelFlg11", "_nvDelFlg12", "_nvDelFlg13", "_nvDelFlg14", "_nvDelFlg15", "_nvDelFlg16",
+            "_nvDelFlg17", "_nvDelFlg2", "_nvDelFlg3", "_nvDelFlg4", "_nvDelFlg5", "_nvDelFlg6", "_nvDelFlg7", "_nvDelFlg8",
+            "_nvDelFlg9", "_nvDelMax", "_nvDf_off", "_nvDf_on", "_nvFbkKd", "_nvFbkKi", "_nvFbkKp", "_nvFeatureSet",
+            "_nvFeatureSet2", "_nvFeatureSet3", "_nvFlg1", "_nvFlg2", "_nvFlg3", "_nvFlg5", "_nvFlg6", "_nvLospdLim", "_nvLtr1",
+            "_nvLtr4", "_nvMFlg1", "_nvMPT", "_nvMflg0", "_nvMfrDate0", "_nvMfrDate1", "_nvMfrDate2", "_nvMfrDate3", "_nvMfrDate4",
+            "_nvMfrDate5", "_nvMotrFixt", "_nvOnDel_0", "_nvOnDel_1", "_nvOnDel_12", "_nvOnDel_2", "_nvOnDel_4", "_nvOnDel_6",
+            "_nvPassmarksNew", "_nvProgBy", "_nvSerNum", "_nvSpd0", "_nvSpd1", "_nvSpd10", "_nvSpd11", "_nvSpd12", "_nvSpd13",
+            "_nvSpd14", "_nvSpd15", "_nvSpd16", "_nvSpd17", "_nvSpd2", "_nvSpd4", "_nvSpd5", "_nvSpd6", "_nvSpd7", "_nvSpd8",
+            "_nvSpd9", "_nvSpeed", "_nvSr0", "_nvSr1", "_nvSr10", "_nvSr11", "_nvSr12", "_nvSr13", "_nvSr14", "_nvSr15", "_nvSr16",
+            "_nvSr17", "_nvSr2", "_nvSr4", "_nvSr5", "_nvSr6", "_nvSr7", "_nvSr8", "_nvSr9", "_nvSrVsp", "_nvTestCount",
+            "_nvToolRevLim", "_nvVspFlgs", "_nvVspdMax", "_nvVspdMin"
+        };
 
         // The names UserMemory, UserMemory5P0, UserMemoryEon and the program service read or write.
         private static readonly string[] PrimaryParameters = {

@@ -86,7 +86,6 @@ namespace Families.Tests.EonC
                 _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
-                ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
 
                 // MotorProgramModuleBase.DependenciesSetup, then EonCProgramModule.DependenciesSetup.
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
@@ -98,6 +97,8 @@ namespace Families.Tests.EonC
                 _container.Resolve<ISharedVariablesService>().RegisteredMotors.Add(new MotorType { TypeIdentifier = (int)Constants.MotorTypeIdentifier, Title = "EONc" });
             }
 
+            // The service locator is process-wide and other families' harnesses set theirs too.
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
             _container.RegisterInstance<ILicenseProvider>(License);
             _container.RegisterInstance<IInteractivityService>(Interactivity);
 
@@ -140,7 +141,7 @@ namespace Families.Tests.EonC
             short offset = 0x10;
             foreach (var name in PrimaryParameters)
             {
-                primary.Entries.Add(new MemoryMapDefinitionEntry { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = Default(name), Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
+                primary.Entries.Add(new MemoryMapDefinitionEntry { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = Default(name), GUI_Customer = "N", Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
                 offset += 4;
             }
             Encrypt(primary, Path.Combine(folder, Constants.MOTOR_TYPE_DEFINITION_FILE));

@@ -6,6 +6,7 @@
 using System;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonC.Infrastructure.Models;
 using Xunit;
 

@@ -90,7 +90,6 @@ namespace Families.Tests.EonPlus
                 _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
-                ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
 
                 // MotorProgramModuleBase.DependenciesSetup, then EonPlusMotorProgramModule.DependenciesSetup.
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
@@ -105,6 +104,8 @@ namespace Families.Tests.EonPlus
                 _container.Resolve<ISharedVariablesService>().RegisteredMotors.Add(new MotorType { TypeIdentifier = (int)Constants.MotorTypeIdentifier, Title = "EON+" });
             }
 
+            // The service locator is process-wide and other families' harnesses set theirs too.
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
             _container.RegisterInstance<ILicenseProvider>(License);
             _container.RegisterInstance<IInteractivityService>(Interactivity);
 
@@ -131,7 +132,7 @@ namespace Families.Tests.EonPlus
 
     /// <summary>
     /// Writes the EON+ files the program reads beside its assemblies: the vEE map definition, the
-    /// sEE map definition, and the EON+ metadata (the configuration's choices).
+    /// sEE map definition, the vEE-to-sEE mapping, and the EON+ metadata (the configuration's choices).
     /// </summary>
     internal static class EonPlusFiles
     {
@@ -154,7 +155,7 @@ namespace Families.Tests.EonPlus
             };
             var next = new short[] { 0x00, 0x100, 0x200, 0x300 };
             void AddPrimary(string name, short offset, string dflt) =>
-                primary.Entries.Add(new MemoryMapDefinitionEntryBase { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = dflt, Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
+                primary.Entries.Add(new MemoryMapDefinitionEntryBase { Id = primary.Entries.Count + 1, Parameter = name, Parameter_Size = "W", Parameter_Default = dflt, GUI_Customer = CustomerSettings.Contains(name) ? "Y" : "N", Offset_Dec = offset, Offset_Hex = offset.ToString("X") });
             for (var section = 0; section < 4; section++)
             {
                 AddPrimary("_nvChecksum" + section, (short)(section * 0x100 + 0xFE), "0");
@@ -187,6 +188,13 @@ namespace Families.Tests.EonPlus
             }
             Encrypt(secondary, Path.Combine(folder, Constants.SecondaryDefinitionFile));
 
+            // Which vEE parameters the service copies into the sEE after a write: none here.
+            Encrypt(new MemorySecondaryMemoryMapDefinitionBase<MemorySecondaryMemoryMapEntryBase>
+            {
+                CustomerEntries = new List<MemorySecondaryMemoryMapEntryBase>(),
+                SpecialEntries = new List<MemorySecondaryMemoryMapEntryBase>()
+            }, Path.Combine(folder, "vEE_sEE_Type1_Def.bin1"));
+
             var metadata = new EonPlusMetadataConfiguration();
             metadata.Modes.Add(new IdValueText { Id = (int)OperatingMode.PWM, Text = "PWM", Selected = true });
             metadata.Voltages.Add(new IdValueText { Id = 1, Text = "115V", Selected = true });
@@ -202,6 +210,9 @@ namespace Families.Tests.EonPlus
             : parameter == "_nvMflg0" ? "64"
             : parameter == "_nvMPT" ? ((int)Constants.MotorTypeIdentifier).ToString()
             : "0";
+
+        /// <summary>The customer settings a write copies from the program (modes, rescue mode and speed, interpolation).</summary>
+        private static readonly string[] CustomerSettings = { "_nvFlg1", "_nvFlg5", "_nvDefDmnd" };
 
         private static void Encrypt<T>(T value, string file)
         {

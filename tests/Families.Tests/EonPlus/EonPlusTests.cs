@@ -44,7 +44,7 @@ namespace Families.Tests.EonPlus
             Assert.Equal(1200, read.HighLimitSpeed);
         }
 
-        [Fact(Skip = "MotorProgramService.WriteToMotor (081, MotorProgramService.5.cs) reads Assembly.GetEntryAssembly().GetName().Version, and the xunit test AppDomain has no entry assembly (null): the write stops there with a NullReferenceException after reading and validating the motor.")]
+        [Fact]
         public void ProgramIsWrittenToTheMotorAndReadBackWithTheSameSettings()
         {
             var harness = new EonPlusHarness();

@@ -9,7 +9,7 @@
  * The files the family reads beside the program are not in the repository: the harness writes
  * them once with the project's own classes - the vEE_MPT50 / sEE_Type6 memory maps as XML of the
  * map classes encrypted with DorsaTra.Common.Encryption (every parameter the Outdoor460 memory,
- * the base memory and the services name, 4 bytes apart, each vEE section's checksum word at its
+ * the base memory and the services name, one word each in the 640 bytes the service reads, each vEE section's checksum word at its
  * end and a non-blank word at its start), the speed-tap table as plain XML of
  * SpeedTapMemoryMapDefinition (five and nine speeds, AC and DC) and the metadata
  * (Outdoor460MetadataConfiguration, encrypted).
@@ -123,27 +123,27 @@ namespace Families.Tests.Outdoor460
                 Entries = new List<MemoryMapDefinitionEntryBase>(),
                 MetaData = new MemoryMapMetaDataBase
                 {
-                    MemoryMapType = 11, BlockVEEBegin = 0x2800, BlockVEELength = 0x600, NumberCheckSumSection = 4,
-                    ChksumSection0Begin = "0", ChksumSection0End = "17D",
-                    ChksumSection1Begin = "180", ChksumSection1End = "2FD",
-                    ChksumSection2Begin = "300", ChksumSection2End = "47D",
-                    ChksumSection3Begin = "480", ChksumSection3End = "5FD"
+                    MemoryMapType = 11, BlockVEEBegin = 0x2800, BlockVEELength = 0x280, NumberCheckSumSection = 4,
+                    ChksumSection0Begin = "0", ChksumSection0End = "9D",
+                    ChksumSection1Begin = "A0", ChksumSection1End = "13D",
+                    ChksumSection2Begin = "140", ChksumSection2End = "1DD",
+                    ChksumSection3Begin = "1E0", ChksumSection3End = "27D"
                 }
             };
             for (short section = 0; section < 4; section++)
             {
-                Add(primary.Entries, "_nvChecksum" + section, (short)(section * 0x180 + 0x17E));
+                Add(primary.Entries, "_nvChecksum" + section, (short)(section * 0xA0 + 0x9E));
                 // A section of only 0x00/0xFF bytes reads as blank memory.
-                Add(primary.Entries, "_nvRev" + section, (short)(section * 0x180 + 0x04), "165");
+                Add(primary.Entries, "_nvRev" + section, (short)(section * 0xA0 + 0x04), "165");
             }
             short offset = 0x10;
             var slots = Enumerable.Range(0, 18).ToList();
             foreach (var name in PrimaryParameters.Concat(Numbered("GUID_", 16)).Concat(Numbered("_nvLtr", 9).Skip(1))
                          .Concat(new[] { "_nvSpd", "_nvDelFlg", "_nvOnDel_", "_nvSr", "_nvsr" }.SelectMany(p => Numbered(p, 18))).Distinct())
             {
-                if (offset % 0x180 >= 0x17C) offset += 0x14;
+                if (offset % 0xA0 >= 0x9C) offset += 0x14;
                 Add(primary.Entries, name, offset);
-                offset += 4;
+                offset += 2;
             }
             Encrypt(primary, Path.Combine(folder, "vEE_MPT50_Def.bin1"));
 

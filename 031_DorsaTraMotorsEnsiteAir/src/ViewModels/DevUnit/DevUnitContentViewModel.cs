@@ -7,6 +7,7 @@
  * lookup reads the metadata assigned just before it, so those two steps must keep their order.
  */
 using System.Linq;
+using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;

@@ -12,6 +12,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
     /// For reading the CPF
     /// </summary>
     public class MemoryMapDefinition : MemoryMapDefinitionBase<MemoryMapDefinitionEntry, MemoryMapMetaData> {
+        // The DefinitionType of host-report (diagnostic) entries of a secondary map.
+        public const string HostReport = "HostReport";
+
         [XmlArray("vEEdata")]
         [XmlArrayItem("vEEdef")]
         public override List<MemoryMapDefinitionEntry> Entries { get; set; }

@@ -141,6 +141,11 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         TwoAndHalf = 0x0A,
         [System.ComponentModel.Description("2 1/2 HP")]
         TwoDotFive = TwoAndHalf,
+        // MPT51 (016) names of the 2 and 2 1/2 HP ratings.
+        [System.Xml.Serialization.XmlIgnore]
+        Is20 = Two,
+        [System.Xml.Serialization.XmlIgnore]
+        Is25 = TwoAndHalf,
         [System.ComponentModel.Description("4 HP")]
         Four = 0x0C,
         [System.ComponentModel.Description("1/8 HP")]
@@ -240,6 +245,24 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Q13 = OneThird,
         [System.Xml.Serialization.XmlIgnore]
         Q8 = OneFifth,
+        // Ensite (086): the 5/8 HP rating under the names its module and screen use, its 1/3-1 HP
+        // rating, and the X13/Endura ratings its cross-programming converter accepts.
+        [System.Xml.Serialization.XmlIgnore]
+        [System.ComponentModel.Description("5/8 HP")]
+        FiveEighths = FiveEights,
+        [System.Xml.Serialization.XmlIgnore]
+        [System.ComponentModel.Description("5/8 HP")]
+        FivePointEightHP = FiveEights,
+        [System.ComponentModel.Description("1/3 - 1 HP")]
+        OneThirdToOneHP = 0x50,
+        [System.ComponentModel.Description("12")]
+        Twelve = 0x51,
+        [System.ComponentModel.Description("16")]
+        Sixteen = 0x52,
+        [System.ComponentModel.Description("20")]
+        Twenty0 = 0x53,
+        [System.ComponentModel.Description("837")]
+        EightThirtySeven = 0x54,
         Unknown = Int32.MaxValue, 
         // "No horsepower" as the cross-programming converters (043) return it.
         None = Unknown,

@@ -387,6 +387,18 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 
         public bool IsCrcData { get; set; }
 
+        // What the MPT51 service's raw diagnostic reader (016) filters by: the definition's kind
+        // (MemoryMapDefinition.HostReport for host-report entries), its data type, byte offset and size.
+        public string DefinitionType { get; set; }
+
+        [XmlIgnore]
+        public Models.MemoryDataType Type => ParameterType;
+
+        [XmlIgnore]
+        public int? Parameter_ByteOffsetInt => string.IsNullOrEmpty(Offset_Hex) ? (int?)null : Offset_Dec;
+
+        public int Parameter_GetSizeInBytes() => ParameterType == Models.MemoryDataType.LongWord ? 4 : ParameterType == Models.MemoryDataType.Word ? 2 : 1;
+
         /// <summary>
         /// Returns null when Parameter_Min is null or not an integer, for example "1.5" or "0x10".
         /// </summary>

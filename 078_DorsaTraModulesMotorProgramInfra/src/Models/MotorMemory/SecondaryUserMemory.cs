@@ -1409,6 +1409,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
         /// </summary>
         public int CheckSum2 => WordValueAt("eeChecksum2");
 
+        // The speed points (see SpeedMap) the MPT51 service (016) checks and fills after a write.
+        public SpeedMap SpeedMap => new SpeedMap(this, "eeSpd0");
+        public SpeedMap SeeMap => new SpeedMap(this, "eeSeeSpd0");
+
         /// <summary>
         /// A mark is set only if both the old and new bytes have it; 0xFF &amp; 0xBF = 0xBF.
         /// </summary>

@@ -2,7 +2,7 @@
  * A thin view over a chart export options view model; the parameterless constructor supplies a
  * fresh view model and chains to the other, so both paths run InitializeComponent.
  */
-using DorsaTra.Motors.Ensite.ViewModels.DevUnit;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.ViewModels;
 using DorsaTra.Shared.MVVM.Views;
 
 namespace DorsaTra.Motors.Ensite.Views.DevUnit

@@ -1,0 +1,61 @@
+/*
+ * EnduraPro family (002, 015, 082, 038, 074, 043): a program of a legacy Endura (X13) application
+ * file is cross-programmed by the converter the EnduraPro module registers
+ * (IEnduraCrossProgrammingConverter) into a new EnduraPro application holding the same program;
+ * a file of a type it cannot take is refused.
+ */
+using System.IO;
+using System.Xml.Linq;
+using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.CrossProgramming;
+using DorsaTra.Motors.EnduraPro.CrossProgramming;
+using Families.Tests.Eon;
+using Xunit;
+
+namespace Families.Tests.EnduraPro
+{
+    [Collection("Devices")]
+    public class EnduraProTests
+    {
+        /// <summary>A legacy Endura application (schema 5: values in plain text) with one program.</summary>
+        private static string LegacyApplication(EonHarness harness, int productType)
+        {
+            var file = Path.Combine(harness.ApplicationFolder, "Legacy.X13_Application");
+            new XElement("application",
+                new XElement("SchemaVer", 5),
+                new XElement("customer", EonHarness.Customer),
+                new XElement("MotorProductType", productType),
+                new XElement("motorPrograms",
+                    new XElement("motorProgram", new XAttribute("name", "Fan"),
+                        new XElement("name", "Fan"),
+                        new XElement("horsepower", "One"),
+                        new XElement("t1RotDir", "CCW"),
+                        new XElement("overrides")))).Save(file);
+            return file;
+        }
+
+        [Fact]
+        public void EnduraProgramIsCrossProgrammedIntoAnEnduraProApplication()
+        {
+            var harness = new EonHarness();
+
+            var (code, converted) = new EnduraProCrossProgrammingConverter().Convert(LegacyApplication(harness, (int)ProductTypes.ENDURA), "Fan");
+
+            Assert.Equal(CrossProgrammingConverterCode.Success, code);
+            var program = XDocument.Load(converted).Root.Element("motorPrograms").Element("motorProgram");
+            Assert.Equal("Fan", program.Attribute("name").Value);
+            Assert.Equal("CCW", program.Element("VSpdRotDir").Value);
+        }
+
+        [Fact]
+        public void FileOfAnotherFamilyIsRefused()
+        {
+            var harness = new EonHarness();
+
+            var (code, converted) = new EnduraProCrossProgrammingConverter().Convert(LegacyApplication(harness, (int)ProductTypes.MELVAVEL30), "Fan");
+
+            Assert.Equal(CrossProgrammingConverterCode.Unable, code);
+            Assert.Equal(string.Empty, converted);
+        }
+    }
+}
