@@ -265,9 +265,9 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         /// </summary>
         public static bool SpeedTooHigh(ref UserMemory objmEe, ref UserMemory objEe)
         {
-            return (objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Z)) > (1200)
-                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Start2)) > (1200)
-                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.Start3)) > (1200));
+            return (objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.T0)) > (1200)
+                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.T2)) > (1200)
+                    || objmEe.SpeedInRpm((int)objEe.Demand(MotorTap.T3)) > (1200));
         }
 
         protected virtual bool WriteAndVerifySecondaryUserMemoryToMotor(SecondaryUserMemory secondaryUserMemory)

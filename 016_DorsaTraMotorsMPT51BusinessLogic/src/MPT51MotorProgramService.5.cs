@@ -96,7 +96,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             }
 
             // DC control voltage is rejected in every operating mode, not only VariableDrive.
-            if (ensiteAir460UserMemory.GetControlVoltage() == ControlVoltage.Direct)
+            if (ensiteAir460UserMemory.GetControlVoltage() == ControlVoltage.DC)
             {
                 Logger.Log(LogTypes.Debug, LogLevels.Warn, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                     Resource.Msg_DCNotSupported);
@@ -294,8 +294,8 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 return false;
 
             // if the change requires a motor type change, check if it's a 20 setting
-            if ((currentMotorUserMemory.Horsepower == HorsePower.Is20)
-                && (newMotorUserMemory.Horsepower == HorsePower.Is25)
+            if ((currentMotorUserMemory.Horsepower == HorsePower.Two)
+                && (newMotorUserMemory.Horsepower == HorsePower.TwoAndHalf)
                 && SpeedTooHigh(ref newMotorUserMemory, ref newMotorUserMemory))
             {
                 return false;

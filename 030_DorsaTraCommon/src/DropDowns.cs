@@ -579,9 +579,7 @@ namespace DorsaTra.Common
         [XmlEnum(Name = "Low"), Description("Low")]
         Low,
         [XmlEnum(Name = "High"), Description("High")]
-        High,
-        // The first range under the name the MPT51 configuration uses.
-        [XmlIgnore] Range1 = Low
+        High
     }
 
     /// <summary>

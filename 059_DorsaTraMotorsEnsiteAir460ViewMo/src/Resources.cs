@@ -32,5 +32,15 @@ namespace DorsaTra.Motors.EnsiteAir460
         public static string MotorTypeTitle1 => ResourceManager.GetString("MotorTypeTitle1", Culture);
 
         public static string OffDelayAxisTitle => ResourceManager.GetString("OffDelayAxisTitle", Culture);
+
+        public static string LOGGING_MODULE_NAME => ResourceManager.GetString("LOGGING_MODULE_NAME", Culture);
+
+        public static string Msg_InvalidProgramXml => ResourceManager.GetString("Msg_InvalidProgramXml", Culture);
+
+        public static string Msg_UnableToReadApplicationData => ResourceManager.GetString("Msg_UnableToReadApplicationData", Culture);
+
+        public static string Msg_SaveApplicationDoseNotMatchLicense => ResourceManager.GetString("Msg_SaveApplicationDoseNotMatchLicense", Culture);
+
+        public static string Msg_ConfirmOverrideToDifferenMaxDiscreteSpdsApp => ResourceManager.GetString("Msg_ConfirmOverrideToDifferenMaxDiscreteSpdsApp", Culture);
     }
 }

@@ -272,11 +272,12 @@ namespace DorsaTra.Modules.MotorProgram
 
             LicenseProvider = licenseProvider;
 
-            // Runs after ApplicationSettingsService is assigned, because the registration reads
-            // FilePaths.ApplicationPath to configure the file watcher.
-            DependenciesSetup();
-
             _productTypeName = ((ProductTypes)motorTypeIdentifier).ToString();
+
+            // Runs after ApplicationSettingsService and _productTypeName are assigned, because the
+            // registration reads FilePaths.ApplicationPath to configure the file watcher and
+            // registers the program service under the product type name.
+            DependenciesSetup();
 
             CommManager = commManager;
             // Resolved after DependenciesSetup has registered the watcher, so the first module

@@ -19,6 +19,8 @@ namespace DorsaTra.Motors.EnduraProII
         public const string MOTOR_TYPE_MULTIPLE_SPEEDS_ITEM_TEMPLATE_KEY = "EnsiteMotorTypeTreeNodeMultiple";
         public const int ENSITE_SCHEMA_VERSION = 0x1E;
         public const int MOTOR_TYPE_IDENTIFIER = 0x36;
+        // The motor type title the module shows (the product type's friendly name).
+        public const string MOTOR_TYPE_TITLE = "Endura Pro II";
         /// <summary>
         /// This path is worked out on first use of the class from the executing assembly's folder,
         /// so the image must sit in an Images subfolder next to that assembly.

@@ -66,6 +66,8 @@ namespace Tools.Tests
             commManager.OpenPortName = "COM7";
             commManager.OpenCommunication();
             commManager.CloseCommunication();
+            // The box's reset banner that closing provokes comes 0.2-0.3 s later; let it pass before the next open.
+            System.Threading.Thread.Sleep(500);
         }
 
         /// <summary>What the report's Read asks first: the connected motor's product type.</summary>
@@ -91,7 +93,8 @@ namespace Tools.Tests
 
         public void Dispose()
         {
-            ToolsHarness.Container.Resolve<ICommManager>().CloseCommunication();
+            // Leaves the comm manager closed and reset on this stand-in for whatever test comes next.
+            BlakBoxHarness.ResetLink();
             _devices.Dispose();
             Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
         }
@@ -170,7 +173,8 @@ namespace Tools.Tests
 
         public void Dispose()
         {
-            ToolsHarness.Container.Resolve<ICommManager>().CloseCommunication();
+            // Leaves the comm manager closed and reset on this stand-in for whatever test comes next.
+            BlakBoxHarness.ResetLink();
             _devices.Dispose();
             Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
         }

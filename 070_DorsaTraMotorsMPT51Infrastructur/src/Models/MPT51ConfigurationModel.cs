@@ -562,10 +562,10 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
         }
 
         /// <summary>
-        /// Always Range1, whatever else is configured.
+        /// Always the first (Low) range, whatever else is configured.
         /// </summary>
         [XmlIgnore]
-        public SpeedRange SpeedRange => SpeedRange.Range1;
+        public SpeedRange SpeedRange => SpeedRange.Low;
 
         /// <summary>
         /// Hides the base property with the MPT51 map type; the as cast gives null if the base

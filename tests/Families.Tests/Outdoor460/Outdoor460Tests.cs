@@ -42,7 +42,7 @@ namespace Families.Tests.Outdoor460
         private static string BoxArgs(string image) =>
             "--no-aldaza --timeout 120 --box-args \"--mpt 0x32 --map-type 11 --image " + image + "\"";
 
-        [Fact(Skip = "Unfinished: WriteToMotor's read of the motor before writing (MotorProgramService.5 ReadUserMemory/UpdateVEE) leaves the motor image empty here, so its checksums fail and the write stops")]
+        [Fact(Skip = "Unfinished: the memory WriteToMotor reads back from the stand-in before writing has _nvMflg0 (voltage bits, 0xC0 in the image) as 0, so its section 1 checksum fails and the write stops")]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
             var harness = new Outdoor460Harness(new EnsiteLicense());

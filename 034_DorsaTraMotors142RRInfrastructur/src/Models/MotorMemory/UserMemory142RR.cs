@@ -109,8 +109,8 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
         {
             get
             {
-                // Bit 1 (mask 2) of _nvVspFlgs: set means LargeTurbine, clear means
-                // HighRpmTurbine. DemandSpeedFactor reads the same bit (22 when set, 44 when
+                // Bit 1 (mask 2) of _nvVspFlgs: set means Low (large turbine), clear means
+                // High (high-RPM turbine). DemandSpeedFactor reads the same bit (22 when set, 44 when
                 // clear), so changing the range also changes speed-unit conversions.
                 return (GetByteValueAt("_nvVspFlgs") & 2) > 0 ? SpeedRange.Low : SpeedRange.High;
             }

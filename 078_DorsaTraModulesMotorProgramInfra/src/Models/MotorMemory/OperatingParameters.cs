@@ -141,11 +141,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         TwoAndHalf = 0x0A,
         [System.ComponentModel.Description("2 1/2 HP")]
         TwoDotFive = TwoAndHalf,
-        // MPT51 (016) names of the 2 and 2 1/2 HP ratings.
-        [System.Xml.Serialization.XmlIgnore]
-        Is20 = Two,
-        [System.Xml.Serialization.XmlIgnore]
-        Is25 = TwoAndHalf,
         [System.ComponentModel.Description("4 HP")]
         Four = 0x0C,
         [System.ComponentModel.Description("1/8 HP")]

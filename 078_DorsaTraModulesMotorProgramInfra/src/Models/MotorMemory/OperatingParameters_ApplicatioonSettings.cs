@@ -121,8 +121,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         ExtraLowSpeed = T4,
         [System.Xml.Serialization.XmlIgnore]
         LargeTurbineSpeed = T5,
-        // MPT51 (016) SpeedTooHigh: the zero tap and the second and third start taps.
-        [System.Xml.Serialization.XmlIgnore] Z = T0, [System.Xml.Serialization.XmlIgnore] Start2 = T2, [System.Xml.Serialization.XmlIgnore] Start3 = T3,
     }
     #endregion Motor Taps
 
@@ -237,9 +235,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         LowVoltage = AC,
         [System.Xml.Serialization.XmlIgnore]
         HighVoltage = DC,
-        // MPT51 (016): the direct (DC) control voltage.
-        [System.Xml.Serialization.XmlIgnore]
-        Direct = DC,
         // Ensite (086) input types.
         [System.ComponentModel.Description("Phase")]
         Phase = 5,

@@ -2,6 +2,8 @@
  * Pairs one chart point with its label text and label type, so the annotation descriptor selector
  * can choose a grid line style for it.
  */
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
+
 namespace DorsaTra.Motors.MPT51.ViewModels.DevUnit
 {
    /// <summary>

@@ -3,6 +3,7 @@
  * option as text.
  */
 using DorsaTra.Common.Helpers;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
 
 namespace DorsaTra.Motors.MPT51.ViewModels.DevUnit
 {
