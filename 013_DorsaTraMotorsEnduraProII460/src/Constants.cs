@@ -25,6 +25,8 @@ namespace DorsaTra.Motors.EnduraProII460
         /// This means that the legacy tool's programmed hex file contained the existing CPoly settings.
         /// </summary>
         public const int MOTOR_TYPE_IDENTIFIER = 52;
+        // The product type the module registers and checks licences for (value 52, as above).
+        public const DorsaTra.Common.ProductTypes PRODUCT_TYPE = DorsaTra.Common.ProductTypes.EnduraProII460;
         /// <summary>
         /// Only bare file names are given, with no directory, so the code that opens these
         /// definitions decides where they are looked up.

@@ -12,22 +12,17 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common;
-using DorsaTra.Common.CustomEventArgs;
-using DorsaTra.Common.CustomEventArgs.FactoryProgrammer;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Modules.MotorProgram;
 using DorsaTra.Modules.MotorProgram.Business.LabelEditor;
 using DorsaTra.Modules.MotorProgram.Helpers;
-using DorsaTra.Modules.MotorProgram.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.SharedComponents;
 using DorsaTra.Modules.MotorProgram.Interfaces;
-using DorsaTra.Modules.MotorProgram.Interfaces.Models;
 using DorsaTra.Modules.MotorProgram.Notifications;
 using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
@@ -52,7 +47,6 @@ using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore;
 using DorsaTra.Shared.DevelopmentUnitDescriptor.Interfaces;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
-using DorsaTra.Shared.Licensing.Enums;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
@@ -143,7 +137,7 @@ namespace DorsaTra.Motors.EnduraProII460
                 Title = EnsiteAir460.Resources.MotorTypeTitle1,
                 DefinitionFile = DorsaTra.Motors.EnsiteAir460.Constants.MOTOR_TYPE_DEFINITION_FILE,
                 SecondaryMemoryDefinitionFile = DorsaTra.Motors.EnsiteAir460.Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE,
-                BlaKBoxType = (int)Constants.BLAK_BOX_TYPE
+                BlaKBoxType = Constants.BLAK_BOX_TYPE
             };
 
             _configurationBusinessLogic = ServiceLocator.Current.GetInstance<IConfigurationBusinessLogic>(_productTypeName);
@@ -730,7 +724,7 @@ namespace DorsaTra.Motors.EnduraProII460
                 Title = EnsiteAir460.Resources.MotorTypeTitle1,
                 DefinitionFile = DorsaTra.Motors.EnsiteAir460.Constants.MOTOR_TYPE_DEFINITION_FILE,
                 SecondaryMemoryDefinitionFile = DorsaTra.Motors.EnsiteAir460.Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE,
-                BlaKBoxType = (int)Constants.BLAK_BOX_TYPE
+                BlaKBoxType = Constants.BLAK_BOX_TYPE
             };
 
             try
@@ -941,12 +935,12 @@ namespace DorsaTra.Motors.EnduraProII460
 
                     if (!IsSerialTypeInterface)
                     {
-                        retVal = motorProgramService.ReadFromMotorNfc(userMemory, out _, showDialog:false, GetDataRecoveryInfo);
+                        retVal = motorProgramService.ReadFromMotorNfc(userMemory, out _, false, GetDataRecoveryInfo);
                     }
                     else
                     {
                         retVal = motorProgramService.ReadFromMotor(userMemory, out readCode, 
-                        isReadFromMotor: false, true, GetDataRecoveryInfo);
+                        false, true, GetDataRecoveryInfo);
                     }
 
                     InteractivityService.HideNotification(NotificationId);

@@ -19,6 +19,7 @@ using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 

@@ -166,7 +166,7 @@ namespace DorsaTra.Motors.EnduraProII460.CrossProgramming
             }
 
             // Only the 1/3, 1/2 and 3/4 horsepower ratings are accepted.
-            if (horsePower != HorsePower.Horsepower_1_3 && horsePower != HorsePower.Horsepower_1_2 && horsePower != HorsePower.Horsepower_3_4)
+            if (horsePower != HorsePower.OneThird && horsePower != HorsePower.OneHalf && horsePower != HorsePower.ThreeQuarter)
             {
                 this.Logger.Log(LogTypes.File, LogLevels.Error, this.ModuleName, string.Format(
                     "{0} The horsepower value in the application file [{1}] is not supported by Ensite Air.",

@@ -27,5 +27,9 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         OverridesNotAllowed = XProgrammingConversionOverridesNotAllowed,
         // Name the MPT51 service (016) checks.
         NoConversion = XProgrammingConversionNotRequired,
+        // Names the EnduraProII460 converter (013) returns.
+        FileIssues = XProgrammingConversionGeneralFailure,
+        NoRunFileIssue = XProgrammingConversionXProgrammingNotAllowedWithInfo,
+        OverrideIssue = XProgrammingConversionOverridesNotAllowed,
     }
 }
