@@ -46,6 +46,8 @@ namespace Tools.Tests
                 ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
                 var commManager = c.Resolve<ICommManager>();
                 commManager.OpenPortName = "COM7";
+                // The comm manager is shared by the whole run: start from a closed link on this stand-in.
+                BlakBoxHarness.ResetLink();
                 var vm = new PWMViewModel(c.Resolve<ICommunicationService>(), c.Resolve<IApplicationSettingsService>(),
                     c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), commManager,
                     new InteractivityDouble { SaveTo = log }, new ToolsLicenseDouble(ProductTypes.EonPace), c.Resolve<IMiscellaneous>());

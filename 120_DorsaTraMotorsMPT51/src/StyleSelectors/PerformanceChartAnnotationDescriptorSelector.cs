@@ -4,6 +4,7 @@
  * properties set from outside the class, and one left unset yields null.
  */
 using DorsaTra.Motors.MPT51.ViewModels.DevUnit;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
 using Telerik.Windows.Controls.ChartView;
 
 namespace DorsaTra.Motors.MPT51.StyleSelectors

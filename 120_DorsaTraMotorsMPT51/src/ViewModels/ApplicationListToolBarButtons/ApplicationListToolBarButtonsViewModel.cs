@@ -82,10 +82,10 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
 
          // The multi-speed buttons need both licences for this motor type; a type outside the
          // creation list also disables the plain New button.
-         if (_sharedVariablesService.ApplicationCreationSupported.Contains(_motorService.MotorTypeId))
+         if (_sharedVariablesService.ApplicationCreationSupported.Contains((ProductTypes)_motorService.MotorTypeId))
          {
-            IsMultiSpeedsSupported = _licenseProvider.IsNineSpeedModeSupported(_motorService.MotorTypeId) &&
-                                     _licenseProvider.IsFiveSpeedModeSupported(_motorService.MotorTypeId);
+            IsMultiSpeedsSupported = _licenseProvider.IsNineSpeedModeSupported((ProductTypes)_motorService.MotorTypeId) &&
+                                     _licenseProvider.IsFiveSpeedModeSupported((ProductTypes)_motorService.MotorTypeId);
          }
          else
          {
