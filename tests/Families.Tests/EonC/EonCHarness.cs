@@ -57,8 +57,8 @@ namespace Families.Tests.EonC
         private static IUnityContainer _container;
         private static ApplicationSettingsService _settings;
 
-        public readonly EonCLicense License = new EonCLicense(Customer);
-        public readonly EonCInteractivity Interactivity = new EonCInteractivity();
+        public readonly EonPlus.EonPlusLicense License = new EonPlus.EonPlusLicense(Customer, product: ProductTypes.EonC);
+        public readonly EonPlus.EonPlusInteractivity Interactivity = new EonPlus.EonPlusInteractivity();
         public readonly string ApplicationFolder;
 
         public EonCHarness()

@@ -1,5 +1,5 @@
 /*
- * The EON+ tests' doubles: the licence provider (no licence file is made; the test states the
+ * The EON+ and EonC tests' doubles: the licence provider (no licence file is made; the test states the
  * customer and which products the licence supports) and the interactivity service (no windows:
  * messages are recorded, questions answered from a queue).
  */
@@ -17,10 +17,11 @@ namespace Families.Tests.EonPlus
 {
     internal sealed class EonPlusLicense : ILicenseProvider
     {
-        public EonPlusLicense(string customerName, bool internalUse = false)
+        public EonPlusLicense(string customerName, bool internalUse = false, ProductTypes product = ProductTypes.EonPlus)
         {
             CustomerName = customerName;
             IsInternalUse = internalUse;
+            Products = new List<ProductTypes> { product };
         }
 
         public LicenseState LicenseStatus => default(LicenseState);
@@ -37,7 +38,7 @@ namespace Families.Tests.EonPlus
         public int NDA_Agreement_Duration_In_Years => 0;
         public int Year_NDA_Agreement_Expires => 0;
         public bool IsAppAndProgramFunctionsSupported(ProductTypes productType) => Products.Contains(productType);
-        public List<ProductTypes> Products { get; } = new List<ProductTypes> { ProductTypes.EonPlus };
+        public List<ProductTypes> Products { get; }
         public bool IsDistributorProgrammingSupported(ProductTypes productType) => true;
         public bool IsDSIControllerSupported(ProductTypes productTypes) => true;
         public bool IsVariableSpeedSupported(ProductTypes productType) => true;
