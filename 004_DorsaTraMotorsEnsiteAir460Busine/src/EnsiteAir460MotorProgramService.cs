@@ -21,6 +21,7 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
+using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -46,6 +47,8 @@ namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
         {
             MotorTypeId = (int)ProductTypes.EnsiteAir460;
             MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT50_sEE_Type6_Def.bin1";
+            // The checksum sections the motor verifies before a read or write, as for the other MPT50-map motors.
+            MemorySections = new[] { MemorySectionNumber.RAM_49, MemorySectionNumber.FLASH_50, MemorySectionNumber.EEPROM_51 };
         }
 
         public override ProgramConfigurationModel InitializeConfigurationModel(UserMemory userMemory)

@@ -29,8 +29,8 @@ namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
             // Braking is on only for the text "True" in any letter case; null, empty or other text
             // turns it off.
             userMemory.BrakingOption(string.Equals(configurationModel.BrakingEnabled, "True", StringComparison.CurrentCultureIgnoreCase));
-            userMemory.Horsepower = configurationModel.HP == HorsePower._3 ?
-                HorsePower._3 : configurationModel.HP;
+            userMemory.Horsepower = configurationModel.HP == HorsePower.Three ?
+                HorsePower.Three : configurationModel.HP;
             userMemory.OpMode = configurationModel.OpMode == OperatingMode.ConstantTorque ?
                 OperatingMode.ConstantTorque : configurationModel.OpMode;
             userMemory.SetControlVoltage(configurationModel.InputType);

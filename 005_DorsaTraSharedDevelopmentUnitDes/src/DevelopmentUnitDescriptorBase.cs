@@ -1,8 +1,9 @@
 /*
  * Gives a default device description for IDevUnitDescriptor that derived descriptors refine by
  * overriding its virtual members. The constructor sets the signal frequency to 60 and creates two
- * opto groups and three input lines, all zero. The command lists stay null, and the tap inputs,
- * duty cycle and amplitude stay zero until they are overridden or set. Code that receives readings
+ * opto groups and three input lines, all zero. The command lists hold the plain box sequences
+ * (the family descriptors that give their own override them), and the tap inputs, duty cycle and
+ * amplitude stay zero until they are overridden or set. Code that receives readings
  * calls the Trigger methods, which raise the matching events of this descriptor for any
  * subscribers.
  */
@@ -25,20 +26,34 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         }
 
         /// <summary>
-        /// Without an override, this and the other command lists return null, because these
-        /// get-only auto-properties are never assigned in this class.
+        /// Without an override, a test starts from a box reset and a stop is a box reset. Discrete
+        /// speeds: signal frequency, 24V, then the input lines; variable speed: tach polarity and
+        /// drive volts, opto groups, 24V, then the duty cycle. A change resends the changed value.
         /// </summary>
-        public virtual IList<PDIMCommandEntry> DiscreteSpeedsTestStartCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> DiscreteSpeedsTestStartCommandsRequired { get; } = new List<PDIMCommandEntry>
+        {
+            new PDIMCommandEntry(PDIMCommands.RESET_SERIAL_BOX, 0),
+            new PDIMCommandEntry(PDIMCommands.SET_FREQUENCY_AND_AMPLITUDE, 200),
+            new PDIMCommandEntry(PDIMCommands.SET_24V_ON, 200),
+            new PDIMCommandEntry(PDIMCommands.SET_FREQ_AND_DUTY_CYCLE, 200)
+        };
 
-        public virtual IList<PDIMCommandEntry> DiscreteSpeedsTestStopCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> DiscreteSpeedsTestStopCommandsRequired { get; } = new List<PDIMCommandEntry> { new PDIMCommandEntry(PDIMCommands.RESET_SERIAL_BOX, 0) };
 
-        public virtual IList<PDIMCommandEntry> VariableSpeedTestStartCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> VariableSpeedTestStartCommandsRequired { get; } = new List<PDIMCommandEntry>
+        {
+            new PDIMCommandEntry(PDIMCommands.RESET_SERIAL_BOX, 0),
+            new PDIMCommandEntry(PDIMCommands.PDIM_SET_POLARITY_AND_AMPLITUDE, 200),
+            new PDIMCommandEntry(PDIMCommands.SET_OPTO_GROUPS, 200),
+            new PDIMCommandEntry(PDIMCommands.SET_24V_ON, 200),
+            new PDIMCommandEntry(PDIMCommands.SET_AUTO_PWM, 200)
+        };
 
-        public virtual IList<PDIMCommandEntry> VariableSpeedTestStopCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> VariableSpeedTestStopCommandsRequired { get; } = new List<PDIMCommandEntry> { new PDIMCommandEntry(PDIMCommands.RESET_SERIAL_BOX, 0) };
 
-        public virtual IList<PDIMCommandEntry> InputLinesChangedCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> InputLinesChangedCommandsRequired { get; } = new List<PDIMCommandEntry> { new PDIMCommandEntry(PDIMCommands.SET_FREQ_AND_DUTY_CYCLE, 200) };
 
-        public virtual IList<PDIMCommandEntry> DutyCycleChangedCommandsRequired { get; }
+        public virtual IList<PDIMCommandEntry> DutyCycleChangedCommandsRequired { get; } = new List<PDIMCommandEntry> { new PDIMCommandEntry(PDIMCommands.SET_AUTO_PWM, 200) };
 
         public virtual IList<byte> InputLines { get; set; }
 

@@ -46,23 +46,29 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         ResetDevUnit = RESET_SERIAL_BOX,
         ConfigureTachs = PDIM_SET_POLARITY_AND_AMPLITUDE,
 
-        // Set-up steps the EON+ (129) and EonC (048) descriptors list; the dev-unit message
-        // processor (110) has no case for them and logs each as an unknown command.
-        PDIMPWMOutputMode = 16,
-        PDIMTachOutputMode,
-        PDIMCurrentLimitMode,
-        PDIMClockForwardMode,
-        PDIMClockReverseMode,
-        PDIMDisabledMode,
-        DisableTransmission,
-        SetPWMMode,
-        StartDutyCycleSampling,
-        StartMainLoop,
-        SetDutyCycle,
-        SetDiscreteMode,
-        SetSpeed,
-        // Set-up steps the 142RR descriptor (107) lists; likewise logged as unknown by the processor (110).
-        PrepareModeForProgramming, DiscreteSpeedsTestStart, VariableSpeedStart, SpeedTapsChanged, InputLinesChanged, InputLinesMaskChanged, DutyCycleChanged,
+        // The same box steps under the names the EON+ (129), EonC (048) and 142RR (107) descriptors
+        // give them; each family lists them in one order: box reset (also the whole stop), tach
+        // polarity and drive volts, opto groups, 24V on, duty cycle, signal frequency, input lines.
+        PDIMPWMOutputMode = RESET_SERIAL_BOX,
+        PDIMTachOutputMode = PDIM_SET_POLARITY_AND_AMPLITUDE,
+        PDIMCurrentLimitMode = SET_OPTO_GROUPS,
+        PDIMClockForwardMode = SET_24V_ON,
+        PDIMClockReverseMode = SET_AUTO_PWM,
+        PDIMDisabledMode = SET_FREQUENCY_AND_AMPLITUDE,
+        DisableTransmission = RESET_SERIAL_BOX,
+        SetPWMMode = PDIM_SET_POLARITY_AND_AMPLITUDE,
+        StartDutyCycleSampling = SET_OPTO_GROUPS,
+        StartMainLoop = SET_24V_ON,
+        SetDutyCycle = SET_AUTO_PWM,
+        SetDiscreteMode = SET_FREQUENCY_AND_AMPLITUDE,
+        SetSpeed = SET_FREQ_AND_DUTY_CYCLE,
+        PrepareModeForProgramming = RESET_SERIAL_BOX,
+        VariableSpeedStart = PDIM_SET_POLARITY_AND_AMPLITUDE,
+        InputLinesMaskChanged = SET_OPTO_GROUPS,
+        SpeedTapsChanged = SET_24V_ON,
+        DutyCycleChanged = SET_AUTO_PWM,
+        DiscreteSpeedsTestStart = SET_FREQUENCY_AND_AMPLITUDE,
+        InputLinesChanged = SET_FREQ_AND_DUTY_CYCLE,
     }
 
     public class PDIMCommandEntry

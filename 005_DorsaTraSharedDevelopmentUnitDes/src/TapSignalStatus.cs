@@ -71,5 +71,11 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         Tap2OffShortsToTaps3and5 = TAP2_OFF_SIGNAL_ON,
         Tap3OnShortsToTaps2and4 = TAP3_ON_SIGNAL_OFF,
         Tap3OffShortsToTaps2and4 = TAP3_OFF_SIGNAL_ON,
+        // Names the Outdoor460 dev unit (065) uses: TapNHigh = signal on while the tap is off, TapNLow = tap on but its signal off.
+        Tap1High = TAP1_OFF_SIGNAL_ON, Tap1Low = TAP1_ON_SIGNAL_OFF,
+        Tap2High = TAP2_OFF_SIGNAL_ON, Tap2Low = TAP2_ON_SIGNAL_OFF,
+        Tap3High = TAP3_OFF_SIGNAL_ON, Tap3Low = TAP3_ON_SIGNAL_OFF,
+        Tap4High = TAP4_OFF_SIGNAL_ON, Tap4Low = TAP4_ON_SIGNAL_OFF,
+        Tap5High = TAP5_OFF_SIGNAL_ON, Tap5Low = TAP5_ON_SIGNAL_OFF,
     }
 }

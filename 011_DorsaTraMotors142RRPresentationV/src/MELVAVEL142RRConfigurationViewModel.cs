@@ -134,9 +134,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                     // Each tap reads demand, off delay, both slew rates and rotation from
                     // UserMemory for the same MotorTap value, giving three taps in TAP1 to TAP3
                     // order.
-                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.TAP1, Demand = Model.UserMemory.Demand(MotorTap.TAP1), OffDelay = Model.UserMemory.OffDelay(MotorTap.TAP1), OffSlewRate = Model.UserMemory.SlewOff(MotorTap.TAP1), OnSlewRate = Model.UserMemory.SlewOn(MotorTap.TAP1), RotationDirection = Model.UserMemory.Rotation(MotorTap.TAP1) });
-                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.TAP2, Demand = Model.UserMemory.Demand(MotorTap.TAP2), OffDelay = Model.UserMemory.OffDelay(MotorTap.TAP2), OffSlewRate = Model.UserMemory.SlewOff(MotorTap.TAP2), OnSlewRate = Model.UserMemory.SlewOn(MotorTap.TAP2), RotationDirection = Model.UserMemory.Rotation(MotorTap.TAP2) });
-                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.TAP3, Demand = Model.UserMemory.Demand(MotorTap.TAP3), OffDelay = Model.UserMemory.OffDelay(MotorTap.TAP3), OffSlewRate = Model.UserMemory.SlewOff(MotorTap.TAP3), OnSlewRate = Model.UserMemory.SlewOn(MotorTap.TAP3), RotationDirection = Model.UserMemory.Rotation(MotorTap.TAP3) });
+                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.Tap1, Demand = Model.UserMemory.Demand(MotorTap.Tap1), OffDelay = Model.UserMemory.OffDelay(MotorTap.Tap1), OffSlewRate = (int)Model.UserMemory.SlewOff(MotorTap.Tap1), OnSlewRate = (int)Model.UserMemory.SlewOn(MotorTap.Tap1), RotationDirection = Model.UserMemory.Rotation(MotorTap.Tap1) });
+                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.Tap2, Demand = Model.UserMemory.Demand(MotorTap.Tap2), OffDelay = Model.UserMemory.OffDelay(MotorTap.Tap2), OffSlewRate = (int)Model.UserMemory.SlewOff(MotorTap.Tap2), OnSlewRate = (int)Model.UserMemory.SlewOn(MotorTap.Tap2), RotationDirection = Model.UserMemory.Rotation(MotorTap.Tap2) });
+                    Model.Taps.Add(new MotorTapModel() { MotorTap = MotorTap.Tap3, Demand = Model.UserMemory.Demand(MotorTap.Tap3), OffDelay = Model.UserMemory.OffDelay(MotorTap.Tap3), OffSlewRate = (int)Model.UserMemory.SlewOff(MotorTap.Tap3), OnSlewRate = (int)Model.UserMemory.SlewOn(MotorTap.Tap3), RotationDirection = Model.UserMemory.Rotation(MotorTap.Tap3) });
 
                     // The view model is built with SelectedHorsepower.Max whatever the regulation
                     // mode; RegulationModeUnitChanged right after replaces MaxTorque with 1400 for
@@ -649,7 +649,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             // 2 and 3. Unlike ConfigureMotorTaps, it takes the voltage from SelectedVoltage and
             // the horsepower maximum whatever the regulation mode.
             var tap = new MotorTapViewModel(
-               this.Model.AddTap(0, 0, 0, RotationDirection.CW, withDefaultValues: true),
+               this.Model.AddTap(0, 0, 0, RotationDirection.CW),
                this.MotorTaps.Count + 1,
                (int)this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
                (ControlVoltage)this.SelectedVoltage.Id,
@@ -781,9 +781,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                         }
                     }
 
-                    this.Model.UserMemory.Demand(MotorTap.TAP1, 0);
-                    this.Model.UserMemory.Demand(MotorTap.TAP2, 0);
-                    this.Model.UserMemory.Demand(MotorTap.TAP3, 0);
+                    this.Model.UserMemory.Demand(MotorTap.Tap1, 0);
+                    this.Model.UserMemory.Demand(MotorTap.Tap2, 0);
+                    this.Model.UserMemory.Demand(MotorTap.Tap3, 0);
                 }
             }
         }
@@ -1132,9 +1132,6 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                     case TorqueDemandUnits.Percentage:
                         return CommonResource.TorquePercentageAxisTitle;
 
-                    case TorqueDemandUnits.Newton:
-                        return CommonResource.TorqueAxisTitle;
-
                     case TorqueDemandUnits.NewtonMeter:
                         return CommonResource.TorqueNewtonsAxisTitle;
 
@@ -1313,11 +1310,11 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // Model.SpeedRange as it was.
                 if (newValue > 255)
                 {
-                    this.Model.SpeedRange = SpeedRange.HighSpeedRange;
+                    this.Model.SpeedRange = SpeedRange.High;
                 }
                 else if (newValue < 129)
                 {
-                    this.Model.SpeedRange = SpeedRange.LowSpeedRange;
+                    this.Model.SpeedRange = SpeedRange.Low;
                 }
 
                 this.Model.VariableSpeedMaxDemand = (byte)(this.Model.UserMemory.SpeedInByte((int)value, this.Model.UserMemory.DemandSpeedFactor));
@@ -2262,16 +2259,14 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         /// </returns>
         private UnitsType ConvertTorqueDemandUnitToUserMemoryUnit(TorqueDemandUnits unit)
         {
-            // Maps settings units to user-memory units: NewtonMeter to SignedPercent, Newton to
-            // UnSigned, and Percentage or any unlisted value to PercentOfFullTorque.
-            // ConvertUserMemoryUnitToTorqueDemandUnit reverses the mapping, so the three listed
+            // Maps settings units to user-memory units: NewtonMeter (the same value as Newton) to
+            // SignedPercent, and Percentage or any unlisted value to PercentOfFullTorque.
+            // ConvertUserMemoryUnitToTorqueDemandUnit reverses the mapping, so the listed
             // values round-trip.
             switch (unit)
             {
                 case TorqueDemandUnits.NewtonMeter:
                     return UnitsType.SignedPercent;
-                case TorqueDemandUnits.Newton:
-                    return UnitsType.UnSigned;
                 case TorqueDemandUnits.Percentage:
                 default:
                     return UnitsType.PercentOfFullTorque;

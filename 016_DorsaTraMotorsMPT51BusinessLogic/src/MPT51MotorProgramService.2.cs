@@ -157,7 +157,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             // Copies the primary _nvMPT byte into the secondary eeMPT field.
             secondaryMemory.ByteValueAt("eeMPT", userMemory.GetByteValueAt("_nvMPT"));
 
-            var v = Assembly.GetEntryAssembly().GetName().Version;
+            var v = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
             secondaryMemory.DorsaTraVersionMajor = Convert.ToByte(v.Major);
             secondaryMemory.DorsaTraVersionMinor = Convert.ToByte(v.Minor);
             secondaryMemory.DorsaTraVersionRevision = (ushort)v.Revision;

@@ -380,7 +380,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
                 // update the MELVAVEL version, should be called after parameters have been copied from primary to static secondary
                 // since one of the relevant static secondary parameters is stored in static secondary
-                Version ourAssemblyVersionInfo = Assembly.GetEntryAssembly().GetName().Version;
+                Version ourAssemblyVersionInfo = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
                 // The entry assembly's version is stamped into the motor; Convert.ToByte throws
                 // OverflowException for a major or minor part above 255.
                 secondaryMemory.DorsaTraVersionMajor = Convert.ToByte(ourAssemblyVersionInfo.Major);

@@ -236,7 +236,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
             base.MotorSpecificActionsAfterWrite(writtenUserMemory, newUserMemory);
 
-            var assemblyVersion = Assembly.GetEntryAssembly().GetName().Version;
+            var assemblyVersion = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
             prodMem.DorsaTraVersionMajor = Convert.ToByte(assemblyVersion.Major);
             prodMem.DorsaTraVersionMinor = Convert.ToByte(assemblyVersion.Minor);
             prodMem.DorsaTraVersionRevision = (ushort)assemblyVersion.Revision;

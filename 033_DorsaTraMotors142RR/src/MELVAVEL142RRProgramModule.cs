@@ -109,7 +109,7 @@ namespace DorsaTra.Motors._142RR
                 args.ProgramInformation.Name, out applicationDataModel, out configurationModel))
             {
                 Logger.Log(DorsaTra.Utilities.Logging.LogTypes.Error, DorsaTra.Utilities.Logging.LogLevels.Error, 
-                    DorsaTra.Modules.MotorProgram.Resource.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_UnableToReadApplicationData);
+                    DorsaTra.Modules.MotorProgram.Properties.Resources.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_UnableToReadApplicationData);
                 return;
             }
             try
@@ -119,7 +119,7 @@ namespace DorsaTra.Motors._142RR
                 if (configurationModel != null && !configurationModel.Validate())
                 {
                     Logger.Log(DorsaTra.Utilities.Logging.LogTypes.Error, DorsaTra.Utilities.Logging.LogLevels.Error, 
-                        DorsaTra.Modules.MotorProgram.Resource.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_InvalidProgramXml);
+                        DorsaTra.Modules.MotorProgram.Properties.Resources.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_InvalidProgramXml);
                     return;
                 }
             }
@@ -127,7 +127,7 @@ namespace DorsaTra.Motors._142RR
             {
                 // Validate throwing is treated the same as Validate returning false: the error is
                 // logged with the exception and nothing opens.
-                Logger.Error(DorsaTra.Utilities.Logging.LogTypes.Error, DorsaTra.Modules.MotorProgram.Resource.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_InvalidProgramXml, ex);
+                Logger.Error(DorsaTra.Utilities.Logging.LogTypes.Error, DorsaTra.Modules.MotorProgram.Properties.Resources.LOGGING_MODULE_NAME, DorsaTra.Modules.MotorProgram.Resource.Msg_InvalidProgramXml, ex);
                 return;
             }
             configurationModel?.InitializeUserMemory();
@@ -238,7 +238,7 @@ namespace DorsaTra.Motors._142RR
             // used, and nothing waits for the task.
             Task.Run(() =>
             {
-                var userMemory = MotorProgramService.ReadUserMemoryFromMotor(ModuleName);
+                var userMemory = (UserMemory142RR)MotorProgramService.ReadFromMotor(out _, GetDataRecoveryInfo);
                 var newProgramModel = InitializeProgramModel(userMemory);
                 bool userAbort;
                 var opened = OpenMotorProgramConfigurationView(newProgramModel, out userAbort, overWrite: args.Override, loadFromMotor: true);
@@ -364,7 +364,7 @@ namespace DorsaTra.Motors._142RR
             DorsaTra.Motors._142RR.Infrastructure.Models.MELVAVEL142RRConfigurationModel outVariable = null;
             // The extracted configuration model is discarded. Only the side effects of
             // ExtractProgramData matter here.
-            ExtractProgramData(args, out outVariable);
+            ExtractProgramData(args, ref outVariable);
         }
         /// <summary>
         /// Determines whether the selected program can be programmed to the motor

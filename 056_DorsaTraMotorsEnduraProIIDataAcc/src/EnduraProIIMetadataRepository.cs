@@ -3,6 +3,8 @@
  * this model's file name.
  */
 using DorsaTra.Modules.MotorProgram.DataAccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Models;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
 
 namespace DorsaTra.Motors.EnduraProII.DataAccess
 {
@@ -16,5 +18,11 @@ namespace DorsaTra.Motors.EnduraProII.DataAccess
         }
 
         #endregion
+
+        // The EnduraProII configuration logic reads the Ensite lists.
+        protected override IMetadataConfiguration InitiateMetadataConfigurationObject()
+        {
+            return new EnsiteMetadataConfiguration();
+        }
     }
 }

@@ -42,5 +42,11 @@ namespace DorsaTra.Motors.EnsiteAir460
         public static string Msg_SaveApplicationDoseNotMatchLicense => ResourceManager.GetString("Msg_SaveApplicationDoseNotMatchLicense", Culture);
 
         public static string Msg_ConfirmOverrideToDifferenMaxDiscreteSpdsApp => ResourceManager.GetString("Msg_ConfirmOverrideToDifferenMaxDiscreteSpdsApp", Culture);
+
+        public static string Msg_DevUnitAndAnalyzerCouldNotStartTest => ResourceManager.GetString("Msg_DevUnitAndAnalyzerCouldNotStartTest", Culture);
+
+        public static string Msg_DevUnitAndAnalyzerPowerIsOff => ResourceManager.GetString("Msg_DevUnitAndAnalyzerPowerIsOff", Culture);
+
+        public static string Msg_DevUnitAndAnalyzerPowerIsOn => ResourceManager.GetString("Msg_DevUnitAndAnalyzerPowerIsOn", Culture);
     }
 }

@@ -14,6 +14,11 @@ namespace DorsaTra.Motors.Outdoor460
         public const string MODULE_NAME = "Outdoor460MotorProgramModule";
 
         /// <summary>
+        /// The log category of the program screen's errors.
+        /// </summary>
+        public const DorsaTra.Utilities.Logging.LogTypes LoggingCategory = DorsaTra.Utilities.Logging.LogTypes.MotorProgram;
+
+        /// <summary>
         /// Sets the program, and metadata, schema version.
         /// </summary>
         public const int Outdoor460_SCHEMA_VERSION = 30;

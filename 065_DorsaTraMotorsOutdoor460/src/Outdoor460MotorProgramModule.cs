@@ -17,7 +17,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.Log;
+using DorsaTra.Utilities.Logging;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Interfaces;
 using DorsaTra.Modules.MotorProgram.Notifications;
@@ -47,7 +47,6 @@ using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.Modularity;
 using DorsaTra.Shared.Modularity.Interfaces;
-using DorsaTra.Shared.Modularity.ModuleInfo;
 using DorsaTra.Shared.MVVM.ViewModels;
 using DorsaTra.Shared.Navigation.Interfaces;
 using DorsaTra.Utilities.LegacyLabelConverter;
@@ -67,11 +66,9 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
-using DorsaTra.Motors.Outdoor460.Infrastructure.Models.FactoryProgrammer;
-using DorsaTra.Motors.Outdoor460.Infrastructure.Models.MotorMemory;
-using DorsaTra.Motors.Outdoor460.Resources;
 using CommonResource = DorsaTra.Common.CommonResource;
-using Constants = DorsaTra.Motors.Outdoor460.Common.Constants;
+using Resource = DorsaTra.Modules.MotorProgram.Resource;
+using Constants = DorsaTra.Motors.Outdoor460.Constants;
 using MemoryMapHelper = DorsaTra.Motors.Outdoor460.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.Outdoor460
@@ -852,8 +849,8 @@ namespace DorsaTra.Motors.Outdoor460
                     // Both are given GetDataRecoveryInfo to ask the user for recovery data when
                     // needed.
                     bool readSucceeded = !IsSerialTypeInterface
-                        ? service.ReadFromMotorNfc(userMemory, ref nfcReadCode, false, GetDataRecoveryInfo)
-                        : service.ReadFromMotor(userMemory, ref motorReadCode, false, true, GetDataRecoveryInfo);
+                        ? service.ReadFromMotorNfc(userMemory, out nfcReadCode, false, GetDataRecoveryInfo)
+                        : service.ReadFromMotor(userMemory, out motorReadCode, false, true, GetDataRecoveryInfo);
 
                     InteractivityService.HideNotification(NotificationId);
                     // Cleared so the finally block does not hide the same notification again.

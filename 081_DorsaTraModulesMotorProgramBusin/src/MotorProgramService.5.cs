@@ -328,9 +328,9 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 var overridesExist = motorWorkingMEE.Map.MemoryMapDefinitions.Entries.Where(item => { return item.Override; }).ToArray();
 
                 // The motor is written only when the override flag is set, the map has override
-                // entries, or the product type name matches this string. Otherwise no bytes are
-                // written, yet the method still goes on to report success.
-                if (OverrideUserMemory || overridesExist.Any() || programMemoryData.MotorProductType.ToString() == "MELVAVEL_142RNew")
+                // entries, or the product type is MELVAVEL_142RNew (42, which has other names too).
+                // Otherwise no bytes are written, yet the method still goes on to report success.
+                if (OverrideUserMemory || overridesExist.Any() || programMemoryData.MotorProductType == ProductTypes.MELVAVEL_142RNew)
                 {
                     // The entry assembly's version is passed down and stamped into memory with the
                     // customer ID.

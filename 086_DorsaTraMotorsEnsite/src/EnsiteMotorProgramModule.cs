@@ -480,7 +480,7 @@ namespace DorsaTra.Motors.Ensite
             try
             {
                 //validate if the loaded program's hp is approved via license
-                if (programConfig.HP == HorsePower.FiveEighths &&
+                if (programConfig.HP == HorsePower.FiveEights &&
                    !LicenseProvider.IsFiveEightsHPSupported(ProductTypes.Ensite))
                 {
                     // This is reached only for a five-eighths horsepower program when that rating
@@ -1070,7 +1070,7 @@ namespace DorsaTra.Motors.Ensite
 
                             //validate if the loaded program's hp is approved via license
                             if (programModel.ProgramConfiguration is EnsiteConfigurationModel programConfigInNotIncluded &&
-                                programConfigInNotIncluded.HP == HorsePower.FiveEighths && //check the hp
+                                programConfigInNotIncluded.HP == HorsePower.FiveEights && //check the hp
                                 !LicenseProvider.IsFiveEightsHPSupported(ProductTypes.Ensite)) //check if we have the license
                             {
                                 // A five-eighths horsepower program read without the matching

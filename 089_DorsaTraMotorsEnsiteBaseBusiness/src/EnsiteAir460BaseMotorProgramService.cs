@@ -1042,22 +1042,22 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             float number = 0;
             switch (hp)
             {
-                case HorsePower._1_8:
+                case HorsePower.OneEighth:
                     number = 0.008075f;
                     break;
-                case HorsePower._1_6:
+                case HorsePower.OneSixth:
                     number = 0.010766666f;
                     break;
-                case HorsePower._1_4:
+                case HorsePower.OneQuarter:
                     number = 0.01615f;
                     break;
-                case HorsePower._1_5:
+                case HorsePower.OneFifth:
                     number = 0.020187499f;
                     break;
-                case HorsePower._1_3:
+                case HorsePower.OneThird:
                     number = 0.024225f;
                     break;
-                case HorsePower._1_2:
+                case HorsePower.OneHalf:
                     number = 0.0323f;
                     break;
             }

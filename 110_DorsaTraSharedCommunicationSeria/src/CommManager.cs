@@ -2957,7 +2957,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             // double them.
             this.SubscribeToDevUnitEvents(_devUnitDescriptor);
 
-            return this.StartDevUnitDiscreteSpeedsTest(_devUnitDescriptor);
+            return this.StartDevUnitDiscreteSpeedsTest(_devUnitDescriptor, requestSpeedAndCFM);
         }
 
         /// <summary>Stops the discrete speeds test.</summary>
@@ -2985,7 +2985,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             // processor starts.
             this.SubscribeToDevUnitEvents(_devUnitDescriptor);
 
-            return this.StartDevUnitVariableSpeedTest(_devUnitDescriptor);
+            return this.StartDevUnitVariableSpeedTest(_devUnitDescriptor, requestSpeed);
         }
 
         /// <summary>Stops the variable speed test.</summary>

@@ -228,10 +228,10 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                     case 9:
                         rev = readBytes[2];
                         mpt = (byte) ((readBytes[4]) + (readBytes[5]*255));
-                        // A zero type field falls back to the revision table. For example, a
-                        // 9-byte reply with revision 20 and zeros in bytes 4 and 5 yields the
-                        // table value for 20.
-                        if (mpt == 0)
+                        // A zero type field falls back to the revision table when the table knows
+                        // the revision (for example revision 20); otherwise 0 is the motor's own
+                        // type (MELVAVEL_5_0, Eon) and stays.
+                        if (mpt == 0 && DetermineMptfromRev(rev) != ProductTypes.Invalid)
                         {
                             mpt = (byte) DetermineMptfromRev(rev);
                         }

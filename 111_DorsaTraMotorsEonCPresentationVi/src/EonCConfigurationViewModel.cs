@@ -43,6 +43,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
     using RegulationMode = Modules.MotorProgram.Infrastructure.Models.MotorMemory.RegulationMode;
     using UnitsType = Modules.MotorProgram.Infrastructure.Models.MotorMemory.UnitsType;
     using UserMemory = Modules.MotorProgram.Infrastructure.Models.MotorMemory.UserMemory;
+    using ConstantLetter = Modules.MotorProgram.Infrastructure.Models.MotorMemory.ConstantLetter;
 
     /// <summary>
     /// Holds no demand state of its own beyond the UI selections: almost every property reads or
@@ -280,7 +281,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                     // and the torque unit from settings as an int.
                     this.MotorTaps = new MotorTapsViewModel(this.Model.Taps, 3,
                         (int)this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                        ControlVoltage.HIGH, this.SelectedHorsepower.Max, 3, this.Model.UserMemory);
+                        ControlVoltage.HighVoltage, this.SelectedHorsepower.Max, 3, this.Model.UserMemory);
 
                     // Re-derives the demand unit from application settings for the current
                     // regulation mode, replacing the English unit set after binding, and refreshes
@@ -429,7 +430,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
             // the CubicMetersPerHour description. A null SelectedRegulationMode throws here.
             get
             {
-                return this.SelectedRegulationMode.Id == (int)RegulationMode.FLOW_MODE ? 
+                return this.SelectedRegulationMode.Id == (int)RegulationMode.Cfm ? 
                     EnumUtils<AirflowDemandUnits>.GetDescription(this.ConvertUserMemoryUnitToAirflowDemandUnit(this.Model.DemandUnit))
                     : EnumUtils<TorqueDemandUnits>.GetDescription(this.ConvertUserMemoryUnitToTorqueDemandUnit(this.Model.DemandUnit));
             }
@@ -472,7 +473,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 {
                     // Speed mode gives the taps the fixed ceiling of 1400; torque and flow take
                     // the selected range's Max.
-                    if (this.Model.UserMemory?.RegMode == RegulationMode.SPEED_MODE)
+                    if (this.Model.UserMemory?.RegMode == RegulationMode.Speed)
                     {
                         this.MotorTaps.MaxTorque = 1400; // Default max torque + 50%
                     }
@@ -732,7 +733,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 // on the regulation mode.
                 var defaultDemand = this.Model.UserMemory.RescueModeDemand;
 
-                if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+                if (this.Model.RegMode == RegulationMode.Cfm)
                 {
                     // Flow mode scales the byte to English airflow and then converts it to the
                     // airflow unit from settings. Example: byte 51 with AirflowDemandMax 1000
@@ -743,7 +744,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                             this._applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
                 }
 
-                if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+                if (this.Model.RegMode == RegulationMode.Speed)
                 {
                     // Speed mode turns the byte into RPM with the model's DemandSpeedFactor.
                     return this.Model.UserMemory.SpeedInRPM(this.Model.UserMemory.RescueModeDemand, this.Model.UserMemory.DemandSpeedFactor);
@@ -762,7 +763,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 // above it with a dialog and a re-notify, and only then writes the byte.
                 double maxDemand = 0;
 
-                if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+                if (this.Model.RegMode == RegulationMode.Speed)
                 {
                     // The speed ceiling is the RPM of byte 255 at the model's speed factor.
                     maxDemand = this.Model.UserMemory.SpeedInRPM(255, this.Model.UserMemory.DemandSpeedFactor);
@@ -789,7 +790,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                         this.Model.UserMemory.RescueModeDemand = rescueModeDemand;
                     }
                 }
-                else if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+                else if (this.Model.RegMode == RegulationMode.Cfm)
                 {
                     // The flow ceiling is AirflowDemandMax converted from English into the airflow
                     // unit from settings.
@@ -863,7 +864,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
         {
             // Flow and torque both treat the byte as a percent of byte.MaxValue on the scale unit
             // and convert it into the matching unit from settings; speed converts it to RPM.
-            if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+            if (this.Model.RegMode == RegulationMode.Cfm)
             {
                 return this.ConvertDemand(
                     this.Model.VariableSpeedMinDemand * 100 / byte.MaxValue,
@@ -871,7 +872,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                     this._applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
             }
 
-            if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
                 return this.Model.UserMemory.SpeedInRPM(
                     this.Model.VariableSpeedMinDemand,
@@ -903,12 +904,12 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
                 return;
             }
-            else if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+            else if (this.Model.RegMode == RegulationMode.Speed)
             {
                 // Speed mode stores the byte from SpeedInByte with the model's speed factor.
                 this.Model.VariableSpeedMinDemand = (byte)this.Model.UserMemory.SpeedInByte((int)value, this.Model.UserMemory.DemandSpeedFactor);
             }
-            else if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+            else if (this.Model.RegMode == RegulationMode.Cfm)
             {
                 // Flow and torque convert the entry from the unit in settings to a percent and
                 // scale it to 255. Example: 40% stores round(102.0) = 102.
@@ -938,14 +939,14 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
         {
             // Mirror of GetVspdMinDemand for the maximum byte; in flow mode the division uses
             // 255d, so the percent keeps its fraction.
-            if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
                 return this.Model.UserMemory.SpeedInRPM(
                     this.Model.VariableSpeedMaxDemand,
                     this.Model.UserMemory.DemandSpeedFactor);
             }
 
-            if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+            if (this.Model.RegMode == RegulationMode.Cfm)
             {
                 return this.ConvertDemand(
                     this.Model.VariableSpeedMaxDemand * 100 / 255d,
@@ -979,7 +980,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 return;
             }
 
-            if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
                 // The speed ceiling here is the RPM of byte 255 with a fixed factor argument of
                 // 22, not the model's DemandSpeedFactor.
@@ -1007,7 +1008,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 // Calls SpeedInByte again with the same arguments and casts the result to a byte.
                 this.Model.VariableSpeedMaxDemand = (byte)this.Model.UserMemory.SpeedInByte((int)value, this.Model.UserMemory.DemandSpeedFactor);
             }
-            else if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+            else if (this.Model.RegMode == RegulationMode.Cfm)
             {
                 // Flow and torque ceilings are 100% converted into the unit in settings and
                 // rounded to two decimals, and the same number is shown in the dialog.
@@ -1298,13 +1299,13 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
         private void GetVerticalAxisLabelBasedOnDemandUnit(TorqueDemandUnits currentTorqueDemandUnits)
         {
             // Speed mode always shows the speed title, whatever units are set.
-            if (this.Model.RegMode == RegulationMode.SPEED_MODE)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
                 this.VerticalAxisLabel = CommonResource.SpeedLinearAxisTitle;
                 return;
             }
 
-            if (this.Model.RegMode == RegulationMode.FLOW_MODE)
+            if (this.Model.RegMode == RegulationMode.Cfm)
             {
                 // Flow mode reads the airflow unit straight from settings; SCALE shows the
                 // percentage title and unknown values fall back to the CFM title.
@@ -1378,19 +1379,19 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
             // Torque mode sizes the taps to the selected horsepower's Max; speed and flow use
             // 1400.
-            if (this.Model.UserMemory?.RegMode == RegulationMode.TORQUE_MODE)
+            if (this.Model.UserMemory?.RegMode == RegulationMode.Torque)
             {
                 this.MotorTaps = new MotorTapsViewModel(this.Model.Taps,
                 3,
                 (int) this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                ControlVoltage.HIGH, this.SelectedHorsepower.Max, 3, this.Model.UserMemory);
+                ControlVoltage.HighVoltage, this.SelectedHorsepower.Max, 3, this.Model.UserMemory);
             }
             else
             {
                 this.MotorTaps = new MotorTapsViewModel(this.Model.Taps,
                 3,
                 (int)this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                ControlVoltage.HIGH, 1400, 3, this.Model.UserMemory); //Enough room for Max Torque regTorque + 50%
+                ControlVoltage.HighVoltage, 1400, 3, this.Model.UserMemory); //Enough room for Max Torque regTorque + 50%
             }
             // Pulse as in the constructor, ending false.
             this.RefreshMotorTaps = true;
@@ -1509,7 +1510,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
             // Flow mode takes the airflow unit from settings; torque and speed both take the
             // torque unit. Example: torque set to N_M_NEWTON_METERS gives METRIC_UNITS.
-            if (this.SelectedRegulationMode.Id == (int)RegulationMode.FLOW_MODE)
+            if (this.SelectedRegulationMode.Id == (int)RegulationMode.Cfm)
             {
                 this.Model.DemandUnit = this.ConvertAirflowDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
 
@@ -1528,7 +1529,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
             // Speed mode stops after the unit and display refresh; its description, taps and axis
             // label do not depend on these units.
-            if (this.Model?.RegMode == RegulationMode.SPEED_MODE) return;
+            if (this.Model?.RegMode == RegulationMode.Speed) return;
 
             this.OnPropertyChanged(() => this.DemandUnitDescription);
 
@@ -1626,13 +1627,13 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
             // Only torque and speed modes set a ceiling; flow mode leaves it at 0.
             double maxDemand = 0;
 
-            if (this.Model.UserMemory.RegMode == RegulationMode.TORQUE_MODE)
+            if (this.Model.UserMemory.RegMode == RegulationMode.Torque)
             {
-                maxDemand = this.Model.UserMemory.ConvertDemand(((UserMemoryEonC)this.Model.UserMemory).GetFullOutputTorque(),
+                maxDemand = this.ConvertDemand(((UserMemoryEonC)this.Model.UserMemory).GetFullOutputTorque(),
                         UnitsType.ENGLISH_UNITS,
                         this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }
-            else if(this.Model.UserMemory.RegMode == RegulationMode.SPEED_MODE)
+            else if(this.Model.UserMemory.RegMode == RegulationMode.Speed)
             {
                 // Same fixed ceiling as in SetVspdMaxDemand: the RPM of byte 255 with a factor
                 // argument of 22.
@@ -1882,6 +1883,15 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
         {
             return this.Model.UserMemory.ConvertDemand(demandValue, fromUnit, toUnit);
         }
+
+        // The demand units from settings, through the mappings above.
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, TorqueDemandUnits toUnit) => this.ConvertDemand(demandValue, fromUnit, this.ConvertTorqueDemandUnitToUserMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, TorqueDemandUnits fromUnit, UnitsType toUnit) => this.ConvertDemand(demandValue, this.ConvertTorqueDemandUnitToUserMemoryUnit(fromUnit), toUnit);
+
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, AirflowDemandUnits toUnit) => this.ConvertDemand(demandValue, fromUnit, this.ConvertAirflowDemandUnitToUserMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, AirflowDemandUnits fromUnit, UnitsType toUnit) => this.ConvertDemand(demandValue, this.ConvertAirflowDemandUnitToUserMemoryUnit(fromUnit), toUnit);
 
         private short DemandValue(double displayedDemand)
         {

@@ -3,10 +3,10 @@
  * (ConfigureModuleCatalogPerLicense). The base registers the motor type only when the licence
  * supports application and program functions for the MPT51. DependenciesSetup registers the MPT51
  * program service, configuration logic (MPT51 metadata), development-unit descriptor and PWM
- * support by the product type's name. Reading, writing, BlaKBox and the other motor events come
- * from MotorProgramModuleBase, filtered by this module's motor type identifier. The program
- * screens are the shared ones (MPT51ConfigurationViewModel is not in the build yet, see the
- * project file).
+ * support by the product type's name, and the MPT51 cross-programming converter the program service
+ * resolves. Reading, writing, BlaKBox and the other motor events come from MotorProgramModuleBase,
+ * filtered by this module's motor type identifier. The program screen is the shared one with the
+ * MPT51 configuration view model.
  */
 using System.Collections.Generic;
 using DorsaTra.Common;
@@ -20,9 +20,11 @@ using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.BusinessLogic;
+using DorsaTra.Motors.MPT51.CrossProgramming;
 using DorsaTra.Motors.MPT51.DataAccess;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
+using DorsaTra.Motors.MPT51.ViewModels;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.DevelopmentUnitDescriptor.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -42,8 +44,8 @@ using Prism.Modularity;
 namespace DorsaTra.Motors.MPT51
 {
     [Module(ModuleName = "MPT51MotorProgramModule")]
-    public class MPT51MotorProgramModule : MotorProgramModuleBase<MPT51ConfigurationModel, CrossProgrammingConverterBase,
-        MotorProgramViewModel, UserMemoryMPT51, ConfigurationViewModelBase, SecondaryUserMemoryMPT51>
+    public class MPT51MotorProgramModule : MotorProgramModuleBase<MPT51ConfigurationModel, MPT51CrossProgrammingConverter,
+        MotorProgramViewModel, UserMemoryMPT51, MPT51ConfigurationViewModel, SecondaryUserMemoryMPT51>
     {
         public MPT51MotorProgramModule(INavigationService navigationService, ICommunicationService communicationService,
             IModuleTracker moduleTracker, ICommManager commManager, IInteractivityService interactivityService,
@@ -73,6 +75,7 @@ namespace DorsaTra.Motors.MPT51
             base.DependenciesSetup();
             var container = ServiceLocator.Current.GetInstance<IUnityContainer>();
             container.RegisterType<IMPT51MotorProgramService, MPT51MotorProgramService<UserMemoryMPT51, SecondaryUserMemoryMPT51>>();
+            container.RegisterType<IMPT51CrossProgrammingConverter, MPT51CrossProgrammingConverter>();
             container.RegisterType<IMotorProgramService, MPT51MotorProgramService<UserMemoryMPT51, SecondaryUserMemoryMPT51>>(_productTypeName);
             container.RegisterType<IMotorPWMSupport, MPT51MotorProgramService<UserMemoryMPT51, SecondaryUserMemoryMPT51>>(_productTypeName);
             container.RegisterType<IDevUnitDescriptor, DevUnitBusinessLogic>(_productTypeName);

@@ -25,6 +25,7 @@ using DorsaTra.Modules.MotorProgram.Interfaces;
 using DorsaTra.Motors.Ensite.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
+using DorsaTra.Shared.Communication.SerialBox;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -56,6 +57,8 @@ namespace DorsaTra.Motors.Ensite.BusinessLogic
         {
             MotorTypeId = (int)ProductTypes.Ensite;
             MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT34_sEE_Type4_Ensite_Def.bin1";
+            // The checksum sections the motor verifies before a read or write (EnduraProII names the same three).
+            MemorySections = new[] { MemorySectionNumber.Section0, MemorySectionNumber.Section1, MemorySectionNumber.Section2 };
             ConfigurationManager = configurationManager;
         }
 

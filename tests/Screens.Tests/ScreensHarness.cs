@@ -120,6 +120,8 @@ namespace Screens.Tests
 
         public static ApplicationListModule ApplicationList { get; private set; }
 
+        public IUnityContainer Container => _container;
+
         public IMotorProgramService Service { get; }
 
         public MotorType Motor => _motorType;

@@ -32,17 +32,9 @@ namespace Tools.Tests
 {
     internal static class BlakBoxHarness
     {
-        private static bool _filesWritten;
-
         /// <summary>The EON+ program service over the harness's comm manager, behind a licence for EON+ only.</summary>
         public static EonPlusMotorProgramService Service()
         {
-            if (!_filesWritten)
-            {
-                Families.Tests.EonPlus.EonPlusFiles.Write(AppDomain.CurrentDomain.BaseDirectory);
-                _filesWritten = true;
-            }
-
             var c = ToolsHarness.Container;
             ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
             c.Resolve<ICommManager>().OpenPortName = "COM7";

@@ -23,11 +23,9 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using MELVAVEL.Shared.ApplicationSettings.Factory;
 using MELVAVEL.Shared.Communication.Base;
 using DorsaTra.Common;
 using DorsaTra.Common.Models;
-using DorsaTra.Common.MVVM.Modules;
 using DorsaTra.Motors._142RR.Infrastructure.Business_logic;
 using DorsaTra.Motors._142RR.Infrastructure.Models;
 using DorsaTra.Motors._142RR.Infrastructure.Models.DevUnit;
@@ -40,18 +38,12 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
 using DorsaTra.Motors._142RR.BusinessLogic;
-using DorsaTra.Motors._142RR.BusinessLogic.SharedLib;
-using DorsaTra.Motors._142RR.Presentation.Controls.DevUnit;
-using DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit.Helper;
-using DorsaTra.Motors._142RR.Presentation.Views;
-using DorsaTra.Motors._142RR.Presentation.Views.Programmer;
 using DorsaTra.Shared.ApplicationSettings;
-using DorsaTra.Shared.Communication.SerialBox.Enums;
+using DorsaTra.Motors._142RR.Presentation.Views;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore;
 using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore.Models;
 using DorsaTra.Shared.DevelopmentUnitDescriptor;
-using DorsaTra.Shared.DevelopmentUnitDescriptor.Common.Conversions;
 using DorsaTra.Shared.DevelopmentUnitDescriptor.Interfaces;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -60,16 +52,15 @@ using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.MVVM.Commands;
 using DorsaTra.Shared.Navigation.Interfaces;
-using DorsaTra.Shared.UIControls.Commands;
 using DorsaTra.Shared.UIControls.PerformanceChartControl.Models;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Utilities.Miscellaneous.Interfaces;
-using DorsaTra.Motors._142RR.Presentation.Models;
 using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
 using Microsoft.Practices.ServiceLocation;
 using Prism.Commands;
 using DataObject = System.Windows.DataObject;
+using Resources = DorsaTra.Modules.MotorProgram.Properties.Resources;
 
 namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
 {
@@ -1200,17 +1191,17 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
             if (IsTap3Checked)
             {
                 selectedTap = 3;
-                userTap = MotorTap.TestTap3;
+                userTap = MotorTap.Tap3;
             }
             else if (IsTap2Checked)
             {
                 selectedTap = 2;
-                userTap = MotorTap.TestTap2;
+                userTap = MotorTap.Tap2;
             }
             else if (IsTap1Checked)
             {
                 selectedTap = 1;
-                userTap = MotorTap.TestTap1;
+                userTap = MotorTap.Tap1;
             }
             else
             {
@@ -1302,19 +1293,19 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                             maxOutputTorque);
                         // The off delay comes back as text from the user memory and is parsed to a
                         // double for display.
-                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[0].MotorTap));
+                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[0].MotorTap, _userMemory));
                         break;
                     case 2:
                         taptorque = DemandUnitConverterHelper.DemandToOz(
                             DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[1].Demand,
                             maxOutputTorque);
-                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[1].MotorTap));
+                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[1].MotorTap, _userMemory));
                         break;
                     case 3:
                         taptorque = DemandUnitConverterHelper.DemandToOz(
                             DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[2].Demand,
                             maxOutputTorque);
-                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[2].MotorTap));
+                        offdelay = double.Parse(_userMemory.RptOffDelay(DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Taps[2].MotorTap, _userMemory));
                         break;
                     default:
                    
@@ -1397,17 +1388,17 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
             var read = (uint)((((uint)e.Line0) << 16) + (((uint)e.Line1) << 8) + e.Line2);
             // Decoding is given the checked taps, so the returned flags can depend on which taps
             // the user asked for as well as on the raw lines.
-            var tapSignalStatus = _devUnitDescriptor.DecodeReceivedSignals(read, IsTap1Checked, IsTap2Checked, IsTap3Checked, false);
+            var tapSignalStatus = _devUnitDescriptor.DecodeReceivedSignals(read, IsTap1Checked, IsTap2Checked, IsTap3Checked, false, false);
             IsTap1BlinkingGreen = IsTap1BlinkingRed = false;
             IsTap2BlinkingGreen = IsTap2BlinkingRed = false;
             IsTap3BlinkingGreen = IsTap3BlinkingRed = false;
             // Each tap's green and red flags are tested on their own, so both can be lit at once.
-            IsTap1BlinkingGreen = (tapSignalStatus & TapSignalStatus.Tap1Green) == TapSignalStatus.Tap1Green;
-            IsTap1BlinkingRed = (tapSignalStatus & TapSignalStatus.Tap1Red) == TapSignalStatus.Tap1Red;
-            IsTap2BlinkingGreen = (tapSignalStatus & TapSignalStatus.Tap2Green) == TapSignalStatus.Tap2Green;
-            IsTap2BlinkingRed = (tapSignalStatus & TapSignalStatus.Tap2Red) == TapSignalStatus.Tap2Red;
-            IsTap3BlinkingGreen = (tapSignalStatus & TapSignalStatus.Tap3Green) == TapSignalStatus.Tap3Green;
-            IsTap3BlinkingRed = (tapSignalStatus & TapSignalStatus.Tap3Red) == TapSignalStatus.Tap3Red;
+            IsTap1BlinkingGreen = (tapSignalStatus & TapSignalStatus.TAP1_OFF_SIGNAL_ON) == TapSignalStatus.TAP1_OFF_SIGNAL_ON;
+            IsTap1BlinkingRed = (tapSignalStatus & TapSignalStatus.TAP1_ON_SIGNAL_OFF) == TapSignalStatus.TAP1_ON_SIGNAL_OFF;
+            IsTap2BlinkingGreen = (tapSignalStatus & TapSignalStatus.TAP2_OFF_SIGNAL_ON) == TapSignalStatus.TAP2_OFF_SIGNAL_ON;
+            IsTap2BlinkingRed = (tapSignalStatus & TapSignalStatus.TAP2_ON_SIGNAL_OFF) == TapSignalStatus.TAP2_ON_SIGNAL_OFF;
+            IsTap3BlinkingGreen = (tapSignalStatus & TapSignalStatus.TAP3_OFF_SIGNAL_ON) == TapSignalStatus.TAP3_OFF_SIGNAL_ON;
+            IsTap3BlinkingRed = (tapSignalStatus & TapSignalStatus.TAP3_ON_SIGNAL_OFF) == TapSignalStatus.TAP3_ON_SIGNAL_OFF;
         }
 
 
@@ -1821,7 +1812,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                 _sharedVariableService.ConnectedMotor.IsBusy = true;
                 // On success the read fills `_userMemory` in place. The error code tells a user
                 // abort apart from a failure.
-                if (_motorProgramService.ReadFromMotor(_userMemory, ref errorCode, false, true))
+                if (_motorProgramService.ReadFromMotor(_userMemory, out errorCode, false, true))
                 {
                     // Invoke is synchronous, so `result` is set before the check below. The model,
                     // mode and event work run on the UI thread.

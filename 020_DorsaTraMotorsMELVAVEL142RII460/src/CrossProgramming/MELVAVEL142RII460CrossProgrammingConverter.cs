@@ -53,7 +53,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.CrossProgramming
 
         #region Protected
 
-        protected override (CrossProgrammingConverterCode ConvertCode, string programName) CrossProgrammingConvert(string fullFilename, string programName)
+        protected override (CrossProgrammingConverterCode result, string filename) CrossProgrammingConvert(string fullFilename, string programName)
         {
             // XDocument.Load throws if the file is missing or is not well-formed XML, and nothing
             // here catches that.
@@ -135,7 +135,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.CrossProgramming
             }
 
             // Only these four members pass; any other parsed value is logged by name and rejected.
-            if (hp != HorsePower.TwoAndHalf && hp != HorsePower.TwoDotFive && hp != HorsePower.Two && hp != HorsePower.OneAndHalf)
+            if (hp != HorsePower.TwoAndHalf && hp != HorsePower.Two && hp != HorsePower.OneAndHalf)
             {
                 Logger.Log(LogTypes.Error, LogLevels.Debug, ModuleName,
                     $"{CrossProgrammingConverterBase.CannotCrossProgram} The horsepower value in the application file [{hp}] is not supported by 142R II 460V.");
@@ -168,7 +168,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.CrossProgramming
         /// Builds a 460x60 Application structure from a Endura File. Returns the newly created XML structure with the new name.
         /// </summary>
         /// <param name="enduraApp">Endura Application structure</param> 
-        protected override (CrossProgrammingConverterCode ConvertCode, string FileName) ConvertProgram(IEnumerable<XElement> enduraApp, int schemaVer, string fullFilename, string programName, int mpt, int targetMpt)
+        protected override (CrossProgrammingConverterCode result, string filename) ConvertProgram(IEnumerable<XElement> enduraApp, int schemaVer, string fullFilename, string programName, int mpt, int targetMpt)
         {
             // Build the 460x60 Motor Program.
             var physicalApp = CreateAppShell(enduraApp, schemaVer, targetMpt);

@@ -9,7 +9,6 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.ViewModel;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.Outdoor460.Infrastructure.BusinessLogic.Interfaces;
@@ -24,6 +23,10 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.ViewModels
     public class MELVAVEL142RII460MotorProgramViewModel : Outdoor460MotorProgramViewModel
     {
         #region Constructor
+
+        public MELVAVEL142RII460MotorProgramViewModel()
+        {
+        }
 
         public MELVAVEL142RII460MotorProgramViewModel(MotorProgramModel model,
                                                  IConfigurationBusinessLogic configurationBusinessLogic,

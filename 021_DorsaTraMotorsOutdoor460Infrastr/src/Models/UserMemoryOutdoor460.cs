@@ -438,13 +438,13 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
             // divide by this value, so they need one of these four ratings.
             switch (Horsepower)
             {
-                case HorsePower._46HP:
+                case HorsePower.One:
                     return 84.00;
-                case HorsePower._36HP:
+                case HorsePower.ThreeQuarter:
                     return 74.15;
-                case HorsePower._26HP:
+                case HorsePower.OneHalf:
                     return 49.43;
-                case HorsePower._16HP:
+                case HorsePower.OneThird:
                     return 32.95;
                 default:
                     return 0;

@@ -141,7 +141,7 @@ namespace DorsaTra.Motors.EnduraPro.CrossProgramming
 
         /// <summary>
         /// The horsepower element is parsed case-insensitively into HorsePower. A missing program
-        /// or text that does not parse yields (false, HorsePower.None).
+        /// or text that does not parse yields (false, HorsePower.Unknown).
         /// </summary>
         public override (bool, HorsePower) GetHorsepower(string fullFilename, string programName)
         {
@@ -150,11 +150,11 @@ namespace DorsaTra.Motors.EnduraPro.CrossProgramming
             var program = GetSourceProgram(fullFilename, programName);
 
             if (program == null)
-                return (false, HorsePower.None);
+                return (false, HorsePower.Unknown);
 
             var conversionSucessful = Enum.TryParse(program.Element("horsepower").Value, true, out HorsePower hp);
 
-            return conversionSucessful ? (true, hp) : (false, HorsePower.None);
+            return conversionSucessful ? (true, hp) : (false, HorsePower.Unknown);
         }
 
         #endregion

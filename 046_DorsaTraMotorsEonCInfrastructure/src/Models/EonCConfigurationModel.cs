@@ -686,7 +686,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
                 // otherwise from DemandMaximumValue truncated to short (1200 in power mode).
                 // CalcMultAuxOutBlink is then applied twice, with a short cast between, before
                 // rounding to one decimal.
-                if (RegMode == RegulationMode.Airflow)
+                if (RegMode == RegulationMode.Cfm)
                 {
                     return Math.Round(UserMemory.CalcMultAuxOutBlink((short) UserMemory.CalcMultAuxOutBlink(UserMemory.AirflowDemandMax)), 1);
                 }
@@ -998,7 +998,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
                     // Power mode returns a fixed 1200 with no unit conversion.
                     return 1200;
                 }
-                else if (UserMemory.RegMode == RegulationMode.Airflow)
+                else if (UserMemory.RegMode == RegulationMode.Cfm)
                 {
                     return UserMemory.ConvertDemand(UserMemory.GetFullOutputAirflow(), UnitsType.CCFM, UserMemory.DemandUnits);
                 }

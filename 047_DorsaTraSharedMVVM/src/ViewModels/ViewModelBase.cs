@@ -37,6 +37,15 @@ namespace DorsaTra.Shared.MVVM.ViewModels
             this.Errors = new Dictionary<string, List<string>>();
         }
 
+        /// <summary>
+        /// SetProperty with the property named by a lambda such as () => Value, as the family
+        /// configuration view models (142RR) call it.
+        /// </summary>
+        protected virtual bool SetProperty<T>(ref T storage, T value, System.Linq.Expressions.Expression<Func<T>> propertyExpression)
+        {
+            return SetProperty(ref storage, value, PropertySupport.ExtractPropertyName(propertyExpression));
+        }
+
 		#region IDisposable implementations and methods
 
 		public virtual void Dispose()

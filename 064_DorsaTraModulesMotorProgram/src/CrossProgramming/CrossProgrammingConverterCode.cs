@@ -31,5 +31,9 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         FileIssues = XProgrammingConversionGeneralFailure,
         NoRunFileIssue = XProgrammingConversionXProgrammingNotAllowedWithInfo,
         OverrideIssue = XProgrammingConversionOverridesNotAllowed,
+        // Names the MELVAVEL142RII460 converter (020) returns.
+        NotNecessary = XProgrammingConversionNotRequired,
+        Fail = XProgrammingConversionGeneralFailure,
+        CannotOverride = XProgrammingConversionOverridesNotAllowed,
     }
 }

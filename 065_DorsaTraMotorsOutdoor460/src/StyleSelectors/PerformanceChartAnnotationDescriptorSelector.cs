@@ -7,6 +7,8 @@
 using Telerik.Windows.Controls.ChartView;
 using DorsaTra.Motors.Outdoor460.ViewModels.DevUnit;
 
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
+
 namespace DorsaTra.Motors.Outdoor460.StyleSelectors
 {
     public class PerformanceChartAnnotationDescriptorSelector : ChartAnnotationDescriptorSelector

@@ -24,13 +24,10 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Shared.Communication.SerialBox.Mocks;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
-using DorsaTra.Motors.Outdoor460.Infrastructure.Exceptions;
-using DorsaTra.Motors.Outdoor460.Resources;
 using Microsoft.Practices.ServiceLocation;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Events.Args;
 using DorsaTra.Shared.Licensing;
@@ -38,7 +35,6 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using Prism.Interactivity.InteractionRequest;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Views.Popup;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.MVVM.Commands;
@@ -2003,6 +1999,18 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
             return Model.UserMemory.ConvertDemand(demandValue, fromUnit, toUnit);
         }
 
+        /// <summary>
+        /// The demand units of the settings, as the Outdoor460 memory converts them: a percentage,
+        /// a torque (English or metric) or an airflow.
+        /// </summary>
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, TorqueDemandUnits toUnit) => ConvertDemand(demandValue, fromUnit, ToMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, TorqueDemandUnits fromUnit, UnitsType toUnit) => ConvertDemand(demandValue, ToMemoryUnit(fromUnit), toUnit);
+
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, AirflowDemandUnits toUnit) => ConvertDemand(demandValue, fromUnit, toUnit == AirflowDemandUnits.Percentage ? UnitsType.Percent : toUnit == AirflowDemandUnits.CubicFeetPerMinute ? UnitsType.CFM : UnitsType.M3H);
+
+        private static UnitsType ToMemoryUnit(TorqueDemandUnits unit) => unit == TorqueDemandUnits.Percentage ? UnitsType.Percent : unit == TorqueDemandUnits.English ? UnitsType.Lbft : UnitsType.Nm;
+
         private short DemandValue(double displayedDemand)
         {
             var tempDemand = Model.UserMemory.ConvertDemand(displayedDemand, Model.DemandUnit, UnitsType.Percent);
@@ -2076,7 +2084,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
             if (Model.UserMemory.RegMode == RegulationMode.ClosedLoop)
             {
-                maximumDemand = Model.UserMemory.ConvertDemand(Model.UserMemory.GetFullOutputTorque(), UnitsType.FractionalDemand, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
+                maximumDemand = ConvertDemand(Model.UserMemory.GetFullOutputTorque(), UnitsType.FractionalDemand, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }
             else if (Model.UserMemory.RegMode == RegulationMode.SmartSpeed)
             {

@@ -14,7 +14,6 @@ using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Utilities.Logging.Interfaces;
 using System.Collections.Generic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using Enums = DorsaTra.Motors.Outdoor460.Models.DevUnit.Enums;
 using System.Linq;
 
 namespace DorsaTra.Motors.Outdoor460.ViewModels

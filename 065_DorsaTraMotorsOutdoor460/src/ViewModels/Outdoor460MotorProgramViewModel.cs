@@ -9,7 +9,6 @@
 using DorsaTra.Common;
 using DorsaTra.Common.Helpers;
 using DorsaTra.Modules.MotorProgram.Enums;
-using DorsaTra.Modules.MotorProgram.Infrastructure.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
@@ -36,14 +35,11 @@ using Telerik.Reporting;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Motors.Ensite.Report;
 using Microsoft.Practices.Unity;
-using Constants = DorsaTra.Motors.Ensite.Resources.Constants;
-using Enums = DorsaTra.Motors.Outdoor460.Models.DevUnit.Enums;
+using Constants = DorsaTra.Motors.Outdoor460.Constants;
 using MotorProgramViewModel = DorsaTra.Modules.MotorProgram.ViewModels.MotorProgramViewModel;
-using Outdoor460Resources = DorsaTra.Motors.Outdoor460.Resources;
+using Outdoor460Resources = DorsaTra.Motors.Outdoor460;
 using ProgramResources = DorsaTra.Modules.MotorProgram.Properties.Resources;
 using ViewModelBase = DorsaTra.Shared.MVVM.ViewModels.ViewModelBase;
-using DorsaTra.Motors.Outdoor460.DataAccess.Repositories.ReadProgramDefinition;
-using DorsaTra.Motors.Outdoor460.Infrastructure.Repositories.ReadProgramDefinition;
 using DorsaTra.Utilities.LegacyLabelConverter;
 
 namespace DorsaTra.Motors.Outdoor460.ViewModels
@@ -311,13 +307,13 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 var torqueDemandUnit = programReportModel.MotorTaps?.FirstOrDefault();
                 if (torqueDemandUnit != null)
                 {
-                    string torqueUnit = EnumUtils<TorqueDemandUnits>.GetDisplayName(torqueDemandUnit.TorqueUnit);
+                    string torqueUnit = EnumUtils<TorqueDemandUnits>.GetDisplayName((TorqueDemandUnits)torqueDemandUnit.TorqueUnit);
                     programReportModel.TorqueUnit = $"Torque({torqueUnit})";
                 }
             }
             catch (Exception ex)
             {
-                Logger.Error(Modules.MotorProgram.Properties.Resources.LOGGING_MODULE_NAME, Outdoor460Resources.Resources.LOGGING_MODULE_NAME, ex.Message, ex);
+                Logger.Error(Constants.LoggingCategory, Outdoor460Resources.Resources.LOGGING_MODULE_NAME, ex.Message, ex);
             }
             // NoOfTaps ends up as the number of motor taps. When MotorTaps is null, the nullable
             // count prints as an empty string.

@@ -4,13 +4,14 @@
  * from it.
  */
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
 
 namespace DorsaTra.Motors.MPT51.Infrastructure.Models
 {
     /// <summary>
     /// MPT51 Secondary User Memory Map
     /// </summary>
-    public class SecondaryUserMemoryMPT51 : SecondaryUserMemoryType6
+    public class SecondaryUserMemoryMPT51 : SecondaryUserMemoryEnsiteAir460
     {
         /// <summary>
         /// Builds a new map and chains to the other constructor, so the read mode defaults to
@@ -23,6 +24,12 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
             // from them here.
             EntireChipLength = map.MemoryMapDefinitions.MetaData.ChipLengthInt;
             SetReadModeValues(map, readMode);
+            // The MPT51 service's windows: the sNFC area (its copy of the user memory) is the user
+            // section, the production area (v22: 22 more bytes follow it) the production section.
+            if (readMode == SecondaryMemoryReadType.Secondary || readMode == SecondaryMemoryReadType.NfcArea || readMode == SecondaryMemoryReadType.SecondaryMemoryMPT6)
+                SetReadModeValues(map, SecondaryMemoryReadType.UserArea);
+            else if (readMode == SecondaryMemoryReadType.SecondaryMemoryMPT6_v22)
+                SetReadModeValues(map, SecondaryMemoryReadType.ProductionArea);
         }
 
         /// <summary>

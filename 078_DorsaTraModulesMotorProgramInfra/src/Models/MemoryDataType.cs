@@ -35,7 +35,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         DWord = LongWord,
         // Names the MPT51 program service (016) uses.
         ASCII = Ascii,
-        AsciiString = Ascii
+        AsciiString = Ascii,
+        // Names the Outdoor460 lab editor (065) uses.
+        MemWord = Word,
+        MemLongWord = LongWord
     }
 
 }

@@ -271,10 +271,10 @@ namespace DorsaTra.Motors.Ensite.ViewModels
             {
                 // Options are found by comparing their Text with the enum description, ignoring
                 // case, not by Id.
-                if (MetadataConfigurations.Horsepowers.Any(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FivePointEightHP))))
+                if (MetadataConfigurations.Horsepowers.Any(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FiveEights))))
                 {
                     // temporary holding the correct HP.
-                    _removedHP = MetadataConfigurations.Horsepowers.First(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FivePointEightHP)));
+                    _removedHP = MetadataConfigurations.Horsepowers.First(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FiveEights)));
                     if (SelectedHorsepower == _removedHP)
                     {
                         SelectedHorsepower = MetadataConfigurations.Horsepowers.First(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.OneThirdToOneHP)));
@@ -290,7 +290,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels
                 // earlier removal. Other licensed modes leave the list as it is.
                 if (Model.OpMode == OperatingMode.ELMHold)
                 {
-                    if (!MetadataConfigurations.Horsepowers.Any(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FivePointEightHP))))
+                    if (!MetadataConfigurations.Horsepowers.Any(x => x.Text.CompareIgnoreCase(EnumUtils<HorsePower>.GetDescription(HorsePower.FiveEights))))
                     {
                         // adding 5.8 HP back to the list if it was removed
                         MetadataConfigurations.Horsepowers.Insert(2, _removedHP);

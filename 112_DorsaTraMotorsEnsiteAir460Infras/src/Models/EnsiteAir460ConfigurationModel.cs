@@ -277,7 +277,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         {
             // An inactive tap always gets demand 0, whatever the model holds. An active tap with a
             // null demand also gets 0 through GetValueOrDefault.
-            if (((UserMemory)UserMemory).TapActive((MotorTap)tap, numtaps) == TapState.STATE_ACTIVE)
+            if (((UserMemory)UserMemory).TapActive((MotorTap)tap, numtaps) == TapState.Active)
             {
                 UserMemory.Demand(tap, tapValue.GetValueOrDefault(), MaxDiscreteSpeedsSupported);
             }

@@ -92,6 +92,15 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 			this.GuidAutoUpdateAllowed = true;
 		}
 
+		/// <summary>
+		/// For a motor on this memory layout with definition files of its own (MPT51): its constructor
+		/// loads its maps and image as the one above does.
+		/// </summary>
+		protected UserMemoryEnsiteAir460(ProductTypes motorProductType)
+		{
+			MotorProductType = motorProductType;
+		}
+
 		#endregion
 
 		public override bool OnDemandInterpolation

@@ -55,6 +55,8 @@ using Prism.Modularity;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using DorsaTra.Utilities.Logging;
+using Constants = DorsaTra.Motors.EonC.Infrastructure.Constants;
 
 namespace DorsaTra.Motors.EonC
 {
@@ -138,7 +140,7 @@ namespace DorsaTra.Motors.EonC
            container.RegisterType<IDevUnitDescriptor, EonCDevUnitBusinessLogic>((ProductTypes.EonC).ToString());
            container.RegisterType<IMotorProgramService, EonCMotorProgramService>((ProductTypes.EonC).ToString());
            container.RegisterType<IMotorPWMSupport, EonCMotorProgramService>((ProductTypes.EonC).ToString());
-           container.RegisterType<MotorProgramService<UserMemoryEonC, SecondaryUserMemoryEonC>, EonCMotorProgramService>((ProductTypes.EonC).ToString());
+           container.RegisterType<MotorProgramService<UserMemory, SecondaryUserMemoryType4>, EonCMotorProgramService>((ProductTypes.EonC).ToString());
            // The InjectionConstructor fixes the constructor arguments. The repository is resolved
            // from the container, under the name "repository", each time an instance is built. The
            // license provider and logger are resolved once, now, and reused for every instance.
@@ -204,35 +206,34 @@ namespace DorsaTra.Motors.EonC
             args.Handled = true;
             Task.Run(() =>
             {
-                // The as cast yields null when MetadataConfiguration is another type, and that
-                // null is passed on to the read.
-                EonCMetadataConfiguration configObject = MetadataConfiguration as EonCMetadataConfiguration;
-                var userMemory = MotorProgramService.ReadMotorMemory(configObject) as UserMemoryEonC;
+                // The read takes the data recovery callback, as the base read does.
+                NotificationId = InteractivityService.ShowNotification(Resource.MSG_READ_FROM_MOTOR);
+                var userMemory = MotorProgramService.ReadFromMotor(out var readCode, GetDataRecoveryInfo) as UserMemoryEonC;
               
               if (userMemory == null)
                 {
-                    _logger.Log($"EonCProgramModule.OnReadFromMotor() - userMemory is null", LogLevelEnum.Debug);
+                    Logger.Debug(LogTypes.Internal, ModuleName, $"EonCProgramModule.OnReadFromMotor() - userMemory is null");
 
-                    // The ?. skips raising the event when there are no subscribers.
-                    MotorProgramBusyToggleUiFromThread?.Invoke(this, new MotorProgramToggleBusyUiEventArgs(false));
+                    InteractivityService.HideNotification(NotificationId);
+                    NotificationId = 0;
 
-                    if (MotorProgramService.ReadOperationAborted)
-                        _eventAggregator.GetEvent<NavigationParameters>().Publish(_dummyOperationDoneArgs);
+                    if (readCode == MotorReadCode.Aborted)
+                        Logger.Log(LogTypes.Internal, LogLevels.Medium, ModuleName, Resource.Msg_ReadFromMotorAborted);
                     else
-                        _eventAggregator.GetEvent<NavigationParameters>().Publish(_dummyAppEmptyArgs);
+                        InteractivityService.ErrorDialog(CommonResource.Msg_DataReadFailure, CommonResource.Title_MotorReadFailure);
 
                     return;
                 }
 
-                _logger.Log($"EonCProgramModule.OnReadFromMotor() - userMemory = {userMemory}", LogLevelEnum.Debug);
+                Logger.Debug(LogTypes.Internal, ModuleName, $"EonCProgramModule.OnReadFromMotor() - userMemory = {userMemory}");
+                InteractivityService.HideNotification(NotificationId);
+                NotificationId = 0;
            
-                // SendsRadio is copied from the service onto the memory before the program model
-                // is built from it, so the model sees the service's value.
-                userMemory.SendsRadio = MotorProgramService.SendsRadio;
                 var programModel = InitializeProgramModel(userMemory);
                 var config = programModel.ProgramConfiguration;
                 bool userAbort;
-                bool opened = OpenMotorProgramConfigurationView(programModel, out userAbort, isEditMode: false, overWrite: args.Override, loadFromMotor: true);
+                // The view is built on the UI thread.
+                Application.Current.Dispatcher.Invoke(() => OpenMotorProgramConfigurationView(programModel, out userAbort, isEditMode: false, overWrite: args.Override, loadFromMotor: true));
             });
         }
         #endregion

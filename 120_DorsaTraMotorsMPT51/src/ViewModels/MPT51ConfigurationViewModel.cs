@@ -40,6 +40,7 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Modules.MotorProgram.ViewModels.Base;
+using Resources = DorsaTra.Motors.Ensite.Resources;
 
 
 namespace DorsaTra.Motors.MPT51.ViewModels
@@ -402,6 +403,17 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             // disabled.
             MaintainTapsUIBasedOnInputVoltage();
             Model.ResetUserMemoryGuid();
+        }
+
+        /// <summary>
+        /// The form MotorProgramModuleBase creates configuration view models in; the services come
+        /// from the container.
+        /// </summary>
+        public MPT51ConfigurationViewModel(MPT51ConfigurationModel configurationModel, IConfigurationBusinessLogic configurationBusinessLogic, bool isEditMode, bool loadFromModel)
+            : this(configurationBusinessLogic, configurationModel, ServiceLocator.Current.GetInstance<IInteractivityService>(),
+                ServiceLocator.Current.GetInstance<ICommunicationService>(), ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>(),
+                ServiceLocator.Current.GetInstance<ILicenseProvider>(), isEditMode, loadFromModel)
+        {
         }
 
         /// <summary>
@@ -2000,15 +2012,15 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             {
                 if(MetadataConfigurations.Horsepowers.Any(x=>x.Text.CompareIgnoreCase(
                     EnumUtils<HorsePower>.GetDescription(
-                        HorsePower.HP_5_8))))
+                        HorsePower.FiveEights))))
                 {
                     _removedHP = MetadataConfigurations.Horsepowers.First(x => x.Text.CompareIgnoreCase(
                         EnumUtils<HorsePower>.GetDescription(
-                            HorsePower.HP_5_8)));
+                            HorsePower.FiveEights)));
                     if (SelectedHorsepower == _removedHP)
                     {
                         SelectedHorsepower = MetadataConfigurations.Horsepowers.First(x => x.Text.CompareIgnoreCase(
-                            EnumUtils<HorsePower>.GetDescription(HorsePower.HP_3_4)));
+                            EnumUtils<HorsePower>.GetDescription(HorsePower.ThreeQuarter)));
                     }
                     MetadataConfigurations.Horsepowers.Remove(_removedHP);
                 }
@@ -2017,7 +2029,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             {
                 if(!MetadataConfigurations.Horsepowers.Any(x => x.Text.CompareIgnoreCase(
                     EnumUtils<HorsePower>.GetDescription(
-                        HorsePower.HP_5_8))))
+                        HorsePower.FiveEights))))
                 {
                     MetadataConfigurations.Horsepowers.Insert(2, _removedHP);
                 }
@@ -2362,6 +2374,15 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         {
             return Model.UserMemory.ConvertDemand(demandValue, fromUnit, toUnit);
         }
+
+        // The settings' airflow and torque units, as the memory's units.
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, AirflowDemandUnits toUnit) => ConvertDemand(demandValue, fromUnit, ConvertAirflowDemandUnitToUserMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, AirflowDemandUnits fromUnit, UnitsType toUnit) => ConvertDemand(demandValue, ConvertAirflowDemandUnitToUserMemoryUnit(fromUnit), toUnit);
+
+        private double ConvertDemand(double demandValue, UnitsType fromUnit, TorqueDemandUnits toUnit) => ConvertDemand(demandValue, fromUnit, ConvertTorqueDemandUnitToUserMemoryUnit(toUnit));
+
+        private double ConvertDemand(double demandValue, TorqueDemandUnits fromUnit, UnitsType toUnit) => ConvertDemand(demandValue, ConvertTorqueDemandUnitToUserMemoryUnit(fromUnit), toUnit);
 
         /// <summary>
         /// Converts the displayed demand to percent and truncates it to short before the byte
@@ -2767,7 +2788,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             double demandMax = 0;
             if (Model.UserMemory.RegMode == RegulationMode.Torque)
             {
-                demandMax = Model.UserMemory.ConvertDemand(
+                demandMax = ConvertDemand(
                     Model.UserMemory.GetFullOutputTorque(),
                     UnitsType.Nm,
                     _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
@@ -2846,13 +2867,13 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             {
                 switch (Model.UserMemory.Horsepower)
                 {
-                    case HorsePower.HP_3:
+                    case HorsePower.OneThird:
                         return 1200;
-                    case HorsePower.HP_4:
+                    case HorsePower.OneHalf:
                         return 1400;
-                    case HorsePower.HP_3_4:
+                    case HorsePower.ThreeQuarter:
                         return 2200;
-                    case HorsePower.HP_6:
+                    case HorsePower.One:
                         return 2400;
                     default:
                         return 2400;

@@ -2,13 +2,18 @@
  * EnduraPro family (002, 015, 082, 038, 074, 043): a program of a legacy Endura (X13) application
  * file is cross-programmed by the converter the EnduraPro module registers
  * (IEnduraCrossProgrammingConverter) into a new EnduraPro application holding the same program;
- * a file of a type it cannot take is refused.
+ * a file of a type it cannot take is refused; a program made from the EnduraPro configuration is
+ * written to the simulated EnduraPro motor (product type 26) and read back with the same settings.
  */
 using System.IO;
 using System.Xml.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
+using DorsaTra.Motors.EnduraPro.BusinessLogic;
 using DorsaTra.Motors.EnduraPro.CrossProgramming;
+using DorsaTra.Motors.EnduraPro.Infrastructure.Models;
+using DorsaTra.Motors.EnduraPro.Infrastructure.Models.MotorMemory;
+using DorsaTra.Tests.Devices;
 using Families.Tests.Eon;
 using Xunit;
 
@@ -56,6 +61,35 @@ namespace Families.Tests.EnduraPro
 
             Assert.Equal(CrossProgrammingConverterCode.Unable, code);
             Assert.Equal(string.Empty, converted);
+        }
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            var harness = new EonHarness();
+            // EnduraProMotorProgramModule.OnInitialization: IMotorProgramService -> EnduraProMotorProgramService.
+            var service = harness.Resolve<EnduraProMotorProgramService>();
+            var program = new EnduraProConfigurationModel((UserMemoryEnduraPro)service.CreateUserMemory(null)) { Name = "Fan" };
+            program.UserMemory.PwmRotation = RotationDirection.CCW;
+            var motor = service.CreateUserMemory(null);
+            motor.RecalculateStoredChecksums();
+            var image = Path.Combine(harness.ApplicationFolder, "endurapro.s19");
+            motor.SaveToMotorolaHexFile(image);
+
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x1A --image " + image + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                harness.CommManager.OpenCommunication();
+                var written = service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                var read = (UserMemoryEnduraPro)service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                Assert.Equal(RotationDirection.CCW, read.PwmRotation);
+            }
         }
     }
 }

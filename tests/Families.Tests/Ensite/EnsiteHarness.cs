@@ -2,9 +2,11 @@
  * Builds the Ensite family's services the way the program does: the Bootstrapper's singletons
  * (logger, communication service over the event aggregator, checksum, shared variables, settings,
  * serial log, comm manager, programming log stub) in a Unity container behind the service locator,
- * then what MotorProgramModuleBase.DependenciesSetup and the Ensite module register (the family's
- * program service behind its interface). The licence provider is the tests' double. The previous
- * service locator is put back on Dispose, since other families' harnesses keep their own.
+ * then what MotorProgramModuleBase.DependenciesSetup and the Ensite modules register (the family's
+ * program services behind their interfaces, the Ensite configuration logic over its metadata
+ * repository by the product name). The licence provider is the tests' double. The maps and
+ * metadata are the shipped files beside the test assembly. The previous service locator is put
+ * back on Dispose, since other families' harnesses keep their own.
  */
 using System;
 using System.IO;
@@ -12,11 +14,18 @@ using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.DataAccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Common;
+using DorsaTra.Motors.Ensite.BusinessLogic;
+using DorsaTra.Motors.Ensite.DataAccess;
+using DorsaTra.Motors.Ensite.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir.BusinessLogic;
 using DorsaTra.Motors.EnsiteAir.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.EnsiteAir.Infrastructure.Models;
+using DorsaTra.Motors.EnsiteAir460.BusinessLogic;
+using DorsaTra.Motors.EnsiteAir460.DataAccess;
+using DorsaTra.Motors.EnsiteAir460.Infrastructure.BusinessLogic.Interfaces;
+using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Implementation;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
@@ -47,6 +56,9 @@ namespace Families.Tests.Ensite
         private static IUnityContainer _container;
         private readonly IServiceLocator _previousLocator;
 
+        public readonly EnsiteInteractivity Interactivity = new EnsiteInteractivity();
+        public readonly string Folder;
+
         public EnsiteHarness(ILicenseProvider license)
         {
             try { _previousLocator = ServiceLocator.Current; } catch (Exception) { _previousLocator = null; }
@@ -67,7 +79,6 @@ namespace Families.Tests.Ensite
                 _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
-                _container.RegisterInstance<IInteractivityService>(new EnsiteInteractivity());
 
                 // MotorProgramModuleBase.DependenciesSetup
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
@@ -75,13 +86,32 @@ namespace Families.Tests.Ensite
                 _container.RegisterType(typeof(IMetadataRepository), typeof(MetadataRepositoryBase));
                 _container.RegisterType(typeof(IConfigurationBusinessLogic), typeof(ConfigurationBusinessLogicBase));
 
-                // The family's program service behind its interface, as the Ensite module registers its own.
+                // The family's program services behind their interfaces, as the Ensite and EnsiteAir modules register them.
+                _container.RegisterType<IEnsiteMotorProgramService, EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite>>();
                 _container.RegisterType<IEnsiteAirMotorProgramService, EnsiteAirMotorProgramService<UserMemoryEnsiteAir, SecondaryUserMemoryEnsite>>();
+                _container.RegisterType<IMetadataRepository, EnsiteMetadataRepository>(ProductTypes.Ensite.ToString());
+                // ... and as the EnsiteAir460 module registers its service and configuration logic.
+                _container.RegisterType<IEnsiteAir460MotorProgramService, EnsiteAir460MotorProgramService<UserMemoryEnsiteAir460, SecondaryUserMemoryEnsiteAir460>>();
+                _container.RegisterType<IMetadataRepository, EnsiteAir460MetadataRepository>(ProductTypes.EnsiteAir460.ToString());
             }
 
             _container.RegisterInstance<ILicenseProvider>(license);
+            _container.RegisterInstance<IInteractivityService>(Interactivity);
+            _container.RegisterType<IConfigurationBusinessLogic, EnsiteConfigurationBusinessLogic>(ProductTypes.Ensite.ToString(),
+                new InjectionConstructor(new ResolvedParameter<EnsiteMetadataRepository>("repository"), license, _container.Resolve<IAppLogger>()));
+            _container.RegisterType<IConfigurationBusinessLogic, ConfigurationBusinessLogicBase>(ProductTypes.EnsiteAir460.ToString(),
+                new InjectionConstructor(new ResolvedParameter<EnsiteAir460MetadataRepository>("repository"), license, _container.Resolve<IAppLogger>()));
             ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
+            Folder = Directory.CreateDirectory(Path.Combine(Home, Guid.NewGuid().ToString("N"))).FullName;
         }
+
+        public IEnsiteMotorProgramService EnsiteService => _container.Resolve<IEnsiteMotorProgramService>();
+
+        public IConfigurationBusinessLogic ConfigurationLogic => _container.Resolve<IConfigurationBusinessLogic>(ProductTypes.Ensite.ToString());
+
+        public IEnsiteAir460MotorProgramService EnsiteAir460Service => _container.Resolve<IEnsiteAir460MotorProgramService>();
+
+        public IConfigurationBusinessLogic EnsiteAir460ConfigurationLogic => _container.Resolve<IConfigurationBusinessLogic>(ProductTypes.EnsiteAir460.ToString());
 
         public IEnsiteAirMotorProgramService EnsiteAirService => _container.Resolve<IEnsiteAirMotorProgramService>();
 

@@ -1,72 +1,112 @@
 /*
- * Ensite family: the configuration logic the Ensite module registers (EnsiteConfigurationBusinessLogic
- * over EnsiteMetadataRepository) and the EnsiteAir development-unit descriptor. The metadata file
- * the repository reads is written by the project's own Encryption from an EnsiteMetadataConfiguration.
+ * Ensite family (077, 092, 134, 089; module 086): a program made from the Ensite configuration is
+ * written to the simulated Ensite motor (product type 34) through the family's program service and
+ * read back with the same settings; a motor's memory is read into a new program; the configuration
+ * logic refuses the settings the licence does not grant. The maps and metadata are the shipped
+ * files. Also the EnsiteAir development-unit descriptor.
  */
+using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using DorsaTra.Common;
-using DorsaTra.Motors.Ensite.BusinessLogic;
-using DorsaTra.Motors.Ensite.DataAccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Shared.DevelopmentUnitDescriptor;
-using DorsaTra.Utilities.Logging;
+using DorsaTra.Tests.Devices;
 using Xunit;
 
 namespace Families.Tests.Ensite
 {
+    [Collection("Devices")]
     public class EnsiteTests
     {
-        private static readonly string MetadataFile = WriteEnsiteMetadata();
-
-        /// <summary>
-        /// The Ensite choices beside the data-access assembly, where MetadataRepositoryBase looks for them.
-        /// </summary>
-        private static string WriteEnsiteMetadata()
+        /// <summary>A five-speed program with the choices the configuration preselects, as a new program starts.</summary>
+        private static EnsiteConfigurationModel NewProgram(EnsiteHarness harness, double demand)
         {
-            var metadata = new EnsiteMetadataConfiguration();
-            metadata.Voltages.Add(new IdValueText { Id = 1, Text = "115V" });
-            metadata.Voltages.Add(new IdValueText { Id = 2, Text = "230V" });
-            metadata.OffDelaysList.Add(new ControlledText { Text = "0", Controlled = false });
-            metadata.OffDelaysList.Add(new ControlledText { Text = "90", Controlled = true });
-            metadata.ConfigModes.Add(new IdValueText { Id = 1, Text = "Discrete Speeds" });
-            metadata.ConfigModes.Add(new IdValueText { Id = 2, Text = "Variable Speed" });
+            var choices = (EnsiteMetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
+            var program = new EnsiteConfigurationModel(MaxDiscreteSpeeds.FiveSpeeds);
+            program.Initialize();
+            program.Name = "Air handler";
+            program.Voltage = choices.Voltages.First(v => v.Selected).Value;
+            program.HP = (HorsePower)Enum.Parse(typeof(HorsePower), choices.Horsepowers.First(h => h.Selected).Value);
+            program.InputType = (ControlVoltage)Enum.Parse(typeof(ControlVoltage), choices.InputTypes.First(i => i.Selected).Value);
+            program.Taps[0].Demand = demand;
+            program.Taps[2].OffDelay = 3;
+            return program;
+        }
 
-            var folder = Path.GetDirectoryName(typeof(EnsiteMetadataRepository).BaseType.Assembly.Location);
-            var xml = Path.Combine(folder, "EnsiteMetadataConfiguration.xml");
-            using (var writer = new StreamWriter(xml))
-            {
-                new XmlSerializer(typeof(EnsiteMetadataConfiguration)).Serialize(writer, metadata);
-            }
-            var file = Path.Combine(folder, "EnsiteMetadataConfiguration.bin1");
-            Encryption.EncryptTextFile(xml, file);
-            File.Delete(xml);
+        /// <summary>The simulated motor's first memory, as the project's own code writes it (Motorola S-records).</summary>
+        private static string MotorImage(EnsiteHarness harness, double demand)
+        {
+            var image = NewProgram(harness, demand).UserMemory;
+            image.RecalculateStoredChecksums();
+            var file = Path.Combine(harness.Folder, "ensite.s19");
+            image.SaveToMotorolaHexFile(file);
             return file;
         }
 
-        private static EnsiteMetadataConfiguration ReadEnsiteMetadata(EnsiteLicense license)
+        private static string BoxArgs(string image) => "--no-aldaza --timeout 120 --box-args \"--mpt 0x22 --map-type 5 --image-base 0 --image " + image + "\"";
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            Assert.True(File.Exists(MetadataFile));
-            var logic = new EnsiteConfigurationBusinessLogic(new EnsiteMetadataRepository(), license, new AppLogger());
-            return (EnsiteMetadataConfiguration)logic.GetMetadataConfiguration();
+            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            {
+                var program = NewProgram(harness, 600);
+                using (new DeviceStandIns(BoxArgs(MotorImage(harness, 100))))
+                {
+                    harness.CommManager.OpenPortName = "COM7";
+                    harness.CommManager.OpenCommunication();
+                    var written = harness.EnsiteService.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                        out var errorMessage, out var writeCode, out _, out _, out _);
+                    Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                    var memory = harness.EnsiteService.ReadFromMotor(out var readCode);
+                    Assert.Equal(MotorReadCode.Success, readCode);
+                    var read = (EnsiteConfigurationModel)harness.EnsiteService.InitializeConfigurationModel(memory);
+                    Assert.Equal(600, read.Taps[0].Demand, 1);
+                    Assert.Equal(3, read.Taps[2].OffDelay);
+                    Assert.Equal(program.UserMemory.GUID_EE, read.Guid);
+                }
+            }
+        }
+
+        [Fact]
+        public void MotorIsReadIntoANewProgram()
+        {
+            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            using (new DeviceStandIns(BoxArgs(MotorImage(harness, 300))))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var memory = harness.EnsiteService.ReadFromMotor(out var readCode);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var program = (EnsiteConfigurationModel)harness.EnsiteService.InitializeConfigurationModel(memory);
+                Assert.Equal(MaxDiscreteSpeeds.FiveSpeeds, program.MaxDiscreteSpeedsSupported);
+                Assert.Equal(5, program.Taps.Count);
+                Assert.Equal(300, program.Taps[0].Demand, 1);
+            }
         }
 
         [Fact]
         public void ConfigurationLogicRefusesTheSettingsTheLicenceDoesNotGrant()
         {
-            var trimmed = ReadEnsiteMetadata(new EnsiteLicense(false, "115V", "ExtendedOffDelays"));
+            EnsiteMetadataConfiguration Choices(EnsiteLicense license)
+            {
+                using (var harness = new EnsiteHarness(license))
+                    return (EnsiteMetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
+            }
 
+            var trimmed = Choices(new EnsiteLicense(false, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
             Assert.Equal(new[] { "230V" }, trimmed.Voltages.Select(v => v.Text));
-            Assert.Equal(new[] { "0" }, trimmed.OffDelaysList.Select(d => d.Text));
-            Assert.Equal(2, trimmed.ConfigModes.Count);
+            Assert.DoesNotContain(trimmed.OffDelaysList, d => d.Controlled);
+            Assert.Equal(new[] { "Discrete Speeds" }, trimmed.ConfigModes.Select(m => m.Text));
+            Assert.DoesNotContain(trimmed.Horsepowers, h => h.Text == "1 HP (1800 RPM)");
+            Assert.Equal(new[] { "300 RPM" }, trimmed.LowSpeedLimits.Select(l => l.Text));
 
-            // The repository closes the file it read, so the choices can be written again.
-            WriteEnsiteMetadata();
-            var internalUse = ReadEnsiteMetadata(new EnsiteLicense(true, "115V", "ExtendedOffDelays"));
+            var internalUse = Choices(new EnsiteLicense(true, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
             Assert.Equal(2, internalUse.Voltages.Count);
-            Assert.Equal(2, internalUse.OffDelaysList.Count);
+            Assert.Contains(internalUse.OffDelaysList, d => d.Controlled);
         }
 
         [Fact]

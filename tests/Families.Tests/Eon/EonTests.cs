@@ -1,9 +1,8 @@
 /*
- * Eon family (068, 108, 055): a program made from the Eon configuration is saved through the Eon
- * program service and read back with the same settings; the simulated Eon motor's memory is read into
- * a new program; the configuration refuses a test mode the motor does not have. (The write round trip
- * is carried by the 142R family: CommMotor identifies a motor of product type 0 by its control
- * revision, and no revision maps to Eon, so the service refuses to write a "different motor type".)
+ * Eon family (068, 108, 055): a program made from the Eon configuration is written to the simulated
+ * Eon motor (product type 0) through the Eon program service and read back with the same settings;
+ * the simulated Eon motor's memory is read into a new program; the configuration refuses a test mode
+ * the motor does not have.
  */
 using System;
 using System.IO;
@@ -41,20 +40,26 @@ namespace Families.Tests.Eon
         }
 
         [Fact]
-        public void ProgramFromConfigurationIsSavedAndReadBackWithTheSameSettings()
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
             var harness = new EonHarness();
             var program = NewProgram(harness);
             Assert.Equal(TestMode.RampUp, program.UserMemory.TestMode);
 
-            Assert.True(harness.Service.SaveApplication(EonHarness.NewApplication("Furnace")));
-            Assert.True(harness.Service.AddProgramData(program, "Furnace"));
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "None") + "\""))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                harness.CommManager.OpenCommunication();
+                var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
-            Assert.True(harness.Service.GetProgramWithApplicationData<ApplicationDataModel, EonConfigurationModel>(
-                harness.FileOf("Furnace"), "Blower", out var application, out var read));
-            Assert.Equal((int)ProductTypes.Eon2, application.MotorProductType);
-            Assert.Equal("RampUp", read.TestMode);
-            Assert.Equal("CCW", read.T1RotationOfDirection);
+                var read = (UserMemoryEon)harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                Assert.Equal(TestMode.RampUp, read.TestMode);
+            }
         }
 
         [Fact]

@@ -166,7 +166,7 @@ namespace Families.Tests.EonC
 
         /// <summary>The defaults of a new EonC program: an EonC (product type 40) 1 HP motor, everything else zero.</summary>
         private static string Default(string parameter) =>
-            parameter == "_nvContType" ? ((int)HorsePower.Eon_5_TB_6_STD_A_P_S_6_Seal_TB).ToString()
+            parameter == "_nvContType" ? ((int)HorsePower.One).ToString()
             : parameter == "_nvMPT" ? ((int)Constants.MotorTypeIdentifier).ToString()
             : "0";
 

@@ -1,64 +1,133 @@
 /*
- * MPT51 family: the configuration logic the MPT51 program service uses (MPT51ConfigurationBusinessLogic
- * over MPT51MetadataRepository, built as the module registers it). The metadata file the repository
- * reads is written by the project's own Encryption from an MPT51MetadataConfiguration.
+ * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
+ * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
+ * program made from the MPT51 configuration is written to the motor and read back with the same
+ * settings; a motor's memory is read into a new program; the program service's cross-programming
+ * converter takes MPT51 applications as they are and refuses other products'; the configuration
+ * logic refuses the choices the licence does not grant.
  */
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
-using DorsaTra.Motors.MPT51.BusinessLogic;
-using DorsaTra.Motors.MPT51.DataAccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
-using DorsaTra.Utilities.Logging;
+using DorsaTra.Utilities.IntegrityVerification.Implementation;
+using DorsaTra.Tests.Devices;
 using Xunit;
 
 namespace Families.Tests.MPT51
 {
+    [Collection("Devices")]
     public class MPT51Tests
     {
-        private static void WriteMPT51Metadata()
+        private static MPT51ConfigurationModel NewProgram(double demand)
         {
-            var metadata = new MPT51MetadataConfiguration();
-            metadata.Modes.Add(new IdValueText { Id = 1, Text = "Discrete Speeds" });
-            metadata.Modes.Add(new IdValueText { Id = 2, Text = "PWM Variable Speed" });
-            metadata.Modes.Add(new IdValueText { Id = 3, Text = "Digital Serial Interface" });
-            metadata.RegulationModes.Add(new IdValueText { Id = 1, Text = "Airflow" });
-            metadata.RegulationModes.Add(new IdValueText { Id = 2, Text = "Speed" });
-            metadata.RegulationModes.Add(new IdValueText { Id = 3, Text = "Torque" });
-            metadata.LowSpeedLimits.Add(new IdValueText { Id = 1, Text = "300 rpm" });
-            metadata.LowSpeedLimits.Add(new IdValueText { Id = 2, Text = "250 rpm" });
-
-            var folder = Path.GetDirectoryName(typeof(MPT51MetadataRepository).BaseType.Assembly.Location);
-            var xml = Path.Combine(folder, "MPT51MetadataConfiguration.xml");
-            using (var writer = new StreamWriter(xml))
-            {
-                new XmlSerializer(typeof(MPT51MetadataConfiguration)).Serialize(writer, metadata);
-            }
-            Encryption.EncryptTextFile(xml, Path.Combine(folder, "MPT51MetadataConfiguration.bin1"));
-            File.Delete(xml);
+            var program = new MPT51ConfigurationModel(MaxDiscreteSpeeds.Speeds5);
+            program.Name = "Blower";
+            program.HP = HorsePower.OneHalf;
+            program.AddTap().Demand = demand;
+            return program;
         }
 
-        private static MPT51MetadataConfiguration Read(MPT51License license)
+        /// <summary>
+        /// The simulated motor's first memories, as the project's own code writes them (Motorola
+        /// S-records): the user memory, and the secondary memory with its sNFC copy checksummed
+        /// as the motor keeps it.
+        /// </summary>
+        private static string BoxArgs(MPT51Harness harness, double demand)
         {
-            WriteMPT51Metadata();
-            var logic = new MPT51ConfigurationBusinessLogic(new MPT51MetadataRepository(), license, new AppLogger());
-            return (MPT51MetadataConfiguration)logic.GetMetadataConfiguration();
+            var image = NewProgram(demand).UserMemory;
+            image.RecalculateStoredChecksums();
+            var file = Path.Combine(harness.Folder, "vee.s19");
+            image.SaveToMotorolaHexFile(file);
+
+            var nfc = new SecondaryUserMemoryMPT51(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.NfcArea);
+            int start = nfc.UserMemoryStartingOffsetHigh << 8 | nfc.UserMemoryStartingOffsetLow, length = nfc.UserMemoryBytesToReadWrite;
+            var see = image.SecondaryUserMemory.SEE;
+            new FletcherChecksum().ComputeChecksum(see.Skip(start).Take(length).ToArray(), length - 3, out see[start + length - 2], out see[start + length - 1]);
+            var secondary = Path.Combine(harness.Folder, "sec.s19");
+            image.SecondaryUserMemory.SaveToMotorolaHexFile(secondary);
+
+            return "--no-aldaza --timeout 120 --box-args \"--mpt 0x33 --map-type 11 --image " + file + " --secondary " + secondary + "\"";
+        }
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            var harness = new MPT51Harness(new MPT51License());
+            var program = NewProgram(60);
+
+            using (new DeviceStandIns(BoxArgs(harness, 20)))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                harness.CommManager.OpenCommunication();
+                var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                    out var errorMessage, out var writeCode, out _, out _, out _);
+                Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                var memory = harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var read = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+                Assert.Equal(HorsePower.OneHalf, read.HP);
+                Assert.Equal(program.Taps.First().Demand, read.Taps.First().Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void MotorIsReadIntoANewProgram()
+        {
+            var harness = new MPT51Harness(new MPT51License());
+            var expected = NewProgram(30).Taps.First().Demand;
+
+            using (new DeviceStandIns(BoxArgs(harness, 30)))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var memory = harness.Service.ReadFromMotor(out var readCode);
+                harness.CommManager.CloseCommunication(false);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                var program = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+                Assert.Equal(MaxDiscreteSpeeds.Speeds5, program.MaxDiscreteSpeedsSupported);
+                Assert.Equal(expected, program.Taps.First().Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void CrossProgrammingTakesMPT51ApplicationsAsTheyAreAndRefusesOtherProducts()
+        {
+            var harness = new MPT51Harness(new MPT51License());
+            string Application(ProductTypes product)
+            {
+                var file = Path.Combine(harness.Folder, product + ".MELVAVEL_Application");
+                File.WriteAllText(file, "<application><MotorProductType>" + (int)product + "</MotorProductType><SchemaVer>1</SchemaVer></application>");
+                return file;
+            }
+
+            Assert.Equal(CrossProgrammingConverterCode.NoConversion, harness.Converter.Convert(Application(ProductTypes.MPT51), "Blower").Item1);
+            Assert.Equal(CrossProgrammingConverterCode.CannotConvert, harness.Converter.Convert(Application(ProductTypes.ENSITE), "Blower").Item1);
         }
 
         [Fact]
         public void ConfigurationLogicRefusesTheChoicesTheLicenceDoesNotGrant()
         {
             // Airflow regulation goes only when neither airflow constant set is licensed.
-            var trimmed = Read(new MPT51License(false, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"));
-            Assert.Equal(new[] { "Discrete Speeds", "Digital Serial Interface" }, trimmed.Modes.Select(m => m.Text));
+            var trimmed = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(false, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
+                .ConfigurationLogic.GetMetadataConfiguration();
+            Assert.DoesNotContain("PWM Variable Speed", trimmed.Modes.Select(m => m.Text));
             Assert.Equal(new[] { "Speed", "Torque" }, trimmed.RegulationModes.Select(m => m.Text));
-            Assert.Equal(new[] { "300 rpm" }, trimmed.LowSpeedLimits.Select(m => m.Text));
+            Assert.Equal(new[] { "300 RPM" }, trimmed.LowSpeedLimits.Select(m => m.Text));
 
-            Assert.Equal(3, Read(new MPT51License(false, "CCFM")).RegulationModes.Count);
-            var internalUse = Read(new MPT51License(true, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"));
-            Assert.Equal(3, internalUse.Modes.Count);
+            var ccfm2Only = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(false, "CCFM")).ConfigurationLogic.GetMetadataConfiguration();
+            Assert.Equal(3, ccfm2Only.RegulationModes.Count);
+            var internalUse = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(true, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
+                .ConfigurationLogic.GetMetadataConfiguration();
+            Assert.Contains("PWM Variable Speed", internalUse.Modes.Select(m => m.Text));
             Assert.Equal(3, internalUse.RegulationModes.Count);
         }
     }

@@ -42,7 +42,7 @@ namespace Families.Tests.Outdoor460
         private static string BoxArgs(string image) =>
             "--no-aldaza --timeout 120 --box-args \"--mpt 0x32 --map-type 11 --image " + image + "\"";
 
-        [Fact(Skip = "Unfinished: the memory WriteToMotor reads back from the stand-in before writing has _nvMflg0 (voltage bits, 0xC0 in the image) as 0, so its section 1 checksum fails and the write stops")]
+        [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
             var harness = new Outdoor460Harness(new EnsiteLicense());
@@ -93,7 +93,7 @@ namespace Families.Tests.Outdoor460
             var trimmed = (Outdoor460MetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
 
             Assert.Equal(new[] { "Discrete Speeds" }, trimmed.Modes.Select(m => m.Text));
-            Assert.Equal(new[] { "0" }, trimmed.OffDelaysList.Select(d => d.Text));
+            Assert.Equal(new[] { "0", "30", "60" }, trimmed.OffDelaysList.Select(d => d.Text));
             Assert.Equal(2, trimmed.LowSpeedLimits.Count);
         }
     }

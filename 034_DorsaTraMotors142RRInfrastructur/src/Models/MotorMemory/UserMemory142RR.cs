@@ -1494,11 +1494,11 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             // rating; any other rating returns 0.
             switch (Horsepower)
             {
-                case HorsePower.Q20:
+                case HorsePower.OneHalf:
                     return 49.43d;
-                case HorsePower.Q13:
+                case HorsePower.OneThird:
                     return 32.95d;
-                case HorsePower.Q8:
+                case HorsePower.OneFifth:
                     return 19.77d;
                 default:
                     return 0d;

@@ -618,7 +618,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             // In Airflow mode the factor is 255 per unit of AirflowDemandMax; otherwise it is 255
             // per unit of full torque. Reading AirflowDemandMax here can write a default maximum.
-            get { return RegMode == RegulationMode.Airflow ? 255d / AirflowDemandMax : 255 / GetFullOutputTorque(); }
+            get { return RegMode == RegulationMode.Cfm ? 255d / AirflowDemandMax : 255 / GetFullOutputTorque(); }
         }
 
         public Int16 AirflowDemandMax
@@ -689,7 +689,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         /// </summary>
         public double DemandConstantAirflow(ConstantLetter constant, Boolean emulate2P3 = false)
         {
-            return GetDemandConstant_CCFM1(constant);
+            return GetDemandConstant_CCFM1(Ccfm1Letter(constant));
         }
 
         /// <summary>
@@ -698,7 +698,41 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         /// </summary>
         public void DemandConstantAirflow(ConstantLetter constant, double value, Boolean emulate2P3 = false)
         {
-            SetDemandConstant_CCFM1(constant, value, emulate2P3);
+            SetDemandConstant_CCFM1(Ccfm1Letter(constant), value, emulate2P3);
+        }
+
+        /// <summary>
+        /// The configuration screen names the four CCFM1 constants A1 to A4; they are C, G, M and
+        /// Gamma (the same ranges: 1-2, 0-1, up to 0.001, 0-2). Other letters pass unchanged.
+        /// </summary>
+        private static ConstantLetter Ccfm1Letter(ConstantLetter constant)
+        {
+            switch (constant)
+            {
+                case ConstantLetter.A1: return ConstantLetter.C;
+                case ConstantLetter.A2: return ConstantLetter.G;
+                case ConstantLetter.A3: return ConstantLetter.M;
+                case ConstantLetter.A4: return ConstantLetter.Gamma;
+                default: return constant;
+            }
+        }
+
+        /// <summary>
+        /// The digit of a CCFM2 constant A0 to A6 (its "_nvK" tag number).
+        /// </summary>
+        private static int Ccfm2Index(ConstantLetter constant)
+        {
+            switch (constant)
+            {
+                case ConstantLetter.A0: return 0;
+                case ConstantLetter.A1: return 1;
+                case ConstantLetter.A2: return 2;
+                case ConstantLetter.A3: return 3;
+                case ConstantLetter.A4: return 4;
+                case ConstantLetter.A5: return 5;
+                case ConstantLetter.A6: return 6;
+                default: return (int)constant;
+            }
         }
 
 
@@ -882,28 +916,28 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             switch (Horsepower)
             {
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_6_STD_A_P_S_6_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.One:
                     return 2400;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneSpecial:
                     return 2400;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_70_I_DL_A_P_S:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneExtraSpecial:
                     return 2400;
                     
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_5_STD_A_P_S_5_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarter:
                     return 2200;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarterSpecial:
                     return 2200;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_4_STD_A_P_S_4_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneHalf:
                     return 1400;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_3_STD_A_P_S_3_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThird:
                     return 1200;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThirdSpecial:
                     return 1200;
 
                 default:
@@ -1150,15 +1184,19 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
             switch (toUnits)
             {
                 case UnitsType.Percent:
+                case UnitsType.SCALE:
                     return (value * 100.0d) / GetFullOutput();
                 case UnitsType.Cfm:
+                case UnitsType.CCFM:
+                case UnitsType.ENGLISH_UNITS:
                     return value;
                 case UnitsType.Rpm:
+                case UnitsType.METRIC_UNITS:
                     switch (RegMode)
                     {
                         case RegulationMode.Torque:
                             return value / 11.801f;
-                        case RegulationMode.Airflow:
+                        case RegulationMode.Cfm:
                             return value * 1.699f;
                     }
 
@@ -1177,15 +1215,19 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
             switch (fromUnits)
             {
                 case UnitsType.Percent:
+                case UnitsType.SCALE:
                     return (value * GetFullOutput()) / 100.0f;
                 case UnitsType.Cfm:
+                case UnitsType.CCFM:
+                case UnitsType.ENGLISH_UNITS:
                     return value;
                 case UnitsType.Rpm:
+                case UnitsType.METRIC_UNITS:
                     switch (RegMode)
                     {
                         case RegulationMode.Torque:
                             return value * 11.801f;
-                        case RegulationMode.Airflow:
+                        case RegulationMode.Cfm:
                             return value / 1.699f;
                     }
 
@@ -1238,15 +1280,15 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         #endregion
 
         /// <summary>
-        /// Reads the raw word with no CCFM1 scaling. The tag is "_nvK" followed by the enum's
-        /// numeric value. Any exception becomes a bare ArgumentException, and the original message
+        /// Reads the raw word with no CCFM1 scaling. The tag is "_nvK" followed by the constant's
+        /// digit (A0 -> _nvK0). Any exception becomes a bare ArgumentException, and the original message
         /// is dropped.
         /// </summary>
         public double GetAirflowConstant_CCFM2(ConstantLetter constantLetter)
         {
             try
             {
-                return GetWordValueAt("_nvK" + ((Int32)constantLetter).ToString());
+                return GetWordValueAt("_nvK" + Ccfm2Index(constantLetter));
             }
             catch
             {
@@ -1261,7 +1303,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             try
             {
-                UpdateWordValueAt("_nvK" + ((Int32)constantLetter).ToString(), (Int32)value);
+                UpdateWordValueAt("_nvK" + Ccfm2Index(constantLetter), (Int32)value);
             }
             catch
             {
@@ -1280,7 +1322,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             switch (RegMode)
             {
-                case RegulationMode.Airflow:
+                case RegulationMode.Cfm:
                     return AirflowDemandMax;
                 case RegulationMode.Speed:
                     return GetMaxSpeed();
@@ -1297,31 +1339,31 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             switch (Horsepower)
             {
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_6_STD_A_P_S_6_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.One:
                     return 80.0d;
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneSpecial:
                     return 46.7d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_5_STD_A_P_S_5_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarter:
                     return 66.0d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarterSpecial:
                     return 35.0d;
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_69_I_DL_A_P_S:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarterExtraSpecial:
                     return 35.0d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_4_STD_A_P_S_4_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneHalf:
                     return 42.0d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_20_I_STD_A_P_S_20_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneHalfSpecial:
                     return 23.3d;
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_3_STD_A_P_S_3_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThird:
                     return 28.0d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThirdSpecial:
                     return 15.6d;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_67_I_DL_A_P_S:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThirdExtraSpecial:
                     return 16.0d;
 
                 default:
@@ -1337,20 +1379,20 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             switch (Horsepower)
             {
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_6_STD_A_P_S_6_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_70_I_DL_A_P_S:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.One:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneSpecial:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneExtraSpecial:
                     return 3500;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_5_STD_A_P_S_5_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarter:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarterSpecial:
                     return 3000;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_4_STD_A_P_S_4_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneHalf:
                     return 2500;
 
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_3_STD_A_P_S_3_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThird:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThirdSpecial:
                     return 2200;
 
                 default:
@@ -1365,17 +1407,17 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             switch (Horsepower)
             {
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_1_STD_A_P_S_1_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_3_STD_A_P_S_3_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneFifth:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThird:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneThirdSpecial:
                     return 400;
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_4_STD_A_P_S_4_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_5_STD_A_P_S_5_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneHalf:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarter:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.ThreeQuarterSpecial:
                     return 500;                
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_6_STD_A_P_S_6_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB:
-                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.Eon_5_TB_70_I_DL_A_P_S:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.One:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneSpecial:
+                case DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory.HorsePower.OneExtraSpecial:
                     return 600;
 
                 default:

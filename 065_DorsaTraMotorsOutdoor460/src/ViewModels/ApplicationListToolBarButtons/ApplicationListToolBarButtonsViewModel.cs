@@ -23,6 +23,7 @@ using DorsaTra.Shared.MVVM.ViewModels;
 using DorsaTra.Shared.Navigation.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 
+using MotorID = DorsaTra.Common.ProductTypes;
 namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
 {
     public class ApplicationListToolBarButtonsViewModel : ViewModelBase, IOrder, IApplicationListSelection
@@ -149,11 +150,11 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
             // Creation is allowed only when the service's motor type id is in the shared supported
             // list. The multi-speed option additionally needs both the nine-speed and the
             // five-speed license for that id.
-            if (_sharedVariablesService.ApplicationCreationSupported.Contains(_motorService.MotorTypeId))
+            if (_sharedVariablesService.ApplicationCreationSupported.Contains((ProductTypes)_motorService.MotorTypeId))
             {
                 IsMultiSpeedsSupported =
-                    _licenseProvider.IsNineSpeedModeSupported(_motorService.MotorTypeId) &&
-                    _licenseProvider.IsFiveSpeedModeSupported(_motorService.MotorTypeId);
+                    _licenseProvider.IsNineSpeedModeSupported((ProductTypes)_motorService.MotorTypeId) &&
+                    _licenseProvider.IsFiveSpeedModeSupported((ProductTypes)_motorService.MotorTypeId);
             }
             else
             {

@@ -15,16 +15,16 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorProgram;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.BusinessLogic;
-using DorsaTra.Motors.Outdoor460.Helper;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Helpers;
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
+using MemoryMapHelper = DorsaTra.Motors.Outdoor460.Infrastructure.Helpers.MemoryMapHelper;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Helpers;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.Models.DevUnit;
 using DorsaTra.Motors.Outdoor460.Notifications;
 using DorsaTra.Motors.Outdoor460.Infrastructure.BusinessLogic.Interfaces;
-using DorsaTra.Motors.Outdoor460.Resources;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore;
 using DorsaTra.Shared.DevelopmentUnitDescriptor;
@@ -58,6 +58,8 @@ using System.Windows.Threading;
 
 namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
 {
+    using Resources = DorsaTra.Motors.Outdoor460;
+
     /// <summary>
     /// Several members used here are not declared in this class but come from
     /// DevUnitContentViewModelBase, such as productType, PerformProgramAnalysis, CommandcanExecute
@@ -362,8 +364,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
 
             // Mode flags are derived from the chosen mode's Id. PWM means variable speed, and
             // anything other than PWM or NoRun is treated as discrete taps.
-            IsVariableSpeedSelected = SelectedMode.Id == (int)OperatingModes.PWM;
-            IsNoRunSelected = SelectedMode.Id == (int)OperatingModes.NoRun;
+            IsVariableSpeedSelected = SelectedMode.Id == (int)OperatingMode.PWM;
+            IsNoRunSelected = SelectedMode.Id == (int)OperatingMode.NoRun;
             IsDiscreteSpeedSelected = !IsVariableSpeedSelected && !IsNoRunSelected;
 
             // DispatcherTimer raises Tick on the dispatcher of the thread that created it, so
@@ -2601,7 +2603,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
                 sharedVariableService.ConnectedMotor.IsBusy = true;
                 // readCode reports why a read failed, which selects the warning or the error
                 // below.
-                if (motorProgramService.ReadFromMotor(_userMemory, ref readCode, false, true, null, null))
+                if (motorProgramService.ReadFromMotor(_userMemory, out readCode, false, true, null, null))
                 {
                     // UI state is changed inside Dispatcher.Invoke, which blocks until the
                     // delegate finishes, so result is already set when it is checked below.

@@ -4,6 +4,8 @@
  */
 using DorsaTra.Common.Helpers;
 
+using DorsaTra.Shared.UIControls.PerformanceChartControl.Enum;
+
 namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
 {
     public class SampleRateItem

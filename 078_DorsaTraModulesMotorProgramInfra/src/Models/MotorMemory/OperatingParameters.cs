@@ -139,24 +139,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Two = 0x09,
         [System.ComponentModel.Description("2 1/2 HP")]
         TwoAndHalf = 0x0A,
-        [System.ComponentModel.Description("2 1/2 HP")]
-        TwoDotFive = TwoAndHalf,
         [System.ComponentModel.Description("4 HP")]
         Four = 0x0C,
-        [System.ComponentModel.Description("1/8 HP")]
-        _1_8 = OneEighth,
-        [System.ComponentModel.Description("1/6 HP")]
-        _1_6 = OneSixth,
-        [System.ComponentModel.Description("1/5 HP")]
-        _1_5 = OneFifth,
-        [System.ComponentModel.Description("1/4 HP")]
-        _1_4 = OneQuarter,
-        [System.ComponentModel.Description("1/3 HP")]
-        _1_3 = OneThird,
-        [System.ComponentModel.Description("1/2 HP")]
-        _1_2 = OneHalf,
-        [System.ComponentModel.Description("3 HP")]
-        _3 = Three,
         // MELVAVEL30 motor models (UserMemoryMELVAVEL30.GetFullOutputTorque), on the free five-bit _nvContType codes.
         [System.ComponentModel.Description("MELVAVEL30 80-050-0027 EC IL")]
         MELVAVEL30_80_050_0027_EC_IL = 0x0D,
@@ -178,19 +162,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         MELVAVEL30_28_050_0007_EC_OC = 0x1C,
         [System.ComponentModel.Description("TRANCO EC 3P000 3/8 7.1 M5/8 IL")]
         TRANCO_EC_3P000_3_8_7_1_M5_8_IL = 0x1D,
-        // EonC (046) motor models: the same _nvContType codes as the ratings they carry.
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_1_STD_A_P_S_1_Seal_TB = OneFifth,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_3_STD_A_P_S_3_Seal_TB = OneThird,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_4_STD_A_P_S_4_Seal_TB = OneHalf,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_5_STD_A_P_S_5_Seal_TB = ThreeQuarter,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_6_STD_A_P_S_6_Seal_TB = One,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_19_I_STD_A_P_S_19_Seal_TB = OneThirdSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_20_I_STD_A_P_S_20_Seal_TB = OneHalfSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_21_I_STD_A_P_S_21_Seal_TB = ThreeQuarterSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_22_I_STD_A_P_S_22_Seal_TB = OneSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_67_I_DL_A_P_S = OneThirdExtraSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_69_I_DL_A_P_S = ThreeQuarterExtraSpecial,
-        [System.Xml.Serialization.XmlIgnore] Eon_5_TB_70_I_DL_A_P_S = OneExtraSpecial,
         // Endura (Hp*) and EnduraPro (hp*) ratings of the audit torque tables (082, 074); codes are stand-ins of this build.
         [System.ComponentModel.Description("5 HP")]
         Hp5 = 0x30,
@@ -224,30 +195,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         hp3_8 = 0x3E,
         [System.ComponentModel.Description("5.1 HP")]
         hp5_1 = 0x3F,
-        // Outdoor460 (021) model ratings (UserMemoryOutdoor460.GetFullOutputTorque): the 1, 3/4, 1/2 and 1/3 HP codes.
-        [System.Xml.Serialization.XmlIgnore]
-        _46HP = One,
-        [System.Xml.Serialization.XmlIgnore]
-        _36HP = ThreeQuarter,
-        [System.Xml.Serialization.XmlIgnore]
-        _26HP = OneHalf,
-        [System.Xml.Serialization.XmlIgnore]
-        _16HP = OneThird,
-        // 142RR (034) model ratings (UserMemory142RR.GetFullOutputTorque): the 1/2, 1/3 and 1/5 HP codes.
-        [System.Xml.Serialization.XmlIgnore]
-        Q20 = OneHalf,
-        [System.Xml.Serialization.XmlIgnore]
-        Q13 = OneThird,
-        [System.Xml.Serialization.XmlIgnore]
-        Q8 = OneFifth,
-        // Ensite (086): the 5/8 HP rating under the names its module and screen use, its 1/3-1 HP
-        // rating, and the X13/Endura ratings its cross-programming converter accepts.
-        [System.Xml.Serialization.XmlIgnore]
-        [System.ComponentModel.Description("5/8 HP")]
-        FiveEighths = FiveEights,
-        [System.Xml.Serialization.XmlIgnore]
-        [System.ComponentModel.Description("5/8 HP")]
-        FivePointEightHP = FiveEights,
+        // Ensite (086): its 1/3-1 HP rating and the X13/Endura ratings its cross-programming converter accepts.
         [System.ComponentModel.Description("1/3 - 1 HP")]
         OneThirdToOneHP = 0x50,
         [System.ComponentModel.Description("12")]
@@ -259,8 +207,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.ComponentModel.Description("837")]
         EightThirtySeven = 0x54,
         Unknown = Int32.MaxValue, 
-        // "No horsepower" as the cross-programming converters (043) return it.
-        None = Unknown,
     }
     /// <summary>
     /// Voltage classes are numbered 1 to 4, with Unknown at 0, so a default or unset value reads as

@@ -240,6 +240,23 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Phase = 5,
         [System.ComponentModel.Description("Manual Control Voltage Disconnect")]
         ManualControlVoltageDisconnect = 6,
+        // 142RR (011) tap input: 28 V DC.
+        [System.Xml.Serialization.XmlEnum("F28VDC")]
+        [System.ComponentModel.Description("28 VDC")]
+        F28VDC = 7,
+        // MPT51 (120) 0-10 V input type.
+        [System.Xml.Serialization.XmlEnum("Volts_0_10")]
+        [System.ComponentModel.Description("0-10 V")]
+        Volts_0_10 = 8,
+        // Outdoor460 (065) input types: the 0-10 V input, the device power detect input, none.
+        [System.Xml.Serialization.XmlIgnore]
+        V0_10 = Volts_0_10,
+        [System.Xml.Serialization.XmlEnum("DevicePowerDetect")]
+        [System.ComponentModel.Description("Device Power Detect")]
+        DevicePowerDetect = 9,
+        [System.Xml.Serialization.XmlEnum("None")]
+        [System.ComponentModel.Description("None")]
+        None = 10,
     }
 
     /// <summary>

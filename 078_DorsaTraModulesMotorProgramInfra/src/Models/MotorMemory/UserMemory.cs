@@ -2344,7 +2344,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 case 2*2*32: // 0x80
                     return MotorVoltageType.V277;
 
-                case 2*2*2*32: // 0xC0
+                case 6*32: // 0xC0
                     return MotorVoltageType.V460;
 
                 default:

@@ -1,0 +1,12 @@
+/*
+ * The converter that turns another family's program into an EonC program (EonCCrossProgrammingConverter
+ * in 113); EonCProgramModule registers it as the default for this interface.
+ */
+using DorsaTra.Modules.MotorProgram.Interfaces;
+
+namespace DorsaTra.Motors.EonC.BusinessLogic
+{
+    public interface IEonCCrossProgrammingConverter : ICrossProgrammingConverter
+    {
+    }
+}

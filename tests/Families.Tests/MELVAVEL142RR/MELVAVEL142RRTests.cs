@@ -1,0 +1,107 @@
+/*
+ * MELVAVEL142RR family (034, 107, 033; module 033, screens 011): a program made from the 142RR
+ * configuration is written to the simulated 142RR motor (product type 42) through the family's
+ * program service and read back with the same settings; a motor's memory is read into a new
+ * program; the configuration logic refuses the variable-speed modes the licence does not grant.
+ * The maps and metadata are the shipped files.
+ */
+using System.IO;
+using System.Linq;
+using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors._142RR.Infrastructure.Models;
+using DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory;
+using DorsaTra.Tests.Devices;
+using Families.Tests.Ensite;
+using Xunit;
+
+namespace Families.Tests.MELVAVEL142RR
+{
+    [Collection("Devices")]
+    public class MELVAVEL142RRTests
+    {
+        /// <summary>A new program with the choices the configuration preselects.</summary>
+        private static MELVAVEL142RRConfigurationModel NewProgram(MELVAVEL142RRHarness harness)
+        {
+            var program = (MELVAVEL142RRConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
+            program.Initialize();
+            program.Name = "Condenser fan";
+            return program;
+        }
+
+        /// <summary>The simulated motor's first memory, as the project's own code writes it (Motorola S-records).</summary>
+        private static string MotorImage(MELVAVEL142RRHarness harness, UserMemory142RR memory)
+        {
+            memory.RecalculateStoredChecksums();
+            var file = Path.Combine(harness.Folder, "142rr.s19");
+            memory.SaveToMotorolaHexFile(file);
+            return file;
+        }
+
+        private static string BoxArgs(string image) => "--no-aldaza --timeout 120 --box-args \"--mpt 0x2A --map-type 5 --image " + image + "\"";
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
+        {
+            using (var harness = new MELVAVEL142RRHarness(new EnsiteLicense()))
+            {
+                var program = NewProgram(harness);
+                Assert.Equal(OperatingMode.Discrete, program.OpMode);
+                program.OutputState = OutputMode.Post;
+                program.Kp = 12;
+                program.OnDemandInterpolation = true;
+
+                using (new DeviceStandIns(BoxArgs(MotorImage(harness, NewProgram(harness).UserMemory))))
+                {
+                    harness.CommManager.OpenPortName = "COM7";
+                    harness.CommManager.OpenCommunication();
+                    var written = harness.Service.WriteToMotor(program.UserMemory, null, memory => memory, program,
+                        out var errorMessage, out var writeCode, out _, out _, out _);
+                    Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
+
+                    var read = (MELVAVEL142RRConfigurationModel)harness.Service.InitializeConfigurationModel(harness.Service.ReadFromMotor(out var readCode));
+                    Assert.Equal(MotorReadCode.Success, readCode);
+                    Assert.Equal(OperatingMode.Discrete, read.UserMemory.OpMode);
+                    Assert.Equal(OutputMode.Post, read.UserMemory.OutputState);
+                    Assert.Equal(12, read.UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp));
+                    Assert.True(read.UserMemory.OnDemandInterpolation);
+                    Assert.Equal(program.UserMemory.GUID_EE, read.Guid);
+                }
+            }
+        }
+
+        [Fact]
+        public void MotorIsReadIntoANewProgram()
+        {
+            using (var harness = new MELVAVEL142RRHarness(new EnsiteLicense()))
+            {
+                var motor = NewProgram(harness).UserMemory;
+                motor.OpMode = OperatingMode.PWM;
+                motor.Demand(MotorTap.LowSpeed, 300);
+                using (new DeviceStandIns(BoxArgs(MotorImage(harness, motor))))
+                {
+                    harness.CommManager.OpenPortName = "COM7";
+                    var memory = harness.Service.ReadFromMotor(out var readCode);
+
+                    Assert.Equal(MotorReadCode.Success, readCode);
+                    var program = (MELVAVEL142RRConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+                    Assert.Equal(OperatingMode.PWM, program.OpMode);
+                    Assert.Equal(300, program.UserMemory.Demand(MotorTap.Tap3));
+                }
+            }
+        }
+
+        [Fact]
+        public void ConfigurationLogicRefusesTheVariableSpeedModesTheLicenceDoesNotGrant()
+        {
+            _142RRMetadataConfiguration Choices(EnsiteLicense license)
+            {
+                using (var harness = new MELVAVEL142RRHarness(license))
+                    return (_142RRMetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
+            }
+
+            Assert.Equal(new[] { "Discrete Speeds" }, Choices(new EnsiteLicense(false, "VariableSpeed")).Modes.Select(m => m.Text));
+            Assert.Equal(3, Choices(new EnsiteLicense(true, "VariableSpeed")).Modes.Count);
+        }
+    }
+}
