@@ -244,6 +244,7 @@ namespace DorsaTra.Motors.EnduraPro
             var container = ServiceLocator.Current.GetInstance<IUnityContainer>();
 
             container.RegisterType(typeof(IEnduraProMotorProgramService), typeof(EnduraProMotorProgramService));
+            container.RegisterType(typeof(IMotorProgramService), typeof(EnduraProMotorProgramService), _productTypeName);
             // Every class in the BusinessLogicBase assembly is mapped to its matching interface
             // (Foo to IFoo) under the default name, with ContainerControlled giving one shared
             // instance per container.

@@ -184,7 +184,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
             // which throws OverflowException above 255; build and revision use an unchecked ushort
             // cast, so an undefined component (-1) is stored as 65535 and 70000 would wrap to
             // 4464.
-            Version version = Assembly.GetEntryAssembly().GetName().Version;
+            Version version = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
 
             motorDataSecondary.DorsaTraVersionMajor = Convert.ToByte(version.Major);
 
@@ -493,7 +493,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
                 secondaryMemory = motorUserMemory.SecondaryUserMemory as SecondaryUserMemoryEnsite;
                 // Same conversion rules as in MotorSpecificActionsAfterWrite: major and minor must
                 // fit in a byte, build and revision are cast unchecked to ushort.
-                Version version = Assembly.GetEntryAssembly().GetName().Version;
+                Version version = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
                 secondaryMemory.DorsaTraVersionMajor = Convert.ToByte(version.Major);
                 secondaryMemory.DorsaTraVersionMinor = Convert.ToByte(version.Minor);
                 secondaryMemory.DorsaTraVersionRevision = (ushort)version.Revision;

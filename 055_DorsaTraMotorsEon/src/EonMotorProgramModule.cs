@@ -181,13 +181,13 @@ namespace DorsaTra.Motors.Eon
             TriggerMemoryDataSending(args, memoryOutput);
         }
         /// <summary>
-        /// Maps IMotorProgramService to the Eon service type before base initialization runs, so
+        /// Maps IMotorProgramService (under the product type's name) to the Eon service type before base initialization runs, so
         /// the mapping already exists while the base initializes.
         /// </summary>
         protected override void OnInitialization()
         {
             Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IUnityContainer>()
-                .RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>));
+                .RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>), _productTypeName);
             base.OnInitialization();
         }
 

@@ -98,7 +98,7 @@ namespace DorsaTra.Motors._142R
 
         protected override void OnInitialization()
         {
-            ServiceLocator.Current.GetInstance<IUnityContainer>().RegisterType<IMotorProgramService, MELVAVEL142RMotorProgramService>();
+            ServiceLocator.Current.GetInstance<IUnityContainer>().RegisterType<IMotorProgramService, MELVAVEL142RMotorProgramService>(_productTypeName);
 
             base.OnInitialization();
         }

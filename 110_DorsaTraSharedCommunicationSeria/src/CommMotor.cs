@@ -210,9 +210,9 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 }
 
                 // The reply length selects the layout. A 5-byte reply carries only the revision at
-                // index 2, so the type comes from DetermineMptfromRev. Replies of 8 and 9 bytes
-                // also carry a type in bytes 4 and 5, and the byte cast keeps only its low eight
-                // bits.
+                // index 2, so the type comes from DetermineMptfromRev. An 8-byte reply carries the
+                // type in bytes 4 and 5 (the byte cast keeps only its low eight bits); a 9-byte
+                // reply carries it in byte 4, with the revision in bytes 5 and 6.
                 switch (readBytes.Length)
                 {
                     case 5:
@@ -227,7 +227,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                     case 8:
                     case 9:
                         rev = readBytes[2];
-                        mpt = (byte) ((readBytes[4]) + (readBytes[5]*255));
+                        mpt = (byte) ((readBytes[4]) + (readBytes.Length == 8 ? readBytes[5]*255 : 0));
                         // A zero type field falls back to the revision table when the table knows
                         // the revision (for example revision 20); otherwise 0 is the motor's own
                         // type (MELVAVEL_5_0, Eon) and stays.

@@ -128,9 +128,9 @@ namespace DorsaTra.Motors.MELVAVEL30
         {
             // Register MELVAVEL30 Business Logic 
             var container = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IUnityContainer>();
-            // An unnamed RegisterType sets the default mapping, replacing any earlier one; it is
-            // done before the base call so the mapping exists while base initialization runs.
-            container.RegisterType(typeof(IMotorProgramService), typeof(MELVAVEL30MotorProgramService));
+            // Registered under the product type's name, the mapping the program editor resolves, replacing
+            // the base's one; it is done before the base call so it exists while base initialization runs.
+            container.RegisterType(typeof(IMotorProgramService), typeof(MELVAVEL30MotorProgramService), _productTypeName);
         
             base.OnInitialization();
         }

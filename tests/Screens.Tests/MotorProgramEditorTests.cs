@@ -1,6 +1,7 @@
 using System.IO;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
+using DorsaTra.Motors.Eon.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.ViewModels;
@@ -29,9 +30,9 @@ namespace Screens.Tests
         {
             var harness = new ScreensHarness();
             var eon = new MotorType { TypeIdentifier = (int)ProductTypes.Eon2, Title = "Eon" };
-            // MotorProgramModuleBase.DependenciesSetup (service by product type name) and the Bootstrapper's services the editor resolves.
+            // EonMotorProgramModule.OnInitialization (the Eon service by product type name) and the Bootstrapper's services the editor resolves.
             var container = harness.Container;
-            container.RegisterType(typeof(IMotorProgramService), typeof(MotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>), eon.MotorTypeEnum.ToString());
+            container.RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>), eon.MotorTypeEnum.ToString());
             container.RegisterInstance(new Mock<IMiscellaneous>().Object);
             container.RegisterInstance(new Mock<IReportingService>().Object);
             container.RegisterInstance(new Mock<IHelpService>().Object);

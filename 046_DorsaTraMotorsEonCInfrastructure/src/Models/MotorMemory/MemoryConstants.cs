@@ -1,5 +1,7 @@
 /*
- * The secondary-memory read modes the EonC program service asks for, by the purpose it names.
+ * The secondary-memory read modes the EonC program service asks for, by the purpose it names: the
+ * whole sEE block, the NFC (user) area of checksum section 0, the production area of section 2,
+ * each sized from the sEE map's metadata (SecondaryUserMemory.SetReadModeValues).
  */
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 
@@ -7,9 +9,9 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
 {
     public static class MemoryConstants
     {
-        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_EE = SecondaryMemoryReadType.EEPROM;
-        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_NFC = SecondaryMemoryReadType.NfcArea;
-        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_NVRAM = SecondaryMemoryReadType.Production;
+        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_EE = SecondaryMemoryReadType.Full;
+        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_NFC = SecondaryMemoryReadType.UserArea;
+        public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_NVRAM = SecondaryMemoryReadType.ProductionArea;
         public const SecondaryMemoryReadType MEMORY_SECONDARY_READ_TYPE_NVRAM_ENTIRE_SECTION = SecondaryMemoryReadType.EntireChip;
     }
 }
