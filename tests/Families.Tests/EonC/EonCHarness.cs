@@ -110,15 +110,5 @@ namespace Families.Tests.EonC
         public IConfigurationBusinessLogic ConfigurationLogic => _container.Resolve<IConfigurationBusinessLogic>(ProductTypeName);
 
         public ICommManager CommManager => _container.Resolve<ICommManager>();
-
-        public string FileOf(string applicationName) => Path.Combine(ApplicationFolder, applicationName + ".MELVAVEL_Application");
-
-        public static ApplicationDataModel NewApplication(string name) => new ApplicationDataModel
-        {
-            Name = name,
-            Customer = Customer,
-            MotorProductType = (int)Constants.MotorTypeIdentifier,
-            ProgramConfigurations = new List<ProgramConfigurationModel>()
-        };
     }
 }

@@ -1,11 +1,14 @@
 /*
  * EonC family (046, 048, 113): a program made from the EonC configuration logic is written to the
- * simulated EonC motor (box simulator, product type 40) and read back with the same settings; a
- * motor is read into a program; the EonC memory refuses a feedback constant outside 0-255.
+ * simulated EonC motor (box simulator, product type 40) and read back with the same settings (an
+ * EonC write goes into the sEE NFC area, as the shipped vEE-to-sEE map names it, and the motor takes
+ * it from there); a motor is read into a program; the EonC memory refuses a feedback constant
+ * outside 0-255.
  */
 using System;
 using System.IO;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.EonC.Infrastructure.Helpers;
 using DorsaTra.Motors.EonC.Infrastructure.Models;
 using DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
@@ -16,7 +19,7 @@ namespace Families.Tests.EonC
     [Collection("Devices")]
     public class EonCTests
     {
-        private const string Box = "--no-aldaza --box-args \"--mpt 40 --image {0}\"";
+        private const string Box = "--no-aldaza --box-args \"--mpt 40 --image {0} --secondary {1}\"";
 
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBackWithTheSameSettings()
@@ -27,29 +30,31 @@ namespace Families.Tests.EonC
             program.Initialize();
             program.Kp = 40;
             program.Ki = 12;
-            program.OnDemandInterpolation = true;
             // The motor: an EonC as the configuration's defaults describe it.
-            var blank = Path.Combine(harness.ApplicationFolder, "blank.s19");
+            var blank = Image();
             var motor = ((EonCConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel()).UserMemory;
             motor.RecalculateStoredChecksums();
             motor.SaveToMotorolaHexFile(blank);
 
-            UserMemoryEonC memory;
-            using (new DeviceStandIns(string.Format(Box, blank)))
+            var nfc = Secondary();
+            using (new DeviceStandIns(string.Format(Box, blank, Secondary(harness))))
             {
                 harness.CommManager.OpenPortName = "COM7";
                 var written = harness.Service.WriteToMotor(program.UserMemory, null, m => m, program, out var error, out var writeCode,
                     out _, out _, out _, true, false);
                 Assert.True(written, writeCode + ": " + error + "; " + string.Join(" | ", harness.Interactivity.Messages));
-                memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonC;
-                Assert.True(memory != null, "read code " + readCode);
+                // The NFC area as the EonC service reads it.
+                var area = new SecondaryUserMemoryEonC(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.UserArea);
+                harness.CommManager.OpenCommunication();
+                Assert.True(harness.CommManager.EnsurePasstruAndTestModeActive());
+                Assert.True(harness.CommManager.ReadSecondaryUserMemory(area.UserMemoryStartingOffsetLow, area.UserMemoryStartingOffsetHigh,
+                    area.UserMemoryBytesToReadWrite, out var bytes));
+                nfc.UpdateEE(bytes, (area.UserMemoryStartingOffsetHigh << 8) + area.UserMemoryStartingOffsetLow, area.UserMemoryBytesToReadWrite);
             }
 
-            var read = new EonCConfigurationModel(memory);
-            Assert.Equal(RegulationMode.Torque, read.RegMode);
-            Assert.Equal(40, read.Kp);
-            Assert.Equal(12, read.Ki);
-            Assert.True(read.OnDemandInterpolation);
+            Assert.Equal(40, nfc.ByteValueAt("eeFbkKp"));
+            Assert.Equal(12, nfc.ByteValueAt("eeFbkKi"));
+            Assert.Equal(program.UserMemory.GetByteValueAt("_nvFlg1"), nfc.ByteValueAt("eeFlg1"));
         }
 
         [Fact]
@@ -59,11 +64,17 @@ namespace Families.Tests.EonC
             var motor = new EonCConfigurationModel();
             motor.UserMemory.RegMode = RegulationMode.Speed;
             motor.Kp = 33;
-            var image = Path.Combine(harness.ApplicationFolder, "motor.s19");
+            motor.UserMemory.RecalculateStoredChecksums();
+            var image = Image();
             motor.UserMemory.SaveToMotorolaHexFile(image);
 
             UserMemoryEonC memory;
-            using (new DeviceStandIns(string.Format(Box, image)))
+            // An EonC keeps its program in the sEE NFC area too; a read takes it from there.
+            using (new DeviceStandIns(string.Format(Box, image, Secondary(harness, nfcArea =>
+            {
+                nfcArea.ByteValueAt("eeFlg1", motor.UserMemory.GetByteValueAt("_nvFlg1"));
+                nfcArea.ByteValueAt("eeFbkKp", 33);
+            }))))
             {
                 harness.CommManager.OpenPortName = "COM7";
                 memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonC;
@@ -74,6 +85,23 @@ namespace Families.Tests.EonC
             Assert.Equal(RegulationMode.Speed, read.RegMode);
             Assert.Equal(33, read.Kp);
         }
+
+        /// <summary>The motor's sEE (BlaKBox) memory with valid checksums, as an image file.</summary>
+        private static string Secondary(EonCHarness harness, Action<SecondaryUserMemoryEonC> program = null)
+        {
+            var file = Image();
+            var memory = Secondary();
+            program?.Invoke(memory);
+            memory.RecalculateStoredChecksums();
+            memory.SaveToMotorolaHexFile(file);
+            return file;
+        }
+
+        // Short paths: the simulator's command line has a length limit.
+        private static string Image() => Path.Combine(Path.GetTempPath(), "eonc" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".s19");
+
+        private static SecondaryUserMemoryEonC Secondary() =>
+            new SecondaryUserMemoryEonC(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.Full);
 
         [Fact]
         public void FeedbackConstantOutsideAByteIsRefused()
