@@ -278,7 +278,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
                 // The program's secondary memory, used only for its EEMap offsets when building
                 // the serial-number and block sections; it is reassigned later to the motor's
                 // secondary.
-                var secondaryMemory = programMemoryData.SecondaryUserMemory as SecondaryUserMemoryEnsite;
+                var secondaryMemory = programMemoryData.SecondaryUserMemory as SecondaryUserMemoryEonC;
                 // Handed back to the caller even when the write later fails, so the serial number
                 // can be read again afterward. Each call reads the four eeSerNum bytes from the
                 // tag and returns (true, base-36 text), or (false, empty) on any read error.
@@ -490,7 +490,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
 
                 // From here secondaryMemory refers to the motor's sEE, so the stamps below land in
                 // the image that is written; before this it referred to the program's secondary.
-                secondaryMemory = motorUserMemory.SecondaryUserMemory as SecondaryUserMemoryEnsite;
+                secondaryMemory = motorUserMemory.SecondaryUserMemory as SecondaryUserMemoryEonC;
                 // Same conversion rules as in MotorSpecificActionsAfterWrite: major and minor must
                 // fit in a byte, build and revision are cast unchecked to ushort.
                 Version version = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
