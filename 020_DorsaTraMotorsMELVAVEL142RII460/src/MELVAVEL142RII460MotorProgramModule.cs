@@ -4,28 +4,24 @@
  * services and view models in the Unity container under the product-type name and answers the
  * application-wide events for this motor type: new programs (five or nine speeds, as the licence
  * and the application allow), loading programs and applications, the motor-type tree node and the
- * factory-programmer check. Each program opens in the Outdoor460 configuration screen through the
- * MELVAVEL142RII460MotorProgramViewModel.
+ * factory-programmer check (the shared parts from EnsiteFamilyMotorProgramModuleBase). Each program
+ * opens in the Outdoor460 configuration screen through the MELVAVEL142RII460MotorProgramViewModel.
  */
 using System;
 using DorsaTra.Common;
-using DorsaTra.Modules.MotorProgram;
 using DorsaTra.Modules.MotorProgram.Business.LabelEditor;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Interfaces;
 using DorsaTra.Modules.MotorProgram.ViewModels;
-using DorsaTra.Modules.MotorProgram.Views;
+using DorsaTra.Motors.Ensite;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
-using DorsaTra.Motors.Ensite.Views.ApplicationListToolBarButtons;
 using DorsaTra.Motors.MELVAVEL142RII460.BusinessLogic;
 using DorsaTra.Motors.MELVAVEL142RII460.CrossProgramming;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Models;
 using DorsaTra.Motors.MELVAVEL142RII460.ViewModels;
-using DorsaTra.Motors.MELVAVEL142RII460.ViewModels.DevUnit;
 using DorsaTra.Motors.Outdoor460.BusinessLogic;
 using DorsaTra.Motors.Outdoor460.CrossProgramming;
 using DorsaTra.Motors.Outdoor460.DataAccess;
@@ -55,7 +51,6 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Prism.Modularity;
-using Prism.Regions;
 using DevUnitContentViewModel = DorsaTra.Motors.MELVAVEL142RII460.ViewModels.DevUnit.DevUnitContentViewModel;
 using Resource = DorsaTra.Modules.MotorProgram.Resource;
 
@@ -68,7 +63,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
     /// </summary>
     [Module(ModuleName = Constants.MODULE_NAME)]
     public class MELVAVEL142RII460MotorProgramModule
-       : MotorProgramModuleBase<MELVAVEL142RII460ConfigurationModel, MELVAVEL142RII460CrossProgrammingConverter,
+       : EnsiteFamilyMotorProgramModuleBase<MELVAVEL142RII460ConfigurationModel, MELVAVEL142RII460CrossProgrammingConverter,
             MELVAVEL142RII460MotorProgramViewModel, UserMemoryMELVAVEL142RII460, Outdoor460ConfigurationViewModel, SecondaryUserMemoryOutdoor460>
     {
         private const string LOGGING_MODULE_NAME = "MELVAVEL142RII460 Motor Program";
@@ -79,88 +74,19 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
             IInteractivityService interactivityService, ISharedVariablesService sharedVariablesService,
             IAppLogger logger, IApplicationSettingsServiceBase applicationSettingsService,
             ILicenseProvider licenseProvider)
-            : base(Constants.MODULE_NAME, Constants.MOTOR_TYPE_IDENTIFIER,
+            : base(Constants.MODULE_NAME, Constants.MOTOR_TYPE_IDENTIFIER, MOTOR_TYPE_TITLE, Constants.MOTOR_TYPE_DEFINITION_FILE,
+                  Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, Constants.BLAK_BOX_TYPE, false,
+                  () => ServiceLocator.Current.GetInstance<IECM142RII460MotorProgramService>(),
                   navigationService, communicationService, moduleTracker, commManager, interactivityService,
-                  sharedVariablesService, logger, applicationSettingsService, licenseProvider, Constants.BLAK_BOX_TYPE)
+                  sharedVariablesService, logger, applicationSettingsService, licenseProvider)
         {
-            NewButtonsViewType = typeof(NewButtonsView);
-
-            MotorType = new MotorType
-            {
-                TypeIdentifier = Constants.MOTOR_TYPE_IDENTIFIER,
-                Title = MOTOR_TYPE_TITLE,
-                DefinitionFile = Constants.MOTOR_TYPE_DEFINITION_FILE,
-                SecondaryMemoryDefinitionFile = Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE,
-                BlaKBoxType = Constants.BLAK_BOX_TYPE
-            };
-
-            _configurationBusinessLogic = ServiceLocator.Current.GetInstance<IConfigurationBusinessLogic>(_productTypeName);
-            MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<IECM142RII460MotorProgramService>();
         }
 
         private IECM142RII460MotorProgramService Service => (IECM142RII460MotorProgramService)MotorProgramService;
 
-        /// <summary>
-        /// A count of 0 means no speed count was chosen: 9 when the licence allows nine speeds for
-        /// this motor, 5 otherwise.
-        /// </summary>
-        protected override void OnNewProgram(NewApplicationOrProgramBaseEventArgs baseEventArgs)
-        {
-            NewProgramEventArgs args = baseEventArgs as NewProgramEventArgs;
+        protected override string MultipleSpeedsItemTemplateKey => Constants.MOTOR_TYPE_MULTIPLE_SPEEDS_ITEM_TEMPLATE_KEY;
 
-            if (args.MaxDescritSpeedCount == 0)
-            {
-                args.MaxDescritSpeedCount = LicenseProvider.IsNineSpeedModeSupported(ProductTypes.MELVAVEL142RII460) ? 9 : 5;
-            }
-
-            OpenNewMotorProgramConfigurationView(args.MotorType, args.MotorApplication, args.MaxDescritSpeedCount);
-        }
-
-        protected override void HandleOnMotorProgramLoading(MotorProgramLoadingEventArgs args)
-        {
-            if (args.MotorTypeId != MotorTypeIdentifier)
-            {
-                return;
-            }
-
-            if (!MotorProgramService.ProgramIsValid(args.ApplicationPath, args.ProgramName))
-            {
-                args.Cancel = true;
-            }
-        }
-
-        protected override void HandleOnMotorApplicationLoading(MotorApplicationLoadingEventArgs args)
-        {
-            if (args.MotorTypeId != MotorTypeIdentifier)
-            {
-                return;
-            }
-
-            MaxDiscreteSpeeds? maxDiscreteSpeeds = Service.GetApplicationSpeed(args.Application);
-
-            if (!MotorProgramService.ApplicationIsValid(args.Application.FilePath))
-            {
-                args.Cancel = true;
-            }
-
-            args.Application.AdditionalInformation = maxDiscreteSpeeds == MaxDiscreteSpeeds.FIVE ? "5 Speeds" : "9 Speeds";
-        }
-
-        protected override void HandleOnApplicationListMotorTypeAdded(ApplicationListMotorTypeAddedEventArgs args)
-        {
-            if (args.MotorType?.TypeIdentifier != MotorTypeIdentifier)
-            {
-                return;
-            }
-
-            if (args.RegionManager == null)
-            {
-                if (LicenseProvider.IsFiveSpeedModeSupported(ProductTypes.MELVAVEL142RII460) && LicenseProvider.IsNineSpeedModeSupported(ProductTypes.MELVAVEL142RII460))
-                {
-                    args.ItemTemplateKey = Constants.MOTOR_TYPE_MULTIPLE_SPEEDS_ITEM_TEMPLATE_KEY;
-                }
-            }
-        }
+        protected override MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application) => Service.GetApplicationSpeed(application);
 
         protected override void HandleOnApplicationListContextMenuItemClicked(ApplicationListContextMenuItemClickedEventArgs args)
         {
@@ -176,13 +102,13 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
             switch (args.ContextMenuItemId)
             {
                 case Constants.NEW_APPLICATION:
-                    OpenNewMotorProgramConfigurationView(args.MotorType, args.MotorApplication, maxDiscreteSpeedCount);
+                    OpenNewProgram(args.MotorType, args.MotorApplication, maxDiscreteSpeedCount);
                     break;
                 case Constants.NEW_APPLICATION_5_SPEEDS:
-                    OpenNewMotorProgramConfigurationView(args.MotorType, args.MotorApplication, 5);
+                    OpenNewProgram(args.MotorType, args.MotorApplication, 5);
                     break;
                 case Constants.NEW_APPLICATION_9_SPEEDS:
-                    OpenNewMotorProgramConfigurationView(args.MotorType, args.MotorApplication, 9);
+                    OpenNewProgram(args.MotorType, args.MotorApplication, 9);
                     break;
                 case Constants.NEW_PROGRAM:
                     MaxDiscreteSpeeds? maxDiscreteSpeeds = Service.GetApplicationSpeed(args.MotorApplication.FilePath);
@@ -191,7 +117,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
                         maxDiscreteSpeedCount = (int)maxDiscreteSpeeds.Value;
                     }
 
-                    OpenNewMotorProgramConfigurationView(args.MotorType, args.MotorApplication, maxDiscreteSpeedCount);
+                    OpenNewProgram(args.MotorType, args.MotorApplication, maxDiscreteSpeedCount);
                     break;
             }
         }
@@ -203,18 +129,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
             args.CanMove = Service.ProgramCanMoveValidation(args.ProgramInformation, args.ApplicationName);
         }
 
-        private void OpenNewMotorProgramConfigurationView(MotorType motor, MotorApplicationInformation application, int maxDiscreteSpeeds)
-        {
-            MotorProgramModel programModel = new MotorProgramModel
-            {
-                ProgramConfiguration = new MELVAVEL142RII460ConfigurationModel((MaxDiscreteSpeeds)maxDiscreteSpeeds),
-                Application = application != null ? new ApplicationDataModel(application) : new ApplicationDataModel(motor)
-            };
-
-            programModel.ProgramConfiguration.Initialize();
-
-            InitializeProgramViewModel(programModel);
-        }
+        protected override ProgramConfigurationModel NewProgramConfiguration(MaxDiscreteSpeeds maxDiscreteSpeeds) => new MELVAVEL142RII460ConfigurationModel(maxDiscreteSpeeds);
 
         /// <summary>
         /// A program read from a motor takes the motor's discrete-speed count.
@@ -250,81 +165,33 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
                    MotorProgramService.CrossProgrammingTypesSupported.Contains(args.FileMotorTypeIdentifier);
         }
 
-        /// <summary>
-        /// Builds the program view model on the Outdoor460 screens, its view and regions, and
-        /// registers the composite commands; a failure is logged and gives false.
-        /// </summary>
-        protected override bool InitializeProgramViewModel(MotorProgramModel programModel, bool isEditMode = false, bool loadFromMotor = false, bool? isDirty = null)
+        protected override MELVAVEL142RII460MotorProgramViewModel NewProgramViewModel(MotorProgramModel programModel, bool isEditMode, bool loadFromMotor)
         {
-            MotorProgramView motorProgramView = null;
+            return new MELVAVEL142RII460MotorProgramViewModel(programModel, _configurationBusinessLogic, ServiceLocator.Current.GetInstance<IInteractivityService>(),
+                SharedVariablesService, Logger, MotorType, isEditMode, loadFromMotor);
+        }
 
-            try
+        protected override LabEditorViewModel NewLabEditorViewModel() => new Outdoor460LabEditorViewModel(Logger, InteractivityService);
+
+        protected override object NewConfigurationView(MELVAVEL142RII460MotorProgramViewModel viewModel) => new ConfigurationView(viewModel.ConfigurationViewModel, ProductTypes.MELVAVEL142RII460);
+
+        /// <summary>
+        /// As on the Outdoor460 screens: a program that is not edited gets a generated name (no dirty
+        /// flag is set here), and each kind of failure is logged with its own message.
+        /// </summary>
+        protected override void SetHeaderOrDirty(MotorProgramViewModel viewModel, bool isEditMode, bool? isDirty)
+        {
+            if (!isEditMode)
             {
-                IRegionManager programRegionManager = NavigationService.CreateRegionManager();
-
-                var viewModel = new MELVAVEL142RII460MotorProgramViewModel(programModel,
-                    _configurationBusinessLogic, ServiceLocator.Current.GetInstance<IInteractivityService>(),
-                    SharedVariablesService, Logger, MotorType, isEditMode, loadFromMotor)
-                {
-                    RegionManager = programRegionManager,
-                    IsEditMode = isEditMode,
-                    ShowLabEditor = LicenseProvider.IsInternalUse,
-                    ShowDistributorLabel = true,
-                    ShowFactoryLabel = true,
-                    LabEditorViewModel = new Outdoor460LabEditorViewModel(Logger, InteractivityService),
-                    IsActive = true
-                };
-
-                viewModel.FactoryLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
-                viewModel.DistributorLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
-                viewModel.RequestOpeningNewProgramView += OpenNewMotorProgramView;
-
-                if (!isEditMode)
-                {
-                    viewModel.Header = GetNewApplicationName();
-                }
-
-                motorProgramView = new MotorProgramView(viewModel);
-
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.ConfigurationViewModel.Save);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.FactoryLabelEditorViewModel.SerializeLabelCommand);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.DistributorLabelEditorViewModel.SerializeLabelCommand);
-                viewModel.CommandsProxy.WriteToMotor.RegisterCommand(viewModel.ConfigurationViewModel.WriteToMotor);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.SaveCommand);
-
-                OpenedMotorPrograms.Add(motorProgramView);
-
-                NavigationService.AddViewToRegion("ContentRegion", motorProgramView);
-                NavigationService.AddViewToRegion(programRegionManager, "ConfigurationRegion",
-                    new ConfigurationView(viewModel.ConfigurationViewModel, ProductTypes.MELVAVEL142RII460));
-
-                ConfigureLabelEditor(motorProgramView.FactorylabelEditorSettingsView, motorProgramView.FactoryLabelEditor, motorProgramView, viewModel.ShowFactoryLabel, programRegionManager, viewModel.FactoryLabelEditorViewModel, isEditMode, programModel, programModel.ProgramConfiguration.FactoryLabel);
-                ConfigureLabelEditor(motorProgramView.DistributorLabelEditorSettingsView, motorProgramView.DistributorLabelEditor, motorProgramView, viewModel.ShowDistributorLabel, programRegionManager, viewModel.DistributorLabelEditorViewModel, isEditMode, programModel, programModel.ProgramConfiguration.DistributorLabel);
-
-                if (viewModel.ShowLabEditor)
-                {
-                    NavigationService.AddViewToRegion(programRegionManager, "ToolbarRegion", new LabEditorToolBarView(viewModel.LabEditorViewModel));
-                }
-
-                return true;
+                viewModel.Header = GetNewApplicationName();
             }
-            catch (CorruptedMetadataException cmex)
-            {
-                OpenedMotorPrograms.Remove(motorProgramView);
-                Logger.Error(LogTypes.MotorProgram, LOGGING_MODULE_NAME, Resource.Msg_InvalidMetadataXml, cmex, "");
-            }
-            catch (CorruptedFileException cfex)
-            {
-                OpenedMotorPrograms.Remove(motorProgramView);
-                Logger.Error(LogTypes.MotorProgram, LOGGING_MODULE_NAME, Resource.Msg_InvalidProgramXml, cfex, "");
-            }
-            catch (Exception ex)
-            {
-                OpenedMotorPrograms.Remove(motorProgramView);
-                Logger.Error(LogTypes.MotorProgram, LOGGING_MODULE_NAME, Resource.Msg_UnableToLoadProgramData, ex, "");
-            }
+        }
 
-            return false;
+        protected override void LogProgramViewError(Exception exception)
+        {
+            var message = exception is CorruptedMetadataException ? Resource.Msg_InvalidMetadataXml
+                : exception is CorruptedFileException ? Resource.Msg_InvalidProgramXml : Resource.Msg_UnableToLoadProgramData;
+            Logger.Error(LogTypes.MotorProgram, LOGGING_MODULE_NAME, message, exception, "");
         }
 
         /// <summary>
@@ -343,12 +210,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
             container.RegisterType(typeof(IUserMemoryService), typeof(UserMemoryService));
             container.RegisterType<IECM142RII460MotorProgramService, MELVAVEL142RII460MotorProgramService<UserMemoryMELVAVEL142RII460, SecondaryUserMemoryOutdoor460>>();
             container.RegisterType(typeof(IOutdoor460CrossProgrammingConverter), typeof(Outdoor460CrossProgrammingConverter));
-            container.RegisterType<IConfigurationBusinessLogic, MELVAVEL142RII460ConfigurationBusinessLogic>(_productTypeName,
-                new InjectionConstructor(
-                    new ResolvedParameter<Outdoor460MetadataRepository>("repository"),
-                    container.Resolve<ILicenseProvider>(),
-                    container.Resolve<IAppLogger>()));
-            container.RegisterType<IMetadataRepository, Outdoor460MetadataRepository>(_productTypeName);
+            RegisterConfigurationBusinessLogic<Outdoor460MetadataRepository, MELVAVEL142RII460ConfigurationBusinessLogic>(container);
 
             container.RegisterType(typeof(DevelopmentUnitAndAnalyzerSharedModel), new ContainerControlledLifetimeManager());
 

@@ -3,13 +3,11 @@
  * adds for ProductTypes.EnsiteAir). It describes the motor type, registers the EnsiteAir program
  * service, cross-programming converter and configuration logic, and opens EnsiteAir programs in
  * the Ensite program screens (EnsiteAirMotorProgramViewModel with the Ensite configuration view).
- * Reading, writing, BlaKBox and the other motor events come from MotorProgramModuleBase, filtered
- * by this module's motor type identifier.
+ * The rest is EnsiteFamilyMotorProgramModuleBase's; reading, writing, BlaKBox and the other motor
+ * events come from MotorProgramModuleBase, filtered by this module's motor type identifier.
  */
 namespace DorsaTra.Motors.EnsiteAir
 {
-    using System;
-    using System.Collections.Generic;
     using BusinessLogic;
     using Common;
     using CrossProgramming;
@@ -23,52 +21,28 @@ namespace DorsaTra.Motors.EnsiteAir
     using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
     using Microsoft.Practices.ServiceLocation;
     using Microsoft.Practices.Unity;
-    using Modules.MotorProgram;
-    using Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-    using Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
     using Modules.MotorProgram.Infrastructure.Models;
-    using Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-    using Modules.MotorProgram.Interfaces;
-    using Modules.MotorProgram.ViewModels;
-    using Modules.MotorProgram.Views;
     using Prism.Modularity;
     using Shared.Communication.SerialBox.Interfaces;
     using Shared.Interactivity.Interfaces;
     using Shared.Licensing.Interfaces;
     using Shared.Modularity.Interfaces;
-    using Shared.ModulesCommunication.Events.Args;
-    using Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
     using Shared.ModulesCommunication.Interfaces;
     using Shared.Navigation.Interfaces;
-    using Utilities.Logging;
     using Utilities.Logging.Interfaces;
     using ViewModels;
 
     [Module(ModuleName = Constants.MODULE_NAME)]
-    public class EnsiteAirMotorProgramModule : MotorProgramModuleBase<EnsiteAirConfigurationModel, EnsiteAirCrossProgrammingConverter, EnsiteMotorProgramViewModel, UserMemoryEnsiteAir, ConfigurationViewModel, SecondaryUserMemoryEnsite>
+    public class EnsiteAirMotorProgramModule : Ensite.EnsiteFamilyMotorProgramModuleBase<EnsiteAirConfigurationModel, EnsiteAirCrossProgrammingConverter, EnsiteMotorProgramViewModel, UserMemoryEnsiteAir, ConfigurationViewModel, SecondaryUserMemoryEnsite>
     {
         public EnsiteAirMotorProgramModule(INavigationService navigationService, ICommunicationService communicationService, IModuleTracker moduleTracker, ICommManager commManager, IInteractivityService interactivityService, ISharedVariablesService sharedVariablesService, IAppLogger logger, IApplicationSettingsServiceBase applicationSettingsService, ILicenseProvider licenseProvider)
-            : base(Constants.MODULE_NAME, Constants.MOTOR_TYPE_IDENTIFIER, navigationService, communicationService, moduleTracker, commManager, interactivityService, sharedVariablesService, logger, applicationSettingsService, licenseProvider, Constants.BLAK_BOX_TYPE)
+            : base(Constants.MODULE_NAME, Constants.MOTOR_TYPE_IDENTIFIER, Resources.MotorTypeTitle, Constants.MOTOR_TYPE_DEFINITION_FILE, Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE, Constants.BLAK_BOX_TYPE, true,
+                  () => ServiceLocator.Current.GetInstance<IEnsiteAirMotorProgramService>(),
+                  navigationService, communicationService, moduleTracker, commManager, interactivityService, sharedVariablesService, logger, applicationSettingsService, licenseProvider)
         {
-            NewButtonsViewType = typeof(Ensite.Views.ApplicationListToolBarButtons.NewButtonsView);
-
-            MotorType = new MotorType
-            {
-                TypeIdentifier = Constants.MOTOR_TYPE_IDENTIFIER,
-                Title = Resources.MotorTypeTitle,
-                DefinitionFile = Constants.MOTOR_TYPE_DEFINITION_FILE,
-                SecondaryMemoryDefinitionFile = Constants.MOTOR_TYPE_SECONDARY_DEFINITION_FILE,
-                BlaKBoxType = Constants.BLAK_BOX_TYPE
-            };
-
-            var crossProgrammingTypes = new EnsiteAirCrossProgrammingConverter().CrossProgrammingTypesSupported;
-            MotorType.CrossTypesSupported = new List<int>(crossProgrammingTypes);
-
-            _configurationBusinessLogic = ServiceLocator.Current.GetInstance<IConfigurationBusinessLogic>(ProductTypes.EnsiteAir.ToString());
-
-            MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<IEnsiteAirMotorProgramService>();
-            MotorProgramService.CrossProgrammingTypesSupported = new List<int>(crossProgrammingTypes);
         }
+
+        protected override string LoggingModuleName => Resources.LOGGING_MODULE_NAME;
 
         protected override void DependenciesSetup()
         {
@@ -78,145 +52,21 @@ namespace DorsaTra.Motors.EnsiteAir
 
             unityContainer.RegisterType<IEnsiteAirMotorProgramService, EnsiteAirMotorProgramService<UserMemoryEnsiteAir, SecondaryUserMemoryEnsite>>();
             unityContainer.RegisterType<IEnsiteAirCrossProgrammingConverter, EnsiteAirCrossProgrammingConverter>();
-
-            unityContainer.RegisterType<IMetadataRepository, EnsiteAirMetadataRepository>(ProductTypes.EnsiteAir.ToString());
-            unityContainer.RegisterType<IConfigurationBusinessLogic, EnsiteAirConfigurationBusinessLogic>(ProductTypes.EnsiteAir.ToString(),
-                new InjectionConstructor(new ResolvedParameter<EnsiteAirMetadataRepository>("repository"),
-                unityContainer.Resolve<ILicenseProvider>(),
-                unityContainer.Resolve<IAppLogger>()));
+            RegisterConfigurationBusinessLogic<EnsiteAirMetadataRepository, EnsiteAirConfigurationBusinessLogic>(unityContainer);
         }
 
-        protected override void OnNewProgram(NewApplicationOrProgramBaseEventArgs baseEventArgs)
-        {
-            var args = baseEventArgs as NewProgramEventArgs;
-            var maxDiscreteSpeeds = args?.MaxDescritSpeedCount ?? 0;
-
-            if (maxDiscreteSpeeds == 0)
-            {
-                maxDiscreteSpeeds = LicenseProvider.IsNineSpeedModeSupported(ProductTypes.EnsiteAir) ? 9 : 5;
-            }
-
-            var programModel = new MotorProgramModel
-            {
-                ProgramConfiguration = new EnsiteAirConfigurationModel((MaxDiscreteSpeeds)maxDiscreteSpeeds),
-                Application = baseEventArgs.MotorApplication != null ? new ApplicationDataModel(baseEventArgs.MotorApplication) : new ApplicationDataModel(baseEventArgs.MotorType)
-            };
-
-            programModel.ProgramConfiguration.Initialize();
-            InitializeProgramViewModel(programModel);
-        }
+        protected override ProgramConfigurationModel NewProgramConfiguration(MaxDiscreteSpeeds maxDiscreteSpeeds) => new EnsiteAirConfigurationModel(maxDiscreteSpeeds);
 
         protected override MotorProgramModel InitializeProgramModel(UserMemoryEnsiteAir userMemory)
         {
             return new MotorProgramModel(userMemory, new EnsiteAirConfigurationModel(userMemory, userMemory.MaxDiscreteSpeeds));
         }
 
-        protected override bool InitializeProgramViewModel(MotorProgramModel programModel, bool isEditMode = false, bool loadFromMotor = false, bool? isDirty = null)
+        protected override EnsiteMotorProgramViewModel NewProgramViewModel(MotorProgramModel programModel, bool isEditMode, bool loadFromMotor)
         {
-            MotorProgramView motorProgramView = null;
-
-            try
-            {
-                var regionManager = NavigationService.CreateRegionManager();
-
-                var viewModel = new EnsiteAirMotorProgramViewModel(programModel, _configurationBusinessLogic, InteractivityService, SharedVariablesService, Logger, MotorType, isEditMode, loadFromMotor)
-                {
-                    RegionManager = regionManager,
-                    IsEditMode = isEditMode,
-                    ShowLabEditor = LicenseProvider.IsInternalUse,
-                    ShowDistributorLabel = true,
-                    ShowFactoryLabel = true,
-                    LabEditorViewModel = new EnsiteLabEditorViewModel(Logger, InteractivityService)
-                };
-
-                viewModel.IsActive = true;
-                viewModel.FactoryLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
-                viewModel.DistributorLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
-                viewModel.RequestOpeningNewProgramView += OpenNewMotorProgramView;
-
-                if (!isDirty.HasValue && !isEditMode)
-                {
-                    viewModel.Header = GetNewApplicationName();
-                }
-                else if (isDirty.HasValue)
-                {
-                    viewModel.IsDirty = isDirty.Value;
-                }
-
-                motorProgramView = new MotorProgramView(viewModel);
-
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.ConfigurationViewModel.Save);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.FactoryLabelEditorViewModel.SerializeLabelCommand);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.DistributorLabelEditorViewModel.SerializeLabelCommand);
-                viewModel.CommandsProxy.WriteToMotor.RegisterCommand(viewModel.ConfigurationViewModel.WriteToMotor);
-                viewModel.CommandsProxy.Save.RegisterCommand(viewModel.SaveCommand);
-
-                OpenedMotorPrograms.Add(motorProgramView);
-                NavigationService.AddViewToRegion("ContentRegion", motorProgramView);
-                NavigationService.AddViewToRegion(regionManager, "ConfigurationRegion", new ConfigurationView(viewModel.ConfigurationViewModel, ProductTypes.EnsiteAir));
-
-                ConfigureLabelEditor(motorProgramView.FactorylabelEditorSettingsView, motorProgramView.FactoryLabelEditor, motorProgramView, viewModel.ShowFactoryLabel, regionManager, viewModel.FactoryLabelEditorViewModel, isEditMode, programModel, programModel.ProgramConfiguration.FactoryLabel);
-                ConfigureLabelEditor(motorProgramView.DistributorLabelEditorSettingsView, motorProgramView.DistributorLabelEditor, motorProgramView, viewModel.ShowDistributorLabel, regionManager, viewModel.DistributorLabelEditorViewModel, isEditMode, programModel, programModel.ProgramConfiguration.DistributorLabel);
-
-                if (viewModel.ShowLabEditor)
-                {
-                    NavigationService.AddViewToRegion(regionManager, "ToolbarRegion", new LabEditorToolBarView(viewModel.LabEditorViewModel));
-                }
-
-                return true;
-            }
-            catch (Exception exception)
-            {
-                OpenedMotorPrograms.Remove(motorProgramView);
-                Logger.Error(LogTypes.ErrorDialog, Resources.LOGGING_MODULE_NAME, Modules.MotorProgram.Resource.Msg_UnableToLoadProgramData, exception);
-            }
-
-            return false;
+            return new EnsiteAirMotorProgramViewModel(programModel, _configurationBusinessLogic, InteractivityService, SharedVariablesService, Logger, MotorType, isEditMode, loadFromMotor);
         }
 
-        protected override bool CanIHandleThisProgram(ProgrammingMotorStartingArgs args)
-        {
-            return args.MotorTypeIdentifier == MotorTypeIdentifier &&
-                   (args.MotorTypeIdentifier == args.FileMotorTypeIdentifier ||
-                    MotorProgramService.CrossProgrammingTypesSupported.Contains(args.FileMotorTypeIdentifier));
-        }
-
-        protected override void HandleOnMotorProgramLoading(MotorProgramLoadingEventArgs args)
-        {
-            if (args.MotorTypeId != MotorTypeIdentifier) { return; }
-
-            if (!MotorProgramService.ProgramIsValid(args.ApplicationPath, args.ProgramName))
-            {
-                args.Cancel = true;
-            }
-        }
-
-        protected override void HandleOnMotorApplicationLoading(MotorApplicationLoadingEventArgs args)
-        {
-            if (args.MotorTypeId != MotorTypeIdentifier) { return; }
-
-            var service = (IEnsiteAirMotorProgramService)MotorProgramService;
-            var speeds = service.GetApplicationSpeed(args.Application);
-
-            if (!service.ApplicationIsValid(args.Application.FilePath))
-            {
-                args.Cancel = true;
-            }
-
-            args.Application.AdditionalInformation = speeds == MaxDiscreteSpeeds.Five ? "5 Speeds" : "9 Speeds";
-        }
-
-        protected override void HandleOnApplicationListMotorTypeAdded(ApplicationListMotorTypeAddedEventArgs args)
-        {
-            if (args.MotorType?.TypeIdentifier != MotorTypeIdentifier) { return; }
-
-            if (args.RegionManager != null) { return; }
-
-            if (LicenseProvider.IsFiveSpeedModeSupported(ProductTypes.EnsiteAir) &&
-                LicenseProvider.IsNineSpeedModeSupported(ProductTypes.EnsiteAir))
-            {
-                args.ItemTemplateKey = Constants.MOTOR_TYPE_MULTIPLE_SPEEDS_ITEM_TEMPLATE_KEY;
-            }
-        }
+        protected override object NewConfigurationView(EnsiteMotorProgramViewModel viewModel) => new ConfigurationView(viewModel.ConfigurationViewModel, ProductTypes.EnsiteAir);
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Builds the EonC family the way the program does: the Bootstrapper's singletons (logger,
  * communication service over the event aggregator, checksum, shared variables, settings, serial log,
- * comm manager, programming log stub) in a Unity container behind the service locator, then the
- * registrations of EonCProgramModule.DependenciesSetup that need no view (IEonCMotorProgramService,
+ * comm manager, programming log stub, NFC comm manager) in a Unity container behind the service
+ * locator, then the registrations of EonCProgramModule.DependenciesSetup that need no view (IEonCMotorProgramService,
  * IMotorProgramService and the configuration logic over the EonC metadata repository, by the product
  * type's name). The licence provider and the interactivity service are the tests' doubles. The
  * memory-map definitions and the metadata are the files the EonC parts ship (046, 048, 113 data/).
@@ -34,7 +34,10 @@ using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVEL.Shared.Communication.Nfc.Base;
+using MELVAVEL.Shared.Communication.Nfc.Base.Implemenation;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.DataAccess;
 using Microsoft.Practices.ServiceLocation;
@@ -82,6 +85,9 @@ namespace Families.Tests.EonC
                 _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
+                // No background tag-proximity probing between the tests (a user setting).
+                _settings.MiscellaneousSettings.NotifyOfNfcDeviceProximity = false;
+                _container.RegisterType<INfcCommManager, NfcCommManager>(new ContainerControlledLifetimeManager());
 
                 // MotorProgramModuleBase.DependenciesSetup, then EonCProgramModule.DependenciesSetup.
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
@@ -110,5 +116,14 @@ namespace Families.Tests.EonC
         public IConfigurationBusinessLogic ConfigurationLogic => _container.Resolve<IConfigurationBusinessLogic>(ProductTypeName);
 
         public ICommManager CommManager => _container.Resolve<ICommManager>();
+
+        public INfcCommManager NfcCommManager => _container.Resolve<INfcCommManager>();
+
+        /// <summary>The settings' comm interface (Serial, Aldaza, Feig) the service and the NFC comm manager follow.</summary>
+        public CommInterfaceEnum CommInterface
+        {
+            get => _settings.CommInterface.SelectedCommInterfaceType;
+            set => _settings.CommInterface.SelectedCommInterfaceType = value;
+        }
     }
 }

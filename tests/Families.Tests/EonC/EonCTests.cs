@@ -2,8 +2,8 @@
  * EonC family (046, 048, 113): a program made from the EonC configuration logic is written to the
  * simulated EonC motor (box simulator, product type 40) and read back with the same settings (an
  * EonC write goes into the sEE NFC area, as the shipped vEE-to-sEE map names it, and the motor takes
- * it from there); a motor is read into a program; the EonC memory refuses a feedback constant
- * outside 0-255.
+ * it from there); the same over NFC, through the Aldaza handheld stand-in (COM8) to the motor's tag;
+ * a motor is read into a program; the EonC memory refuses a feedback constant outside 0-255.
  */
 using System;
 using System.IO;
@@ -12,6 +12,7 @@ using DorsaTra.Motors.EonC.Infrastructure.Helpers;
 using DorsaTra.Motors.EonC.Infrastructure.Models;
 using DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using Xunit;
 
 namespace Families.Tests.EonC
@@ -55,6 +56,47 @@ namespace Families.Tests.EonC
             Assert.Equal(40, nfc.ByteValueAt("eeFbkKp"));
             Assert.Equal(12, nfc.ByteValueAt("eeFbkKi"));
             Assert.Equal(program.UserMemory.GetByteValueAt("_nvFlg1"), nfc.ByteValueAt("eeFlg1"));
+        }
+
+        [Fact]
+        public void ProgramFromConfigurationIsWrittenOverNfcAndReadBackWithTheSameSettings()
+        {
+            var harness = new EonCHarness();
+            var program = (EonCConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
+            program.Initialize();
+            program.RegMode = RegulationMode.Speed;
+            program.Kp = 40;
+            program.Ki = 12;
+            // The motor's tag: an EonC's sEE (the map gives its product type) with valid checksums.
+            var motor = Secondary();
+            motor.RecalculateStoredChecksums();
+            var tag = Path.ChangeExtension(Image(), ".bin");
+            File.WriteAllBytes(tag, motor.SEE);
+
+            UserMemory read;
+            using (new DeviceStandIns("--no-box --aldaza-args \"--tag-image " + tag + "\""))
+            {
+                harness.CommInterface = CommInterfaceEnum.Aldaza;
+                try
+                {
+                    harness.NfcCommManager.OpenPortName = "COM8";
+                    var written = harness.Service.WriteToMotorNfc(program.UserMemory, null, m => m, program, null, null,
+                        out _, out var writeCode, out _, out _, out _, true, false);
+                    Assert.True(written, writeCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
+
+                    read = harness.Service.CreateUserMemory(null);
+                    Assert.True(harness.Service.ReadFromMotorNfc(read, out _, false), string.Join(" | ", harness.Interactivity.Messages));
+                }
+                finally
+                {
+                    harness.CommInterface = CommInterfaceEnum.Serial;
+                }
+            }
+
+            var back = new EonCConfigurationModel((UserMemoryEonC)read);
+            Assert.Equal(RegulationMode.Speed, back.RegMode);
+            Assert.Equal(40, back.Kp);
+            Assert.Equal(12, back.Ki);
         }
 
         [Fact]

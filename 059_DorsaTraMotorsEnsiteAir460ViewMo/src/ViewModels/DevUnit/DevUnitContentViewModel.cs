@@ -1,28 +1,18 @@
 /*
- * EnsiteAir460 development-unit screen. It keeps the services it is built with, the EnsiteAir460
- * metadata and the mode and signal frequency selected in it (with the variable / discrete / no-run
- * flags the view binds); EnduraProII460's screen derives from it and sets its own memory and
- * metadata. Power on starts the serial box's discrete speeds test with the checked taps' input
- * lines (or the variable speed test with the duty cycle), power off and all stop end it, and read
- * from motor reads the connected motor into the shared program model, as the Ensite screen does.
+ * EnsiteAir460 development-unit screen on the Ensite screen's shared base. It keeps the
+ * EnsiteAir460 metadata and the mode and signal frequency selected in it (with the variable /
+ * discrete / no-run flags the view binds); EnduraProII460's screen derives from it and sets its own
+ * memory and metadata. Read from motor lets the service read the motor into a new user memory.
  */
-using System;
 using System.Linq;
-using System.Threading.Tasks;
+using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
-using DorsaTra.Shared.ModulesCommunication.Events;
-using DorsaTra.Shared.ModulesCommunication.Events.Args;
-using DorsaTra.Shared.MVVM.Commands;
-using DorsaTra.Utilities.Logging;
-using DorsaTra.Motors.Ensite.Infrastructure.BusinessLogic.Interfaces;
+using DorsaTra.Motors.Ensite.ViewModels.DevUnit;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Models.DevUnit;
-using DorsaTra.Common;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore;
 using DorsaTra.Shared.DevelopmentUnitDescriptor.Interfaces;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
@@ -35,26 +25,10 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 
 namespace DorsaTra.Motors.EnsiteAir460.ViewModels.DevUnit
 {
-    public class DevUnitContentViewModel : DevUnitContentViewModelBase
+    public class DevUnitContentViewModel : EnsiteDevUnitContentViewModelBase
     {
-        protected readonly IConfigurationBusinessLogic _configurationBusinessLogic;
-        protected readonly IDevUnitDescriptor _developmentUnitDescriptor;
-        protected readonly IUserMemoryService _userMemoryService;
-        protected readonly IEnsiteAir460MotorProgramService _motorProgramService;
-        private bool _isVariableSpeedSelected;
         private bool _isDiscreteSpeedSelected;
         private bool _isNoRunSelected;
-        private readonly ICommunicationService _communicationService;
-        private readonly ICommManager _commManager;
-        private readonly ISharedVariablesService _sharedVariableService;
-        private readonly IInteractivityService _interactivityService;
-        private readonly IAppLogger _logger;
-        private Command _powerOnCommand;
-        private Command _powerOffCommand;
-        private Command _allStopCommand;
-        private Command _readFromMotorCommand;
-        private bool _isTap1Checked, _isTap2Checked, _isTap3Checked, _isTap4Checked, _isTap5Checked;
-        private float _dutyCycle;
 
         public DevUnitContentViewModel(IAppLogger logger, ICommunicationService communicationService,
             IConfigurationBusinessLogic configurationBusinessLogic, INavigationService navigationService,
@@ -63,20 +37,10 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels.DevUnit
             IDevUnitDescriptor developmentUnitDescriptor, IMiscellaneous miscellaneous,
             IUserMemoryService userMemoryService, IHelpService helpService, IEnsiteAir460MotorProgramService motorProgramService,
             DevelopmentUnitAndAnalyzerSharedModel developmentUnitAndAnalyzerSharedModel)
-            : base(communicationService, commManager, logger, sharedVariableService, interactivityService, applicationSettingsService)
+            : base(logger, communicationService, interactivityService, commManager, sharedVariableService,
+                applicationSettingsService, developmentUnitDescriptor, motorProgramService, developmentUnitAndAnalyzerSharedModel)
         {
             productType = ProductTypes.EnsiteAir460;
-            _configurationBusinessLogic = configurationBusinessLogic;
-            _developmentUnitDescriptor = developmentUnitDescriptor;
-            _userMemoryService = userMemoryService;
-            _motorProgramService = motorProgramService;
-            _developmentUnitAndAnalyzerSharedModel = developmentUnitAndAnalyzerSharedModel;
-            _communicationService = communicationService;
-            _commManager = commManager;
-            _sharedVariableService = sharedVariableService;
-            _interactivityService = interactivityService;
-            _logger = logger;
-
             MetadataConfigurations = configurationBusinessLogic.GetMetadataConfiguration() as EnsiteAir460MetadataConfiguration;
             SelectedMode = MetadataConfigurations?.Modes.FirstOrDefault(mode => mode.Selected);
             SelectedFrequency = MetadataConfigurations?.Frequencies.FirstOrDefault(frequency => frequency.Selected);
@@ -85,14 +49,6 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels.DevUnit
         }
 
         public EnsiteAir460MetadataConfiguration MetadataConfigurations { get; set; }
-
-        public IdValueText SelectedMode { get; set; }
-
-        public bool IsVariableSpeedSelected
-        {
-            get { return _isVariableSpeedSelected; }
-            set { SetProperty(ref _isVariableSpeedSelected, value); }
-        }
 
         public bool IsDiscreteSpeedSelected
         {
@@ -106,200 +62,6 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels.DevUnit
             set { SetProperty(ref _isNoRunSelected, value); }
         }
 
-        public IdValueText SelectedFrequency { get; set; }
-
-        public float DutyCycle
-        {
-            get { return _dutyCycle; }
-            set { SetProperty(ref _dutyCycle, value); }
-        }
-
-        public bool IsTap1Checked { get { return _isTap1Checked; } set { SetProperty(ref _isTap1Checked, value); } }
-
-        public bool IsTap2Checked { get { return _isTap2Checked; } set { SetProperty(ref _isTap2Checked, value); } }
-
-        public bool IsTap3Checked { get { return _isTap3Checked; } set { SetProperty(ref _isTap3Checked, value); } }
-
-        public bool IsTap4Checked { get { return _isTap4Checked; } set { SetProperty(ref _isTap4Checked, value); } }
-
-        public bool IsTap5Checked { get { return _isTap5Checked; } set { SetProperty(ref _isTap5Checked, value); } }
-
-        /// <summary>
-        /// Turns test power on and starts the test for the selected mode; a start the box refuses
-        /// rolls the power and busy flags back.
-        /// </summary>
-        public override Command PowerOnCommand
-        {
-            get
-            {
-                return _powerOnCommand ?? (_powerOnCommand = new Command(() =>
-                {
-                    if (CheckConnectedMotorTypeChanged())
-                        return;
-
-                    _communicationService.PublishEvent<DevelopmentUnitAndAnalyzerPowerOnEvent, DevelopmentUnitAndAnalyzerPowerOnEventArgs>(new DevelopmentUnitAndAnalyzerPowerOnEventArgs { IsPowerOn = true });
-                    _commManager.ExitTestMode();
-                    IsPowerOn = true;
-                    _sharedVariableService.ConnectedMotor.IsBusy = true;
-
-                    if (StartTest())
-                    {
-                        PerformProgramAnalysis();
-                        _logger.Info(LogTypes.Trace, Resources.LOGGING_MODULE_NAME, Resources.Msg_DevUnitAndAnalyzerPowerIsOn);
-                        return;
-                    }
-
-                    IsPowerOn = false;
-                    _communicationService.PublishEvent<DevelopmentUnitAndAnalyzerPowerOnEvent, DevelopmentUnitAndAnalyzerPowerOnEventArgs>(new DevelopmentUnitAndAnalyzerPowerOnEventArgs { IsPowerOn = IsPowerOn });
-                    _sharedVariableService.ConnectedMotor.IsBusy = false;
-                    _logger.Log(LogTypes.Trace, LogLevels.Error, Resources.LOGGING_MODULE_NAME, Resources.Msg_DevUnitAndAnalyzerCouldNotStartTest, null);
-                }, () => CommandcanExecute()));
-            }
-        }
-
-        /// <summary>
-        /// Turns test power off: the variable speed test stops with the duty cycle, the discrete
-        /// test with every input line cleared.
-        /// </summary>
-        public override Command PowerOffCommand
-        {
-            get
-            {
-                return _powerOffCommand ?? (_powerOffCommand = new Command(() =>
-                {
-                    if (!IsPowerOn)
-                        return;
-
-                    _communicationService.PublishEvent<DevelopmentUnitAndAnalyzerPowerOnEvent, DevelopmentUnitAndAnalyzerPowerOnEventArgs>(new DevelopmentUnitAndAnalyzerPowerOnEventArgs { IsPowerOn = false });
-                    StopTest();
-                    IsPowerOn = false;
-                    _sharedVariableService.ConnectedMotor.IsBusy = false;
-                    PerformProgramAnalysis();
-                    _logger.Info(LogTypes.Trace, Resources.LOGGING_MODULE_NAME, Resources.Msg_DevUnitAndAnalyzerPowerIsOff);
-                }, () => IsPowerOn && _sharedVariableService.ConnectedMotor.MotorTypeIdentifier == (int)productType));
-            }
-        }
-
-        /// <summary>
-        /// Stops the motor without removing test power: the variable test stops, or every tap is
-        /// unchecked and the box gets the cleared input lines.
-        /// </summary>
-        public override Command AllStopCommand
-        {
-            get
-            {
-                return _allStopCommand ?? (_allStopCommand = new Command(() =>
-                {
-                    if (IsVariableSpeedSelected)
-                    {
-                        _developmentUnitDescriptor.DutyCycle = Convert.ToByte(DutyCycle);
-                        _commManager.StopVariableSpeedTest(_developmentUnitDescriptor);
-                    }
-                    else
-                    {
-                        IsTap1Checked = IsTap2Checked = IsTap3Checked = IsTap4Checked = IsTap5Checked = false;
-                        SetInputLines(0);
-                        if (IsPowerOn)
-                        {
-                            _developmentUnitDescriptor.TriggerInputLinesChanged(this, null);
-                        }
-                    }
-                    PerformProgramAnalysis();
-                }, () => _sharedVariableService.ConnectedMotor.MotorTypeIdentifier > 0));
-            }
-        }
-
-        public override Command ReadFromMotorCommand
-        {
-            get { return _readFromMotorCommand ?? (_readFromMotorCommand = new Command(() => Task.Run(new Action(ReadFromMotor)), () => CommandcanExecute())); }
-        }
-
-        private bool StartTest()
-        {
-            if (IsVariableSpeedSelected)
-            {
-                _developmentUnitDescriptor.DutyCycle = Convert.ToByte((short)DutyCycle);
-                return _commManager.StartVariableSpeedTest(_developmentUnitDescriptor, false);
-            }
-
-            SetInputLines(GetDiscreteTestInputLinesValue());
-            _developmentUnitDescriptor.SignalFrequency = Convert.ToByte(SelectedFrequency.Value);
-            return _commManager.StartDiscreteSpeedsTest(_developmentUnitDescriptor, false);
-        }
-
-        private void StopTest()
-        {
-            if (IsVariableSpeedSelected)
-            {
-                _developmentUnitDescriptor.DutyCycle = Convert.ToByte((short)DutyCycle);
-                _commManager.StopVariableSpeedTest(_developmentUnitDescriptor);
-            }
-            else
-            {
-                SetInputLines(0);
-                _commManager.StopDiscreteSpeedsTest(_developmentUnitDescriptor);
-            }
-        }
-
-        /// <summary>The checked taps' input lines, as the family's descriptor names them.</summary>
-        protected virtual uint GetDiscreteTestInputLinesValue()
-        {
-            uint inputLinesValue = 0;
-            if (IsTap1Checked) inputLinesValue |= _developmentUnitDescriptor.Tap1SignalInput;
-            if (IsTap2Checked) inputLinesValue |= _developmentUnitDescriptor.Tap2SignalInput;
-            if (IsTap3Checked) inputLinesValue |= _developmentUnitDescriptor.Tap3SignalInput;
-            if (IsTap4Checked) inputLinesValue |= _developmentUnitDescriptor.Tap4SignalInput;
-            if (IsTap5Checked) inputLinesValue |= _developmentUnitDescriptor.Tap5SignalInput;
-            return inputLinesValue;
-        }
-
-        private void SetInputLines(uint inputLines)
-        {
-            _developmentUnitDescriptor.InputLines[0] = Convert.ToByte((inputLines & 0xFF0000) >> 16);
-            _developmentUnitDescriptor.InputLines[1] = Convert.ToByte((inputLines & 0xFF00) >> 8);
-            _developmentUnitDescriptor.InputLines[2] = Convert.ToByte(inputLines & 0xFF);
-        }
-
-        /// <summary>
-        /// Reads the motor's program while the motor is marked busy and hands it to the analyzer as
-        /// the shared program model.
-        /// </summary>
-        private void ReadFromMotor()
-        {
-            if (CheckConnectedMotorTypeChanged())
-                return;
-
-            var notificationId = _interactivityService.ShowNotification(CommonResource.MSG_READ_FROM_MOTOR);
-            try
-            {
-                _sharedVariableService.ConnectedMotor.IsBusy = true;
-                var userMemory = _motorProgramService.ReadFromMotor(out MotorReadCode readCode);
-                if (userMemory != null)
-                {
-                    _developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel = _motorProgramService.InitializeConfigurationModel(userMemory);
-                    _communicationService.PublishEvent<DevUnitAnalyzerDataReadedEvent>(null);
-                    _logger.Info(LogTypes.Trace, Resources.LOGGING_MODULE_NAME, CommonResource.Msg_ReadFromMotorSuccess);
-                }
-                else if (readCode == MotorReadCode.Aborted)
-                {
-                    _logger.Log(LogTypes.Trace, LogLevels.Warning, Resources.LOGGING_MODULE_NAME, CommonResource.Msg_ReadFromMotorAborted, null);
-                }
-                else
-                {
-                    _logger.Log(LogTypes.Trace, LogLevels.Error, Resources.LOGGING_MODULE_NAME, CommonResource.Msg_DataReadFailureOutput, null);
-                    _interactivityService.ErrorDialog(CommonResource.Msg_DataReadFailure, CommonResource.Title_MotorReadFailure);
-                }
-            }
-            catch (Exception exception)
-            {
-                _logger.Log(LogTypes.Trace, LogLevels.Error, Resources.LOGGING_MODULE_NAME, CommonResource.Msg_ReadFromMotorError, null);
-                _logger.Error(LogTypes.File, Resources.LOGGING_MODULE_NAME, exception.Message, exception);
-            }
-            finally
-            {
-                _interactivityService.HideNotification(notificationId);
-                _sharedVariableService.ConnectedMotor.IsBusy = false;
-            }
-        }
+        protected override string LoggingModuleName => Resources.LOGGING_MODULE_NAME;
     }
 }
