@@ -340,11 +340,11 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 }
 
                 // let's check if the feature set prevents Endura mode from having effect in the motor
-                if (((UserMemoryEnsite)programMemoryData).EnduraTorqueEmulation && (motorUserMemory.SecondaryUserMemory.FeatureSet3 & 0x04) == 0)
+                if (((UserMemoryMPT51)programMemoryData).EnduraTorqueEmulation && (motorUserMemory.SecondaryUserMemory.FeatureSet3 & 0x04) == 0)
                 {
                     // Reached when the program enables Endura torque emulation and bit 0x04 of the
                     // motor's FeatureSet3 is clear. The cast in the condition throws
-                    // InvalidCastException if programMemoryData is not a UserMemoryEnsite.
+                    // InvalidCastException if programMemoryData is not a UserMemoryMPT51.
                     Logger.Log(LogTypes.Debug, LogLevels.Informational,
                         Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                         "Feature set settings do not allow changing of Endura torque emulation on this motor.");

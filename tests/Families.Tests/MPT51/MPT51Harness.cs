@@ -1,7 +1,7 @@
 /*
  * Builds the MPT51 family the way the program does: the Bootstrapper's singletons (logger,
  * communication service over the event aggregator, checksum, shared variables, settings, serial
- * log, comm manager, programming log stub) in a Unity container behind the service locator, then
+ * log, comm manager, programming log stub, NFC comm manager) in a Unity container behind the service locator, then
  * what MPT51MotorProgramModule.DependenciesSetup registers (IMPT51MotorProgramService, the MPT51
  * cross-programming converter, the MPT51 configuration logic over MPT51MetadataRepository by the
  * product name). The map, speed-tap and metadata files are the shipped ones beside the tests.
@@ -34,6 +34,8 @@ using DorsaTra.Utilities.Logging.Interfaces;
 using Families.Tests.Ensite;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using MELVAVEL.Shared.Communication.Nfc.Base;
+using MELVAVEL.Shared.Communication.Nfc.Base.Implemenation;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.DataAccess;
 using Microsoft.Practices.ServiceLocation;
@@ -70,6 +72,7 @@ namespace Families.Tests.MPT51
                 _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
                 _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
+                _container.RegisterType<INfcCommManager, NfcCommManager>(new ContainerControlledLifetimeManager());
 
                 // MotorProgramModuleBase.DependenciesSetup, then MPT51MotorProgramModule.DependenciesSetup.
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));

@@ -2,14 +2,16 @@
  * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
- * settings; a motor's memory is read into a new program; the program service's cross-programming
- * converter takes MPT51 applications as they are and refuses other products'; the configuration
- * logic refuses the choices the licence does not grant.
+ * settings; a motor's memory is read into a new program; the NFC write refuses, before the tag is
+ * probed, a program carrying an override the secondary-memory mapping does not hold (E430); the
+ * program service's cross-programming converter takes MPT51 applications as they are and refuses
+ * other products'; the configuration logic refuses the choices the licence does not grant.
  */
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
@@ -17,6 +19,8 @@ using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Tests.Devices;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using Microsoft.Practices.ServiceLocation;
 using Xunit;
 
 namespace Families.Tests.MPT51
@@ -95,6 +99,33 @@ namespace Families.Tests.MPT51
                 var program = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
                 Assert.Equal(MaxDiscreteSpeeds.Speeds5, program.MaxDiscreteSpeedsSupported);
                 Assert.Equal(expected, program.Taps.First().Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void NfcWriteRefusesAProgramWithAnOverrideTheSecondaryMappingDoesNotHold()
+        {
+            var harness = new MPT51Harness(new MPT51License());
+            var program = NewProgram(60);
+            // _nvA1 has no place in the secondary-memory mapping (vEE_MPT51_sEE_Type6_Def).
+            program.UserMemory.Override("_nvA1", true);
+
+            // The factory programmer records the error code (popups suppressed) where the editor shows nothing.
+            var shared = ServiceLocator.Current.GetInstance<ISharedVariablesService>();
+            shared.IsFactoryProgrammer = shared.SuppressPopups = true;
+            try
+            {
+                var written = harness.Service.WriteToMotorNfc(program.UserMemory, null, memory => memory, program, null, null,
+                    out _, out var writeCode, out _, out _, out _);
+
+                Assert.False(written);
+                Assert.Equal(MotorWriteCode.Failed, writeCode);
+                Assert.Equal((int)ErrorMessageCodes.E430_PARAM_OVERRIDE_NOT_SUPPORTED, shared.ErrorCode);
+            }
+            finally
+            {
+                shared.IsFactoryProgrammer = shared.SuppressPopups = false;
+                shared.ErrorCode = 0;
             }
         }
 
