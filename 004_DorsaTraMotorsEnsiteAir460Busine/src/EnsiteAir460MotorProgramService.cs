@@ -3,12 +3,9 @@
  * type and the secondary memory mapping file, builds UserMemoryEnsiteAir460 images and
  * EnsiteAir460ConfigurationModels, and adds the application speed lookup (five or nine speeds, read
  * from the application's first program), the same-speed move rule, the program list filter and the
- * five-/nine-speed licence gates, as the Ensite service does for its family.
+ * five-/nine-speed licence gates, on the rules MotorProgramService holds for these families.
  */
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
@@ -29,9 +26,7 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
-using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
-using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using MemoryMapHelper = DorsaTra.Motors.EnsiteAir460.Infrastructure.Helpers.MemoryMapHelper;
 
 namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
@@ -62,97 +57,29 @@ namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
             return new UserMemoryEnsiteAir460(memoryData);
         }
 
-        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath)
-        {
-            try
-            {
-                var application = GetApplicationData<ApplicationDataModel>(applicationFilePath);
-                var firstProgram = application?.ProgramConfigurations?.FirstOrDefault();
-                if (firstProgram == null)
-                {
-                    return null;
-                }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath) =>
+            ReadApplicationSpeed((EnsiteAir460ConfigurationModel program) => program.MaxDiscreteSpeedsSupported, applicationFilePath, "EnsiteAir460 Motor Program");
 
-                var program = GetProgramData<EnsiteAir460ConfigurationModel>(applicationFilePath, firstProgram.Name);
-                Encryption.Decode(program);
-                return program.MaxDiscreteSpeedsSupported;
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(LogTypes.File, "EnsiteAir460 Motor Program", ex.Message, ex);
-                return null;
-            }
-        }
-
-        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application)
-        {
-            return application == null ? null : GetApplicationSpeed(application.FilePath);
-        }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application) => application == null ? null : GetApplicationSpeed(application.FilePath);
 
         /// <summary>
         /// A program may move into an application of the same speed layout only.
         /// </summary>
-        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName)
-        {
-            var target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
-            if (!File.Exists(target))
-            {
-                target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".X13_Application");
-            }
-
-            var targetSpeed = GetApplicationSpeed(target);
-            return targetSpeed == null || GetApplicationSpeed(programInformation.Application) == targetSpeed;
-        }
+        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName) =>
+            ProgramCanMoveToSameSpeed(GetApplicationSpeed, programInformation, applicationName, true);
 
         public EnsiteAir460ConfigurationModel FilterPrograms(UpdateProgramsListEventArgs args, EnsiteAir460ConfigurationModel configurationModelFilter, Func<DataRecoveryInfo> getDataRecoveryInfo = null)
         {
-            try
-            {
-                var filter = new ProgramFilterModel
-                {
-                    ApplicationName = args.ApplicationName,
-                    MotorTypeId = args.MotorTypeId,
-                    ProgramStatus = args.ProgramStatus,
-                    CrossProgrammingMotorTypes = CrossProgrammingTypesSupported?.ToList(),
-                };
-                List<MotorProgramInformation> filteredPrograms = FilterPrograms(filter);
-                if (filteredPrograms?.Count > 0)
-                {
-                    args.MotorPrograms.AddRange(filteredPrograms);
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(LogTypes.File, "EnsiteAir460 Motor Program", ex.Message, ex);
-            }
-
+            AddFilteredPrograms(args, "EnsiteAir460 Motor Program");
             return configurationModelFilter;
         }
 
-        protected override bool IsValidatelicense(byte numOfTaps)
-        {
-            switch (numOfTaps)
-            {
-                case 5:
-                    return LicenseProvider.IsFiveSpeedModeSupported(ProductTypes.EnsiteAir460);
-                case 9:
-                    return LicenseProvider.IsNineSpeedModeSupported(ProductTypes.EnsiteAir460);
-                default:
-                    return false;
-            }
-        }
+        protected override bool IsValidatelicense(byte numOfTaps) => IsSpeedLicensed(ProductTypes.EnsiteAir460, numOfTaps);
 
-        public override bool ProgramIsValid(string applicationPathPath, string programName)
-        {
-            var motorProgram = GetProgramData<EnsiteAir460ConfigurationModel>(applicationPathPath, programName);
-            Encryption.Decode(motorProgram);
-            return IsValidatelicense((byte)motorProgram.MaxDiscreteSpeedsSupported);
-        }
+        public override bool ProgramIsValid(string applicationPathPath, string programName) =>
+            IsValidatelicense((byte)GetDecodedProgram<EnsiteAir460ConfigurationModel>(applicationPathPath, programName).MaxDiscreteSpeedsSupported);
 
-        public override bool ApplicationIsValid(string applicationPathPath)
-        {
-            var maxDiscreteSpeeds = GetApplicationSpeed(applicationPathPath);
-            return maxDiscreteSpeeds == null || IsValidatelicense((byte)maxDiscreteSpeeds.Value);
-        }
+        public override bool ApplicationIsValid(string applicationPathPath) =>
+            !(GetApplicationSpeed(applicationPathPath) is MaxDiscreteSpeeds maxDiscreteSpeeds) || IsValidatelicense((byte)maxDiscreteSpeeds);
     }
 }

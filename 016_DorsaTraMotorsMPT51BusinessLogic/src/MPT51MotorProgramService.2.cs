@@ -214,8 +214,8 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                         }
                         // Data is rebuilt as a new array for every appended byte.
                         var bytes = entry.Data.ToList();
-                        // The byte is read at the parameter's own offset in the sEE image.
-                        bytes.Add(secondaryMemory.SEE[secondaryMemory.EEMap.OffsetOfParameter(secondaryMemParam)]);
+                        // The byte is read at this offset in the sEE image.
+                        bytes.Add(secondaryMemory.SEE[address]);
                         entry.Data = bytes.ToArray();
                     }
                     else if (entry != null)

@@ -3,7 +3,10 @@
  * CreateUserMemory the motor families override, connected-motor detection, the cable tests, the
  * paste target of PasteProgramToApplicationEvent, the program/application validity checks that
  * families narrow by licence, and ProgramAMotor, which programs a motor in one call from a program
- * stored in an application file (the factory-programmer path).
+ * stored in an application file (the factory-programmer path). Last, the rules the families with
+ * five- and nine-speed programs (Ensite, EnsiteAir460, Outdoor460) share: an application's speed
+ * layout read from its first program, the same-layout move rule, the program list filter and the
+ * speed licence gate.
  */
 using System;
 using System.IO;
@@ -19,6 +22,7 @@ using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Utilities.Logging;
 using ProgrammingMotorProgressUpdatedArgs = DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer.ProgrammingMotorProgressUpdatedArgs;
+using UpdateProgramsListEventArgs = DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer.UpdateProgramsListEventArgs;
 
 namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 {
@@ -339,6 +343,97 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             }
 
             return data.Take(bytesRead).SequenceEqual(userMemory.VEE.Take(bytesRead));
+        }
+
+        /// <summary>
+        /// An application's speed layout: speedOf the application's first program (read as the
+        /// family's model and decoded). Null when the application has no program or cannot be read
+        /// (logged under moduleName).
+        /// </summary>
+        protected TSpeed? ReadApplicationSpeed<TModel, TSpeed>(Func<TModel, TSpeed> speedOf, string applicationFilePath, string moduleName)
+            where TSpeed : struct
+        {
+            try
+            {
+                var firstProgram = GetApplicationData<ApplicationDataModel>(applicationFilePath)?.ProgramConfigurations?.FirstOrDefault();
+                return firstProgram == null ? (TSpeed?)null : speedOf(GetDecodedProgram<TModel>(applicationFilePath, firstProgram.Name));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(LogTypes.File, moduleName, ex.Message, ex);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The named program of the application file as the family's model, decoded.
+        /// </summary>
+        protected TModel GetDecodedProgram<TModel>(string applicationFilePath, string programName)
+        {
+            var program = GetProgramData<TModel>(applicationFilePath, programName);
+            Infrastructure.Helpers.Encryption.Decode(program);
+            return program;
+        }
+
+        /// <summary>
+        /// A program may move into an application of the same speed layout only, or into one whose
+        /// layout is unknown. The target is the application's .MELVAVEL_Application file or, where
+        /// that is missing and the family reads them, its .X13_Application file.
+        /// </summary>
+        protected bool ProgramCanMoveToSameSpeed<TSpeed>(Func<string, TSpeed?> applicationSpeed, MotorProgramInformation programInformation,
+            string applicationName, bool readsX13) where TSpeed : struct
+        {
+            var target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
+            if (readsX13 && !File.Exists(target))
+            {
+                target = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".X13_Application");
+            }
+
+            var targetSpeed = applicationSpeed(target);
+            return targetSpeed == null
+                   || programInformation.Application != null && Nullable.Equals(applicationSpeed(programInformation.Application.FilePath), targetSpeed);
+        }
+
+        /// <summary>
+        /// Adds the programs of the event's application, motor type and status (and of the
+        /// cross-programming types) to args.MotorPrograms. A failure is logged under moduleName,
+        /// after debugMessage where one is given.
+        /// </summary>
+        protected void AddFilteredPrograms(UpdateProgramsListEventArgs args, string moduleName, string debugMessage = null)
+        {
+            try
+            {
+                var filteredPrograms = FilterPrograms(new ProgramFilterModel
+                {
+                    ApplicationName = args.ApplicationName,
+                    MotorTypeId = args.MotorTypeId,
+                    ProgramStatus = args.ProgramStatus,
+                    CrossProgrammingMotorTypes = CrossProgrammingTypesSupported?.ToList(),
+                });
+                if (filteredPrograms?.Count > 0)
+                {
+                    args.MotorPrograms.AddRange(filteredPrograms);
+                }
+            }
+            catch (Exception ex)
+            {
+                if (debugMessage != null)
+                {
+                    Logger.Log(LogTypes.Application, LogLevels.Debug, moduleName, debugMessage);
+                }
+
+                Logger.Error(LogTypes.File, moduleName, ex.Message, ex);
+            }
+        }
+
+        /// <summary>
+        /// The speed licence gate: five and nine taps need the product type's five- or nine-speed
+        /// licence; any other count is refused.
+        /// </summary>
+        protected bool IsSpeedLicensed(ProductTypes productType, byte numOfTaps)
+        {
+            return numOfTaps == 5 ? LicenseProvider.IsFiveSpeedModeSupported(productType)
+                : numOfTaps == 9 && LicenseProvider.IsNineSpeedModeSupported(productType);
         }
     }
 }

@@ -2,21 +2,17 @@
  * Ensite motor program service on top of the Ensite base service: fixes the motor type and the
  * secondary memory mapping file, builds UserMemoryEnsite images and EnsiteConfigurationModels, and
  * adds the Ensite family's application speed lookup (five or nine speeds, read from the
- * application's first program), the low-speed-limit move rule, the program list filter and the
- * licence gates for five- and nine-speed programs and applications. EnsiteAir and EnduraProII
- * derive from it and replace the motor type, the speed licences and the cross-programming
- * converter.
+ * application's first program), the same-speed move rule, the program list filter and the licence
+ * gates for five- and nine-speed programs and applications, on the rules MotorProgramService holds
+ * for these families. EnsiteAir and EnduraProII derive from it and replace the motor type, the
+ * speed licences and the cross-programming converter.
  */
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.Communication.Nfc.Base;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using DorsaTra.Common;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
-using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
@@ -33,7 +29,6 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
-using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using MemoryMapHelper = DorsaTra.Motors.Ensite.Infrastructure.Helpers.MemoryMapHelper;
@@ -42,11 +37,6 @@ namespace DorsaTra.Motors.Ensite.BusinessLogic
 {
     public class EnsiteMotorProgramService<TUserMemory, TSecondaryUserMemory> : EnsiteBaseMotorProgramService<TUserMemory, TSecondaryUserMemory>, IEnsiteMotorProgramService
     {
-        /// <summary>
-        /// The family's configuration logic (metadata trimmed by the licence).
-        /// </summary>
-        protected IConfigurationBusinessLogic ConfigurationManager { get; }
-
         public EnsiteMotorProgramService(IApplicationSettingsServiceBase applicationSettingService, IApplicationRepository applicationRepository,
             IProgramRepository programRepository, ICommunicationService communicationService, ISharedVariablesService sharedVariablesService,
             IAppLogger logger, ISerialLogService serialLogService, ICommManager commManager, ILicenseProvider licenseProvider,
@@ -59,13 +49,7 @@ namespace DorsaTra.Motors.Ensite.BusinessLogic
             MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT34_sEE_Type4_Ensite_Def.bin1";
             // The checksum sections the motor verifies before a read or write (EnduraProII names the same three).
             MemorySections = new[] { MemorySectionNumber.Section0, MemorySectionNumber.Section1, MemorySectionNumber.Section2 };
-            ConfigurationManager = configurationManager;
         }
-
-        /// <summary>
-        /// The product type whose five- and nine-speed licences apply to this family.
-        /// </summary>
-        protected ProductTypes LicensedProductType => (ProductTypes)MotorTypeId;
 
         public override ProgramConfigurationModel InitializeConfigurationModel(UserMemory userMemory)
         {
@@ -78,105 +62,31 @@ namespace DorsaTra.Motors.Ensite.BusinessLogic
             return MemoryMapHelper.CreateUserMemory(memoryData);
         }
 
-        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath)
-        {
-            try
-            {
-                var application = GetApplicationData<ApplicationDataModel>(applicationFilePath);
-                var firstProgram = application?.ProgramConfigurations?.FirstOrDefault();
-                if (firstProgram == null)
-                {
-                    return null;
-                }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath) =>
+            ReadApplicationSpeed((EnsiteConfigurationModel program) => program.MaxDiscreteSpeedsSupported, applicationFilePath, "Ensite Motor Program");
 
-                var program = GetProgramData<EnsiteConfigurationModel>(applicationFilePath, firstProgram.Name);
-                Encryption.Decode(program);
-                return program.MaxDiscreteSpeedsSupported;
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(LogTypes.File, "Ensite Motor Program", ex.Message, ex);
-                return null;
-            }
-        }
-
-        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application)
-        {
-            return application == null ? null : GetApplicationSpeed(application.FilePath);
-        }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application) => application == null ? null : GetApplicationSpeed(application.FilePath);
 
         /// <summary>
         /// A program may move into an application of the same speed layout only.
         /// </summary>
-        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName)
-        {
-            var target = System.IO.Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
-            if (!System.IO.File.Exists(target))
-            {
-                target = System.IO.Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".X13_Application");
-            }
-
-            var targetSpeed = GetApplicationSpeed(target);
-            if (targetSpeed == null)
-            {
-                return true;
-            }
-
-            return GetApplicationSpeed(programInformation.Application) == targetSpeed;
-        }
+        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName) =>
+            ProgramCanMoveToSameSpeed(GetApplicationSpeed, programInformation, applicationName, true);
 
         public EnsiteConfigurationModel FilterPrograms(UpdateProgramsListEventArgs args, EnsiteConfigurationModel configurationModelFilter, Func<DataRecoveryInfo> getDataRecoveryInfo = null)
         {
-            try
-            {
-                var filter = new ProgramFilterModel
-                {
-                    ApplicationName = args.ApplicationName,
-                    MotorTypeId = args.MotorTypeId,
-                    ProgramStatus = args.ProgramStatus,
-                    CrossProgrammingMotorTypes = CrossProgrammingTypesSupported?.ToList(),
-                };
-                List<MotorProgramInformation> filteredPrograms = FilterPrograms(filter);
-                if (filteredPrograms?.Count > 0)
-                {
-                    args.MotorPrograms.AddRange(filteredPrograms);
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.Log(LogTypes.Application, LogLevels.Debug, "Ensite Motor Program", "Could not read data from the motor memory");
-                Logger.Error(LogTypes.File, "Ensite Motor Program", ex.Message, ex);
-            }
-
+            AddFilteredPrograms(args, "Ensite Motor Program", "Could not read data from the motor memory");
             return configurationModelFilter;
         }
 
-        protected override bool IsValidatelicense(byte numOfTaps)
-        {
-            switch (numOfTaps)
-            {
-                case 5:
-                    return LicenseProvider.IsFiveSpeedModeSupported(LicensedProductType);
-                case 9:
-                    return LicenseProvider.IsNineSpeedModeSupported(LicensedProductType);
-                default:
-                    return false;
-            }
-        }
+        protected override bool IsValidatelicense(byte numOfTaps) => IsSpeedLicensed((ProductTypes)MotorTypeId, numOfTaps);
 
-        public override bool ProgramIsValid(string applicationPathPath, string programName)
-        {
-            var motorProgram = GetProgramData<EnsiteConfigurationModel>(applicationPathPath, programName);
-            Encryption.Decode(motorProgram);
-            return IsValidatelicense((byte)motorProgram.MaxDiscreteSpeedsSupported);
-        }
+        public override bool ProgramIsValid(string applicationPathPath, string programName) =>
+            IsValidatelicense((byte)GetDecodedProgram<EnsiteConfigurationModel>(applicationPathPath, programName).MaxDiscreteSpeedsSupported);
 
-        public override bool ApplicationIsValid(string applicationPathPath)
-        {
-            var maxDiscreteSpeeds = GetApplicationSpeed(applicationPathPath);
-            // An application without programs has no speed yet: it is not refused.
-            return maxDiscreteSpeeds == null || IsValidatelicense((byte)maxDiscreteSpeeds.Value);
-        }
+        // An application without programs has no speed yet: it is not refused.
+        public override bool ApplicationIsValid(string applicationPathPath) =>
+            !(GetApplicationSpeed(applicationPathPath) is MaxDiscreteSpeeds maxDiscreteSpeeds) || IsValidatelicense((byte)maxDiscreteSpeeds);
 
         /// <summary>
         /// The NFC verification of the product type byte (eeMPT) in the secondary memory; the

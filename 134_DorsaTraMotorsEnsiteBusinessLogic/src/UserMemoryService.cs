@@ -1,11 +1,12 @@
 /*
  * Maps an Ensite program configuration onto a fresh UserMemoryEnsite of its speed layout (voltage,
  * braking, horsepower, operating mode, control input and low speed limit); any other
- * configuration type gives null.
+ * configuration type gives null. The Outdoor460 service maps its own model the same way.
  */
 using System;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Helpers;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
@@ -14,19 +15,25 @@ namespace DorsaTra.Motors.Ensite.BusinessLogic
 {
     public class UserMemoryService : IUserMemoryService
     {
-        public UserMemory GetUserMemory(IProgramConfigurationModel model)
+        public virtual UserMemory GetUserMemory(IProgramConfigurationModel model)
         {
             var configurationModel = model as EnsiteConfigurationModel;
-            if (configurationModel == null) return null;
+            return configurationModel == null ? null : Fill(MemoryMapHelper.CreateUserMemory(null, configurationModel.MaxDiscreteSpeedsSupported),
+                configurationModel, configurationModel.BrakingEnabled, configurationModel.InputType, configurationModel.LowSpeedLimit);
+        }
 
-            var userMemory = MemoryMapHelper.CreateUserMemory(null, configurationModel.MaxDiscreteSpeedsSupported);
-
+        /// <summary>
+        /// Sets the configuration's values on the fresh memory and returns it.
+        /// </summary>
+        protected static UserMemory Fill(UserMemory userMemory, ProgramConfigurationModel configurationModel, string brakingEnabled,
+            ControlVoltage inputType, string lowSpeedLimit)
+        {
             userMemory.ProgramExpectedVoltage = configurationModel.Voltage;
-            userMemory.BrakingOption(string.Equals(configurationModel.BrakingEnabled, "True", StringComparison.CurrentCultureIgnoreCase));
+            userMemory.BrakingOption(string.Equals(brakingEnabled, "True", StringComparison.CurrentCultureIgnoreCase));
             userMemory.Horsepower = configurationModel.HP;
             userMemory.OpMode = configurationModel.OpMode;
-            userMemory.SetControlVoltage(configurationModel.InputType);
-            userMemory.LowSpeedLimitFlag(string.Equals(configurationModel.LowSpeedLimit, "True", StringComparison.CurrentCultureIgnoreCase));
+            userMemory.SetControlVoltage(inputType);
+            userMemory.LowSpeedLimitFlag(string.Equals(lowSpeedLimit, "True", StringComparison.CurrentCultureIgnoreCase));
 
             return userMemory;
         }

@@ -4,19 +4,14 @@
  * UserMemoryOutdoor460 images and Outdoor460ConfigurationModels, and adds the family's application
  * speed lookup (five or nine speeds, read from the application's first program), the same-speed
  * move rule, the program list filter and the licence gates for five- and nine-speed programs and
- * applications. MELVAVEL142RII460 derives from it and replaces the motor type, the memory sections
- * and the model type.
+ * applications, on the rules MotorProgramService holds for these families. MELVAVEL142RII460
+ * derives from it and replaces the motor type, the memory sections and the model type.
  */
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using MELVAVEL.Shared.Communication.Nfc.Base;
 using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
 using DorsaTra.Common;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
-using Encryption = DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.Encryption;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
@@ -32,7 +27,6 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events.Args.FactoryProgrammer;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
-using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using DorsaTra.Motors.Outdoor460.Infrastructure.BusinessLogic.Interfaces;
@@ -43,11 +37,6 @@ namespace DorsaTra.Motors.Outdoor460.BusinessLogic
 {
     public class Outdoor460MotorProgramService<TUserMemory, TSecondaryUserMemory> : EnsiteAir460BaseMotorProgramService<TUserMemory, TSecondaryUserMemory>, IOutdoor460MotorProgramService
     {
-        /// <summary>
-        /// The family's configuration logic (metadata trimmed by the licence).
-        /// </summary>
-        protected IConfigurationBusinessLogic ConfigurationManager { get; }
-
         public Outdoor460MotorProgramService(IApplicationSettingsServiceBase applicationSettingService, IApplicationRepository applicationRepository,
             IProgramRepository programRepository, ICommunicationService communicationService, ISharedVariablesService sharedVariablesService,
             IAppLogger logger, ISerialLogService serialLogService, ICommManager commManager, ILicenseProvider licenseProvider,
@@ -61,7 +50,6 @@ namespace DorsaTra.Motors.Outdoor460.BusinessLogic
             MEMORY_SECONDARY_MEMORY_MAPPING_FILE_PATH = "vEE_MPT50_sEE_Type6_Def.bin1";
             // The motor's checksummed memory sections, in the order RAM, FLASH, EEPROM (as MELVAVEL142RII460 names them).
             MemorySections = new[] { MemorySectionNumber.RAM_49, MemorySectionNumber.FLASH_50, MemorySectionNumber.EEPROM_51 };
-            ConfigurationManager = configurationManager;
         }
 
         public override ProgramConfigurationModel InitializeConfigurationModel(UserMemory userMemory)
@@ -75,99 +63,31 @@ namespace DorsaTra.Motors.Outdoor460.BusinessLogic
             return MemoryMapHelper.CreateUserMemory(memoryData);
         }
 
-        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath)
-        {
-            try
-            {
-                var application = GetApplicationData<ApplicationDataModel>(applicationFilePath);
-                var firstProgram = application?.ProgramConfigurations?.FirstOrDefault();
-                if (firstProgram == null)
-                {
-                    return null;
-                }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(string applicationFilePath) =>
+            ReadApplicationSpeed((Outdoor460ConfigurationModel program) => program.MaxDiscreteSpeedsSupported, applicationFilePath, Resource.LOGGING_MODULE_NAME);
 
-                var program = GetProgramData<Outdoor460ConfigurationModel>(applicationFilePath, firstProgram.Name);
-                Encryption.Decode(program);
-                return program.MaxDiscreteSpeedsSupported;
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(LogTypes.File, Resource.LOGGING_MODULE_NAME, ex.Message, ex);
-                return null;
-            }
-        }
-
-        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application)
-        {
-            return application == null ? null : GetApplicationSpeed(application.FilePath);
-        }
+        public MaxDiscreteSpeeds? GetApplicationSpeed(MotorApplicationInformation application) => application == null ? null : GetApplicationSpeed(application.FilePath);
 
         /// <summary>
         /// A program may move into an application of the same speed layout only.
         /// </summary>
-        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName)
-        {
-            var target = System.IO.Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
-            var targetSpeed = GetApplicationSpeed(target);
-            if (targetSpeed == null)
-            {
-                return true;
-            }
-
-            return GetApplicationSpeed(programInformation.Application) == targetSpeed;
-        }
+        public bool ProgramCanMoveValidation(MotorProgramInformation programInformation, string applicationName) =>
+            ProgramCanMoveToSameSpeed(GetApplicationSpeed, programInformation, applicationName, false);
 
         public Outdoor460ConfigurationModel FilterPrograms(UpdateProgramsListEventArgs args, Outdoor460ConfigurationModel configurationModelFilter, Func<DataRecoveryInfo> getDataRecoveryInfo = null)
         {
-            try
-            {
-                var filter = new ProgramFilterModel
-                {
-                    ApplicationName = args.ApplicationName,
-                    MotorTypeId = args.MotorTypeId,
-                    ProgramStatus = args.ProgramStatus,
-                    CrossProgrammingMotorTypes = CrossProgrammingTypesSupported?.ToList(),
-                };
-                List<MotorProgramInformation> filteredPrograms = FilterPrograms(filter);
-                if (filteredPrograms?.Count > 0)
-                {
-                    args.MotorPrograms.AddRange(filteredPrograms);
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(LogTypes.File, Resource.LOGGING_MODULE_NAME, ex.Message, ex);
-            }
-
+            AddFilteredPrograms(args, Resource.LOGGING_MODULE_NAME);
             return configurationModelFilter;
         }
 
-        protected override bool IsValidatelicense(byte numOfTaps)
-        {
-            switch (numOfTaps)
-            {
-                case 5:
-                    return LicenseProvider.IsFiveSpeedModeSupported(MotorProductType);
-                case 9:
-                    return LicenseProvider.IsNineSpeedModeSupported(MotorProductType);
-                default:
-                    return false;
-            }
-        }
+        protected override bool IsValidatelicense(byte numOfTaps) => IsSpeedLicensed(MotorProductType, numOfTaps);
 
-        public override bool ProgramIsValid(string applicationPathPath, string programName)
-        {
-            var motorProgram = GetProgramData<Outdoor460ConfigurationModel>(applicationPathPath, programName);
-            Encryption.Decode(motorProgram);
-            return IsValidatelicense((byte)motorProgram.MaxDiscreteSpeedsSupported);
-        }
+        public override bool ProgramIsValid(string applicationPathPath, string programName) =>
+            IsValidatelicense((byte)GetDecodedProgram<Outdoor460ConfigurationModel>(applicationPathPath, programName).MaxDiscreteSpeedsSupported);
 
-        public override bool ApplicationIsValid(string applicationPathPath)
-        {
-            var maxDiscreteSpeeds = GetApplicationSpeed(applicationPathPath);
-            // An application without programs has no speed yet: it is not refused.
-            return maxDiscreteSpeeds == null || IsValidatelicense((byte)maxDiscreteSpeeds.Value);
-        }
+        // An application without programs has no speed yet: it is not refused.
+        public override bool ApplicationIsValid(string applicationPathPath) =>
+            !(GetApplicationSpeed(applicationPathPath) is MaxDiscreteSpeeds maxDiscreteSpeeds) || IsValidatelicense((byte)maxDiscreteSpeeds);
 
         /// <summary>
         /// Converts program files of the other motor types this family accepts.

@@ -3,12 +3,10 @@
  * Unity container behind the service locator, with AppLogger, CommunicationService over the
  * event aggregator, FletcherChecksum, SharedVariablesService, SerialLogService and CommManager as
  * singletons, and a settings double standing in for the settings service. It also starts and
- * stops the device stand-in (stubs/devices/devices.sh: serial box + motor simulator behind a pty
- * linked as COM7 in the work directory, which is where Mono opens "COM7").
+ * stops the device stand-in (stubs/devices/DeviceStandIns.cs: serial box + motor simulator on COM7).
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using DorsaTra.Shared.Communication.SerialBox.Implementation;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
@@ -29,6 +27,8 @@ using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Prism.Events;
 using Prism.Unity;
+using DorsaTra.Tests.Devices;
+using Tests.Shared;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,20 +42,16 @@ namespace Comm.Tests
         /// <summary>vEE section whose checksum the simulated motor reports as failed (ProductionSettings).</summary>
         public const int BadChecksumSection = 2;
 
-        // CodeBase, not Location: the test runner may run a shadow copy of the assembly.
-        private static readonly string TestDir = Path.GetDirectoryName(new Uri(typeof(SerialBoxHarness).Assembly.CodeBase).LocalPath);
-        public static readonly string WorkDir = Path.Combine(TestDir, "devices-work");
-
         private static IUnityContainer _container;
+        private readonly DeviceStandIns _devices;
 
         public readonly List<SerialLogEntity> SerialLog = new List<SerialLogEntity>();
 
         public SerialBoxHarness()
         {
-            Directory.CreateDirectory(WorkDir);
-            Environment.SetEnvironmentVariable("DORSATRA_DOCUMENTS", Path.Combine(WorkDir, "documents"));
             if (_container == null)
             {
+                TestFolders.NewHome("Comm.Tests");
                 // Static services (CommHelper, TestModeProtocol, SerialLogHelper) keep what they
                 // resolve first, so the container is built once per test run.
                 _container = new UnityContainer();
@@ -73,9 +69,7 @@ namespace Comm.Tests
             _container.Resolve<ICommunicationService>().SubscribeToEvent<SerialLogEvent, SerialLogEventArgs>(
                 args => { lock (SerialLog) SerialLog.Add(args.SerialLogEntity); }, true);
 
-            // Mono opens "COM" + n relative to the working directory.
-            Environment.CurrentDirectory = WorkDir;
-            Devices("start", "--no-aldaza --timeout 120 --box-args \"--mpt " + MotorProductType + " --firmware " + Firmware + " --bad-section " + BadChecksumSection + "\"");
+            _devices = new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt " + MotorProductType + " --firmware " + Firmware + " --bad-section " + BadChecksumSection + "\"");
         }
 
         public ICommManager CommManager => _container.Resolve<ICommManager>();
@@ -86,31 +80,8 @@ namespace Comm.Tests
         public void Dispose()
         {
             _container.Resolve<ICommManager>().CloseCommunication(false);
-            Devices("stop", "");
+            _devices.Dispose();
         }
-
-        private static void Devices(string command, string args)
-        {
-            var psi = new ProcessStartInfo("bash", $"\"{DevicesScript}\" {command} \"{WorkDir}\" {args}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            // The shim is for this test host only; the simulator and socat run without it.
-            psi.EnvironmentVariables.Remove("LD_PRELOAD");
-            using (var p = Process.Start(psi))
-            {
-                var output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-                p.WaitForExit();
-                Assert.True(p.ExitCode == 0, "devices.sh " + command + ": " + output);
-            }
-        }
-
-        // stubs/devices/devices.sh of the tree these tests were built from.
-        private static string DevicesScript => Path.Combine(SourceDir(), "..", "..", "stubs", "devices", "devices.sh");
-
-        private static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string path = "") => Path.GetDirectoryName(path);
 
         private sealed class SettingsDouble : IApplicationSettingsServiceBase
         {

@@ -4,8 +4,8 @@
  * serial log, comm manager, programming log stub) in a Unity container behind the service locator,
  * then the application list module's registrations (program and application repositories, motor
  * type repository and IMotorProgramService -> MotorProgramService<UserMemory, SecondaryUserMemory>).
- * The licence provider and the interactivity service are the tests' doubles. Each test gets its own
- * application folder; user data folders are redirected to a temporary folder first.
+ * The start (user data folders redirected, the Bootstrapper's singletons) and the licence provider
+ * and interactivity doubles are the shared ones (tests/Shared). Each test gets its own application folder.
  */
 using System;
 using System.IO;
@@ -22,26 +22,15 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.ApplicationSettings;
-using DorsaTra.Shared.Communication.SerialBox.Implementation;
-using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using DorsaTra.Shared.Communication.SerialLog;
-using DorsaTra.Shared.Communication.SerialLog.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
-using DorsaTra.Utilities.IntegrityVerification;
-using DorsaTra.Utilities.IntegrityVerification.Implementation;
-using DorsaTra.Utilities.Logging;
-using DorsaTra.Utilities.Logging.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base;
-using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.DataAccess;
 using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
-using Prism.Events;
 using Prism.Unity;
+using Tests.Shared;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -50,44 +39,28 @@ namespace Core.Tests
 {
     internal sealed class CoreHarness
     {
-        public const string Customer = "Acme Fans";
+        public const string Customer = TestLicense.Customer;
         public const int MotorTypeId = (int)ProductTypes.Helm;
 
-        private static readonly string Home = Path.Combine(Path.GetTempPath(), "Core.Tests-" + Guid.NewGuid().ToString("N"));
+        private static string _home;
         private static IUnityContainer _container;
         private static ApplicationSettingsService _settings;
 
-        public readonly TestLicenseProvider License;
-        public readonly HeadlessInteractivity Interactivity = new HeadlessInteractivity();
+        public readonly TestLicense License;
+        public readonly TestInteractivity Interactivity = new TestInteractivity();
         public readonly string ApplicationFolder;
 
         public CoreHarness(bool internalUse = false)
         {
-            License = new TestLicenseProvider(Customer, internalUse);
+            License = new TestLicense(internalUse);
             if (_container == null)
             {
-                Directory.CreateDirectory(Home);
-                Environment.SetEnvironmentVariable("HOME", Home);
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Home, ".local", "share"));
-                Environment.SetEnvironmentVariable("LOCALAPPDATA", Path.Combine(Home, "AppData", "Local"));
-                Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Home, "AppData", "Roaming"));
-                Environment.SetEnvironmentVariable("DORSATRA_DOCUMENTS", Path.Combine(Home, "documents"));
+                _home = TestFolders.NewHome("Core.Tests");
 
                 // Static helpers (the repositories' Helper among them) keep what they resolve
                 // first, so the container is built once per test run.
                 _settings = new ApplicationSettingsService();
-                _container = new UnityContainer();
-                _container.RegisterInstance<IUnityContainer>(_container);
-                _container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IAppLogger, AppLogger>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IIntegrityVerification, FletcherChecksum>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ISharedVariablesService, SharedVariablesService>(new ContainerControlledLifetimeManager());
-                _container.RegisterInstance<IApplicationSettingsServiceBase>(_settings);
-                _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
+                _container = TestContainer.Bootstrap(_settings);
                 ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
 
                 // ApplicationListModule.DependanciesSetup
@@ -105,7 +78,7 @@ namespace Core.Tests
             _container.RegisterInstance<IInteractivityService>(Interactivity);
 
             // The settings keep a folder only while it exists (as one picked in the settings view).
-            ApplicationFolder = Directory.CreateDirectory(Path.Combine(Home, "Applications-" + Guid.NewGuid().ToString("N"))).FullName;
+            ApplicationFolder = Directory.CreateDirectory(Path.Combine(_home, "Applications-" + Guid.NewGuid().ToString("N"))).FullName;
             _settings.FilePaths.ApplicationPath = ApplicationFolder;
             Service = _container.Resolve<IMotorProgramService>();
         }

@@ -1,12 +1,9 @@
 /*
- * Fills the 142RR program summary (mode, voltage, horsepower, regulation) from the 142RR metadata
- * lists. LoadDefaultValues (base) serves a new program; LoadProgramInformation reads a program from
- * its application file and keeps it on the shared development-unit model for the other screens.
+ * The 142RR program summary (mode, voltage, horsepower, regulation) from the 142RR metadata lists;
+ * the shared program summary does the work and this adds the regulation mode of a saved program.
  */
-using System.IO;
 using System.Linq;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Motors._142RR.Infrastructure.Models;
 using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore;
 using DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore.Models;
@@ -14,30 +11,20 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 
 namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
 {
-    public class MELVAVEL142RRProgramSummaryViewModel : ProgramSummaryViewModelBase
+    public class MELVAVEL142RRProgramSummaryViewModel : ProgramSummaryViewModelBase<_142RRMetadataConfiguration, MELVAVEL142RRConfigurationModel>
     {
         public MELVAVEL142RRProgramSummaryViewModel(IConfigurationBusinessLogic configurationBusinessLogic,
             IApplicationSettingsServiceBase applicationSettingsService,
             IMotorProgramService motorProgramService,
             DevelopmentUnitAndAnalyzerSharedModelBase developmentUnitAndAnalyzerSharedModel)
-            : base(applicationSettingsService, motorProgramService, developmentUnitAndAnalyzerSharedModel)
+            : base(configurationBusinessLogic, applicationSettingsService, motorProgramService, developmentUnitAndAnalyzerSharedModel)
         {
-            MetadataConfigurations = (_142RRMetadataConfiguration)configurationBusinessLogic.GetMetadataConfiguration();
         }
 
-        public override ProgramConfigurationModel LoadProgramInformation(string applicationName, string programName)
+        protected override void ShowProgram(MELVAVEL142RRConfigurationModel configurationModel)
         {
-            string filePath = Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, applicationName) + ".MELVAVEL_Application";
-            MotorProgramService.GetProgramWithApplicationData<ApplicationDataModel, MELVAVEL142RRConfigurationModel>(filePath, programName, out var applicationDataModel, out var configurationModel);
-
-            configurationModel.InitializeUserMemory();
-            SetOperatingMode(configurationModel.OpMode.ToString());
-            Volts = MetadataConfigurations.Voltages.FirstOrDefault(volt => volt.Value == configurationModel.Voltage)?.Text;
-            HorsePower = MetadataConfigurations.Horsepowers.FirstOrDefault(hp => hp.Value.ToLower() == configurationModel.HP.ToString().ToLower())?.Text;
+            base.ShowProgram(configurationModel);
             RegulationMode = ((_142RRMetadataConfiguration)MetadataConfigurations).RegulationModes.FirstOrDefault(mode => mode.Id == (int)configurationModel.RegMode)?.Text;
-
-            DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel = configurationModel;
-            return configurationModel;
         }
     }
 }

@@ -84,6 +84,7 @@ namespace Families.Tests.EnduraPro
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var read = (UserMemoryEnduraPro)service.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 

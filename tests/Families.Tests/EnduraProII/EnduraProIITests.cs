@@ -7,24 +7,24 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnduraProII.BusinessLogic;
 using DorsaTra.Motors.EnduraProII.DataAccess;
 using DorsaTra.Utilities.Logging;
-using Families.Tests.MPT51;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.EnduraProII
 {
     public class EnduraProIITests
     {
-        private static EnsiteMetadataConfiguration Metadata(MPT51License license) =>
+        private static EnsiteMetadataConfiguration Metadata(TestLicense license) =>
             (EnsiteMetadataConfiguration)new EnduraProIIConfigurationBusinessLogic(new EnduraProIIMetadataRepository(), license, new AppLogger()).GetMetadataConfiguration();
 
         [Fact]
         public void ConfigurationLogicRefusesVariableSpeedAndTheLowestLowSpeedLimitUnlessLicensed()
         {
-            var trimmed = Metadata(new MPT51License(false, "VariableSpeed", "LowerSpeed"));
+            var trimmed = Metadata(new TestLicense(false, "VariableSpeed", "LowerSpeed"));
             Assert.DoesNotContain("Variable Speed", trimmed.ConfigModes.Select(m => m.Text));
             Assert.Single(trimmed.LowSpeedLimits);
 
-            Assert.Contains("Variable Speed", Metadata(new MPT51License()).ConfigModes.Select(m => m.Text));
+            Assert.Contains("Variable Speed", Metadata(new TestLicense()).ConfigModes.Select(m => m.Text));
         }
     }
 }

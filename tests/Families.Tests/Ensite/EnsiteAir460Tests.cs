@@ -11,6 +11,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
 using DorsaTra.Tests.Devices;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.Ensite
@@ -33,14 +34,14 @@ namespace Families.Tests.Ensite
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            using (var harness = new EnsiteHarness(new TestLicense()))
             {
                 var program = NewProgram(harness, 700);
                 // The motor: the product type (49) in _nvMPT as the factory leaves it.
                 var motor = NewProgram(harness, 100).UserMemory;
                 motor.UpdateByteValueAt("_nvMPT", (byte)ProductTypes.EnsiteAir460);
                 motor.RecalculateStoredChecksums();
-                var image = Path.Combine(harness.Folder, "ensiteair460.s19");
+                var image = Path.Combine(harness.ApplicationFolder, "ensiteair460.s19");
                 motor.SaveToMotorolaHexFile(image);
 
                 using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x31 --map-type 11 --image " + image + "\""))
@@ -51,6 +52,7 @@ namespace Families.Tests.Ensite
                         out var errorMessage, out var writeCode, out _, out _, out _);
                     Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                    harness.WaitForTheCloseAfterWrite();
                     var memory = harness.EnsiteAir460Service.ReadFromMotor(out var readCode);
                     Assert.Equal(MotorReadCode.Success, readCode);
                     var read = (EnsiteAir460ConfigurationModel)harness.EnsiteAir460Service.InitializeConfigurationModel(memory);

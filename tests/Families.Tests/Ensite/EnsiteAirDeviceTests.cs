@@ -5,6 +5,7 @@
  * second).
  */
 using DorsaTra.Tests.Devices;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.Ensite
@@ -15,7 +16,7 @@ namespace Families.Tests.Ensite
         private static bool RunCableTest(string boxArgs)
         {
             using (new DeviceStandIns("--no-aldaza --timeout 60 --box-args \"" + boxArgs + "\""))
-            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            using (var harness = new EnsiteHarness(new TestLicense()))
             {
                 harness.CommManager.OpenPortName = "COM7";
                 return harness.EnsiteAirService.RunCableTest(out _);

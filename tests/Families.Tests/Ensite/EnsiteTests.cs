@@ -13,6 +13,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Shared.DevelopmentUnitDescriptor;
 using DorsaTra.Tests.Devices;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.Ensite
@@ -40,7 +41,7 @@ namespace Families.Tests.Ensite
         {
             var image = NewProgram(harness, demand).UserMemory;
             image.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.Folder, "ensite.s19");
+            var file = Path.Combine(harness.ApplicationFolder, "ensite.s19");
             image.SaveToMotorolaHexFile(file);
             return file;
         }
@@ -50,7 +51,7 @@ namespace Families.Tests.Ensite
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            using (var harness = new EnsiteHarness(new TestLicense()))
             {
                 var program = NewProgram(harness, 600);
                 using (new DeviceStandIns(BoxArgs(MotorImage(harness, 100))))
@@ -61,6 +62,7 @@ namespace Families.Tests.Ensite
                         out var errorMessage, out var writeCode, out _, out _, out _);
                     Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                    harness.WaitForTheCloseAfterWrite();
                     var memory = harness.EnsiteService.ReadFromMotor(out var readCode);
                     Assert.Equal(MotorReadCode.Success, readCode);
                     var read = (EnsiteConfigurationModel)harness.EnsiteService.InitializeConfigurationModel(memory);
@@ -74,7 +76,7 @@ namespace Families.Tests.Ensite
         [Fact]
         public void MotorIsReadIntoANewProgram()
         {
-            using (var harness = new EnsiteHarness(new EnsiteLicense()))
+            using (var harness = new EnsiteHarness(new TestLicense()))
             using (new DeviceStandIns(BoxArgs(MotorImage(harness, 300))))
             {
                 harness.CommManager.OpenPortName = "COM7";
@@ -91,20 +93,20 @@ namespace Families.Tests.Ensite
         [Fact]
         public void ConfigurationLogicRefusesTheSettingsTheLicenceDoesNotGrant()
         {
-            EnsiteMetadataConfiguration Choices(EnsiteLicense license)
+            EnsiteMetadataConfiguration Choices(TestLicense license)
             {
                 using (var harness = new EnsiteHarness(license))
                     return (EnsiteMetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
             }
 
-            var trimmed = Choices(new EnsiteLicense(false, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
+            var trimmed = Choices(new TestLicense(false, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
             Assert.Equal(new[] { "230V" }, trimmed.Voltages.Select(v => v.Text));
             Assert.DoesNotContain(trimmed.OffDelaysList, d => d.Controlled);
             Assert.Equal(new[] { "Discrete Speeds" }, trimmed.ConfigModes.Select(m => m.Text));
             Assert.DoesNotContain(trimmed.Horsepowers, h => h.Text == "1 HP (1800 RPM)");
             Assert.Equal(new[] { "300 RPM" }, trimmed.LowSpeedLimits.Select(l => l.Text));
 
-            var internalUse = Choices(new EnsiteLicense(true, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
+            var internalUse = Choices(new TestLicense(true, "115V", "ExtendedOffDelays", "VariableSpeed", "HighSpeed", "LowerSpeed"));
             Assert.Equal(2, internalUse.Voltages.Count);
             Assert.Contains(internalUse.OffDelaysList, d => d.Controlled);
         }

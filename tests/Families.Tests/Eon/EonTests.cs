@@ -54,6 +54,7 @@ namespace Families.Tests.Eon
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var read = (UserMemoryEon)harness.Service.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 

@@ -119,6 +119,7 @@ namespace Families.Tests.EonC
             }))))
             {
                 harness.CommManager.OpenPortName = "COM7";
+                harness.WaitForTheCloseAfterWrite();
                 memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonC;
                 Assert.True(memory != null, "read code " + readCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
             }

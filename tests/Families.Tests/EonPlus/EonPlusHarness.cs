@@ -1,120 +1,46 @@
 /*
- * Builds the EON+ family the way the program does: the Bootstrapper's singletons (logger,
- * communication service over the event aggregator, checksum, shared variables, settings, serial log,
- * comm manager, programming log stub) in a Unity container behind the service locator, then the
- * registrations of EonPlusMotorProgramModule.DependenciesSetup (program service, configuration logic
- * over the EON+ metadata repository, by the product type's name). The licence provider and the
- * interactivity service are the tests' doubles.
+ * The EON+ family's harness (FamilyHarness): the registrations of EonPlusMotorProgramModule
+ * .DependenciesSetup (program service, configuration logic over the EON+ metadata repository, by the
+ * product type's name) and the motor type the module publishes. The licence supports EON+ only.
  * The files the family reads beside the program (memory-map definitions, EON+ metadata) are the ones
  * the parts ship (114, 068).
  */
-using System;
 using System.Collections.Generic;
-using System.IO;
 using DorsaTra.Common;
-using DorsaTra.Modules.MotorProgram.BusinessLogic;
-using DorsaTra.Modules.MotorProgram.DataAccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonPlus.BusinessLogic;
 using DorsaTra.Motors.EonPlus.DataAccess;
-using DorsaTra.Motors.EonPlus.Infrastructure;
 using DorsaTra.Motors.EonPlus.Infrastructure.Interfaces;
-using DorsaTra.Motors.EonPlus.Infrastructure.Models;
-using DorsaTra.Shared.ApplicationSettings;
-using DorsaTra.Shared.Communication.SerialBox.Implementation;
-using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using DorsaTra.Shared.Communication.SerialLog;
-using DorsaTra.Shared.Communication.SerialLog.Interfaces;
-using DorsaTra.Shared.Interactivity.Interfaces;
-using DorsaTra.Shared.Licensing.Interfaces;
-using DorsaTra.Shared.ModulesCommunication;
-using DorsaTra.Shared.ModulesCommunication.Interfaces;
-using DorsaTra.Utilities.IntegrityVerification;
-using DorsaTra.Utilities.IntegrityVerification.Implementation;
-using DorsaTra.Utilities.Logging;
-using DorsaTra.Utilities.Logging.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base;
-using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog;
-using MELVAVELFactoryProgrammer.Modules.ProgrammingLog.DataAccess;
-using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
-using Prism.Events;
-using Prism.Unity;
+using Tests.Shared;
 using Constants = DorsaTra.Motors.EonPlus.Infrastructure.Constants;
 
 namespace Families.Tests.EonPlus
 {
-    internal sealed class EonPlusHarness
+    internal sealed class EonPlusHarness : FamilyHarness<EonPlusHarness>
     {
-        public const string Customer = "Acme Fans";
         public static readonly string ProductTypeName = Constants.MotorTypeIdentifier.ToString();
 
-        private static readonly string Home = Path.Combine(Path.GetTempPath(), "Families.Tests.EonPlus-" + Guid.NewGuid().ToString("N"));
-        private static IUnityContainer _container;
-        private static ApplicationSettingsService _settings;
+        public EonPlusHarness() : base("EonPlus", new TestLicense { Products = { ProductTypes.EonPlus } }) { }
 
-        public readonly EonPlusLicense License = new EonPlusLicense(Customer);
-        public readonly EonPlusInteractivity Interactivity = new EonPlusInteractivity();
-        public readonly string ApplicationFolder;
-
-        public EonPlusHarness()
+        protected override void Register(IUnityContainer container)
         {
-            if (_container == null)
-            {
-                Directory.CreateDirectory(Home);
-                Environment.SetEnvironmentVariable("HOME", Home);
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Home, ".local", "share"));
-                Environment.SetEnvironmentVariable("LOCALAPPDATA", Path.Combine(Home, "AppData", "Local"));
-                Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Home, "AppData", "Roaming"));
-                Environment.SetEnvironmentVariable("DORSATRA_DOCUMENTS", Path.Combine(Home, "documents"));
+            container.RegisterType<IEonPlusMotorProgramService, EonPlusMotorProgramService>();
+            container.RegisterType<IMotorProgramService, EonPlusMotorProgramService>(ProductTypeName);
+            container.RegisterType<IMetadataRepository, EonPlusMetadataRepository>(ProductTypeName);
+            RegisterConfigurationLogic<EonPlusConfigurationBusinessLogic, EonPlusMetadataRepository>(container, ProductTypeName);
 
-                _settings = new ApplicationSettingsService();
-                _container = new UnityContainer();
-                _container.RegisterInstance<IUnityContainer>(_container);
-                _container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IAppLogger, AppLogger>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IIntegrityVerification, FletcherChecksum>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ISharedVariablesService, SharedVariablesService>(new ContainerControlledLifetimeManager());
-                _container.RegisterInstance<IApplicationSettingsServiceBase>(_settings);
-                _container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
-                _container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());
-
-                // MotorProgramModuleBase.DependenciesSetup, then EonPlusMotorProgramModule.DependenciesSetup.
-                _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
-                _container.RegisterType(typeof(IApplicationRepository), typeof(ApplicationRepository));
-                _container.RegisterType<IEonPlusMotorProgramService, EonPlusMotorProgramService>();
-                _container.RegisterType<IMotorProgramService, EonPlusMotorProgramService>(ProductTypeName);
-                _container.RegisterType<IMetadataRepository, EonPlusMetadataRepository>(ProductTypeName);
-                _container.RegisterType<IConfigurationBusinessLogic, EonPlusConfigurationBusinessLogic>(ProductTypeName, new InjectionConstructor(
-                    new ResolvedParameter<EonPlusMetadataRepository>(), new ResolvedParameter<ILicenseProvider>(), new ResolvedParameter<IAppLogger>()));
-
-                // What the module's base publishes when the licence supports the type (MotorTypeRegisteredEvent).
-                _container.Resolve<ISharedVariablesService>().RegisteredMotors.Add(new MotorType { TypeIdentifier = (int)Constants.MotorTypeIdentifier, Title = "EON+" });
-            }
-
-            // The service locator is process-wide and other families' harnesses set theirs too.
-            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
-            _container.RegisterInstance<ILicenseProvider>(License);
-            _container.RegisterInstance<IInteractivityService>(Interactivity);
-
-            ApplicationFolder = Directory.CreateDirectory(Path.Combine(Home, "Applications-" + Guid.NewGuid().ToString("N"))).FullName;
-            _settings.FilePaths.ApplicationPath = ApplicationFolder;
+            // What the module's base publishes when the licence supports the type (MotorTypeRegisteredEvent).
+            container.Resolve<ISharedVariablesService>().RegisteredMotors.Add(new MotorType { TypeIdentifier = (int)Constants.MotorTypeIdentifier, Title = "EON+" });
         }
 
-        public IEonPlusMotorProgramService Service => _container.Resolve<IEonPlusMotorProgramService>();
+        public IEonPlusMotorProgramService Service => Resolve<IEonPlusMotorProgramService>();
 
-        public IConfigurationBusinessLogic ConfigurationLogic => _container.Resolve<IConfigurationBusinessLogic>(ProductTypeName);
-
-        public ICommManager CommManager => _container.Resolve<ICommManager>();
-
-        public string FileOf(string applicationName) => Path.Combine(ApplicationFolder, applicationName + ".MELVAVEL_Application");
+        public IConfigurationBusinessLogic ConfigurationLogic => Resolve<IConfigurationBusinessLogic>(ProductTypeName);
 
         public static ApplicationDataModel NewApplication(string name) => new ApplicationDataModel
         {

@@ -65,6 +65,7 @@ namespace Families.Tests.EonPlus
                 var written = harness.Service.WriteToMotor(program.UserMemory, null, m => m, program, out var error, out var writeCode,
                     out _, out _, out _, true, false);
                 Assert.True(written, writeCode + ": " + error + "; " + string.Join(" | ", harness.Interactivity.Messages));
+                harness.WaitForTheCloseAfterWrite();
                 memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonPlus;
                 Assert.True(memory != null, "read code " + readCode);
             }

@@ -42,6 +42,7 @@ namespace Families.Tests.MELVAVEL142R
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var read = harness.Service142R.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 

@@ -17,9 +17,9 @@ using DorsaTra.Motors.Outdoor460.DataAccess;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
 using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
-using Families.Tests.Ensite;
 using Families.Tests.Outdoor460;
 using Microsoft.Practices.Unity;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.MELVAVEL142RII460
@@ -30,7 +30,7 @@ namespace Families.Tests.MELVAVEL142RII460
         private static readonly string ProductName = ((ProductTypes)53).ToString();
 
         /// <summary>The registrations of MELVAVEL142RII460MotorProgramModule.DependenciesSetup, on the Outdoor460 harness.</summary>
-        private static Outdoor460Harness Harness(EnsiteLicense license)
+        private static Outdoor460Harness Harness(TestLicense license)
         {
             var harness = new Outdoor460Harness(license);
             harness.Container.RegisterType<IECM142RII460MotorProgramService, MELVAVEL142RII460MotorProgramService<UserMemoryMELVAVEL142RII460, SecondaryUserMemoryOutdoor460>>();
@@ -52,7 +52,7 @@ namespace Families.Tests.MELVAVEL142RII460
             var image = NewProgram(100).UserMemory;
             image.UpdateByteValueAt("_nvMPT", productType);
             image.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.Folder, "motor.s19");
+            var file = Path.Combine(harness.ApplicationFolder, "motor.s19");
             image.SaveToMotorolaHexFile(file);
             return "--no-aldaza --timeout 120 --box-args \"--mpt 0x" + productType.ToString("x2") + " --map-type 11 --image " + file + "\"";
         }
@@ -60,7 +60,7 @@ namespace Families.Tests.MELVAVEL142RII460
         [Fact]
         public void ProgramIsWrittenToA142RII460MotorAndReadBack()
         {
-            var harness = Harness(new EnsiteLicense());
+            var harness = Harness(new TestLicense());
             var program = NewProgram(600);
 
             var service = harness.Container.Resolve<IECM142RII460MotorProgramService>();
@@ -72,6 +72,7 @@ namespace Families.Tests.MELVAVEL142RII460
                 var written = service.WriteToMotor(program.UserMemory, null, memory => memory, program, out var message, out _, out _, out _, out _);
                 Assert.True(written, message + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var memory = service.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 
@@ -86,7 +87,7 @@ namespace Families.Tests.MELVAVEL142RII460
         [Fact]
         public void ConfigurationLogicRefusesTheLowestLowSpeedLimitWithoutTheLowerSpeedLicence()
         {
-            var harness = Harness(new EnsiteLicense(false, "LowerSpeed"));
+            var harness = Harness(new TestLicense(false, "LowerSpeed"));
 
             var trimmed = (Outdoor460MetadataConfiguration)harness.Container.Resolve<IConfigurationBusinessLogic>(ProductName).GetMetadataConfiguration();
 

@@ -12,7 +12,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors._142RR.Infrastructure.Models;
 using DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
-using Families.Tests.Ensite;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.MELVAVEL142RR
@@ -33,7 +33,7 @@ namespace Families.Tests.MELVAVEL142RR
         private static string MotorImage(MELVAVEL142RRHarness harness, UserMemory142RR memory)
         {
             memory.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.Folder, "142rr.s19");
+            var file = Path.Combine(harness.ApplicationFolder, "142rr.s19");
             memory.SaveToMotorolaHexFile(file);
             return file;
         }
@@ -43,7 +43,7 @@ namespace Families.Tests.MELVAVEL142RR
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            using (var harness = new MELVAVEL142RRHarness(new EnsiteLicense()))
+            using (var harness = new MELVAVEL142RRHarness(new TestLicense()))
             {
                 var program = NewProgram(harness);
                 Assert.Equal(OperatingMode.Discrete, program.OpMode);
@@ -59,6 +59,7 @@ namespace Families.Tests.MELVAVEL142RR
                         out var errorMessage, out var writeCode, out _, out _, out _);
                     Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                    harness.WaitForTheCloseAfterWrite();
                     var read = (MELVAVEL142RRConfigurationModel)harness.Service.InitializeConfigurationModel(harness.Service.ReadFromMotor(out var readCode));
                     Assert.Equal(MotorReadCode.Success, readCode);
                     Assert.Equal(OperatingMode.Discrete, read.UserMemory.OpMode);
@@ -73,7 +74,7 @@ namespace Families.Tests.MELVAVEL142RR
         [Fact]
         public void MotorIsReadIntoANewProgram()
         {
-            using (var harness = new MELVAVEL142RRHarness(new EnsiteLicense()))
+            using (var harness = new MELVAVEL142RRHarness(new TestLicense()))
             {
                 var motor = NewProgram(harness).UserMemory;
                 motor.OpMode = OperatingMode.PWM;
@@ -94,14 +95,14 @@ namespace Families.Tests.MELVAVEL142RR
         [Fact]
         public void ConfigurationLogicRefusesTheVariableSpeedModesTheLicenceDoesNotGrant()
         {
-            _142RRMetadataConfiguration Choices(EnsiteLicense license)
+            _142RRMetadataConfiguration Choices(TestLicense license)
             {
                 using (var harness = new MELVAVEL142RRHarness(license))
                     return (_142RRMetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
             }
 
-            Assert.Equal(new[] { "Discrete Speeds" }, Choices(new EnsiteLicense(false, "VariableSpeed")).Modes.Select(m => m.Text));
-            Assert.Equal(3, Choices(new EnsiteLicense(true, "VariableSpeed")).Modes.Count);
+            Assert.Equal(new[] { "Discrete Speeds" }, Choices(new TestLicense(false, "VariableSpeed")).Modes.Select(m => m.Text));
+            Assert.Equal(3, Choices(new TestLicense(true, "VariableSpeed")).Modes.Count);
         }
     }
 }

@@ -2,11 +2,14 @@
  * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
- * settings; a motor's memory is read into a new program; the NFC write refuses, before the tag is
- * probed, a program carrying an override the secondary-memory mapping does not hold (E430); the
- * program service's cross-programming converter takes MPT51 applications as they are and refuses
- * other products'; the configuration logic refuses the choices the licence does not grant.
+ * settings; a motor's memory is read into a new program; a program is written over NFC to the
+ * motor's tag (Aldaza handheld stand-in) and read back with the same speed taps; the NFC write
+ * refuses, before the tag is probed, a program carrying an override the secondary-memory mapping
+ * does not hold (E430); the program service's cross-programming converter takes MPT51
+ * applications as they are and refuses other products'; the configuration logic refuses the
+ * choices the licence does not grant.
  */
+using System;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
@@ -20,7 +23,9 @@ using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Tests.Devices;
 using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using Microsoft.Practices.ServiceLocation;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.MPT51
@@ -39,21 +44,22 @@ namespace Families.Tests.MPT51
 
         /// <summary>
         /// The simulated motor's first memories, as the project's own code writes them (Motorola
-        /// S-records): the user memory, and the secondary memory with its sNFC copy checksummed
-        /// as the motor keeps it.
+        /// S-records): the user memory, and the secondary memory with its sNFC copy (the mapped
+        /// program settings) checksummed as the motor keeps it.
         /// </summary>
         private static string BoxArgs(MPT51Harness harness, double demand)
         {
             var image = NewProgram(demand).UserMemory;
             image.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.Folder, "vee.s19");
+            SecondaryUserMemory.PatchOverridesIntoSecondary(image.SecondaryUserMemory, image, "vEE_MPT51_sEE_Type6_Def.bin1");
+            var file = Path.Combine(harness.ApplicationFolder, "vee.s19");
             image.SaveToMotorolaHexFile(file);
 
             var nfc = new SecondaryUserMemoryMPT51(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.NfcArea);
             int start = nfc.UserMemoryStartingOffsetHigh << 8 | nfc.UserMemoryStartingOffsetLow, length = nfc.UserMemoryBytesToReadWrite;
             var see = image.SecondaryUserMemory.SEE;
             new FletcherChecksum().ComputeChecksum(see.Skip(start).Take(length).ToArray(), length - 3, out see[start + length - 2], out see[start + length - 1]);
-            var secondary = Path.Combine(harness.Folder, "sec.s19");
+            var secondary = Path.Combine(harness.ApplicationFolder, "sec.s19");
             image.SecondaryUserMemory.SaveToMotorolaHexFile(secondary);
 
             return "--no-aldaza --timeout 120 --box-args \"--mpt 0x33 --map-type 11 --image " + file + " --secondary " + secondary + "\"";
@@ -62,7 +68,7 @@ namespace Families.Tests.MPT51
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            var harness = new MPT51Harness(new MPT51License());
+            var harness = new MPT51Harness(new TestLicense());
             var program = NewProgram(60);
 
             using (new DeviceStandIns(BoxArgs(harness, 20)))
@@ -73,6 +79,7 @@ namespace Families.Tests.MPT51
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var memory = harness.Service.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 
@@ -86,7 +93,7 @@ namespace Families.Tests.MPT51
         [Fact]
         public void MotorIsReadIntoANewProgram()
         {
-            var harness = new MPT51Harness(new MPT51License());
+            var harness = new MPT51Harness(new TestLicense());
             var expected = NewProgram(30).Taps.First().Demand;
 
             using (new DeviceStandIns(BoxArgs(harness, 30)))
@@ -103,9 +110,46 @@ namespace Families.Tests.MPT51
         }
 
         [Fact]
+        public void ProgramFromConfigurationIsWrittenOverNfcAndReadBackWithTheSameSettings()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var program = NewProgram(60);
+            program.AddTap().Demand = 90;
+            // The motor's tag: an MPT51's sEE (no taps yet) with valid checksums.
+            var motor = new MPT51ConfigurationModel(MaxDiscreteSpeeds.Speeds5) { HP = HorsePower.OneHalf }.UserMemory.SecondaryUserMemory;
+            motor.ByteValueAt("eeMPT", (byte)ProductTypes.MPT51);
+            motor.RecalculateStoredChecksums();
+            var tag = Path.Combine(harness.ApplicationFolder, "tag.bin");
+            File.WriteAllBytes(tag, motor.SEE);
+
+            UserMemory read;
+            using (new DeviceStandIns("--no-box --timeout 120 --aldaza-args \"--tag-image " + tag + "\""))
+            {
+                harness.CommInterface = CommInterfaceEnum.Aldaza;
+                try
+                {
+                    harness.NfcCommManager.OpenPortName = "COM8";
+                    var written = harness.Service.WriteToMotorNfc(program.UserMemory, null, m => m, program, null, null,
+                        out _, out var writeCode, out _, out _, out _, true, false);
+                    Assert.True(written, writeCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
+
+                    read = harness.Service.CreateUserMemory(null);
+                    Assert.True(harness.Service.ReadFromMotorNfc(read, out _, false), string.Join(" | ", harness.Interactivity.Messages));
+                }
+                finally
+                {
+                    harness.CommInterface = CommInterfaceEnum.Serial;
+                }
+            }
+
+            var back = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(read);
+            Assert.Equal(program.Taps.Select(t => Math.Round(t.Demand, 1)), back.Taps.Select(t => Math.Round(t.Demand, 1)));
+        }
+
+        [Fact]
         public void NfcWriteRefusesAProgramWithAnOverrideTheSecondaryMappingDoesNotHold()
         {
-            var harness = new MPT51Harness(new MPT51License());
+            var harness = new MPT51Harness(new TestLicense());
             var program = NewProgram(60);
             // _nvA1 has no place in the secondary-memory mapping (vEE_MPT51_sEE_Type6_Def).
             program.UserMemory.Override("_nvA1", true);
@@ -132,10 +176,10 @@ namespace Families.Tests.MPT51
         [Fact]
         public void CrossProgrammingTakesMPT51ApplicationsAsTheyAreAndRefusesOtherProducts()
         {
-            var harness = new MPT51Harness(new MPT51License());
+            var harness = new MPT51Harness(new TestLicense());
             string Application(ProductTypes product)
             {
-                var file = Path.Combine(harness.Folder, product + ".MELVAVEL_Application");
+                var file = Path.Combine(harness.ApplicationFolder, product + ".MELVAVEL_Application");
                 File.WriteAllText(file, "<application><MotorProductType>" + (int)product + "</MotorProductType><SchemaVer>1</SchemaVer></application>");
                 return file;
             }
@@ -148,15 +192,15 @@ namespace Families.Tests.MPT51
         public void ConfigurationLogicRefusesTheChoicesTheLicenceDoesNotGrant()
         {
             // Airflow regulation goes only when neither airflow constant set is licensed.
-            var trimmed = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(false, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
+            var trimmed = (MPT51MetadataConfiguration)new MPT51Harness(new TestLicense(false, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
                 .ConfigurationLogic.GetMetadataConfiguration();
             Assert.DoesNotContain("PWM Variable Speed", trimmed.Modes.Select(m => m.Text));
             Assert.Equal(new[] { "Speed", "Torque" }, trimmed.RegulationModes.Select(m => m.Text));
             Assert.Equal(new[] { "300 RPM" }, trimmed.LowSpeedLimits.Select(m => m.Text));
 
-            var ccfm2Only = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(false, "CCFM")).ConfigurationLogic.GetMetadataConfiguration();
+            var ccfm2Only = (MPT51MetadataConfiguration)new MPT51Harness(new TestLicense(false, "CCFM")).ConfigurationLogic.GetMetadataConfiguration();
             Assert.Equal(3, ccfm2Only.RegulationModes.Count);
-            var internalUse = (MPT51MetadataConfiguration)new MPT51Harness(new MPT51License(true, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
+            var internalUse = (MPT51MetadataConfiguration)new MPT51Harness(new TestLicense(true, "VariableSpeed", "CCFM", "CCFM2", "LowerSpeed"))
                 .ConfigurationLogic.GetMetadataConfiguration();
             Assert.Contains("PWM Variable Speed", internalUse.Modes.Select(m => m.Text));
             Assert.Equal(3, internalUse.RegulationModes.Count);

@@ -12,7 +12,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
 using DorsaTra.Tests.Devices;
-using Families.Tests.Ensite;
+using Tests.Shared;
 using Xunit;
 
 namespace Families.Tests.Outdoor460
@@ -34,7 +34,7 @@ namespace Families.Tests.Outdoor460
         {
             var image = NewProgram(harness, demand).UserMemory;
             image.RecalculateStoredChecksums();
-            var file = Path.Combine(harness.Folder, "outdoor460.s19");
+            var file = Path.Combine(harness.ApplicationFolder, "outdoor460.s19");
             image.SaveToMotorolaHexFile(file);
             return file;
         }
@@ -45,7 +45,7 @@ namespace Families.Tests.Outdoor460
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {
-            var harness = new Outdoor460Harness(new EnsiteLicense());
+            var harness = new Outdoor460Harness(new TestLicense());
             var program = NewProgram(harness, 600);
 
             using (new DeviceStandIns(BoxArgs(MotorImage(harness, 100))))
@@ -56,6 +56,7 @@ namespace Families.Tests.Outdoor460
                     out var errorMessage, out var writeCode, out _, out _, out _);
                 Assert.True(written, errorMessage + " " + writeCode + " " + string.Join(" | ", harness.Interactivity.Messages));
 
+                harness.WaitForTheCloseAfterWrite();
                 var memory = harness.Service.ReadFromMotor(out var readCode);
                 harness.CommManager.CloseCommunication(false);
 
@@ -69,7 +70,7 @@ namespace Families.Tests.Outdoor460
         [Fact]
         public void MotorIsReadIntoANewProgram()
         {
-            var harness = new Outdoor460Harness(new EnsiteLicense());
+            var harness = new Outdoor460Harness(new TestLicense());
             var expected = NewProgram(harness, 300).Taps.First().Demand;
 
             using (new DeviceStandIns(BoxArgs(MotorImage(harness, 300))))
@@ -88,7 +89,7 @@ namespace Families.Tests.Outdoor460
         [Fact]
         public void ConfigurationLogicRefusesTheModesAndDelaysTheLicenceDoesNotGrant()
         {
-            var harness = new Outdoor460Harness(new EnsiteLicense(false, "VariableSpeed", "ExtendedOffDelays"));
+            var harness = new Outdoor460Harness(new TestLicense(false, "VariableSpeed", "ExtendedOffDelays"));
 
             var trimmed = (Outdoor460MetadataConfiguration)harness.ConfigurationLogic.GetMetadataConfiguration();
 

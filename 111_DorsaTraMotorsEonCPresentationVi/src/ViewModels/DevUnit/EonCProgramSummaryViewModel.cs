@@ -1,9 +1,9 @@
 /*
  * The EonC program summary of the development unit and analyzer: the defaults come from the EonC
  * metadata (base), a saved program is read from its application file through the EonC program
- * service; either way the configuration is kept on the shared development-unit model.
+ * service (shared program summary, plus its regulation mode); either way the configuration is kept
+ * on the shared development-unit model.
  */
-using System.IO;
 using System.Linq;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
@@ -14,7 +14,7 @@ using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 
 namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
 {
-    public class EonCProgramSummaryViewModel : ProgramSummaryViewModelBase
+    public class EonCProgramSummaryViewModel : ProgramSummaryViewModelBase<EonCMetadataConfiguration, EonCConfigurationModel>
     {
         private readonly IConfigurationBusinessLogic _configurationBusinessLogic;
 
@@ -22,10 +22,9 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
             IApplicationSettingsServiceBase applicationSettingsService,
             IMotorProgramService motorProgramService,
             DevelopmentUnitAndAnalyzerSharedModel developmentUnitAndAnalyzerSharedModel)
-            : base(applicationSettingsService, motorProgramService, developmentUnitAndAnalyzerSharedModel)
+            : base(configurationBusinessLogic, applicationSettingsService, motorProgramService, developmentUnitAndAnalyzerSharedModel)
         {
             _configurationBusinessLogic = configurationBusinessLogic;
-            MetadataConfigurations = (EonCMetadataConfiguration)configurationBusinessLogic.GetMetadataConfiguration();
         }
 
         private DevelopmentUnitAndAnalyzerSharedModel SharedModel => (DevelopmentUnitAndAnalyzerSharedModel)developmentUnitAndAnalyzerSharedModel;
@@ -41,19 +40,10 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
             return configurationModel;
         }
 
-        public override ProgramConfigurationModel LoadProgramInformation(string applicationName, string programName)
+        protected override void ShowProgram(EonCConfigurationModel configurationModel)
         {
-            var applicationPath = Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, applicationName) + ".MELVAVEL_Application";
-            MotorProgramService.GetProgramWithApplicationData<ApplicationDataModel, EonCConfigurationModel>(applicationPath, programName, out _, out var configurationModel);
-            configurationModel.InitializeUserMemory();
-
-            SetOperatingMode(configurationModel.OpMode.ToString());
-            Volts = MetadataConfigurations.Voltages.FirstOrDefault(volt => volt.Value == configurationModel.Voltage)?.Text;
-            HorsePower = MetadataConfigurations.Horsepowers.FirstOrDefault(hp => hp.Value.ToLower() == configurationModel.HP.ToString().ToLower())?.Text;
+            base.ShowProgram(configurationModel);
             RegulationMode = ((EonCMetadataConfiguration)MetadataConfigurations).RegulationModes.FirstOrDefault(mode => mode.Id == (int)configurationModel.RegMode)?.Text;
-
-            SharedModel.ProgramConfigurationModel = configurationModel;
-            return configurationModel;
         }
     }
 }

@@ -1,11 +1,11 @@
 /*
- * Doubles for the Ensite family's tests: the licence provider (no licence file is made; the test
- * names the features the licence does not grant, and whether it is an internal-use licence) and the
+ * The doubles the test projects share (linked into each test project): the licence provider the
+ * tests start behind (no licence file is made; the test states whether it is an internal-use licence,
+ * the features it does not grant and, where it matters, the products it supports) and the
  * interactivity service (no windows: messages are recorded, questions answered no).
  */
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
 using DorsaTra.Common;
 using DorsaTra.Shared.Interactivity;
@@ -14,26 +14,31 @@ using DorsaTra.Shared.Licensing;
 using DorsaTra.Shared.Licensing.Interfaces;
 using Prism.Interactivity.InteractionRequest;
 
-namespace Families.Tests.Ensite
+namespace Tests.Shared
 {
-    internal sealed class EnsiteLicense : ILicenseProvider
+    internal sealed class TestLicense : ILicenseProvider
     {
+        public const string Customer = "Acme Fans";
+
         private readonly HashSet<string> _refused;
 
-        public EnsiteLicense(bool internalUse = false, params string[] refusedFeatures)
+        public TestLicense(bool internalUse = false, params string[] refusedFeatures)
         {
             IsInternalUse = internalUse;
             _refused = new HashSet<string>(refusedFeatures);
         }
 
+        /// <summary>The products the licence supports; none named: app and program functions for every product.</summary>
+        public List<ProductTypes> Products { get; } = new List<ProductTypes>();
+
         private bool Grants(string feature) => !_refused.Contains(feature);
 
         public LicenseState LicenseStatus => default(LicenseState);
         public string FullFilename => string.Empty;
-        public IReadOnlyCollection<ProductTypes> SupportedProducts => new List<ProductTypes> { ProductTypes.Ensite, ProductTypes.EnsiteAir, ProductTypes.EnsiteAir460 };
+        public IReadOnlyCollection<ProductTypes> SupportedProducts => Products;
         public bool IsInternalUse { get; }
         public string CustomerID => "TST";
-        public string CustomerName => "Ensite Test";
+        public string CustomerName => Customer;
         public string RAM_EMail => string.Empty;
         public IList<string> RelatedCustomerIDs { get; } = new List<string>();
         public IList<string> AlternativeCustomerNames { get; } = new List<string>();
@@ -41,9 +46,9 @@ namespace Families.Tests.Ensite
         public string NDA_Agreement_Signed_By => string.Empty;
         public int NDA_Agreement_Duration_In_Years => 0;
         public int Year_NDA_Agreement_Expires => 0;
-        public bool IsAppAndProgramFunctionsSupported(ProductTypes productType) => true;
+        public bool IsAppAndProgramFunctionsSupported(ProductTypes productType) => Products.Count == 0 || Products.Contains(productType);
         public bool IsDistributorProgrammingSupported(ProductTypes productType) => true;
-        public bool IsDSIControllerSupported(ProductTypes productTypes) => true;
+        public bool IsDSIControllerSupported(ProductTypes productTypes) => Grants("DSI");
         public bool IsVariableSpeedSupported(ProductTypes productType) => Grants("VariableSpeed");
         public bool IsPWMControllerSupported(ProductTypes productType) => true;
         public bool IsVirtualDevBoxSupported(ProductTypes productType) => true;
@@ -55,15 +60,15 @@ namespace Families.Tests.Ensite
         public bool IsOnDelaysAllowed(ProductTypes productType) => true;
         public bool IsExtendedOnDelaysAllowed(ProductTypes productType) => Grants("ExtendedOnDelays");
         public bool IsFiveEightsHPSupported(ProductTypes productType) => true;
-        public bool IsSpeedRegModeSupported(ProductTypes productType) => true;
+        public bool IsSpeedRegModeSupported(ProductTypes productType) => Grants("SpeedRegMode");
         public bool Is0_10VSupported(ProductTypes productType) => true;
         public bool IsAutoswitchSupported(ProductTypes productType) => true;
-        public bool IsCCFMSupported(ProductTypes productType) => true;
-        public bool IsCCFM2Supported(ProductTypes productType) => true;
+        public bool IsCCFMSupported(ProductTypes productType) => Grants("CCFM");
+        public bool IsCCFM2Supported(ProductTypes productType) => Grants("CCFM2");
         public bool Is115VSupported(ProductTypes productType) => Grants("115V");
     }
 
-    internal sealed class EnsiteInteractivity : IInteractivityService
+    internal sealed class TestInteractivity : IInteractivityService
     {
         public List<string> Messages { get; } = new List<string>();
 

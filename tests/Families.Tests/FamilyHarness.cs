@@ -1,0 +1,129 @@
+/*
+ * What the family harnesses share: a family's services built the way the program does, in a Unity
+ * container of the family's own (built once per family and test run, since static helpers keep what
+ * they resolve first): the Bootstrapper's singletons (tests/Shared/TestContainer.cs and the NFC
+ * comm manager), what MotorProgramModuleBase.DependenciesSetup registers, then the family module's
+ * registrations (Register). The container stands behind the service locator while the harness is in use; the
+ * previous locator is put back on Dispose, since other families' harnesses keep their own. The
+ * licence provider and the interactivity service are the tests' doubles (tests/Shared/TestDoubles.cs);
+ * each harness gets its own application folder, which the settings point at. The maps and metadata
+ * are the shipped files beside the test assembly.
+ */
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using DorsaTra.Modules.MotorProgram.BusinessLogic;
+using DorsaTra.Modules.MotorProgram.DataAccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
+using DorsaTra.Shared.ApplicationSettings;
+using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.Interactivity.Interfaces;
+using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.Communication.Base;
+using MELVAVEL.Shared.Communication.Nfc.Base;
+using MELVAVEL.Shared.Communication.Nfc.Base.Implemenation;
+using Microsoft.Practices.ServiceLocation;
+using Microsoft.Practices.Unity;
+using Prism.Unity;
+using Tests.Shared;
+
+namespace Families.Tests
+{
+    internal abstract class FamilyHarness<THarness> : IDisposable where THarness : FamilyHarness<THarness>
+    {
+        public const string Customer = TestLicense.Customer;
+
+        private static string _home;
+        private static IUnityContainer _container;
+        private readonly IServiceLocator _previousLocator;
+
+        public readonly TestInteractivity Interactivity = new TestInteractivity();
+        public readonly string ApplicationFolder;
+
+        protected FamilyHarness(string family, ILicenseProvider license)
+        {
+            try { _previousLocator = ServiceLocator.Current; } catch (Exception) { _previousLocator = null; }
+
+            if (_container == null)
+            {
+                _home = TestFolders.NewHome(family);
+                Settings = new ApplicationSettingsService();
+                _container = TestContainer.Bootstrap(Settings);
+                // No background tag-proximity probing between the tests (a user setting).
+                Settings.MiscellaneousSettings.NotifyOfNfcDeviceProximity = false;
+                _container.RegisterType<INfcCommManager, NfcCommManager>(new ContainerControlledLifetimeManager());
+
+                // MotorProgramModuleBase.DependenciesSetup
+                _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
+                _container.RegisterType(typeof(IApplicationRepository), typeof(ApplicationRepository));
+                _container.RegisterType(typeof(IMetadataRepository), typeof(MetadataRepositoryBase));
+                _container.RegisterType(typeof(IConfigurationBusinessLogic), typeof(ConfigurationBusinessLogicBase));
+                Register(_container);
+            }
+
+            _container.RegisterInstance<ILicenseProvider>(license);
+            _container.RegisterInstance<IInteractivityService>(Interactivity);
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(_container));
+
+            ApplicationFolder = Directory.CreateDirectory(Path.Combine(_home, TestFolders.ShortId())).FullName;
+            Settings.FilePaths.ApplicationPath = ApplicationFolder;
+        }
+
+        protected static ApplicationSettingsService Settings { get; private set; }
+
+        /// <summary>The family module's registrations (its DependenciesSetup and what it publishes).</summary>
+        protected abstract void Register(IUnityContainer container);
+
+        /// <summary>The family's configuration logic under the product name, over its metadata repository, with the licence of the harness in use.</summary>
+        protected static void RegisterConfigurationLogic<TLogic, TRepository>(IUnityContainer container, string productName)
+            where TLogic : IConfigurationBusinessLogic
+        {
+            container.RegisterType<IConfigurationBusinessLogic, TLogic>(productName, new InjectionConstructor(
+                new ResolvedParameter<TRepository>(), new ResolvedParameter<ILicenseProvider>(), new ResolvedParameter<IAppLogger>()));
+        }
+
+        /// <summary>The container the families built on another family's harness add their module's registrations to.</summary>
+        public IUnityContainer Container => _container;
+
+        public T Resolve<T>(string name = null) => _container.Resolve<T>(name);
+
+        public ICommManager CommManager => Resolve<ICommManager>();
+
+        public INfcCommManager NfcCommManager => Resolve<INfcCommManager>();
+
+        /// <summary>The settings' comm interface (Serial, Aldaza, Feig) the program services and the NFC comm manager follow.</summary>
+        public CommInterfaceEnum CommInterface
+        {
+            get => Settings.CommInterface.SelectedCommInterfaceType;
+            set => Settings.CommInterface.SelectedCommInterfaceType = value;
+        }
+
+        /// <summary>
+        /// WriteToMotor closes the port on a thread-pool task it starts in its finally block (test
+        /// mode exit, box reset, close); a read begun before that task ran has the box reset and the
+        /// port closed under it. Waits (up to 10 s) until that close has shut the comm manager's port.
+        /// </summary>
+        public void WaitForTheCloseAfterWrite()
+        {
+            var port = (ICommSerialPort)typeof(CommManagerBase).GetField("SerialPort", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommManager);
+            for (var waited = 0; port.IsOpen && waited < 10000; waited += 50)
+                Thread.Sleep(50);
+        }
+
+        public string FileOf(string applicationName) => Path.Combine(ApplicationFolder, applicationName + ".MELVAVEL_Application");
+
+        public void Dispose()
+        {
+            CommManager.CloseCommunication(false);
+            if (_previousLocator != null)
+            {
+                var previous = _previousLocator;
+                ServiceLocator.SetLocatorProvider(() => previous);
+            }
+        }
+    }
+}
