@@ -130,7 +130,7 @@ class AldazaSim(Sim):
         elif cmd == 0x17:                                 # END_LOAD_FILE
             self.reply(0x17, ST_OK if self.loading else ST_BAD_CMD)
             self.loading = False
-            log('file loaded:', len(self.file), 'records, mask write', self.mask_write)
+            log('file loaded:', ' '.join('%04X:%s' % (a, d.hex()) for a, d in self.file), 'mask write', self.mask_write)
         elif cmd == 0x28 and len(d) == 5:                 # ADD_CHECK_AREA idx start len
             self.check_areas[d[0]] = (d[1] << 8 | d[2], d[3] << 8 | d[4])
             self.reply(0x28)

@@ -5,7 +5,8 @@
  * settings; a motor's memory is read into a new program; a program is written over NFC to the
  * motor's tag (Aldaza handheld stand-in) and read back with the same speed taps; the NFC write
  * refuses, before the tag is probed, a program carrying an override the secondary-memory mapping
- * does not hold (E430); the program service's cross-programming converter takes MPT51
+ * does not hold (E430); a program is loaded into the Aldaza handheld with its speed words as the
+ * secondary memory holds them; the program service's cross-programming converter takes MPT51
  * applications as they are and refuses other products'; the configuration logic refuses the
  * choices the licence does not grant.
  */
@@ -24,6 +25,7 @@ using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Tests.Devices;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.Communication.Nfc.Base;
 using Microsoft.Practices.ServiceLocation;
 using Tests.Shared;
 using Xunit;
@@ -144,6 +146,36 @@ namespace Families.Tests.MPT51
 
             var back = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(read);
             Assert.Equal(program.Taps.Select(t => Math.Round(t.Demand, 1)), back.Taps.Select(t => Math.Round(t.Demand, 1)));
+        }
+
+        [Fact]
+        public void ProgramIsLoadedIntoTheAldazaHandheldWithItsSpeedsAsTheSecondaryMemoryHoldsThem()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var program = NewProgram(60);
+            program.AddTap().Demand = 90;
+
+            using (var devices = new DeviceStandIns("--no-box --timeout 120"))
+            {
+                harness.CommInterface = CommInterfaceEnum.Aldaza;
+                try
+                {
+                    harness.NfcCommManager.OpenPortName = "COM8";
+                    Assert.Equal(NfcCommManagerCodes.Success, harness.Service.LoadDataToNfcDevice(program.UserMemory, program));
+                }
+                finally
+                {
+                    harness.CommInterface = CommInterfaceEnum.Serial;
+                }
+
+                // The file the handheld holds: its block at eeSpd0 carries the program's speed words byte for byte.
+                var secondary = program.UserMemory.SecondaryUserMemory;
+                int speeds = secondary.EEMap.OffsetOfParameter("eeSpd0");
+                var loaded = File.ReadAllText(Path.Combine(devices.WorkDir, ".devices", "aldaza.log"));
+                var block = loaded.Split(' ').First(r => r.StartsWith(speeds.ToString("X4") + ":")).Substring(5);
+                var expected = secondary.SEE.Skip(speeds).Take(block.Length / 2).ToArray();
+                Assert.Equal(BitConverter.ToString(expected).Replace("-", "").ToLowerInvariant(), block);
+            }
         }
 
         [Fact]
