@@ -17,10 +17,13 @@ using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.DataAccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.Communication.Base;
@@ -30,6 +33,7 @@ using Microsoft.Practices.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Prism.Unity;
 using Tests.Shared;
+using Xunit;
 
 namespace Families.Tests
 {
@@ -112,6 +116,33 @@ namespace Families.Tests
             var port = (ICommSerialPort)typeof(CommManagerBase).GetField("SerialPort", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommManager);
             for (var waited = 0; port.IsOpen && waited < 10000; waited += 50)
                 Thread.Sleep(50);
+        }
+
+        /// <summary>
+        /// Writes the program over NFC (Aldaza stand-in on COM8, its tag loaded from the raw image
+        /// <paramref name="tag"/>) and reads the tag back into a new memory of the service.
+        /// </summary>
+        public UserMemory WriteOverNfcAndReadBack(IMotorProgramService service, ProgramConfigurationModel program, string tag)
+        {
+            using (new DeviceStandIns("--no-box --timeout 120 --aldaza-args \"--tag-image " + tag + "\""))
+            {
+                CommInterface = CommInterfaceEnum.Aldaza;
+                try
+                {
+                    NfcCommManager.OpenPortName = "COM8";
+                    var written = service.WriteToMotorNfc(program.UserMemory, null, m => m, program, null, null,
+                        out _, out var writeCode, out _, out _, out _, true, false);
+                    Assert.True(written, writeCode + "; " + string.Join(" | ", Interactivity.Messages));
+
+                    var read = service.CreateUserMemory(null);
+                    Assert.True(service.ReadFromMotorNfc(read, out _, false), string.Join(" | ", Interactivity.Messages));
+                    return read;
+                }
+                finally
+                {
+                    CommInterface = CommInterfaceEnum.Serial;
+                }
+            }
         }
 
         public string FileOf(string applicationName) => Path.Combine(ApplicationFolder, applicationName + ".MELVAVEL_Application");

@@ -73,25 +73,7 @@ namespace Families.Tests.EonC
             var tag = Path.ChangeExtension(Image(), ".bin");
             File.WriteAllBytes(tag, motor.SEE);
 
-            UserMemory read;
-            using (new DeviceStandIns("--no-box --aldaza-args \"--tag-image " + tag + "\""))
-            {
-                harness.CommInterface = CommInterfaceEnum.Aldaza;
-                try
-                {
-                    harness.NfcCommManager.OpenPortName = "COM8";
-                    var written = harness.Service.WriteToMotorNfc(program.UserMemory, null, m => m, program, null, null,
-                        out _, out var writeCode, out _, out _, out _, true, false);
-                    Assert.True(written, writeCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
-
-                    read = harness.Service.CreateUserMemory(null);
-                    Assert.True(harness.Service.ReadFromMotorNfc(read, out _, false), string.Join(" | ", harness.Interactivity.Messages));
-                }
-                finally
-                {
-                    harness.CommInterface = CommInterfaceEnum.Serial;
-                }
-            }
+            var read = harness.WriteOverNfcAndReadBack(harness.Service, program, tag);
 
             var back = new EonCConfigurationModel((UserMemoryEonC)read);
             Assert.Equal(RegulationMode.Speed, back.RegMode);

@@ -124,25 +124,7 @@ namespace Families.Tests.MPT51
             var tag = Path.Combine(harness.ApplicationFolder, "tag.bin");
             File.WriteAllBytes(tag, motor.SEE);
 
-            UserMemory read;
-            using (new DeviceStandIns("--no-box --timeout 120 --aldaza-args \"--tag-image " + tag + "\""))
-            {
-                harness.CommInterface = CommInterfaceEnum.Aldaza;
-                try
-                {
-                    harness.NfcCommManager.OpenPortName = "COM8";
-                    var written = harness.Service.WriteToMotorNfc(program.UserMemory, null, m => m, program, null, null,
-                        out _, out var writeCode, out _, out _, out _, true, false);
-                    Assert.True(written, writeCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
-
-                    read = harness.Service.CreateUserMemory(null);
-                    Assert.True(harness.Service.ReadFromMotorNfc(read, out _, false), string.Join(" | ", harness.Interactivity.Messages));
-                }
-                finally
-                {
-                    harness.CommInterface = CommInterfaceEnum.Serial;
-                }
-            }
+            var read = harness.WriteOverNfcAndReadBack(harness.Service, program, tag);
 
             var back = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(read);
             Assert.Equal(program.Taps.Select(t => Math.Round(t.Demand, 1)), back.Taps.Select(t => Math.Round(t.Demand, 1)));
