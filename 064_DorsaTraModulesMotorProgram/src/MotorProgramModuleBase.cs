@@ -1912,9 +1912,11 @@ namespace DorsaTra.Modules.MotorProgram
                     bool userAbort = false;
                     NotificationId = InteractivityService.ShowNotification(Resource.MSG_READ_FROM_MOTOR);
                     // GetDataRecoveryInfo is passed as a callback to the service, and errorCode
-                    // receives the read outcome. A null memory counts as a failed read.
-                    var userMemory = (TUserMemory)MotorProgramService.ReadFromMotor(out errorCode, GetDataRecoveryInfo);
-                    bool success = userMemory != null;
+                    // receives the read outcome. Interfaces that are not serial read the NFC tag.
+                    var userMemory = (TUserMemory)MotorProgramService.CreateUserMemory(null);
+                    bool success = IsSerialTypeInterface
+                        ? MotorProgramService.ReadFromMotor(userMemory, out errorCode, recoveryCB: GetDataRecoveryInfo)
+                        : MotorProgramService.ReadFromMotorNfc(userMemory, out errorCode, false, GetDataRecoveryInfo);
                     InteractivityService.HideNotification(NotificationId);
                     NotificationId = 0;
 

@@ -125,7 +125,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 // little-endian, so 0x3B and 0xE7 give 0xE73B.
                 if ((dataSection.Data[12] == 0x3B) && (dataSection.Data[13] == 0xE7)) //Check to see if the footer has our magic number
                 {
-                    // Byte 2 of the footer holds the type code, and only the six listed values are
+                    // Byte 2 of the footer holds the type code, and only the seven listed values are
                     // passed through. For example, 0x31 gives MotorType 0x31, and any other value
                     // gives -1.
                     if (dataSection.Data[2] == 0x22)
@@ -151,6 +151,10 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     else if (dataSection.Data[2] == 0x33)
                     {
                         args.MotorType = 0x33;
+                    }
+                    else if (dataSection.Data[2] == 0x28)
+                    {
+                        args.MotorType = 0x28;
                     }
                     else
                     {

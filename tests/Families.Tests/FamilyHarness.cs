@@ -11,8 +11,10 @@
  */
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
+using DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.DataAccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
@@ -23,8 +25,12 @@ using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.Communication.Base;
 using MELVAVEL.Shared.Communication.Nfc.Base;
@@ -141,6 +147,55 @@ namespace Families.Tests
                 finally
                 {
                     CommInterface = CommInterfaceEnum.Serial;
+                }
+            }
+        }
+
+        /// <summary>The Aldaza panel (066) over this harness's services, with a connected motor of its own (it re-queries its commands on the WPF dispatcher when that motor changes).</summary>
+        public ConnectedAldazaDeviceViewModel AldazaPanel() => new ConnectedAldazaDeviceViewModel(Resolve<IAppLogger>(), NfcCommManager, null, Interactivity,
+            Resolve<ICommunicationService>(), new SharedVariablesService(), Settings, null);
+
+        /// <summary>
+        /// Reads the motor from the Aldaza panel (J16), its tag (Aldaza stand-in on COM8) holding <paramref name="see"/> and a
+        /// footer naming <paramref name="productType"/>: the panel's ReadFromMotorCommand has the motor identified
+        /// (MotorIdentityService, which the service builds) and publishes ReadFromMotorEvent; the handler here reads as the
+        /// family module's OnReadFromMotor does with an NFC reader chosen (the module holds WPF views). Null: no read asked.
+        /// </summary>
+        public UserMemory ReadFromTheAldazaPanel(IMotorProgramService service, byte[] see, byte productType)
+        {
+            var tag = see.Concat(new byte[2048]).Take(2048).ToArray();
+            tag[2034] = productType;
+            tag[2044] = 0x3B;
+            tag[2045] = 0xE7;
+            var file = Path.Combine(ApplicationFolder, "panel.bin");
+            File.WriteAllBytes(file, tag);
+            UserMemory read = null;
+            var asked = new ManualResetEventSlim();
+            Action<ReadFromMotorEventArgs> module = args =>
+            {
+                args.Handled = true;
+                var memory = service.CreateUserMemory(null);
+                if (args.MotorTypeId == productType && service.ReadFromMotorNfc(memory, out _, false))
+                    read = memory;
+                asked.Set();
+            };
+            var communication = Resolve<ICommunicationService>();
+            communication.SubscribeToEvent<ReadFromMotorEvent, ReadFromMotorEventArgs>(module, true);
+            using (new DeviceStandIns("--no-box --timeout 120 --aldaza-args \"--tag-image " + file + "\""))
+            {
+                CommInterface = CommInterfaceEnum.Aldaza;
+                try
+                {
+                    var panel = AldazaPanel();
+                    panel.SelectedPort = "COM8";
+                    panel.ReadFromMotorCommand.Execute();
+                    asked.Wait(TimeSpan.FromSeconds(60));
+                    return read;
+                }
+                finally
+                {
+                    CommInterface = CommInterfaceEnum.Serial;
+                    communication.UnsubscribeFrom<ReadFromMotorEvent, ReadFromMotorEventArgs>(module);
                 }
             }
         }

@@ -206,9 +206,15 @@ namespace DorsaTra.Motors.EonC
             args.Handled = true;
             Task.Run(() =>
             {
-                // The read takes the data recovery callback, as the base read does.
+                // The read takes the data recovery callback, as the base read does. Interfaces
+                // that are not serial read the NFC tag; a failed read leaves no memory.
                 NotificationId = InteractivityService.ShowNotification(Resource.MSG_READ_FROM_MOTOR);
-                var userMemory = MotorProgramService.ReadFromMotor(out var readCode, GetDataRecoveryInfo) as UserMemoryEonC;
+                var userMemory = MotorProgramService.CreateUserMemory(null) as UserMemoryEonC;
+                MotorReadCode readCode;
+                if (!(IsSerialTypeInterface
+                        ? MotorProgramService.ReadFromMotor(userMemory, out readCode, recoveryCB: GetDataRecoveryInfo)
+                        : MotorProgramService.ReadFromMotorNfc(userMemory, out readCode, false, GetDataRecoveryInfo)))
+                    userMemory = null;
               
               if (userMemory == null)
                 {

@@ -3,7 +3,8 @@
  * simulated EonC motor (box simulator, product type 40) and read back with the same settings (an
  * EonC write goes into the sEE NFC area, as the shipped vEE-to-sEE map names it, and the motor takes
  * it from there); the same over NFC, through the Aldaza handheld stand-in (COM8) to the motor's tag;
- * a motor is read into a program; the EonC memory refuses a feedback constant outside 0-255.
+ * a motor is read into a program, and from the Aldaza panel (its tag footer names an EonC); the
+ * EonC memory refuses a feedback constant outside 0-255.
  */
 using System;
 using System.IO;
@@ -109,6 +110,20 @@ namespace Families.Tests.EonC
             var read = new EonCConfigurationModel(memory);
             Assert.Equal(RegulationMode.Speed, read.RegMode);
             Assert.Equal(33, read.Kp);
+        }
+
+        [Fact]
+        public void MotorIsReadFromTheAldazaPanelByItsTagFooter()
+        {
+            var harness = new EonCHarness();
+            var tag = Secondary();
+            tag.ByteValueAt("eeFbkKp", 33);
+            tag.RecalculateStoredChecksums();
+
+            var memory = harness.ReadFromTheAldazaPanel(harness.Service, tag.SEE, 0x28);
+
+            Assert.True(memory != null, string.Join(" | ", harness.Interactivity.Messages));
+            Assert.Equal(33, new EonCConfigurationModel((UserMemoryEonC)memory).Kp);
         }
 
         /// <summary>The motor's sEE (BlaKBox) memory with valid checksums, as an image file.</summary>

@@ -2,13 +2,13 @@
  * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
- * settings; a motor's memory is read into a new program; a program is written over NFC to the
- * motor's tag (Aldaza handheld stand-in) and read back with the same speed taps; the NFC write
- * refuses, before the tag is probed, a program carrying an override the secondary-memory mapping
- * does not hold (E430); a program is loaded into the Aldaza handheld with its speed words as the
- * secondary memory holds them; the program service's cross-programming converter takes MPT51
- * applications as they are and refuses other products'; the configuration logic refuses the
- * choices the licence does not grant.
+ * settings; a motor's memory is read into a new program, and from the Aldaza panel; a program is
+ * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
+ * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
+ * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
+ * its speed words as the secondary memory holds them; the program service's cross-programming
+ * converter takes MPT51 applications as they are and refuses other products'; the configuration
+ * logic refuses the choices the licence does not grant.
  */
 using System;
 using System.IO;
@@ -128,6 +128,22 @@ namespace Families.Tests.MPT51
 
             var back = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(read);
             Assert.Equal(program.Taps.Select(t => Math.Round(t.Demand, 1)), back.Taps.Select(t => Math.Round(t.Demand, 1)));
+        }
+
+        [Fact]
+        public void MotorIsReadFromTheAldazaPanel()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var motor = NewProgram(30).UserMemory;
+            SecondaryUserMemory.PatchOverridesIntoSecondary(motor.SecondaryUserMemory, motor, "vEE_MPT51_sEE_Type6_Def.bin1");
+            motor.SecondaryUserMemory.ByteValueAt("eeMPT", (byte)ProductTypes.MPT51);
+            motor.SecondaryUserMemory.RecalculateStoredChecksums();
+
+            var memory = harness.ReadFromTheAldazaPanel(harness.Service, motor.SecondaryUserMemory.SEE, (byte)ProductTypes.MPT51);
+
+            Assert.True(memory != null, string.Join(" | ", harness.Interactivity.Messages));
+            var program = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
+            Assert.Equal(NewProgram(30).Taps.First().Demand, program.Taps.First().Demand, 1);
         }
 
         [Fact]

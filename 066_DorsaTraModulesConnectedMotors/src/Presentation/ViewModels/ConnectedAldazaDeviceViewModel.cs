@@ -86,6 +86,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
         /// first.
         /// </summary>
         private Command _helpCommand;
+        private Command _downloadLogsCommand;
         /// <summary>
         /// Empty until a probe or change event reports firmware; cleared whenever the device info
         /// is reset to not connected.
@@ -350,6 +351,13 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
         }
 
         private void HelpCommandExecute() { _helpService.OpenHelp(Resource.ConnectedMotorsTestHelpPageUrl); }
+
+        /// <summary>
+        /// Asks for the handheld's logs: the motor program modules read them, save them and clear
+        /// them (NfcDeviceDownloadLogsEvent). Runs on a worker task, as the read does.
+        /// </summary>
+        public Command DownloadLogsCommand => _downloadLogsCommand ?? (_downloadLogsCommand = new Command(() => Task.Run(() =>
+            _communicationService.PublishEvent<NfcDeviceDownloadLogsEvent, CommunicationEventArgsBase>(new CommunicationEventArgsBase()))));
 
         #endregion Commands
 
