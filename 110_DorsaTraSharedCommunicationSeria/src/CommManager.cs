@@ -1901,15 +1901,15 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             RotationDirection direction, int airflowDemand, int maxAirflow, float a0, float a1, float a2, float a3, float a4,
             float a5, float a6, ProductTypes mpt, Action<string> failureDelegate)
         {
-            // While a torque test runs, this only stores the failure callback under the lock,
-            // signals _newAirflowDemand and returns true.
+            // While a test runs, this only stores the failure callback and the demand's percentage
+            // under the lock, wakes the simple loop through _newTorqueDemand and returns true.
             if (_torqueTestInProgress)
             {
                 lock (this.SyncObject)
                 {
                     this._airflowTestFailureDelegate = failureDelegate;
-
-                    this._newAirflowDemand.Set();
+                    this._torquePercentage = airflowDemand * 100f / maxAirflow;
+                    this._newTorqueDemand.Set();
                 }
 
                 return true;
@@ -2109,10 +2109,9 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 return false;
             }
 
-            // Demand is scaled to the 0 to 65535 range with integer arithmetic before the float
-            // cast: 600 of 1200 gives 39321000 / 1200 = 32767, with the fraction dropped. A
-            // maxAirflow of 0 throws DivideByZeroException out of this method.
-            if (!this._motor.RunAtTorque(this.SerialPort, (float)(airflowDemand * 65535 / maxAirflow)))
+            // Demand is sent as its percentage of maxAirflow, which RunAtTorque takes: 600 of
+            // 1200 gives 50.
+            if (!this._motor.RunAtTorque(this.SerialPort, airflowDemand * 100f / maxAirflow))
             {
                 Logger.Error(
                              LogTypes.Client,
@@ -2123,8 +2122,10 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             }
 
             // The callback is stored in both the airflow and torque fields, because the loop
-            // reports only through the torque one.
+            // reports only through the torque one. As in the torque test, the in-progress flag
+            // makes a later call update the running test.
             this._airflowTestFailureDelegate = failureDelegate;
+            this._torqueTestInProgress = true;
 
             try
             {
@@ -2167,14 +2168,14 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             Action<string> failureDelegate)
         {
             // As in the seven-coefficient overload, a running test only takes the new callback and
-            // signals _newAirflowDemand.
+            // demand and wakes the loop.
             if (_torqueTestInProgress)
             {
                 lock (this.SyncObject)
                 {
                     this._airflowTestFailureDelegate = failureDelegate;
-
-                    this._newAirflowDemand.Set();
+                    this._torquePercentage = airflowDemand * 100f / maxAirflow;
+                    this._newTorqueDemand.Set();
                 }
 
                 return true;
@@ -2276,7 +2277,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 return false;
             }
 
-            if (!this._motor.RunAtTorque(this.SerialPort, (float)(airflowDemand * 65535 / maxAirflow)))
+            if (!this._motor.RunAtTorque(this.SerialPort, airflowDemand * 100f / maxAirflow))
             {
                 Logger.Error(
                              LogTypes.Client,
@@ -2287,6 +2288,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             }
 
             this._airflowTestFailureDelegate = failureDelegate;
+            this._torqueTestInProgress = true;
 
             try
             {
@@ -3801,7 +3803,8 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         private readonly AutoResetEvent _newTorqueDemand = new AutoResetEvent(false);
 
         /// <summary>
-        /// Signalled by RunAirflowTest when a test is already running.
+        /// Not signalled: RunAirflowTest hands a new demand to the simple loop through
+        /// _torquePercentage and _newTorqueDemand.
         /// </summary>
         private readonly AutoResetEvent _newAirflowDemand = new AutoResetEvent(false);
 

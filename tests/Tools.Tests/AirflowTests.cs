@@ -1,11 +1,16 @@
 // J44/J45 (tools17): the airflow characterization tool (105) from its view models down. A session is run
 // on the simulated motor (serial box + motor stand-in on COM7), recorded, saved and loaded again; the
-// CCFM2 constants are fitted from measured points by the constant calculator and checked by hand.
+// CCFM2 constants are fitted from measured points by the constant calculator and checked by hand. An airflow
+// run drives the motor at the demand's share of the maximum airflow and follows a demand change; CCFM1
+// constants copied in the tool paste into an MPT51 configuration.
 using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using DorsaTra.Common;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Motors.MPT51.Infrastructure.Models;
+using DorsaTra.Motors.MPT51.ViewModels;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.Models;
 using DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels;
 using DorsaTra.Shared.ApplicationSettings;
@@ -16,7 +21,10 @@ using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
+using Families.Tests.MPT51;
 using Microsoft.Practices.Unity;
+using Tests.Shared;
 using Xunit;
 using Point = DorsaTra.Common.Point;
 
@@ -86,6 +94,76 @@ namespace Tools.Tests
             Assert.Equal(AlgorithmVersionEnum.CCFM1, loaded.AlgorithmVersion);
             Assert.Equal(new[] { 1.5, 0.25, 0.0004, 0.8 }, new[] { loaded.CCFM1_A1, loaded.CCFM1_A2, loaded.CCFM1_A3, loaded.CCFM1_A4 });
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void AirflowRun_DrivesTheMotorAtTheDemandsShareOfTheMaximum_AndFollowsADemandChange()
+        {
+            using (var devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
+            {
+                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+                ToolsHarness.Container.Resolve<ICommManager>().OpenPortName = "COM7";
+                var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
+                motor.IsConnected = true;
+                var vm = NewAirflowViewModel(new AirflowDataRepository(), Path.GetTempPath());
+                vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
+                vm.MaxAirflow = 1800;
+                vm.AirflowDemand = 900;
+                var log = Path.Combine(devices.WorkDir, ".devices", "box.log");
+                // The motor stand-in echoes each 'run at torque' demand (low byte first): 50 % is 0x8000, 25 % 0x4000.
+                Func<string, string> motorLogAfter = demand =>
+                {
+                    var deadline = DateTime.Now.AddSeconds(15);
+                    for (string text = ""; DateTime.Now < deadline; Thread.Sleep(100))
+                        using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                            if ((text = reader.ReadToEnd()).Contains("TX 47 06 " + demand)) return text;
+                    return "";
+                };
+
+                try
+                {
+                    vm.RunAirflowCommand.Execute();
+                    Assert.Contains("TX 47 06 00 80", motorLogAfter("00 80"));
+                    vm.AirflowDemand = 450;
+                    var text = motorLogAfter("00 40");
+                    Assert.Contains("TX 47 06 00 40", text);
+                    // The running motor takes the new demand: it is not stopped (51) and started again.
+                    var between = text.Substring(text.IndexOf("TX 47 06 00 80"));
+                    Assert.DoesNotContain("TX 51", between.Substring(0, between.IndexOf("TX 47 06 00 40")));
+                    Assert.True(vm.IsTestRunning);
+                }
+                finally
+                {
+                    vm.StopCommand.Execute();
+                    motor.IsConnected = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void Ccfm1ConstantsCopiedInTheTool_PasteIntoAnMPT51Configuration()
+        {
+            var repository = new AirflowDataRepository();
+            var airflow = NewAirflowViewModel(repository, Path.GetTempPath());
+            using (var mpt51 = new MPT51Harness(new TestLicense()))
+            {
+                // The program's container holds the settings under both interfaces (the taps read the derived one).
+                mpt51.Container.RegisterInstance((IApplicationSettingsService)mpt51.Resolve<IApplicationSettingsServiceBase>());
+                var calc = new ConstantCalcViewModel(repository, mpt51.Resolve<IAppLogger>(), mpt51.Resolve<ISharedVariablesService>(),
+                    mpt51.Interactivity, airflow);
+                calc.CCFM1_A1 = 1.2; calc.CCFM1_A2 = 0.4; calc.CCFM1_A3 = 1 / 4096.0; calc.CCFM1_A4 = 0.8;
+                calc.CopyCCFM1Command.Execute(null);
+                var configuration = new MPT51ConfigurationViewModel(new MPT51ConfigurationModel(MaxDiscreteSpeeds.Speeds5), mpt51.ConfigurationLogic, false, false);
+
+                configuration.PasteCCFM1ConstantsCommand.Execute();
+
+                // The MPT51 numbers the tool's A1..A4 from A0.
+                Assert.Equal(1.2, configuration.A0_CCFM1, 6);
+                Assert.Equal(0.4, configuration.A1_CCFM1, 6);
+                Assert.Equal(1 / 4096.0, configuration.A2_CCFM1, 9);
+                Assert.Equal(0.8, configuration.A3_CCFM1, 6);
+                Assert.Empty(mpt51.Interactivity.Messages);
+            }
         }
 
         [Fact]

@@ -1670,13 +1670,13 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
             get {
                 if (_copyConstantsCommand == null) {
                     // Replaces the shared constants with the current four values under the letter
-                    // names A to D, then re-queries PastConstantsCommand so paste becomes enabled.
+                    // names A1 to A4, then re-queries PastConstantsCommand so paste becomes enabled.
                     _copyConstantsCommand = new Command(() => {
                         _sharedVariableService.AirflowConstants.Clear();
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A.ToString(), A1);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.B.ToString(), A2);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.C.ToString(), A3);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.D.ToString(), A4);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A1.ToString(), A1);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A2.ToString(), A2);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A3.ToString(), A3);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A4.ToString(), A4);
                         PastConstantsCommand.RaiseCanExecuteChanged();
                     });
                 }
@@ -1696,10 +1696,10 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
                     // setters, so each value is validated on its own: an out-of-range one is
                     // refused with a dialog while the others still apply.
                     _pastConstantsCommand = new Command(() => {
-                        A1 = _sharedVariableService.AirflowConstants[ConstantLetter.A.ToString()];
-                        A2 = _sharedVariableService.AirflowConstants[ConstantLetter.B.ToString()];
-                        A3 = _sharedVariableService.AirflowConstants[ConstantLetter.C.ToString()];
-                        A4 = _sharedVariableService.AirflowConstants[ConstantLetter.D.ToString()];
+                        A1 = _sharedVariableService.AirflowConstants[ConstantLetter.A1.ToString()];
+                        A2 = _sharedVariableService.AirflowConstants[ConstantLetter.A2.ToString()];
+                        A3 = _sharedVariableService.AirflowConstants[ConstantLetter.A3.ToString()];
+                        A4 = _sharedVariableService.AirflowConstants[ConstantLetter.A4.ToString()];
                     }, () => {
                         return _sharedVariableService.AirflowConstants.Count > 0;
                     });

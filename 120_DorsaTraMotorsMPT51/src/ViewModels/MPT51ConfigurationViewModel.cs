@@ -223,8 +223,9 @@ namespace DorsaTra.Motors.MPT51.ViewModels
 
         /// <summary>
         /// Copies the CCFM1 maximum airflow and the A0 to A3 constants into the shared variables
-        /// service, where a paste command can read them back. The shared dictionary is cleared
-        /// first so that keys left by an earlier CCFM2 copy (A4 to A6) do not sit next to this set.
+        /// service, under the airflow tool's names A1 to A4, where a paste command can read them
+        /// back. The shared dictionary is cleared first so that keys left by an earlier CCFM2 copy
+        /// (A0, A5, A6) do not sit next to this set.
         /// </summary>
         public Command CopyCCFM1ConstantsCommand
         {
@@ -237,10 +238,10 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                         // CCFM shared constants
                         _sharedVariableService.AirflowConstants.Clear();
                         _sharedVariableService.MaxAirflow = MaximumAirFlow;
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A0.ToString(), A0_CCFM1);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A1.ToString(), A1_CCFM1);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A2.ToString(), A2_CCFM1);
-                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A3.ToString(), A3_CCFM1);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A1.ToString(), A0_CCFM1);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A2.ToString(), A1_CCFM1);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A3.ToString(), A2_CCFM1);
+                        _sharedVariableService.AirflowConstants.Add(ConstantLetter.A4.ToString(), A3_CCFM1);
                     });
                 }
                 return _copyCCFM1ConstantsCommand;
@@ -251,8 +252,8 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         /// <summary>
         /// Reads back what a copy command stored. Values go through the MaximumAirFlow and A0_CCFM1
         /// to A3_CCFM1 setters, so the 9999 clamp and each constant's range check still apply; a
-        /// value that fails is rejected and the old constant stays. It expects the A0 to A3 keys to
-        /// be present.
+        /// value that fails is rejected and the old constant stays. It expects the A1 to A4 keys
+        /// (A0_CCFM1 to A3_CCFM1) to be present.
         /// </summary>
         public Command PasteCCFM1ConstantsCommand
         {
@@ -264,10 +265,10 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                     {
                         // CCFM shared constants
                         MaximumAirFlow = _sharedVariableService.MaxAirflow;
-                        A0_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A0.ToString()];
-                        A1_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A1.ToString()];
-                        A2_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A2.ToString()];
-                        A3_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A3.ToString()];
+                        A0_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A1.ToString()];
+                        A1_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A2.ToString()];
+                        A2_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A3.ToString()];
+                        A3_CCFM1 = _sharedVariableService.AirflowConstants[ConstantLetter.A4.ToString()];
                     });
                 }
                 return _pasteCCFM1ConstantsCommand;
