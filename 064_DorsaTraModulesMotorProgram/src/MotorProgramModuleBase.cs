@@ -2223,8 +2223,8 @@ namespace DorsaTra.Modules.MotorProgram
             var fullFilename = Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, filename);
 
             // The converter returns a code and, on success, the path of a converted application.
-            // Overrides-not-allowed, or any code other than success or not-allowed-with-info,
-            // aborts with a popup and Success false.
+            // Overrides-not-allowed, or any code other than success, not-required or
+            // not-allowed-with-info, aborts with a popup and Success false.
             var result = crossProgramming.Convert(fullFilename, args.ProgramName);
             if (result.Item1 == CrossProgrammingConverterCode.XProgrammingConversionOverridesNotAllowed)
             {
@@ -2232,7 +2232,7 @@ namespace DorsaTra.Modules.MotorProgram
                 args.Success = false;
                 return;
             }
-            if (result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionSuccess && result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionXProgrammingNotAllowedWithInfo)
+            if (result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionSuccess && result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionNotRequired && result.Item1 != CrossProgrammingConverterCode.XProgrammingConversionXProgrammingNotAllowedWithInfo)
             {
                 MotorProgramService.DisplayPopupErrorMessage(ErrorMessageCodes.CrossProgrammingConversionFailure);
                 args.Success = false;
@@ -2240,8 +2240,8 @@ namespace DorsaTra.Modules.MotorProgram
             }
 
             // On success the converted path replaces the application name and marks cross
-            // programming. With not-allowed-with-info, the original full path is programmed as it
-            // is.
+            // programming. With not-required or not-allowed-with-info, the original full path is
+            // programmed as it is.
             if (result.Item1 == CrossProgrammingConverterCode.XProgrammingConversionSuccess)
             {
                 args.ApplicationName = result.Item2;

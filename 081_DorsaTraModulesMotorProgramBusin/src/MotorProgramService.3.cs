@@ -1,7 +1,7 @@
 /*
  * Talks to a motor through CommManager and turns the motor's secondary memory into diagnostic
- * report models. Every entry point builds a fresh TUserMemory by reflection, passing null and a
- * SecondaryMemoryReadType, and then works on the secondary memory that object exposes. Reading,
+ * report models. Every entry point builds a fresh secondary memory for a SecondaryMemoryReadType
+ * (CreateBlaKBoxMemory, the family's own memory type) and then works on it. Reading,
  * factory reset and CSV import all lead into ProcessSecondaryMemory, which builds one model from
  * raw values and from report groups that are kept only when they hold data. Methods that use the
  * serial link close it in a finally block on every path. Failures are logged and reported as null
@@ -102,9 +102,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             {
                 // ReadSecondaryMemory fills this fresh New-type object from the motor; if that
                 // read fails, null is returned before anything is written.
-                var secondaryMemoryReadingAtNew = (TSecondaryUserMemory)((TUserMemory)Activator.CreateInstance(
-                        typeof(TUserMemory), null, SecondaryMemoryReadType.New))
-                    .SecondaryUserMemory;
+                var secondaryMemoryReadingAtNew = CreateBlaKBoxMemory(SecondaryMemoryReadType.New);
 
                 //Read current SEE
                 if (!ReadSecondaryMemory(secondaryMemoryReadingAtNew))
@@ -172,9 +170,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                         bytesToReadCount = Convert.ToInt16(bytes.Length - 1);
                     }
 
-                    var secondaryMemoryForImport = (TSecondaryUserMemory)((TUserMemory)Activator.CreateInstance(
-                            typeof(TUserMemory), null, SecondaryMemoryReadType.New))
-                        .SecondaryUserMemory;
+                    var secondaryMemoryForImport = CreateBlaKBoxMemory(SecondaryMemoryReadType.New);
 
                     if (secondaryMemoryForImport != null)
                     {
@@ -246,9 +242,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 // ReadBlaKBox.
                 var memoryReadType = SecondaryMemoryReadType.Old;
                 //Read current SEE
-                var currentSecondaryMemory = (TSecondaryUserMemory)((TUserMemory)Activator.CreateInstance(
-                        typeof(TUserMemory), null, memoryReadType))
-                    .SecondaryUserMemory;
+                var currentSecondaryMemory = CreateBlaKBoxMemory(memoryReadType);
 
                 if (!ReadBlaKBox(currentSecondaryMemory))
                     return null;
@@ -271,6 +265,19 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         #endregion
 
         #region Protected Functions
+        /// <summary>
+        /// The secondary memory a BlaKBox read, reset or import works on, covering the given read type: a
+        /// memory type built with its image and read type (EON+) gives its own; for the other families the
+        /// family's secondary memory (CreateUserMemory) is built again on its map with the read type.
+        /// </summary>
+        private TSecondaryUserMemory CreateBlaKBoxMemory(SecondaryMemoryReadType readType)
+        {
+            if (typeof(TUserMemory).GetConstructor(new[] { typeof(byte[]), typeof(SecondaryMemoryReadType) }) != null)
+                return (TSecondaryUserMemory)((TUserMemory)Activator.CreateInstance(typeof(TUserMemory), null, readType)).SecondaryUserMemory;
+            var familyMemory = CreateUserMemory(null).SecondaryUserMemory;
+            return (TSecondaryUserMemory)Activator.CreateInstance(familyMemory.GetType(), familyMemory.EEMap, readType);
+        }
+
         /// <summary>
         /// Adds a group to the collection only when at least one row holds a non-empty value array
         /// and the group has at least one column. A null group, as returned by a failing builder,

@@ -4,21 +4,30 @@
 // the family module calls it) reads the secondary memory into the report model (J36); the report service (075)
 // writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
+// The report panel (102) offers the factory reset to an internal-use licence from the start (L7).
 using System;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.BlakBoxReport.BusinessLogic;
+using DorsaTra.Modules.BlakBoxReport.Infrastructure.BusinessLogic.Interfaces;
+using DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors.Ensite.BusinessLogic;
+using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EonPlus.BusinessLogic;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.Communication.SerialLog.Interfaces;
+using DorsaTra.Shared.EmailService;
+using DorsaTra.Shared.EmailService.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Shared.ReportingService;
+using DorsaTra.Shared.ReportingService.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Tests.Devices;
@@ -26,6 +35,7 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Microsoft.Practices.Unity;
+using Tests.Shared;
 using Xunit;
 
 namespace Tools.Tests
@@ -35,15 +45,30 @@ namespace Tools.Tests
         /// <summary>The EON+ program service over the harness's comm manager, behind a licence for EON+ only.</summary>
         public static EonPlusMotorProgramService Service()
         {
+            var c = SerialBox(ProductTypes.EonPlus, out var license);
+            return new EonPlusMotorProgramService(c.Resolve<IApplicationSettingsServiceBase>(), null, null, c.Resolve<ICommunicationService>(),
+                c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(), c.Resolve<ICommManager>(),
+                license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
+        }
+
+        /// <summary>The Ensite program service as the Ensite module registers it (134), behind a licence for Ensite only.</summary>
+        public static EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite> EnsiteService()
+        {
+            var c = SerialBox(ProductTypes.Ensite, out var license);
+            return new EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite>(c.Resolve<IApplicationSettingsServiceBase>(), null, null,
+                c.Resolve<ICommunicationService>(), c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(),
+                c.Resolve<ICommManager>(), license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null, null);
+        }
+
+        private static IUnityContainer SerialBox(ProductTypes product, out ToolsLicenseDouble license)
+        {
             var c = ToolsHarness.Container;
             ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
             c.Resolve<ICommManager>().OpenPortName = "COM7";
             // The memory classes ask the service locator for the licence, as the program registers it.
-            var license = new ToolsLicenseDouble(ProductTypes.EonPlus);
+            license = new ToolsLicenseDouble(product);
             c.RegisterInstance<ILicenseProvider>(license);
-            return new EonPlusMotorProgramService(c.Resolve<IApplicationSettingsServiceBase>(), null, null, c.Resolve<ICommunicationService>(),
-                c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(), c.Resolve<ICommManager>(),
-                license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
+            return c;
         }
 
         /// <summary>
@@ -71,15 +96,15 @@ namespace Tools.Tests
         }
     }
 
-    /// <summary>A serial box with an EON+ motor (0x20) that keeps BlaKBox data (BlaKBox type 1).</summary>
-    public sealed class EonPlusMotorFixture : IDisposable
+    /// <summary>A serial box with a motor of the given box arguments (stubs/devices/USAGE.md).</summary>
+    public abstract class BoxMotorFixture : IDisposable
     {
         private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
         private readonly DeviceStandIns _devices;
 
-        public EonPlusMotorFixture()
+        protected BoxMotorFixture(string boxArgs)
         {
-            _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --firmware 010203 --blakbox-type 1\"");
+            _devices = new DeviceStandIns("--no-aldaza --box-args \"" + boxArgs + "\"");
             BlakBoxHarness.ResetLink();
         }
 
@@ -90,6 +115,12 @@ namespace Tools.Tests
             _devices.Dispose();
             Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
         }
+    }
+
+    /// <summary>A serial box with an EON+ motor (0x20) that keeps BlaKBox data (BlaKBox type 1).</summary>
+    public sealed class EonPlusMotorFixture : BoxMotorFixture
+    {
+        public EonPlusMotorFixture() : base("--mpt 0x20 --firmware 010203 --blakbox-type 1") { }
     }
 
     [CollectionDefinition("eonplus motor")]
@@ -151,25 +182,29 @@ namespace Tools.Tests
         }
     }
 
-    /// <summary>A motor without BlaKBox support (the motor answers the secondary-memory read "unsupported").</summary>
-    public sealed class NoBlakBoxDevicesFixture : IDisposable
+    public class BlakBoxReportPanelTests
     {
-        private readonly string _events = Environment.GetEnvironmentVariable("FAKEMODEM_EVENTS");
-        private readonly DeviceStandIns _devices;
-
-        public NoBlakBoxDevicesFixture()
+        /// <summary>L7: the report panel offers the factory reset to an internal-use licence on the serial box as soon as it is built.</summary>
+        [Fact]
+        public void FactoryReset_IsAllowedForAnInternalLicence_FromTheStart()
         {
-            _devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --blakbox-type 0\"");
-            BlakBoxHarness.ResetLink();
-        }
+            var c = ToolsHarness.Container;
+            ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+            // The panel asks the service locator for these two, as the program registers them.
+            c.RegisterType<IReportingService, ReportingService>();
+            c.RegisterType<IEmailService, EmailService>();
+            var panelScope = c.CreateChildContainer();
+            panelScope.RegisterInstance<ILicenseProvider>(new TestLicense(internalUse: true));
+            panelScope.RegisterType<IBlakBoxReportService, BlakBoxReportService>();
 
-        public void Dispose()
-        {
-            // Leaves the comm manager closed and reset on this stand-in for whatever test comes next.
-            BlakBoxHarness.ResetLink();
-            _devices.Dispose();
-            Environment.SetEnvironmentVariable("FAKEMODEM_EVENTS", _events);
+            Assert.True(panelScope.Resolve<BlakBoxReportViewModel>().ToolBarViewModel.FactoryResetAllowed);
         }
+    }
+
+    /// <summary>A motor without BlaKBox support (the motor answers the secondary-memory read "unsupported").</summary>
+    public sealed class NoBlakBoxDevicesFixture : BoxMotorFixture
+    {
+        public NoBlakBoxDevicesFixture() : base("--mpt 0x20 --blakbox-type 0") { }
     }
 
     [CollectionDefinition("no-blakbox motor")]

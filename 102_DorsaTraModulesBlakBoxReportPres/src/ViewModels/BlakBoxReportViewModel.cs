@@ -371,6 +371,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 			// which counts as false, so both are enabled only when at least one record is loaded.
 			ToolBarViewModel.CanPrintCommand = ToolBarViewModel.CanExecuteExportCSVCommand = () => Models?.Models?.Count > 0;
 			ToolBarViewModel.OnEmailCommand = OnEmailCommand;
+			UpdateFactoryResetAllowed();
 
 			ExportBlaKBoxOptionsRequest = new InteractionRequest<ExportBlaKBoxOptionsNotification>();
 
@@ -611,20 +612,25 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 			_communicationService.SubscribeToEvent<BlaKBoxDataProcessedEvent, BlaKBoxDataProcessedEventArgs>(OnDataProcessedEvent);
 
 			//Need to know if our settings have changed between comm interface types
-			_communicationService.SubscribeToEvent<CommInterfaceSettingsChangedEvent>(args =>
+			_communicationService.SubscribeToEvent<CommInterfaceSettingsChangedEvent>(args => UpdateFactoryResetAllowed());
+		}
+
+		/// <summary>
+		/// Set when the panel is built and again whenever the comm interface settings change.
+		/// </summary>
+		private void UpdateFactoryResetAllowed()
+		{
+			// RS232 converter and USB interfaces always disable factory reset. Any other
+			// interface, or no interface settings at all, allows it only for an internal-use
+			// license.
+			if (_applicationSettingsService.CommInterface != null && (_applicationSettingsService.CommInterface.SelectedCommInterfaceType == CommInterfaceEnum.RS232Converter || _applicationSettingsService.CommInterface.SelectedCommInterfaceType == CommInterfaceEnum.USB))
 			{
-				// RS232 converter and USB interfaces always disable factory reset. Any other
-				// interface, or no interface settings at all, allows it only for an internal-use
-				// license.
-				if (_applicationSettingsService.CommInterface != null && (_applicationSettingsService.CommInterface.SelectedCommInterfaceType == CommInterfaceEnum.RS232Converter || _applicationSettingsService.CommInterface.SelectedCommInterfaceType == CommInterfaceEnum.USB))
-				{
-					ToolBarViewModel.FactoryResetAllowed = false;
-				}
-				else
-				{
-					ToolBarViewModel.FactoryResetAllowed = _licenseProvider.IsInternalUse;
-				}
-			});
+				ToolBarViewModel.FactoryResetAllowed = false;
+			}
+			else
+			{
+				ToolBarViewModel.FactoryResetAllowed = _licenseProvider.IsInternalUse;
+			}
 		}
 
 		/// <summary>

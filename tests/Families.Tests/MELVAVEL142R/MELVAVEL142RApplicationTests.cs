@@ -1,12 +1,13 @@
 /*
  * MELVAVEL142R family, factory-programmer jobs against the simulated 142R motor: a program stored in
- * an application file is programmed into the motor in one call (J18, ProgramAMotor) and an audit
- * finds the application and program the motor holds by its program identifier (J25, GetAuditData).
+ * an application file is programmed into the motor (J18: the module's converter, then ProgramAMotor) and
+ * an audit finds the application and program the motor holds by its program identifier (J25, GetAuditData).
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors._142R.Infrastructure;
@@ -63,6 +64,9 @@ namespace Families.Tests.MELVAVEL142R
             motor.Horsepower = HorsePower.OneHalf;
             using (Motor(harness, motor))
             {
+                // As the module's handler (064 OnProgrammingMotorStarting) goes: the 142R module's converter (the base
+                // one) answers that the program needs no conversion, so it is programmed from its own file.
+                Assert.Equal(CrossProgrammingConverterCode.XProgrammingConversionNotRequired, new CrossProgrammingConverterBase().Convert(harness.FileOf("Exhaust"), "Roof fan").Item1);
                 var programmed = harness.Service142R.ProgramAMotor<MELVAVEL142RConfigurationModel>(harness.FileOf("Exhaust"), "Roof fan", true,
                     null, memory => memory, null, null, null, out _, out _, out _);
                 Assert.True(programmed, string.Join(" | ", harness.Interactivity.Messages));
