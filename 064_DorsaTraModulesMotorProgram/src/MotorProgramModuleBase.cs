@@ -162,9 +162,10 @@ namespace DorsaTra.Modules.MotorProgram
         protected Type NewButtonsViewType;
         /// <summary>
         /// Created through Activator with the configuration view model as its only constructor
-        /// argument, so the view type needs such a constructor.
+        /// argument, so the view type needs such a constructor. Families without a view of their
+        /// own get the one of the settings every configuration has.
         /// </summary>
-        protected Type ConfigurationViewType;
+        protected Type ConfigurationViewType = typeof(ProgramConfigurationView);
         
         /// <summary>
         /// Motor type id converted to the ProductTypes enum name. DependenciesSetup uses it as the
@@ -1700,6 +1701,12 @@ namespace DorsaTra.Modules.MotorProgram
                 var motorProgramRegionManager = NavigationService.CreateRegionManager();
                 programViewModel.RegionManager = motorProgramRegionManager;
                 programViewModel.IsEditMode = isEditMode;
+                // The lab editor and both label editors get their view models here, as the Ensite
+                // module builds them; the active flag lets the overwrite path find this tab.
+                programViewModel.LabEditorViewModel = new LabEditorViewModel(Logger, InteractivityService);
+                programViewModel.IsActive = true;
+                programViewModel.FactoryLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
+                programViewModel.DistributorLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
 
                 if (!isEditMode)
                 {
@@ -1722,6 +1729,9 @@ namespace DorsaTra.Modules.MotorProgram
                 programViewModel.CommandsProxy.WriteToMotor.RegisterCommand(programViewModel.ConfigurationViewModel.WriteToMotor);
 
                 programViewModel.CommandsProxy.Save.RegisterCommand(programViewModel.SaveCommand);
+
+                // Tracked before it goes into the regions; the catch blocks take it out again.
+                OpenedMotorPrograms.Add(programView);
 
                 // The program view goes into the shared ContentRegion, while the configuration
                 // view and toolbars go into the program's own region manager.

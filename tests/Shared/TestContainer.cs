@@ -1,8 +1,8 @@
 /*
  * What the test harnesses that build the program's services start from (linked into each such test
  * project): the services the Bootstrapper registers as singletons (logger, communication service over
- * the event aggregator, checksum, shared variables, settings, serial log, comm manager, programming
- * log stub) in a new Unity container.
+ * the event aggregator, checksum, shared variables, settings under both its interfaces, serial log,
+ * comm manager, programming log stub) in a new Unity container.
  */
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Implementation;
@@ -37,6 +37,7 @@ namespace Tests.Shared
             container.RegisterType<IIntegrityVerification, FletcherChecksum>(new ContainerControlledLifetimeManager());
             container.RegisterType<ISharedVariablesService, SharedVariablesService>(new ContainerControlledLifetimeManager());
             container.RegisterInstance<IApplicationSettingsServiceBase>(settings);
+            container.RegisterInstance<IApplicationSettingsService>(settings);
             container.RegisterType<ISerialLogService, SerialLogService>(new ContainerControlledLifetimeManager());
             container.RegisterType<ICommManager, CommManager>(new ContainerControlledLifetimeManager());
             container.RegisterType<IProgrammingLog, ProgrammingLogStub>(new ContainerControlledLifetimeManager());

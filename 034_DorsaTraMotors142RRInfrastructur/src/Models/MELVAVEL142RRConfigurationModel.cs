@@ -825,10 +825,10 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
             get
             {
                 // In speed regulation the maximum is the fixed 1200. In other modes it is the full
-                // output torque converted from mn into the demand units currently set in memory.
+                // output torque converted from ft-lb into the demand units currently set in memory.
                 return UserMemory.RegMode == RegulationMode.Speed
                     ? 1200
-                    : UserMemory.ConvertDemand(UserMemory.GetFullOutputTorque(), UnitsType.mn, UserMemory.DemandUnits);
+                    : UserMemory.ConvertDemand(UserMemory.GetFullOutputTorque(), UnitsType.FtLbs, UserMemory.DemandUnits);
             }
         }
 

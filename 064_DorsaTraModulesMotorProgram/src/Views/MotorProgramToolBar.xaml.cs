@@ -1,9 +1,10 @@
 /*
- * A ribbon strip of Save and Write to Motor buttons for the motor program pane. The parent binds
- * its commands and the connection flag through the dependency properties below. Each button's
+ * A ribbon strip of Save, Print and Write to Motor buttons for the motor program pane. The parent
+ * binds its commands and the connection flag through the dependency properties below. Each button's
  * Click handler re-raises the click as a plain CLR event, so the hosting view can react;
- * MotorProgramView uses SaveClick to let its label editors store their state. The Write button
- * also runs WriteDataToMotorCommand through its own binding and is enabled only while
+ * MotorProgramView uses SaveClick to let its label editors store their state before the Save
+ * button runs the program view model's composite save. Print runs its PrintCommand. The Write
+ * button also runs WriteDataToMotorCommand through its own binding and is enabled only while
  * MotorTypeConnected is true.
  */
 using System.Printing;

@@ -1077,13 +1077,14 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
             }
         }
 
-        public double GetHighLimitRateDefaultValue()
+        public double? GetHighLimitRateDefaultValue()
         {
             // Performs the reverse of the setter's lookup. It finds the memory's current slope
             // among the slopes, takes the label at the same index and parses that label as a
-            // number. If the slope is not found, the index is -1 and the label lookup throws. A
-            // label that is not numeric makes double.Parse throw.
-            return double.Parse(HiLimitRates[Array.IndexOf(UserMemory.HiLimRateSlopes, UserMemory.MultHiLimitRate)]);
+            // number; "None" (any case) is no rate, as in the setter. If the slope is not found,
+            // the index is -1 and the label lookup throws.
+            var rate = HiLimitRates[Array.IndexOf(UserMemory.HiLimRateSlopes, UserMemory.MultHiLimitRate)];
+            return rate.ToLower() == "none" ? null : (double?)double.Parse(rate);
         }
         #endregion
         #region OnDemandInterpolation

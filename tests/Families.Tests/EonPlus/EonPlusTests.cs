@@ -2,9 +2,13 @@
  * EON+ family (114, 129, 042): a program made from the EON+ configuration logic is saved into an
  * application file and read back through the EON+ program service with the same settings; it is
  * written to the simulated EON+ motor (box simulator, product type 0x20) and read back; a motor is
- * read into a program; the EON+ memory refuses an operating mode the motor does not have.
+ * read into a program; the EON+ memory refuses an operating mode the motor does not have. The
+ * editor's configuration view model, as the motor program module builds it, gets a new program's
+ * defaults, and a program saved with changed settings is reopened with them.
  */
+using System;
 using System.ComponentModel;
+using System.Linq;
 using System.IO;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
@@ -13,6 +17,7 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models;
+using DorsaTra.Motors.EonPlus.Presentation.ViewModels;
 using Xunit;
 
 namespace Families.Tests.EonPlus
@@ -102,6 +107,58 @@ namespace Families.Tests.EonPlus
             Assert.Equal(150, read.RescueModeSpeed);
             Assert.True(read.OnDemandInterpolation);
             Assert.Equal(RegulationMode.Speed, read.RegulationMode);
+        }
+
+        /// <summary>The configuration view model as MotorProgramModuleBase.InitializeProgramViewModel creates it.</summary>
+        private static EonPlusConfigurationViewModel ConfigurationAsTheModuleBuildsIt(EonPlusHarness harness, EonPlusConfigurationModel program, bool isEditMode) =>
+            (EonPlusConfigurationViewModel)Activator.CreateInstance(typeof(EonPlusConfigurationViewModel), program, harness.ConfigurationLogic, isEditMode, false);
+
+        [Fact]
+        public void NewProgramGetsItsDefaultConfiguration()
+        {
+            var harness = new EonPlusHarness();
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView
+            var program = new EonPlusConfigurationModel();
+            program.Initialize();
+
+            var editor = ConfigurationAsTheModuleBuildsIt(harness, program, false);
+
+            Assert.Equal("None", editor.SelectedHiLimitRate.Description);
+            Assert.Null(program.HighLimitRate);
+            // The 1/2 hp motor's full airflow (2500) in the torque regulation's percent of its full torque (42).
+            Assert.Equal(5952, editor.MaximumAirFlow);
+            program.Kp = 40;
+            Assert.Equal(40, program.UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp));
+        }
+
+        [Fact]
+        public void SavedProgramIsReopenedWithItsChangedConfiguration()
+        {
+            var harness = new EonPlusHarness();
+            var program = new EonPlusConfigurationModel();
+            program.Initialize();
+            var editor = ConfigurationAsTheModuleBuildsIt(harness, program, false);
+            program.Name = "Blower";
+            var rate = editor.HiLimitRates.Last(r => r.Value.HasValue);
+            editor.SelectedHiLimitRate = rate;
+            editor.HighLimitSpeed = 1100;
+            program.Kp = 40;
+
+            // The save (ConfigurationViewModelBase.Save, then MotorProgramViewModel.OnSave's service calls).
+            editor.Save.Execute(null);
+            Assert.True(harness.Service.SaveApplication(EonPlusHarness.NewApplication("Furnace")));
+            Assert.True(harness.Service.AddProgramData(program, "Furnace"));
+            // MotorProgramModuleBase.OpenExistingMotorProgramConfigurationView
+            Assert.True(harness.Service.GetProgramWithApplicationData<ApplicationDataModel, EonPlusConfigurationModel>(
+                harness.FileOf("Furnace"), "Blower", out _, out var saved));
+            Assert.True(saved.Validate());
+            saved.InitializeUserMemory();
+
+            var reopened = ConfigurationAsTheModuleBuildsIt(harness, saved, true);
+
+            Assert.Equal(rate.Value, reopened.SelectedHiLimitRate.Value);
+            Assert.Equal(1100, reopened.HighLimitSpeed);
+            Assert.Equal(40, saved.Kp);
         }
 
         [Fact]

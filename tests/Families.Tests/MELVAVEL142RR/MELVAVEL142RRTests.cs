@@ -2,15 +2,18 @@
  * MELVAVEL142RR family (034, 107, 033; module 033, screens 011): a program made from the 142RR
  * configuration is written to the simulated 142RR motor (product type 42) through the family's
  * program service and read back with the same settings; a motor's memory is read into a new
- * program; the configuration logic refuses the variable-speed modes the licence does not grant.
+ * program; the configuration logic refuses the variable-speed modes the licence does not grant; a
+ * new program's configuration view model, as the motor program module builds it, gets its demands.
  * The maps and metadata are the shipped files.
  */
+using System;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors._142RR.Infrastructure.Models;
 using DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors._142RR.Presentation.ViewModels;
 using DorsaTra.Tests.Devices;
 using Tests.Shared;
 using Xunit;
@@ -39,6 +42,22 @@ namespace Families.Tests.MELVAVEL142RR
         }
 
         private static string BoxArgs(string image) => "--no-aldaza --timeout 120 --box-args \"--mpt 0x2A --map-type 5 --image " + image + "\"";
+
+        [Fact]
+        public void NewProgramGetsItsConfiguration()
+        {
+            using (var harness = new MELVAVEL142RRHarness(new TestLicense()))
+            {
+                // MotorProgramModuleBase: OpenNewMotorProgramConfigurationView, then InitializeProgramViewModel.
+                var program = new MELVAVEL142RRConfigurationModel();
+                program.Initialize();
+                var editor = (MELVAVEL142RRConfigurationViewModel)Activator.CreateInstance(typeof(MELVAVEL142RRConfigurationViewModel),
+                    program, harness.ConfigurationLogic, false, false);
+
+                // The full output torque in percent of itself.
+                Assert.Equal(100, editor.DemandMaximumValue, 3);
+            }
+        }
 
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()

@@ -1850,6 +1850,7 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             switch (toUnits)
             {
                 case UnitsType.Percent:
+                case UnitsType.PercentOfFullTorque:
                     // Example: for Q8, with full torque of 19.77 ft-lb, 9.885 ft-lb gives 50
                     // percent.
                     return value * 100.0 / GetFullOutputTorque();
@@ -1877,6 +1878,7 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             switch (fromUnits)
             {
                 case UnitsType.Percent:
+                case UnitsType.PercentOfFullTorque:
                     // Example: for Q20, 10 percent gives 4.943 ft-lb.
                     return value * (float)GetFullOutputTorque() / 100.0f;
                 case UnitsType.FtLbs:

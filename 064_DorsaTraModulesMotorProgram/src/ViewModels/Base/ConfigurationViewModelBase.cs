@@ -15,6 +15,7 @@ using System.Windows.Input;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Events.Args;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
@@ -67,6 +68,15 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels.Base
             _isEditMode = isEditMode;
             _model = configurationModel;
             _isExpanded = true;
+        }
+
+        /// <summary>
+        /// The form MotorProgramModuleBase creates by reflection, for the families whose
+        /// configuration view model is this class; they have no configuration logic of their own.
+        /// </summary>
+        public ConfigurationViewModelBase(ProgramConfigurationModel configurationModel, IConfigurationBusinessLogic configurationBusinessLogic, bool isEditMode, bool loadFromModel)
+            : this(configurationModel, isEditMode)
+        {
         }
 
         #endregion

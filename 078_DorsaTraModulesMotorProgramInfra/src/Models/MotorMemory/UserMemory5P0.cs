@@ -2177,13 +2177,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             // Mirrors ConvertDemandFromBaseUnits. Percent multiplies by DemandMax/100, so 50 with
             // DemandMax 3000 gives 1500. Metric uses AF_FACTOR_CUBIC_METER_PER_HOUR in Cfm mode
-            // and AF_FACTOR_NEWTON_METERS in Torque mode, and throws in any other mode.
+            // and AF_FACTOR_NEWTON_METERS in Torque mode, and throws in any other mode. PWM (the
+            // memory's own values, such as the full output airflow) is already in base units.
             switch (fromUnits)
             {
                 case UnitsType.Percent:
                 {
                     return (value / (float)100 * DemandMax);
                 }
+                case UnitsType.PWM:
                 case UnitsType.English:
                 {
                     return value;
