@@ -47,8 +47,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
             new PDIMCommandEntry(PDIMCommands.SetPWMMode, 200),
             new PDIMCommandEntry(PDIMCommands.StartDutyCycleSampling, 200),
             new PDIMCommandEntry(PDIMCommands.StartMainLoop, 200),
-            new PDIMCommandEntry(PDIMCommands.SetDutyCycle, 200),
-            new PDIMCommandEntry(PDIMCommands.SetDiscreteMode, 200)
+            new PDIMCommandEntry(PDIMCommands.SetDutyCycle, 200)
         };
 
         private static IList<PDIMCommandEntry> _variableSpeedTestStopCommandsRequired = new List<PDIMCommandEntry>

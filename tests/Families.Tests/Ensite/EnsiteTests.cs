@@ -3,7 +3,8 @@
  * written to the simulated Ensite motor (product type 34) through the family's program service and
  * read back with the same settings; a motor's memory is read into a new program; the configuration
  * logic refuses the settings the licence does not grant. The maps and metadata are the shipped
- * files. Also the EnsiteAir development-unit descriptor.
+ * files. Also the EnsiteAir development-unit descriptor, and the Ensite development unit's analysis
+ * of the program it runs.
  */
 using System;
 using System.IO;
@@ -11,8 +12,17 @@ using System.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Motors.Ensite.BusinessLogic;
+using DorsaTra.Motors.Ensite.Models.DevUnit;
+using DorsaTra.Motors.Ensite.ViewModels.DevUnit;
 using DorsaTra.Shared.DevelopmentUnitDescriptor;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Tests.Devices;
+using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Tests.Shared;
 using Xunit;
 
@@ -47,6 +57,32 @@ namespace Families.Tests.Ensite
         }
 
         private static string BoxArgs(string image) => "--no-aldaza --timeout 120 --box-args \"--mpt 0x22 --map-type 5 --image-base 0 --image " + image + "\"";
+
+        [Fact]
+        public void DevUnitOnATap_AnalysesWhatTheProgramSetsForIt()
+        {
+            using (var harness = new EnsiteHarness(new TestLicense()))
+            using (new DeviceStandIns(BoxArgs(MotorImage(harness, 100))))
+            {
+                harness.CommManager.OpenPortName = "COM7";
+                var shared = harness.Resolve<ISharedVariablesService>();
+                shared.ConnectedMotor.MotorTypeIdentifier = (int)ProductTypes.Ensite;
+                var analyses = new System.Collections.Generic.List<string>();
+                harness.Resolve<ICommunicationService>().SubscribeToEvent<PerformProgramAnalysisEvent, PerformProgramAnalysisEventArgs>(a => analyses.Add(a.ProgramAnalysis));
+                var unit = new DevUnitContentViewModel(harness.Resolve<IAppLogger>(), harness.Resolve<ICommunicationService>(), harness.ConfigurationLogic,
+                    null, harness.Interactivity, harness.CommManager, shared, harness.Resolve<IApplicationSettingsServiceBase>(), new DevUnitBusinessLogic(),
+                    null, null, null, harness.EnsiteService, new DevelopmentUnitAndAnalyzerSharedModel { ProgramConfigurationModel = NewProgram(harness, 1024) });
+
+                unit.IsTap1Checked = true;
+                unit.PowerOnCommand.Execute();
+                unit.PowerOffCommand.Execute();
+
+                // Tap 1's demand (1024 of 2047) in oz-ft of the full torque of the program's horsepower.
+                Assert.Contains("Source Tap: Tap1", analyses[0]);
+                Assert.Contains("Target Demand: 20.01 oz-ft", analyses[0]);
+                Assert.Equal("Power is OFF", analyses.Last());
+            }
+        }
 
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()

@@ -3,13 +3,17 @@
  * selected mode and signal frequency the views bind, and their commands. Power on starts the serial
  * box's discrete speeds test with the checked taps' input lines (or the variable speed test with
  * the duty cycle when the PWM mode is selected), power off and all stop end it, and read from motor
- * reads the connected motor into the shared program model, as the Outdoor460 screen does. Each
- * screen sets its product type, metadata and selections, its log module name and, where it reads
- * into a memory of its own, how the user memory is read.
+ * reads the connected motor into the shared program model, as the Outdoor460 screen does, and the
+ * analysis text describes the program on that model. Each screen sets its product type, metadata
+ * and selections, its log module name and, where it reads into a memory of its own, how the user
+ * memory is read.
  */
 using System;
+using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
@@ -208,6 +212,49 @@ namespace DorsaTra.Motors.Ensite.ViewModels.DevUnit
                 SetInputLines(0);
                 _commManager.StopDiscreteSpeedsTest(_developmentUnitDescriptor);
             }
+        }
+
+        /// <summary>
+        /// The analysis of the program on the shared model, as the Outdoor460 screen words it: with the
+        /// power on, the variable speed target at the applied duty cycle and the program's PWM off, on
+        /// and full demand points in RPM, or the checked taps with the demand and off delay the program
+        /// gives the highest one.
+        /// </summary>
+        protected override string PerformAnalysis()
+        {
+            if (!IsPowerOn)
+                return "Power is OFF";
+
+            var program = _developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel;
+            var memory = program?.UserMemory;
+            var analysis = new StringBuilder();
+            if (IsVariableSpeedSelected)
+            {
+                var offDutyCycle = memory != null ? Math.Round(memory.PwmTurnOffPoint / 255d * 100d, 1) : 0d;
+                var onDutyCycle = memory != null ? Math.Round(memory.PwmTurnOnPoint / 255d * 100d, 1) : 0d;
+                double fullDemand = memory?.SpeedInRpm(memory.PwmDemand(PWMDemandLevel.Full)) ?? 0;
+                double offDemand = memory?.SpeedInRpm(memory.PwmDemand(PWMDemandLevel.Off)) ?? 0;
+                var onDemand = offDemand + (fullDemand - offDemand) * (onDutyCycle - offDutyCycle) / (100d - offDutyCycle);
+                analysis.AppendLine("Variable Speed Mode");
+                analysis.AppendLine(DutyCycle > 0 ? "Motor Running" : "Motor Stopped");
+                analysis.AppendLine(string.Format("Target Demand: {0:F0} RPM at {1:F1}% Duty Cycle", fullDemand * DutyCycle / 100d, DutyCycle));
+                analysis.AppendLine(string.Format("Off Point: {0:F0} RPM at {1:F1}% Duty Cycle", offDemand, offDutyCycle));
+                analysis.AppendLine(string.Format("On Point: {0:F0} RPM at {1:F1}% Duty Cycle", onDemand, onDutyCycle));
+                return analysis.Append(string.Format("Full On Demand: {0:F0} RPM", fullDemand)).ToString();
+            }
+
+            analysis.AppendLine("Discrete Mode");
+            var taps = new[] { IsTap1Checked, IsTap2Checked, IsTap3Checked, IsTap4Checked, IsTap5Checked };
+            var sourceTap = Array.LastIndexOf(taps, true);
+            if (sourceTap < 0)
+                return analysis.Append("Motor Stopped").ToString();
+            analysis.AppendLine("Motor Running");
+            analysis.AppendLine("Activated Taps:" + string.Concat(taps.Select((on, i) => on ? " Tap" + (i + 1) : "")));
+            analysis.AppendLine("Source Tap: Tap" + (sourceTap + 1));
+            var tap = (MotorTap)(sourceTap + 1);
+            var demand = memory != null ? DemandUnitConverterHelper.DemandToOz(memory.Demand(tap), memory.GetFullOutputTq(program.HP, memory.MotorProductType)) : 0d;
+            analysis.AppendLine(string.Format("Target Demand: {0:F2} oz-ft", demand));
+            return analysis.Append(string.Format("Off Delay: {0:F2} Seconds", memory?.OffDelay(tap) ?? 0)).ToString();
         }
 
         /// <summary>The checked taps' input lines, as the family's descriptor names them.</summary>

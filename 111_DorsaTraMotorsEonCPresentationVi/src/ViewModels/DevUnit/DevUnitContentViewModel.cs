@@ -1,13 +1,15 @@
 /*
  * The EonC development unit (registered by EonCProgramModule under the EonC product type, its
  * arguments fixed at registration). It drives a connected EonC through the serial box: power on
- * starts the variable speed test (PWM mode, at the applied duty cycle) or the discrete speeds test
- * (the checked taps as input lines), power off stops it; read from motor reads the motor's program
- * into the shared development-unit model. The EonC development-unit descriptor (EonCDevUnitBusinessLogic)
- * gives the PDIM commands and tap signals.
+ * takes the motor out of test mode and starts the variable speed test (PWM mode, at the applied duty
+ * cycle) or the discrete speeds test (the checked taps as input lines), all stop stops the motor with
+ * the power left on, power off stops the test; read from motor reads the motor's program into the
+ * shared development-unit model, which the analysis text describes. The EonC development-unit
+ * descriptor (EonCDevUnitBusinessLogic) gives the PDIM commands and tap signals.
  */
 using System;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using DorsaTra.Common;
@@ -50,6 +52,8 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
         private readonly IHelpService _helpService;
         private readonly IEonCMotorProgramService _motorProgramService;
         private readonly UserMemoryEonC _userMemory;
+        private readonly IConfigurationBusinessLogic _configurationBusinessLogic;
+        private EonCConfigurationViewModel _programViewModel;
 
         private Command _powerOnCommand;
         private Command _powerOffCommand;
@@ -91,6 +95,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
             _helpService = helpService;
             _motorProgramService = motorProgramService;
             _developmentUnitAndAnalyzerSharedModel = developmentUnitAndAnalyzerSharedModel;
+            _configurationBusinessLogic = configurationBusinessLogic;
 
             _userMemory = motorProgramService.CreateUserMemory() as UserMemoryEonC;
             MetadataConfigurations = (EonCMetadataConfiguration)configurationBusinessLogic.GetMetadataConfiguration();
@@ -175,6 +180,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
                         return;
                     }
 
+                    _commManager.ExitTestMode();
                     _sharedVariableService.ConnectedMotor.IsBusy = true;
                     IsPowerOn = true;
                     bool started;
@@ -235,8 +241,14 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
             {
                 return _allStopCommand ?? (_allStopCommand = new Command(() =>
                 {
+                    // The motor stops with the power left on: the taps go off (the cleared input
+                    // lines are sent) or the duty cycle goes to 0.
                     IsTap1Checked = IsTap2Checked = IsTap3Checked = false;
-                    PowerOffCommand.Execute();
+                    if (IsVariableSpeedSelected)
+                    {
+                        TempDutyCycle = 0;
+                        ApplyDutyCycleCommand.Execute();
+                    }
                 }, () => IsPowerOn));
             }
         }
@@ -335,16 +347,48 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels.DevUnit
                 SelectedMode = MetadataConfigurations.Modes.FirstOrDefault(mode => mode.Selected);
             else
                 DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel = _motorProgramService.GetProgramConfigurationModel<EonCConfigurationModel>(args.Program);
+            PerformProgramAnalysis();
         }
 
+        /// <summary>
+        /// The analysis of the program on the shared model, as the EON+ screen words it, through the
+        /// EonC configuration view model over that program: with the power on, the variable speed
+        /// target at the applied duty cycle and the program's off, on and full demand points, or the
+        /// programmed demand and off delay of the checked tap that has precedence (tap 3, 2, then 1).
+        /// </summary>
         protected override string PerformAnalysis()
         {
             if (!IsPowerOn)
-                return "Power off";
+                return "Power is OFF";
+
+            var program = DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel;
+            if (_programViewModel?.Model != program)
+                _programViewModel = new EonCConfigurationViewModel(program, _configurationBusinessLogic, false, true);
+            var unit = _programViewModel.DemandUnitDescription;
+            var analysis = new StringBuilder();
             if (IsVariableSpeedSelected)
-                return $"PWM, duty cycle {DutyCycle}%";
-            var taps = new[] { IsTap1Checked ? "1" : null, IsTap2Checked ? "2" : null, IsTap3Checked ? "3" : null }.Where(t => t != null).ToArray();
-            return taps.Length == 0 ? "No tap on" : "Tap " + string.Join(", ", taps) + " on";
+            {
+                var running = _programViewModel.InvertedPWM ? DutyCycle <= _programViewModel.OnDutyCycle : DutyCycle >= _programViewModel.OnDutyCycle;
+                var target = running ? program.UserMemory.GetTargetDemandAtDutyCycle(DutyCycle, _programViewModel.MaximumDemand,
+                    _programViewModel.OffDemand, _programViewModel.MaximumDutyCycle, _programViewModel.MinimumDutyCycle) : 0;
+                analysis.AppendLine("Variable Speed Mode");
+                analysis.AppendLine(running ? "Motor Running" : "Motor Stopped");
+                analysis.AppendLine(string.Format("Target Demand: {0:F0} {1} at {2:F1}% Duty Cycle", target, unit, DutyCycle));
+                analysis.AppendLine(string.Format("Off Point: {0:F0} {1} at {2:F1}% Duty Cycle", _programViewModel.OffDemand, unit, _programViewModel.MinimumDutyCycle));
+                analysis.AppendLine(string.Format("On Point: {0:F0} {1} at {2:F1}% Duty Cycle", _programViewModel.OnDemand, unit, _programViewModel.OnDutyCycle));
+                analysis.Append(string.Format("Full On Demand: {0:F0} {1}", _programViewModel.MaximumDemand, unit));
+                return analysis.ToString();
+            }
+
+            analysis.AppendLine("Discrete Speed Mode");
+            var sourceTap = Array.LastIndexOf(new[] { IsTap1Checked, IsTap2Checked, IsTap3Checked }, true);
+            if (sourceTap < 0)
+                return analysis.Append("Motor Stopped").ToString();
+            analysis.AppendLine("Motor Running");
+            analysis.AppendLine("Source Tap: Tap" + (sourceTap + 1));
+            analysis.AppendLine(string.Format("Target Demand: {0:F0} {1}", _programViewModel.MotorTaps[sourceTap].DisplayValue, unit));
+            analysis.Append(string.Format("Off Delay: {0:F0} Seconds", _programViewModel.MotorTaps[sourceTap].OffDelay));
+            return analysis.ToString();
         }
 
         /// <summary>
