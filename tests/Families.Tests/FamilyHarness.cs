@@ -1,9 +1,10 @@
 /*
  * What the family harnesses share: a family's services built the way the program does, in a Unity
  * container of the family's own (built once per family and test run, since static helpers keep what
- * they resolve first): the Bootstrapper's singletons (tests/Shared/TestContainer.cs and the NFC
- * comm manager), what MotorProgramModuleBase.DependenciesSetup registers, then the family module's
- * registrations (Register). The container stands behind the service locator while the harness is in use; the
+ * they resolve first): the Bootstrapper's singletons (tests/Shared/TestContainer.cs, the NFC
+ * comm manager and the services the program editor resolves), what
+ * MotorProgramModuleBase.DependenciesSetup registers, then the family module's registrations
+ * (Register). The container stands behind the service locator while the harness is in use; the
  * previous locator is put back on Dispose, since other families' harnesses keep their own. The
  * licence provider and the interactivity service are the tests' doubles (tests/Shared/TestDoubles.cs);
  * each harness gets its own application folder, which the settings point at. The maps and metadata
@@ -19,12 +20,19 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
+using DorsaTra.Shared.HelpService;
+using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.Interactivity.Interfaces;
 using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ReportingService;
+using DorsaTra.Shared.ReportingService.Interfaces;
 using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
+using DorsaTra.Utilities.Miscellaneous.Implementation;
+using DorsaTra.Utilities.Miscellaneous.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.Communication.Base;
 using MELVAVEL.Shared.Communication.Nfc.Base;
@@ -60,6 +68,10 @@ namespace Families.Tests
                 // No background tag-proximity probing between the tests (a user setting).
                 Settings.MiscellaneousSettings.NotifyOfNfcDeviceProximity = false;
                 _container.RegisterType<INfcCommManager, NfcCommManager>(new ContainerControlledLifetimeManager());
+                _container.RegisterInstance<IApplicationSettingsService>(Settings);
+                _container.RegisterType<IMiscellaneous, Miscellaneous>(new ContainerControlledLifetimeManager());
+                _container.RegisterType<IReportingService, ReportingService>(new ContainerControlledLifetimeManager());
+                _container.RegisterType<IHelpService, HelpService>(new ContainerControlledLifetimeManager());
 
                 // MotorProgramModuleBase.DependenciesSetup
                 _container.RegisterType(typeof(IProgramRepository), typeof(ProgramRepository));
@@ -116,6 +128,29 @@ namespace Families.Tests
             var port = (ICommSerialPort)typeof(CommManagerBase).GetField("SerialPort", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommManager);
             for (var waited = 0; port.IsOpen && waited < 10000; waited += 50)
                 Thread.Sleep(50);
+        }
+
+        /// <summary>
+        /// The editor's Write to Motor (its WriteToMotorCommand, which the toolbar runs) over the serial box
+        /// stand-in on COM7, the question about the unsaved program answered yes; waits (up to 2 min) until
+        /// the write's task has ended (it hides its notification) and the port is closed again.
+        /// </summary>
+        public void WriteFromEditor(MotorProgramViewModel editor)
+        {
+            CommManager.OpenPortName = "COM7";
+            var hidden = Interactivity.NotificationsHidden;
+            Interactivity.Agrees = true;
+            try
+            {
+                editor.WriteToMotorCommand.Execute(null);
+                for (var waited = 0; Interactivity.NotificationsHidden == hidden && waited < 120000; waited += 100)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                Interactivity.Agrees = false;
+            }
+            WaitForTheCloseAfterWrite();
         }
 
         /// <summary>

@@ -2,7 +2,8 @@
  * The doubles the test projects share (linked into each test project): the licence provider the
  * tests start behind (no licence file is made; the test states whether it is an internal-use licence,
  * the features it does not grant and, where it matters, the products it supports) and the
- * interactivity service (no windows: messages are recorded, questions answered no).
+ * interactivity service (no windows: messages are recorded, questions answered no unless the test
+ * agrees, hidden notifications counted).
  */
 using System;
 using System.Collections.Generic;
@@ -72,10 +73,16 @@ namespace Tests.Shared
     {
         public List<string> Messages { get; } = new List<string>();
 
+        /// <summary>The answer to every question: no, unless the test agrees.</summary>
+        public bool Agrees { get; set; }
+
+        /// <summary>How many notifications were hidden (the editor hides its own when a write or read ends).</summary>
+        public int NotificationsHidden;
+
         private bool Answer(string message)
         {
             Messages.Add(message);
-            return false;
+            return Agrees;
         }
 
         public void ErrorDialog(string message, string title) => Messages.Add(message);
@@ -86,7 +93,7 @@ namespace Tests.Shared
         public bool? ConfirmationDialogWithCancel(string message, string title) => Answer(message);
         public bool? CreateNewApplicationDialog(string message, string title) => Answer(message);
         public int ShowNotification(string message) { Messages.Add(message); return 1; }
-        public void HideNotification(int notificationId) { }
+        public void HideNotification(int notificationId) => System.Threading.Interlocked.Increment(ref NotificationsHidden);
 
         public bool OpenFileDialog(out string[] fileNames, bool multiselect, string title = null, string fileName = null, string fileExtension = null, string filter = null, string initialDirectory = null, Action<string> reportConsoleMessage = null)
         {

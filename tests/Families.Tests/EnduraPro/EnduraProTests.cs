@@ -3,12 +3,16 @@
  * file is cross-programmed by the converter the EnduraPro module registers
  * (IEnduraCrossProgrammingConverter) into a new EnduraPro application holding the same program;
  * a file of a type it cannot take is refused; a program made from the EnduraPro configuration is
- * written to the simulated EnduraPro motor (product type 26) and read back with the same settings.
+ * written to the simulated EnduraPro motor (product type 26) and read back with the same settings;
+ * a new EnduraPro program is written from its editor with the variable-speed demands changed.
  */
 using System.IO;
 using System.Xml.Linq;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Motors.EnduraPro.BusinessLogic;
 using DorsaTra.Motors.EnduraPro.CrossProgramming;
 using DorsaTra.Motors.EnduraPro.Infrastructure.Models;
@@ -90,6 +94,35 @@ namespace Families.Tests.EnduraPro
 
                 Assert.Equal(MotorReadCode.Success, readCode);
                 Assert.Equal(RotationDirection.CCW, read.PwmRotation);
+            }
+        }
+
+        [Fact]
+        public void NewProgramIsWrittenFromTheEditorWithTheVariableSpeedDemandsAndReadBack()
+        {
+            var harness = new EonHarness();
+            var service = harness.Resolve<EnduraProMotorProgramService>();
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView and InitializeProgramViewModel.
+            var motorType = new MotorType { TypeIdentifier = (int)ProductTypes.EnduraPro, Title = "Endura Pro" };
+            var program = new EnduraProConfigurationModel();
+            var model = new MotorProgramModel { ProgramConfiguration = program, Application = new ApplicationDataModel(motorType) };
+            program.Initialize();
+            var editor = new MotorProgramViewModel(model, motorType);
+            program.VSpdMinDemand = 25;
+            program.VSpdMaxDemand = 90;
+            var image = Path.Combine(harness.ApplicationFolder, "endurapro-new.s19");
+            var motor = service.CreateUserMemory(null);
+            motor.RecalculateStoredChecksums();
+            motor.SaveToMotorolaHexFile(image);
+
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x1A --image " + image + "\""))
+            {
+                harness.WriteFromEditor(editor);
+                var read = service.ReadFromMotor(out var readCode);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                Assert.Equal(25, read.PwmDemand(PWMDemandLevel.MinDemand));
+                Assert.Equal(90, read.PwmDemand(PWMDemandLevel.MaxDemand));
             }
         }
     }

@@ -1,12 +1,15 @@
 /*
  * The Eon / MELVAVEL142R / MELVAVEL30 families' harness (FamilyHarness): what the family's module
- * registers in DependenciesSetup/OnInitialization (EonMotorProgramModule: IEonMotorProgramService and the
- * default IMotorProgramService -> EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>;
- * MELVAVEL142RMotorProgramModule: I142RMotorProgramService). The licence supports EON+ and Eon2.
+ * registers in DependenciesSetup/OnInitialization (EonMotorProgramModule: IEonMotorProgramService and
+ * IMotorProgramService, default and under the product type's name, the editor's ->
+ * EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>; MELVAVEL142RMotorProgramModule:
+ * I142RMotorProgramService; EnduraProMotorProgramModule: IMotorProgramService under its product
+ * type's name). The licence supports EON+ and Eon2.
  * The memory-map definitions the families read beside the program are the ones the parts ship (068, 072, 051, ...).
  */
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
+using DorsaTra.Motors.EnduraPro.BusinessLogic;
 using DorsaTra.Motors.Eon.BusinessLogic;
 using DorsaTra.Motors.Eon.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory;
@@ -25,6 +28,8 @@ namespace Families.Tests.Eon
         {
             container.RegisterType(typeof(IEonMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>));
             container.RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>));
+            container.RegisterType(typeof(IMotorProgramService), typeof(EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>), ((ProductTypes)0).ToString());
+            container.RegisterType(typeof(IMotorProgramService), typeof(EnduraProMotorProgramService), ProductTypes.EnduraPro.ToString());
             // MELVAVEL142RMotorProgramModule.DependenciesSetup.
             container.RegisterType<I142RMotorProgramService, MELVAVEL142RMotorProgramService>();
         }

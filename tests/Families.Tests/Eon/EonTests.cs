@@ -1,14 +1,16 @@
 /*
  * Eon family (068, 108, 055): a program made from the Eon configuration is written to the simulated
  * Eon motor (product type 0) through the Eon program service and read back with the same settings;
- * the simulated Eon motor's memory is read into a new program; the configuration refuses a test mode
- * the motor does not have.
+ * the simulated Eon motor's memory is read into a new program; a new Eon program is written from its
+ * editor and read back with its program identifier; the configuration refuses a test mode the motor
+ * does not have.
  */
 using System;
 using System.IO;
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Motors.Eon.Infrastructure.Models;
 using DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
@@ -78,6 +80,29 @@ namespace Families.Tests.Eon
                 var program = new EonConfigurationModel((UserMemoryEon)memory);
                 Assert.Equal(TestMode.RampDown, program.UserMemory.TestMode);
                 Assert.Equal(RotationDirection.CCW, program.UserMemory.Rotation);
+            }
+        }
+
+        [Fact]
+        public void NewProgramIsWrittenFromTheEditorAndReadBack()
+        {
+            var harness = new EonHarness();
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView and InitializeProgramViewModel.
+            var motorType = new MotorType { TypeIdentifier = 0, Title = "Eon" };
+            var program = new EonConfigurationModel();
+            var model = new MotorProgramModel { ProgramConfiguration = program, Application = new ApplicationDataModel(motorType) };
+            program.Initialize();
+            var editor = new MotorProgramViewModel(model, motorType);
+            program.TestMode = "RampDown";
+
+            using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x00 --image " + MotorImage(harness, "None") + "\""))
+            {
+                harness.WriteFromEditor(editor);
+                var read = (UserMemoryEon)harness.Service.ReadFromMotor(out var readCode);
+
+                Assert.Equal(MotorReadCode.Success, readCode);
+                Assert.Equal(TestMode.RampDown, read.TestMode);
+                Assert.Equal(program.UserMemory.GUID_EE, read.GUID_EE);
             }
         }
 

@@ -2,7 +2,9 @@
  * EON+ family (114, 129, 042): a program made from the EON+ configuration logic is saved into an
  * application file and read back through the EON+ program service with the same settings; it is
  * written to the simulated EON+ motor (box simulator, product type 0x20) and read back; a motor is
- * read into a program; the EON+ memory refuses an operating mode the motor does not have.
+ * read into a program; a new program is written from its editor (EonPlusMotorProgramViewModel) and
+ * read back with its program identifier, and the motor's secondary memory records the write; the
+ * EON+ memory refuses an operating mode the motor does not have.
  */
 using System.ComponentModel;
 using System.IO;
@@ -13,6 +15,7 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models;
+using DorsaTra.Motors.EonPlus.Presentation.ViewModels;
 using Xunit;
 
 namespace Families.Tests.EonPlus
@@ -75,6 +78,42 @@ namespace Families.Tests.EonPlus
             Assert.True(read.RescueMode);
             Assert.Equal(120, read.RescueModeSpeed);
             Assert.True(read.OnDemandInterpolation);
+        }
+
+        [Fact]
+        public void NewProgramIsWrittenFromTheEditorAndReadBack()
+        {
+            var harness = new EonPlusHarness();
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView and InitializeProgramViewModel.
+            var motorType = new MotorType { TypeIdentifier = (int)DorsaTra.Motors.EonPlus.Infrastructure.Constants.MotorTypeIdentifier, Title = "EON+" };
+            var program = new EonPlusConfigurationModel();
+            var model = new MotorProgramModel { ProgramConfiguration = program, Application = new ApplicationDataModel(motorType) };
+            program.Initialize();
+            var editor = new EonPlusMotorProgramViewModel(model, motorType);
+            program.RescueMode = true;
+            program.RescueModeSpeed = 130;
+            var blank = Path.Combine(harness.ApplicationFolder, "blank-new.s19");
+            var motor = new EonPlusConfigurationModel().UserMemory;
+            motor.RecalculateStoredChecksums();
+            motor.SaveToMotorolaHexFile(blank);
+
+            UserMemoryEonPlus memory;
+            var secondary = new UserMemoryEonPlus(SecondaryMemoryReadType.Motor).SecondaryUserMemory;
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x20 --image " + blank + "\""))
+            {
+                harness.WriteFromEditor(editor);
+                memory = harness.Service.ReadFromMotor(out var readCode) as UserMemoryEonPlus;
+                Assert.True(memory != null, "read code " + readCode + "; " + string.Join(" | ", harness.Interactivity.Messages));
+                Assert.True(harness.CommManager.OpenCommunication() && harness.CommManager.EnsurePasstruAndTestModeActive());
+                Assert.True(harness.CommManager.ReadSecondaryUserMemory(secondary.UserMemoryStartingOffsetLow, secondary.UserMemoryStartingOffsetHigh,
+                    secondary.UserMemoryBytesToReadWrite, out var bytes));
+                secondary.UpdateEE(bytes);
+            }
+
+            Assert.Equal(program.UserMemory.GUID_EE, memory.GUID_EE);
+            Assert.Equal(130, new EonPlusConfigurationModel(memory).RescueModeSpeed);
+            // Last programmed by the programming tool (3), as WriteToMotor marks the secondary memory it writes.
+            Assert.Equal(3, secondary.LastProgrammedBy);
         }
 
         [Fact]

@@ -61,8 +61,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Demand2,
         MinVSPDDemand,
         MaxVSPDDemand,
-        MinDemand,
-        MaxDemand,
+        // EnduraPro's names for the variable-speed minimum and maximum demand (_nvVspdMin/_nvVspdMax).
+        MinDemand = Min,
+        MaxDemand = Max,
     }
 
     /// <summary>

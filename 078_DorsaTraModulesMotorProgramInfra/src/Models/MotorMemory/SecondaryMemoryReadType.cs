@@ -1,7 +1,7 @@
 /*
  * Which part of a motor's secondary (BlakBox/EE) memory a read covers, as the motor-program
  * services and memory classes name it. Callers switch over several of these names in one
- * statement, so each name keeps a value of its own (except Old and New, see below).
+ * statement, so each name keeps a value of its own (except Old, New and Motor, see below).
  */
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 {
@@ -35,7 +35,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         Full,
         FullMemory,
         Inputs,
-        Motor,
         MotorMemory,
         NfcArea,
         OEM,
@@ -63,8 +62,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         UserReadWrite,
         WriteMemory,
         // The BlaKBox read (Old: the motor's current data) and the reset/import/read-back memories (New)
-        // cover the whole secondary memory, as a Full read does (MotorProgramService.3).
+        // cover the whole secondary memory, as a Full read does (MotorProgramService.3); so does the
+        // EON+ motor's secondary memory (Motor), which its service reads and writes back whole.
         Old = Full,
         New = Full,
+        Motor = Full,
     }
 }
