@@ -111,12 +111,16 @@ namespace Tools.Tests
                 vm.AirflowDemand = 900;
                 var log = Path.Combine(devices.WorkDir, ".devices", "box.log");
                 // The motor stand-in echoes each 'run at torque' demand (low byte first): 50 % is 0x8000, 25 % 0x4000.
+                // A frame after it (the run loop's speed read) shows that the run has started.
                 Func<string, string> motorLogAfter = demand =>
                 {
                     var deadline = DateTime.Now.AddSeconds(15);
                     for (string text = ""; DateTime.Now < deadline; Thread.Sleep(100))
                         using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                            if ((text = reader.ReadToEnd()).Contains("TX 47 06 " + demand)) return text;
+                        {
+                            var at = (text = reader.ReadToEnd()).IndexOf("TX 47 06 " + demand);
+                            if (at >= 0 && text.IndexOf("TX ", at + 1) > 0) return text;
+                        }
                     return "";
                 };
 

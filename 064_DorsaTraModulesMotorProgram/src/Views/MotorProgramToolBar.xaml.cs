@@ -4,7 +4,7 @@
  * Click handler re-raises the click as a plain CLR event, so the hosting view can react;
  * MotorProgramView uses SaveClick to let its label editors store their state before the Save
  * button runs the program view model's composite save. Print runs its PrintCommand. The Write
- * button also runs WriteDataToMotorCommand through its own binding and is enabled only while
+ * button also runs the view model's WriteToMotorCommand through its own binding and is enabled only while
  * MotorTypeConnected is true.
  */
 using System.Printing;
@@ -129,7 +129,7 @@ namespace DorsaTra.Modules.MotorProgram.Views
 		private void BtnWriteToMotor_OnClick(object sender, RoutedEventArgs e)
 		{
 			// In WPF, the button raises Click before it executes its bound command, so subscribers
-			// see this event before WriteDataToMotorCommand runs.
+			// see this event before WriteToMotorCommand runs.
 			OnWriteDataToMotorClick(e);
 		}
 	}
