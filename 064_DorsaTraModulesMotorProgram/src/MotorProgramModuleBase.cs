@@ -420,7 +420,16 @@ namespace DorsaTra.Modules.MotorProgram
             }
 
             // Builds the user memory from the stored program data before any view model binds to
-            // the model.
+            // the model. A plain ProgramConfigurationModel (MELVAVEL30) is read without an image:
+            // it takes a new one of the family's as a family model's constructor does, and its
+            // voltage, horsepower and modes with it (a program saved here stores none of them);
+            // its stored identifier is kept.
+            if (programModel.UserMemory == null)
+            {
+                var guid = programModel.Guid;
+                programModel.UserMemory = MotorProgramService.CreateUserMemory();
+                programModel.Guid = guid;
+            }
             programModel.InitializeUserMemory();
 
             var motorApplication = new MotorProgramModel
@@ -1595,6 +1604,10 @@ namespace DorsaTra.Modules.MotorProgram
             // A new program starts from a default configuration model. Its application model is
             // built from the given application, or from the bare motor type when none is given.
             var motorProgramModule = new TProgramConfigurationModel();
+            // The family models create their memory image; the plain ProgramConfigurationModel
+            // (MELVAVEL30) gets the family's from its program service.
+            if (motorProgramModule.UserMemory == null)
+                motorProgramModule.UserMemory = MotorProgramService.CreateUserMemory();
 
             var motorProgramModel = new MotorProgramModel
             {

@@ -8,13 +8,15 @@
  * previous locator is put back on Dispose, since other families' harnesses keep their own. The
  * licence provider and the interactivity service are the tests' doubles (tests/Shared/TestDoubles.cs);
  * each harness gets its own application folder, which the settings point at. The maps and metadata
- * are the shipped files beside the test assembly.
+ * are the shipped files beside the test assembly. A new program is saved and opened again as the
+ * program editor and the motor program module do it (SaveAndReopen).
  */
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using DorsaTra.Common;
 using DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels;
 using DorsaTra.Modules.MotorProgram.BusinessLogic;
 using DorsaTra.Modules.MotorProgram.DataAccess;
@@ -23,6 +25,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.DataAcccess;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.ViewModels;
+using DorsaTra.Modules.MotorProgram.ViewModels.Base;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
 using DorsaTra.Shared.HelpService;
@@ -236,6 +239,24 @@ namespace Families.Tests
         }
 
         public string FileOf(string applicationName) => Path.Combine(ApplicationFolder, applicationName + ".MELVAVEL_Application");
+
+        /// <summary>
+        /// A new program saved as the editor's Save runs (its configuration view model's Save, then
+        /// MotorProgramViewModel.OnSave's service calls: the application, then the program) and
+        /// opened again as MotorProgramModuleBase.OpenExistingMotorProgramConfigurationView opens it
+        /// (read back, Validate, InitializeUserMemory).
+        /// </summary>
+        public T SaveAndReopen<T>(IMotorProgramService service, ConfigurationViewModelBase editor, int productType) where T : ProgramConfigurationModel
+        {
+            editor.Save.Execute(null);
+            editor.Model.Name = "Blower";
+            Assert.True(service.SaveApplication(new ApplicationDataModel(new MotorType { TypeIdentifier = productType }) { Name = "Furnace" }));
+            Assert.True(service.AddProgramData(editor.Model, "Furnace"));
+            Assert.True(service.GetProgramWithApplicationData<ApplicationDataModel, T>(FileOf("Furnace"), "Blower", out _, out var saved));
+            Assert.True(saved.Validate());
+            saved.InitializeUserMemory();
+            return saved;
+        }
 
         public void Dispose()
         {

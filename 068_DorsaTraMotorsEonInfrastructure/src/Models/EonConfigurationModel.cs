@@ -73,14 +73,22 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models
         #region Methods
 
         /// <summary>
-        /// Pushes the nested Demands and Profiles models into the image. Demands, Profiles and
-        /// every nested tap, profile and run object must be non-null, because each one is
+        /// Pushes the nested Demands and Profiles models into the image. A program saved by this
+        /// editor holds neither: its image keeps its own, and only the base settings and an aux-out
+        /// blink rate it holds are pushed. Otherwise every nested tap, profile and run object is
         /// dereferenced without a check. Taps A to D each get five values, one per DemandMode: Min,
         /// Max, CooL, HeatPump and BackUp. That makes twenty Demand calls, and each value is
         /// narrowed to float by the cast whatever numeric type the model holds.
         /// </summary>
         protected override void ConfigurationModelToUserMemory()
         {
+            if (Demands == null || Profiles == null)
+            {
+                base.ConfigurationModelToUserMemory();
+                if (double.TryParse(AuxOutBlink, out var hertz)) UserMemory.MultAuxOutBlink(hertz, false);
+                return;
+            }
+
             //Demands
             UserMemory.Demand(MotorTap.A, DemandMode.Min, (float)Demands.Ta.Min);
             UserMemory.Demand(MotorTap.A, DemandMode.Max, (float)Demands.Ta.Max);

@@ -194,6 +194,17 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
 			set => UpdateByteValueAt("_nvCutOff", (byte)SpeedInByte(value, 22));
 		}
 
+		/// <summary>
+		/// RPM to the motor's speed value with a demand speed factor, rpm * factor / 2^_nvSpdExp
+		/// rounded, as the Outdoor460 and EonC memories convert (the X13 memory has no conversion).
+		/// </summary>
+		public override short SpeedInByte(int speedInRPM, short spdFactor) =>
+			Convert.ToInt16(Math.Round(speedInRPM * spdFactor / Math.Pow(2, GetByteValueAt("_nvSpdExp"))));
+
+		/// <summary>The inverse of SpeedInByte(int, short).</summary>
+		public override int SpeedInRPM(short speed, short speedFactor) =>
+			Convert.ToInt32(speed * Math.Pow(2, GetByteValueAt("_nvSpdExp")) / speedFactor);
+
 		public string[] HiLimRates => DorsaTra.Modules.MotorProgram.Infrastructure.Helpers.MotorMemoryHelper.CalcHiLimRates((int)GetFullOutputTorque());
 
 		public void SlewOn(MotorTap tapNo, int value) => SlewOn(tapNo, (SlewRate)value);

@@ -4,7 +4,8 @@
  * (IEnduraCrossProgrammingConverter) into a new EnduraPro application holding the same program;
  * a file of a type it cannot take is refused; a program made from the EnduraPro configuration is
  * written to the simulated EnduraPro motor (product type 26) and read back with the same settings;
- * a new EnduraPro program is written from its editor with the variable-speed demands changed.
+ * a new EnduraPro program is written from its editor with the variable-speed demands changed; a
+ * new program saved from the editor is opened again with its horsepower.
  */
 using System.IO;
 using System.Xml.Linq;
@@ -13,6 +14,7 @@ using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.ViewModels;
+using DorsaTra.Modules.MotorProgram.ViewModels.Base;
 using DorsaTra.Motors.EnduraPro.BusinessLogic;
 using DorsaTra.Motors.EnduraPro.CrossProgramming;
 using DorsaTra.Motors.EnduraPro.Infrastructure.Models;
@@ -95,6 +97,19 @@ namespace Families.Tests.EnduraPro
                 Assert.Equal(MotorReadCode.Success, readCode);
                 Assert.Equal(RotationDirection.CCW, read.PwmRotation);
             }
+        }
+
+        [Fact]
+        public void SavedProgramIsReopenedWithItsHorsepower()
+        {
+            var harness = new EonHarness();
+            var program = new EnduraProConfigurationModel();
+            program.Initialize();
+
+            var saved = harness.SaveAndReopen<EnduraProConfigurationModel>(harness.Resolve<EnduraProMotorProgramService>(),
+                new ConfigurationViewModelBase(program, null, false, false), (int)ProductTypes.EnduraPro);
+
+            Assert.Equal(program.UserMemory.Horsepower, saved.UserMemory.Horsepower);
         }
 
         [Fact]

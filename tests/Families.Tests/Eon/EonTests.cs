@@ -2,8 +2,9 @@
  * Eon family (068, 108, 055): a program made from the Eon configuration is written to the simulated
  * Eon motor (product type 0) through the Eon program service and read back with the same settings;
  * the simulated Eon motor's memory is read into a new program; a new Eon program is written from its
- * editor and read back with its program identifier; the configuration refuses a test mode the motor
- * does not have.
+ * editor and read back with its program identifier; a new program saved from the editor is opened
+ * again with its settings, its image keeping the map's demands; the configuration refuses a test
+ * mode the motor does not have.
  */
 using System;
 using System.IO;
@@ -11,6 +12,7 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.MotorProgram.ViewModels;
+using DorsaTra.Modules.MotorProgram.ViewModels.Base;
 using DorsaTra.Motors.Eon.Infrastructure.Models;
 using DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
@@ -104,6 +106,21 @@ namespace Families.Tests.Eon
                 Assert.Equal(TestMode.RampDown, read.TestMode);
                 Assert.Equal(program.UserMemory.GUID_EE, read.GUID_EE);
             }
+        }
+
+        [Fact]
+        public void SavedProgramIsReopenedWithItsSettings()
+        {
+            var harness = new EonHarness();
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView: no demands or profiles in the program.
+            var program = new EonConfigurationModel();
+            program.Initialize();
+            program.TestMode = "RampDown";
+
+            var saved = harness.SaveAndReopen<EonConfigurationModel>(harness.Service, new ConfigurationViewModelBase(program, null, false, false), 0);
+
+            Assert.Equal(TestMode.RampDown, saved.UserMemory.TestMode);
+            Assert.Equal(program.UserMemory.Demand(MotorTap.A, DemandMode.Max), saved.UserMemory.Demand(MotorTap.A, DemandMode.Max));
         }
 
         [Fact]

@@ -1,10 +1,11 @@
 /*
  * MELVAVEL142R family (072, 006, 100): a program made from the 142R configuration is written to the
  * simulated 142R motor (product type 10) through the 142R program service and read back from the
- * motor with the same settings.
+ * motor with the same settings; a new program saved from the editor is opened again with them.
  */
 using System.IO;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Modules.MotorProgram.ViewModels.Base;
 using DorsaTra.Motors._142R.Infrastructure;
 using DorsaTra.Motors._142R.Infrastructure.Models.MotorMemory;
 using DorsaTra.Tests.Devices;
@@ -16,6 +17,19 @@ namespace Families.Tests.MELVAVEL142R
     [Collection("Devices")]
     public class MELVAVEL142RTests
     {
+        [Fact]
+        public void SavedProgramIsReopenedWithItsSettings()
+        {
+            var harness = new EonHarness();
+            var program = new MELVAVEL142RConfigurationModel();
+            program.Initialize();
+            program.SpeedRange = "High";
+
+            var saved = harness.SaveAndReopen<MELVAVEL142RConfigurationModel>(harness.Service142R, new ConfigurationViewModelBase(program, null, false, false), 10);
+
+            Assert.Equal(0x20, saved.UserMemory.GetByteValueAt("_nvMFlg1") & 0x20);   // speed range High
+        }
+
         [Fact]
         public void ProgramFromConfigurationIsWrittenToTheMotorAndReadBack()
         {

@@ -2,7 +2,8 @@
  * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
- * settings; a motor's memory is read into a new program, and from the Aldaza panel; a program is
+ * settings; a new program saved from the editor (its high limit speed read) is opened again with
+ * its taps; a motor's memory is read into a new program, and from the Aldaza panel; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -21,6 +22,7 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
+using DorsaTra.Motors.MPT51.ViewModels;
 using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Tests.Devices;
 using MELVAVEL.Shared.ApplicationSettings.Base;
@@ -90,6 +92,21 @@ namespace Families.Tests.MPT51
                 Assert.Equal(HorsePower.OneHalf, read.HP);
                 Assert.Equal(program.Taps.First().Demand, read.Taps.First().Demand, 1);
             }
+        }
+
+        [Fact]
+        public void SavedProgramIsReopenedWithItsTaps()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView.
+            var program = new MPT51ConfigurationModel();
+            program.Initialize();
+            program.Taps.First().Demand = 60;
+
+            var saved = harness.SaveAndReopen<MPT51ConfigurationModel>(harness.Service,
+                new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false), (int)ProductTypes.MPT51);
+
+            Assert.Equal(60, saved.Taps.First().Demand, 1);
         }
 
         [Fact]
