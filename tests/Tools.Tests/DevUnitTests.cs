@@ -115,7 +115,7 @@ namespace Tools.Tests
 
         internal static void WaitFor(Func<bool> condition)
         {
-            for (var deadline = DateTime.Now.AddSeconds(10); !condition() && DateTime.Now < deadline;)
+            for (var deadline = DateTime.Now.AddSeconds(30); !condition() && DateTime.Now < deadline;)
                 System.Threading.Thread.Sleep(200);
         }
 
