@@ -3803,12 +3803,6 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         private readonly AutoResetEvent _newTorqueDemand = new AutoResetEvent(false);
 
         /// <summary>
-        /// Not signalled: RunAirflowTest hands a new demand to the simple loop through
-        /// _torquePercentage and _newTorqueDemand.
-        /// </summary>
-        private readonly AutoResetEvent _newAirflowDemand = new AutoResetEvent(false);
-
-        /// <summary>
         /// Stored by RunAirflowTest. The loops report failures through _torqueTestFailureDelegate
         /// instead.
         /// </summary>
