@@ -1901,15 +1901,19 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             RotationDirection direction, int airflowDemand, int maxAirflow, float a0, float a1, float a2, float a3, float a4,
             float a5, float a6, ProductTypes mpt, Action<string> failureDelegate)
         {
-            // While a test runs, this only stores the failure callback and the demand's percentage
-            // under the lock, wakes the simple loop through _newTorqueDemand and returns true.
+            // While a test runs, this only stores the failure callback under the lock and returns
+            // true; during an airflow run it also stores the demand's percentage and wakes the
+            // simple loop through _newTorqueDemand, while a torque run keeps its torque demand.
             if (_torqueTestInProgress)
             {
                 lock (this.SyncObject)
                 {
                     this._airflowTestFailureDelegate = failureDelegate;
-                    this._torquePercentage = airflowDemand * 100f / maxAirflow;
-                    this._newTorqueDemand.Set();
+                    if (this._airflowTestInProgress)
+                    {
+                        this._torquePercentage = airflowDemand * 100f / maxAirflow;
+                        this._newTorqueDemand.Set();
+                    }
                 }
 
                 return true;
@@ -2123,8 +2127,9 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
 
             // The callback is stored in both the airflow and torque fields, because the loop
             // reports only through the torque one. As in the torque test, the in-progress flag
-            // makes a later call update the running test.
+            // makes a later call update the running test; the airflow flag lets it change the demand.
             this._airflowTestFailureDelegate = failureDelegate;
+            this._airflowTestInProgress = true;
             this._torqueTestInProgress = true;
 
             try
@@ -2167,15 +2172,18 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             RotationDirection direction, int airflowDemand, int maxAirflow, float a1, float a2, float a3, float a4,
             Action<string> failureDelegate)
         {
-            // As in the seven-coefficient overload, a running test only takes the new callback and
-            // demand and wakes the loop.
+            // As in the seven-coefficient overload, a running test only takes the new callback, and
+            // an airflow run also the demand, which wakes the loop.
             if (_torqueTestInProgress)
             {
                 lock (this.SyncObject)
                 {
                     this._airflowTestFailureDelegate = failureDelegate;
-                    this._torquePercentage = airflowDemand * 100f / maxAirflow;
-                    this._newTorqueDemand.Set();
+                    if (this._airflowTestInProgress)
+                    {
+                        this._torquePercentage = airflowDemand * 100f / maxAirflow;
+                        this._newTorqueDemand.Set();
+                    }
                 }
 
                 return true;
@@ -2288,6 +2296,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             }
 
             this._airflowTestFailureDelegate = failureDelegate;
+            this._airflowTestInProgress = true;
             this._torqueTestInProgress = true;
 
             try
@@ -3171,6 +3180,8 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
 
                     this._isTestModeActive = false;
 
+                    this._airflowTestInProgress = false;
+
                     this._torqueTestInProgress = false;
 
                     this._torqueEndSema.Set();
@@ -3784,6 +3795,12 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         /// most operations and RunTorqueTest calls update the running test.
         /// </summary>
         private bool _torqueTestInProgress;
+
+        /// <summary>
+        /// Raised by RunAirflowTest when it starts a run and cleared when the simple loop ends. Only
+        /// while it is true does a new airflow demand replace the running demand.
+        /// </summary>
+        private bool _airflowTestInProgress;
 
         /// <summary>
         /// Set by PauseTorqueTest and ResumeTorqueTest and read only by the advanced ramp loop,

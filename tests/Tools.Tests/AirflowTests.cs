@@ -1,8 +1,9 @@
 // J44/J45 (tools17): the airflow characterization tool (105) from its view models down. A session is run
 // on the simulated motor (serial box + motor stand-in on COM7), recorded, saved and loaded again; the
 // CCFM2 constants are fitted from measured points by the constant calculator and checked by hand. An airflow
-// run drives the motor at the demand's share of the maximum airflow and follows a demand change; CCFM1
-// constants copied in the tool paste into an MPT51 configuration.
+// run drives the motor at the demand's share of the maximum airflow and follows a demand change, while a
+// row picked during a torque run keeps the row's torque; CCFM1 constants copied in the tool paste into an
+// MPT51 configuration.
 using System;
 using System.IO;
 using System.Linq;
@@ -40,6 +41,21 @@ namespace Tools.Tests
             return new AirflowCharacterizationViewModel(repository, c.Resolve<IAppLogger>(), c.Resolve<ICommunicationService>(),
                 c.Resolve<IApplicationSettingsService>(), c.Resolve<ISharedVariablesService>(), c.Resolve<ICommManager>(),
                 new ToolsLicenseDouble(ProductTypes.EonPace));
+        }
+
+        // The motor stand-in echoes each 'run at torque' demand (low byte first): 50 % is 0x8000, 25 % 0x4000.
+        // A frame after it (the run loop's speed read) shows that the run has started.
+        private static string MotorLogAfter(DeviceStandIns devices, string demand)
+        {
+            var log = Path.Combine(devices.WorkDir, ".devices", "box.log");
+            var deadline = DateTime.Now.AddSeconds(15);
+            for (string text = ""; DateTime.Now < deadline; Thread.Sleep(100))
+                using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    var at = (text = reader.ReadToEnd()).IndexOf("TX 47 06 " + demand);
+                    if (at >= 0 && text.IndexOf("TX ", at + 1) > 0) return text;
+                }
+            return "";
         }
 
         [Fact]
@@ -109,32 +125,53 @@ namespace Tools.Tests
                 vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
                 vm.MaxAirflow = 1800;
                 vm.AirflowDemand = 900;
-                var log = Path.Combine(devices.WorkDir, ".devices", "box.log");
-                // The motor stand-in echoes each 'run at torque' demand (low byte first): 50 % is 0x8000, 25 % 0x4000.
-                // A frame after it (the run loop's speed read) shows that the run has started.
-                Func<string, string> motorLogAfter = demand =>
-                {
-                    var deadline = DateTime.Now.AddSeconds(15);
-                    for (string text = ""; DateTime.Now < deadline; Thread.Sleep(100))
-                        using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                        {
-                            var at = (text = reader.ReadToEnd()).IndexOf("TX 47 06 " + demand);
-                            if (at >= 0 && text.IndexOf("TX ", at + 1) > 0) return text;
-                        }
-                    return "";
-                };
 
                 try
                 {
                     vm.RunAirflowCommand.Execute();
-                    Assert.Contains("TX 47 06 00 80", motorLogAfter("00 80"));
+                    Assert.Contains("TX 47 06 00 80", MotorLogAfter(devices, "00 80"));
                     vm.AirflowDemand = 450;
-                    var text = motorLogAfter("00 40");
+                    var text = MotorLogAfter(devices, "00 40");
                     Assert.Contains("TX 47 06 00 40", text);
                     // The running motor takes the new demand: it is not stopped (51) and started again.
                     var between = text.Substring(text.IndexOf("TX 47 06 00 80"));
                     Assert.DoesNotContain("TX 51", between.Substring(0, between.IndexOf("TX 47 06 00 40")));
                     Assert.True(vm.IsTestRunning);
+                }
+                finally
+                {
+                    vm.StopCommand.Execute();
+                    motor.IsConnected = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void TorqueRun_RowPickedWithAnotherDesiredAirflow_KeepsTheMotorAtTheRowsTorque()
+        {
+            using (var devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
+            {
+                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+                ToolsHarness.Container.Resolve<ICommManager>().OpenPortName = "COM7";
+                var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
+                motor.IsConnected = true;
+                var vm = NewAirflowViewModel(new AirflowDataRepository(), Path.GetTempPath());
+                vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
+                vm.MaxAirflow = 1800;
+                vm.TorquePercentage = 25f;
+                vm.AddNewItem();
+                var row = vm.AirflowDataPointCollection[0];
+                row.Torque = 50f; row.DesiredAirflow = 1350;
+
+                try
+                {
+                    vm.RunTorqueCommand.Execute();
+                    Assert.Contains("TX 47 06 00 40", MotorLogAfter(devices, "00 40"));
+                    vm.SelectedItem = row;
+                    // 50 % torque is 0x8000; the row's airflow share (1350 of 1800, 75 %) would be 0xC000 (logged "00 c0").
+                    var text = MotorLogAfter(devices, "00 80");
+                    Assert.Contains("TX 47 06 00 80", text);
+                    Assert.DoesNotContain("TX 47 06 00 c0", text);
                 }
                 finally
                 {
