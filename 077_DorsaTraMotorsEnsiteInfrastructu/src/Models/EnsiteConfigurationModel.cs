@@ -99,6 +99,8 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
 
                 UserMemory = MemoryMapHelper.CreateUserMemory(maxDiscreteSpeeds);
                 UserMemory.GUID_EE = Guid;
+                // Taking the image pulled in its taps: none stay, as XML adds a saved program's own.
+                Taps = new MotorTapsModel();
             }
             else
             {

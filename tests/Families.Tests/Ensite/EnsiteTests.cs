@@ -2,14 +2,16 @@
  * Ensite family (077, 092, 134, 089; module 086): a program made from the Ensite configuration is
  * written to the simulated Ensite motor (product type 34) through the family's program service and
  * read back with the same settings; a motor's memory is read into a new program; the configuration
- * logic refuses the settings the licence does not grant. The maps and metadata are the shipped
- * files. Also the EnsiteAir development-unit descriptor, and the Ensite development unit's analysis
- * of the program it runs.
+ * logic refuses the settings the licence does not grant; a saved program is loaded into the
+ * analyzer with its own taps and demands. The maps and metadata are the shipped files. Also the
+ * EnsiteAir development-unit descriptor, and the Ensite development unit's analysis of the program
+ * it runs.
  */
 using System;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.BusinessLogic;
@@ -123,6 +125,24 @@ namespace Families.Tests.Ensite
                 Assert.Equal(MaxDiscreteSpeeds.FiveSpeeds, program.MaxDiscreteSpeedsSupported);
                 Assert.Equal(5, program.Taps.Count);
                 Assert.Equal(300, program.Taps[0].Demand, 1);
+            }
+        }
+
+        [Fact]
+        public void SavedProgramIsLoadedIntoTheAnalyzerWithItsOwnTapsAndDemands()
+        {
+            using (var harness = new EnsiteHarness(new TestLicense()))
+            {
+                Assert.True(harness.EnsiteService.SaveApplication(new ApplicationDataModel(new MotorType { TypeIdentifier = (int)ProductTypes.Ensite }) { Name = "Furnace" }));
+                Assert.True(harness.EnsiteService.AddProgramData(NewProgram(harness, 1024), "Furnace"));
+                var summary = new EnsitProgramSummaryViewModel(harness.ConfigurationLogic, harness.Resolve<IApplicationSettingsServiceBase>(),
+                    harness.EnsiteService, new DevelopmentUnitAndAnalyzerSharedModel());
+
+                var program = (EnsiteConfigurationModel)summary.LoadProgramInformation("Furnace", "Air handler");
+
+                Assert.Equal(5, program.Taps.Count);
+                Assert.Equal(1024, program.UserMemory.Demand(MotorTap.Tap1));
+                Assert.Equal(3, program.UserMemory.OffDelay(MotorTap.Tap3));
             }
         }
 
