@@ -211,6 +211,7 @@ class BoxSim(Sim):
         self.mode = 'box'
         self.power = False
         self.pwm = 0.0
+        self.auto = False                           # auto PWM (Y) sent: drives the motor without 24 V
         self.invert = False
 
     def on_lines(self, old_dtr, old_rts):
@@ -272,17 +273,17 @@ class BoxSim(Sim):
             if c == b'X' and n == 3:
                 self.pwm = min(f[1], 100) / 100.0
             elif c == b'Y':
-                self.pwm = min(f[1], 100) / 100.0
+                self.pwm, self.auto = min(f[1], 100) / 100.0, True
             elif c == b'e':
                 self.pwm = min(f[2], 100) / 100.0
             if not m.test_mode:
-                m.set_demand(self.pwm if self.power else 0.0)
+                m.set_demand(self.pwm if self.power or self.auto else 0.0)
             self.send(f)
         elif c == b'f':
             level = int(min(250, 5 + m.speed() / self.a.max_rpm * 180)) if self.power else 0
             self.send([ord('f'), level, level, level, 0x0D])
         elif c == b't':
-            rpm = m.speed() if self.power or m.test_mode else 0.0
+            rpm = m.speed() if self.power or self.auto or m.test_mode else 0.0
             period = int(5104167 / rpm) if rpm >= 1 else 0
             period = min(period, 0xFFFF)
             if period >> 8 == 0x27:                 # 0x27 high byte means "PWM frequency out of range"

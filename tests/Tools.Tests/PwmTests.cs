@@ -1,13 +1,15 @@
 // J48 (tools17): the PWM controller test (073 PWMViewModel) against the serial box + motor stand-in on COM7:
-// duty cycle applied and speed read by the view model's reading timer, points charted and logged to CSV,
-// then powered off. The reading timer is a DispatcherTimer (WindowsBase, which Mono has); the test runs it
-// by pumping the test thread's dispatcher. Power-on itself builds the chart list on Application.Current's
-// dispatcher (PresentationFramework, absent in Mono): the test makes the same box calls it makes
-// (OpenCommunication, SendPwmRunCommand) and gives the chart list the family module's answer would give.
+// duty cycle applied and the motor's speed (non-zero: the box's auto PWM turns it) read by the view model's
+// reading timer, points charted and logged to CSV, then powered off. The reading timer is a DispatcherTimer
+// (WindowsBase, which Mono has); the test runs it by pumping the test thread's dispatcher. Power-on itself
+// builds the chart list on Application.Current's dispatcher (PresentationFramework, absent in Mono): the test
+// makes the same box calls it makes (OpenCommunication, SendPwmRunCommand), takes the speed factor the
+// module answers and gives the chart list the speed and duty-cycle charts the screen draws.
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Threading;
 using DorsaTra.Common;
 using DorsaTra.Modules.PWM.Presentation.ViewModels;
@@ -52,10 +54,11 @@ namespace Tools.Tests
                     c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), commManager,
                     new InteractivityDouble { SaveTo = log }, new ToolsLicenseDouble(ProductTypes.EonPace), c.Resolve<IMiscellaneous>());
 
-                // Power-on: box calls, powered state and the charts for the tests the motor offers.
+                // Power-on: box calls, powered state, the module's speed factor (1) and the charts.
                 Assert.True(commManager.OpenCommunication());
                 Assert.True(commManager.SendPwmRunCommand());
                 vm.IsPowerOn = true;
+                typeof(PWMViewModel).GetField("_speedCalculationFactor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, 1u);
                 vm.ChartItems = new ObservableCollection<PerformanceChartControlItem>
                 {
                     new PerformanceChartControlItem { ChartType = PerformanceTestTypes.Speed },
@@ -68,7 +71,7 @@ namespace Tools.Tests
                 vm.DutyCycle = 60;
                 vm.ApplyDutyCycleCommand.Execute(null);
                 var deadline = DateTime.Now.AddSeconds(10);
-                while (vm.ChartItems[1].PointsSource.LastOrDefault()?.VerticalValue != 60 && DateTime.Now < deadline)
+                while ((vm.ChartItems[0].PointsSource.LastOrDefault()?.VerticalValue ?? 0) == 0 && DateTime.Now < deadline)
                 {
                     Pump(TimeSpan.FromMilliseconds(250));
                     vm.RefreshCommand.Execute(null);
@@ -86,7 +89,8 @@ namespace Tools.Tests
             Assert.Equal(" Time (ms),Speed (RPM),Duty Cycle(  %),Mark", lines[2]);
             var last = lines.Last().Split(',');
             Assert.Equal("60", last[2]);
-            Assert.True(uint.TryParse(last[1], out _));
+            // The stand-in's motor turns from the auto-PWM duty cycle this sequence applies.
+            Assert.True(uint.Parse(last[1]) > 0, "speed " + last[1]);
         }
     }
 }

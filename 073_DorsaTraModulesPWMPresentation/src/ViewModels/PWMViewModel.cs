@@ -1115,8 +1115,8 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                 // Charts from an earlier session are removed before the new list is added.
                 ChartItems.Clear();
                 // Test types are added in the order given, which sets both the on-screen chart
-                // order and the CSV column order.
-                foreach (var chartItem in testTypes.Select(t => InitializeChartItem(t)))
+                // order and the CSV column order; a type with no chart (null) adds none.
+                foreach (var chartItem in testTypes.Select(t => InitializeChartItem(t)).Where(c => c != null))
                 {
                     ChartItems.Add(chartItem);
                 }
