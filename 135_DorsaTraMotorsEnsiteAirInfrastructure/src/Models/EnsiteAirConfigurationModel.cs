@@ -4,6 +4,7 @@
  */
 using System;
 using System.Xml.Serialization;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir.Infrastructure.Helpers;
 
@@ -31,6 +32,8 @@ namespace DorsaTra.Motors.EnsiteAir.Infrastructure.Models
             {
                 UserMemory = MemoryMapHelper.CreateUserMemory(null, maxDiscreteSpeeds);
                 UserMemory.GUID_EE = Guid;
+                // As in the Ensite model, the taps the image pulled in go: XML adds a saved program's own.
+                Taps = new MotorTapsModel();
             }
         }
     }
