@@ -1,7 +1,8 @@
 // BlaKBox factory reset (J37): the EON+ motor program service (129, as the family module calls it on
 // BlaKBoxMotorFactoryResetEvent) resets the secondary memory of a motor holding BlaKBox data over the serial box
 // stand-in; a second read shows the fields the map lets the customer reset cleared and the others kept. The same
-// read (J36) and reset of an Ensite motor (BlaKBox type 4) through the Ensite family's service (134).
+// read (J36) and reset of an Ensite motor (BlaKBox type 4) through the Ensite family's service (134); an Ensite read
+// gives the values its secondary memory holds.
 using System.Linq;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
@@ -76,6 +77,30 @@ namespace Tools.Tests
             Assert.Equal(0x800, read.RawBytes.Split('|').Length - 1);
 
             FactoryResetCheck.ResetClearsTheResettableFields(service, new SecondaryUserMemoryEnsite(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.Full));
+        }
+
+        [Fact]
+        public void Read_OfAnEnsiteMotor_GivesTheSeededNfcReadsOfALaterMonthAndTheSeeded24BitCounter()
+        {
+            var service = BlakBoxHarness.EnsiteService(internalUse: true);
+            var window = new SecondaryUserMemoryEnsite(MemoryMapHelper.GetSecondaryMemoryMap(), SecondaryMemoryReadType.Full);
+            int Offset(string parameter) => window.EEMap.OffsetOfParameter(parameter);
+            // The motor's secondary memory: a pattern without zeros, with a last-data-point slot and a bin pointer the memory takes.
+            var data = Enumerable.Range(0, window.UserMemoryBytesToReadWrite).Select(i => (byte)(i % 251 + 1)).ToArray();
+            data[Offset("eeLast_indx")] = 1;
+            data[Offset("eeBinPointer")] = 5;
+            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
+            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
+            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, data));
+            commManager.CloseCommunication();
+            BlakBoxHarness.DetermineConnectedMotorType();
+
+            var groups = Assert.Single(service.ReadBlaKBoxMotorDiagnostic().Models).DiagnosticsInfo;
+
+            var nfcReads = (object[])groups.Single(g => g.GroupName == "NFC Reads by Month").Rows.Single().Data.Value;
+            Assert.Equal((uint)data[Offset("eeNFCreads_11")], nfcReads[11]);
+            var goodStarts = ((object[])groups.Single(g => g.GroupName == "Totals").Rows.Single(r => r.Header == "Good Starts").Data.Value)[0];
+            Assert.Equal(((data[Offset("eeRun_cycles_H")] << 16) + (data[Offset("eeRun_cycles_M")] << 8) + data[Offset("eeRun_cycles_L")]).ToString(), goodStarts);
         }
     }
 }

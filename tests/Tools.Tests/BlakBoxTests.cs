@@ -4,8 +4,10 @@
 // the family module calls it) reads the secondary memory into the report model (J36); the report service (075)
 // writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
-// The report panel (102) offers the factory reset to an internal-use licence from the start (L7).
+// The report panel (102) offers the factory reset to an internal-use licence from the start (L7). Every parameter the
+// BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
@@ -13,6 +15,7 @@ using DorsaTra.Modules.BlakBoxReport.BusinessLogic;
 using DorsaTra.Modules.BlakBoxReport.Infrastructure.BusinessLogic.Interfaces;
 using DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
+using DorsaTra.Motors._142RR.BusinessLogic;
 using DorsaTra.Motors.Ensite.BusinessLogic;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EonPlus.BusinessLogic;
@@ -26,9 +29,11 @@ using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
 using DorsaTra.Shared.ReportingService;
 using DorsaTra.Shared.ReportingService.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
+using DorsaTra.Utilities.Logging;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Tests.Devices;
 using MELVAVEL.Shared.ApplicationSettings.Base;
@@ -43,30 +48,39 @@ namespace Tools.Tests
     internal static class BlakBoxHarness
     {
         /// <summary>The EON+ program service over the harness's comm manager, behind a licence for EON+ only.</summary>
-        public static EonPlusMotorProgramService Service()
+        public static EonPlusMotorProgramService Service(bool internalUse = false)
         {
-            var c = SerialBox(ProductTypes.EonPlus, out var license);
+            var c = SerialBox(ProductTypes.EonPlus, out var license, internalUse);
             return new EonPlusMotorProgramService(c.Resolve<IApplicationSettingsServiceBase>(), null, null, c.Resolve<ICommunicationService>(),
                 c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(), c.Resolve<ICommManager>(),
                 license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
         }
 
         /// <summary>The Ensite program service as the Ensite module registers it (134), behind a licence for Ensite only.</summary>
-        public static EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite> EnsiteService()
+        public static EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite> EnsiteService(bool internalUse = false)
         {
-            var c = SerialBox(ProductTypes.Ensite, out var license);
+            var c = SerialBox(ProductTypes.Ensite, out var license, internalUse);
             return new EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite>(c.Resolve<IApplicationSettingsServiceBase>(), null, null,
                 c.Resolve<ICommunicationService>(), c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(),
                 c.Resolve<ICommManager>(), license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null, null);
         }
 
-        private static IUnityContainer SerialBox(ProductTypes product, out ToolsLicenseDouble license)
+        /// <summary>The MELVAVEL142RR program service as its module registers it (107), behind a licence for 142RR only.</summary>
+        public static MELVAVEL142RRMotorProgramService Service142RR(bool internalUse = false)
+        {
+            var c = SerialBox((ProductTypes)42, out var license, internalUse);
+            return new MELVAVEL142RRMotorProgramService(c.Resolve<IApplicationSettingsServiceBase>(), null, null, c.Resolve<ICommunicationService>(),
+                c.Resolve<ISharedVariablesService>(), c.Resolve<IAppLogger>(), c.Resolve<ISerialLogService>(), c.Resolve<ICommManager>(),
+                license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
+        }
+
+        private static IUnityContainer SerialBox(ProductTypes product, out ToolsLicenseDouble license, bool internalUse = false)
         {
             var c = ToolsHarness.Container;
             ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
             c.Resolve<ICommManager>().OpenPortName = "COM7";
             // The memory classes ask the service locator for the licence, as the program registers it.
-            license = new ToolsLicenseDouble(product);
+            license = new ToolsLicenseDouble(product) { IsInternalUse = internalUse };
             c.RegisterInstance<ILicenseProvider>(license);
             return c;
         }
@@ -179,6 +193,34 @@ namespace Tools.Tests
 
             Assert.Equal(3, File.ReadAllLines(file).Length);
             Assert.Equal(2, reportService.ImportFromCSV(file, out _).Count);
+        }
+    }
+
+    public class BlakBoxMapTests
+    {
+        /// <summary>
+        /// Every parameter the BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read (all groups: an internal-use licence)
+        /// is in the family's secondary map: a report imported from a good record (all zeros) logs no missing offset.
+        /// </summary>
+        [Fact]
+        public void Import_OfEnsite142RRAndEonPlusRecords_FindsEveryParameterTheGroupsReadInTheMaps()
+        {
+            var row = new BlaKBoxImportFromCSVRowEntity { RawBytes = string.Concat(Enumerable.Repeat("0|", 0x800)) };
+            var logged = new List<LogEntity>();
+            var logger = ToolsHarness.Container.Resolve<ICallbackLogger>();
+            logger.Callback = logged.Add;
+            try
+            {
+                Assert.NotNull(BlakBoxHarness.EnsiteService(internalUse: true).ImportBlaKBoxMotorDiagnostic(new List<BlaKBoxImportFromCSVRowEntity> { row }));
+                Assert.NotNull(BlakBoxHarness.Service142RR(internalUse: true).ImportBlaKBoxMotorDiagnostic(new List<BlaKBoxImportFromCSVRowEntity> { row }));
+                Assert.NotNull(BlakBoxHarness.Service(internalUse: true).ImportBlaKBoxMotorDiagnostic(new List<BlaKBoxImportFromCSVRowEntity> { row }));
+            }
+            finally
+            {
+                logger.Callback = null;
+            }
+
+            Assert.Empty(logged.Where(entry => entry.Message.StartsWith("Could not find offset")).Select(entry => entry.Message));
         }
     }
 

@@ -105,11 +105,14 @@ namespace Tools.Tests
                 descriptor, null, new HelpDouble(), harness.Service, shared, null, null);
         }
 
-        /// <summary>The analysis texts the unit publishes (the analyzer pane's PerformProgramAnalysisEvent).</summary>
+        /// <summary>
+        /// The analysis texts the unit publishes (the analyzer pane's PerformProgramAnalysisEvent). The handler is held
+        /// alive: the event keeps a plain subscription weakly, and a collection would drop this one.
+        /// </summary>
         internal static List<string> Analyses(EonCHarness harness)
         {
             var analyses = new List<string>();
-            harness.Resolve<ICommunicationService>().SubscribeToEvent<PerformProgramAnalysisEvent, PerformProgramAnalysisEventArgs>(a => analyses.Add(a.ProgramAnalysis));
+            harness.Resolve<ICommunicationService>().SubscribeToEvent<PerformProgramAnalysisEvent, PerformProgramAnalysisEventArgs>(a => analyses.Add(a.ProgramAnalysis), true);
             return analyses;
         }
 

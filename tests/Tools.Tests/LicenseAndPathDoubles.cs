@@ -21,7 +21,7 @@ namespace Tools.Tests
         public LicenseState LicenseStatus => LicenseState.FileIsFound;
         public string FullFilename => string.Empty;
         public IReadOnlyCollection<ProductTypes> SupportedProducts => _products.ToList();
-        public bool IsInternalUse => false;
+        public bool IsInternalUse { get; set; }
         public string CustomerID => "TEST";
         public string CustomerName => "Test customer";
         public string RAM_EMail => string.Empty;
