@@ -3,10 +3,10 @@
  * application file and read back through the EON+ program service with the same settings; it is
  * written to the simulated EON+ motor (box simulator, product type 0x20) and read back; a motor is
  * read into a program; a new program is written from its editor (EonPlusMotorProgramViewModel) and
- * read back with its program identifier, and the motor's secondary memory records the write; the
- * EON+ memory refuses an operating mode the motor does not have. The editor's configuration view
- * model, as the motor program module builds it, gets a new program's defaults, and a program saved
- * with changed settings is reopened with them.
+ * read back with its program identifier and the settings set in the editor, and the motor's
+ * secondary memory records the write; the EON+ memory refuses an operating mode the motor does not
+ * have. The editor's configuration view model, as the motor program module builds it, gets a new
+ * program's defaults, and a program saved with changed settings is reopened with them.
  */
 using System;
 using System.ComponentModel;
@@ -93,10 +93,13 @@ namespace Families.Tests.EonPlus
             var model = new MotorProgramModel { ProgramConfiguration = program, Application = new ApplicationDataModel(motorType) };
             program.Initialize();
             var editor = new EonPlusMotorProgramViewModel(model, motorType);
+            // The variable-speed maximum set in the editor's configuration; the motor holds another.
+            ConfigurationAsTheModuleBuildsIt(harness, program, false).MaximumDemand = 84;
             program.RescueMode = true;
             program.RescueModeSpeed = 130;
             var blank = Path.Combine(harness.ApplicationFolder, "blank-new.s19");
             var motor = new EonPlusConfigurationModel().UserMemory;
+            motor.PwmDemand(PWMDemandLevel.Max, 68);
             motor.RecalculateStoredChecksums();
             motor.SaveToMotorolaHexFile(blank);
 
@@ -115,6 +118,8 @@ namespace Families.Tests.EonPlus
 
             Assert.Equal(program.UserMemory.GUID_EE, memory.GUID_EE);
             Assert.Equal(130, new EonPlusConfigurationModel(memory).RescueModeSpeed);
+            Assert.NotEqual(68, program.VariableSpeedMaxDemand);
+            Assert.Equal(program.VariableSpeedMaxDemand, new EonPlusConfigurationModel(memory).VariableSpeedMaxDemand);
             // Last programmed by the programming tool (3), as WriteToMotor marks the secondary memory it writes.
             Assert.Equal(3, secondary.LastProgrammedBy);
         }
