@@ -6,16 +6,19 @@ namespace DorsaTra.Common
 {
     public enum PerformanceTestTypes
     {
-        Fixed,
-        Multiple,
-        Stepped,
-        Characterization,
         // Quantities the performance charts plot (one chart per quantity), under the names the
         // charts and dev-unit views use for them.
         Speed,
         CubicFeetPerMinute,
         Torque,
         DutyCycle,
+        Multiple,
+        Stepped,
+        // The PWM screen and the dev units make a chart of each test the matrix offers: the fixed
+        // test, which every pair of modes offers, charts the speed, and Characterization, added to
+        // every set as the dev units add the duty cycle, charts the duty cycle applied.
+        Fixed = Speed,
+        Characterization = DutyCycle,
         RPM = Speed,
         CFM = CubicFeetPerMinute,
         Cfm = CubicFeetPerMinute

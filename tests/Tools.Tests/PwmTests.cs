@@ -4,14 +4,18 @@
 // (WindowsBase, which Mono has); the test runs it by pumping the test thread's dispatcher. Power-on itself
 // builds the chart list on Application.Current's dispatcher (PresentationFramework, absent in Mono): the test
 // makes the same box calls it makes (OpenCommunication, SendPwmRunCommand), takes the speed factor the
-// module answers and gives the chart list the speed and duty-cycle charts the screen draws.
+// module answers and makes the screen's chart of each test the module answers for an EON+ program in PWM
+// regulation with tach output (the matrix's tests and Characterization).
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Threading;
 using DorsaTra.Common;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic.IntegrationPoints;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Modules.PWM.Presentation.ViewModels;
 using DorsaTra.Shared.ApplicationSettings;
 using DorsaTra.Shared.Communication.SerialBox.Interfaces;
@@ -20,6 +24,7 @@ using DorsaTra.Shared.UIControls.PerformanceChartControl.Models;
 using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.Logging.Interfaces;
 using DorsaTra.Utilities.Miscellaneous.Interfaces;
+using Families.Tests.EonPlus;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using Microsoft.Practices.Unity;
@@ -43,6 +48,10 @@ namespace Tools.Tests
         {
             var log = Path.Combine(Path.GetTempPath(), "pwm-" + Guid.NewGuid().ToString("N") + ".csv");
             var c = ToolsHarness.Container;
+            List<PerformanceTestTypes> tests;
+            using (var eonPlus = new EonPlusHarness())
+                tests = ((IMotorPWMSupport)eonPlus.Service).GetAvailableTest(RegulationMode.PWM, OutputMode.Tach);
+            tests.Add(PerformanceTestTypes.Characterization);
             using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
             {
                 ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
@@ -59,11 +68,9 @@ namespace Tools.Tests
                 Assert.True(commManager.SendPwmRunCommand());
                 vm.IsPowerOn = true;
                 typeof(PWMViewModel).GetField("_speedCalculationFactor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, 1u);
-                vm.ChartItems = new ObservableCollection<PerformanceChartControlItem>
-                {
-                    new PerformanceChartControlItem { ChartType = PerformanceTestTypes.Speed },
-                    new PerformanceChartControlItem { ChartType = PerformanceTestTypes.DutyCycle }
-                };
+                var chart = typeof(PWMViewModel).GetMethod("InitializeChartItem", BindingFlags.NonPublic | BindingFlags.Instance);
+                vm.ChartItems = new ObservableCollection<PerformanceChartControlItem>(
+                    tests.Select(t => (PerformanceChartControlItem)chart.Invoke(vm, new object[] { t })).Where(i => i != null));
                 vm.ReadingTimer.Start();
 
                 vm.IsLogEnabled = true;
