@@ -268,14 +268,15 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
         /// <summary>
         /// The secondary memory a BlaKBox read, reset or import works on, covering the given read type: a
         /// memory type built with its image and read type (EON+) gives its own; for the other families the
-        /// family's secondary memory (CreateUserMemory) is built again on its map with the read type.
+        /// family's secondary memory (CreateUserMemory) is built again on its map with the read type. The
+        /// family's type need not be TSecondaryUserMemory (EonC's type 6 memory under the Ensite base's type 4).
         /// </summary>
-        private TSecondaryUserMemory CreateBlaKBoxMemory(SecondaryMemoryReadType readType)
+        private SecondaryUserMemory CreateBlaKBoxMemory(SecondaryMemoryReadType readType)
         {
             if (typeof(TUserMemory).GetConstructor(new[] { typeof(byte[]), typeof(SecondaryMemoryReadType) }) != null)
-                return (TSecondaryUserMemory)((TUserMemory)Activator.CreateInstance(typeof(TUserMemory), null, readType)).SecondaryUserMemory;
+                return ((TUserMemory)Activator.CreateInstance(typeof(TUserMemory), null, readType)).SecondaryUserMemory;
             var familyMemory = CreateUserMemory(null).SecondaryUserMemory;
-            return (TSecondaryUserMemory)Activator.CreateInstance(familyMemory.GetType(), familyMemory.EEMap, readType);
+            return (SecondaryUserMemory)Activator.CreateInstance(familyMemory.GetType(), familyMemory.EEMap, readType);
         }
 
         /// <summary>

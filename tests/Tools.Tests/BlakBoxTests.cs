@@ -5,7 +5,8 @@
 // writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
 // The report panel (102) offers the factory reset to an internal-use licence from the start (L7). Every parameter the
-// BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map.
+// BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map. An EonC record (BlaKBox type 6,
+// on the EonC family harness) imports through the EonC service.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,8 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors._142RR.BusinessLogic;
 using DorsaTra.Motors.Ensite.BusinessLogic;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
+using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
+using DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.EonPlus.BusinessLogic;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.ApplicationSettings;
@@ -40,7 +43,9 @@ using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Microsoft.Practices.Unity;
+using Families.Tests.EonC;
 using Tests.Shared;
+using EonCMemoryMapHelper = DorsaTra.Motors.EonC.Infrastructure.Helpers.MemoryMapHelper;
 using Xunit;
 
 namespace Tools.Tests
@@ -221,6 +226,27 @@ namespace Tools.Tests
             }
 
             Assert.Empty(logged.Where(entry => entry.Message.StartsWith("Could not find offset")).Select(entry => entry.Message));
+        }
+    }
+
+    public class EonCBlakBoxTests
+    {
+        /// <summary>J38: an EonC record (BlaKBox type 6) imports through the EonC service as the EonC module resolves it, giving the record's values.</summary>
+        [Fact]
+        public void Import_OfAnEonCRecord_GivesTheRecordsSerialNumberAndFirmware()
+        {
+            using (var harness = new EonCHarness())
+            {
+                var record = new SecondaryUserMemoryEonC(EonCMemoryMapHelper.GetSecondaryMemoryMap());
+                record.UpdateEE(Enumerable.Range(0, 0x800).Select(i => (byte)(i % 251 + 1)).ToArray());
+                var row = new BlaKBoxImportFromCSVRowEntity { Firmware = "01.02.03", RawBytes = string.Concat(record.SEE.Select(b => b + "|")) };
+
+                var imported = harness.Resolve<IMotorProgramService>(EonCHarness.ProductTypeName).ImportBlaKBoxMotorDiagnostic(new List<BlaKBoxImportFromCSVRowEntity> { row });
+
+                var model = Assert.Single(imported.Models);
+                Assert.Equal(record.SerialNumberAsBase36, model.SerialNumberBase36);
+                Assert.Equal("01.02.03", model.FirmwareVersion);
+            }
         }
     }
 
