@@ -6,7 +6,8 @@
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
 // The report panel (102) offers the factory reset to an internal-use licence from the start (L7). Every parameter the
 // BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map. An EonC record (BlaKBox type 6,
-// on the EonC family harness) imports through the EonC service.
+// on the EonC family harness) imports through the EonC service, and an EonC motor read over the box (J36) gives the values
+// seeded in its secondary memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -246,6 +247,33 @@ namespace Tools.Tests
                 var model = Assert.Single(imported.Models);
                 Assert.Equal(record.SerialNumberAsBase36, model.SerialNumberBase36);
                 Assert.Equal("01.02.03", model.FirmwareVersion);
+            }
+        }
+
+        /// <summary>J36: an EonC motor's BlaKBox read over the serial box, through the EonC service as the EonC module resolves it, gives the values seeded in its secondary memory.</summary>
+        [Fact]
+        public void ReadFromMotor_OfAnEonCMotorOverTheSerialBox_GivesTheSeededSecondaryMemory()
+        {
+            using (new DeviceStandIns("--no-aldaza --box-args \"--mpt 40 --firmware 010203 --blakbox-type 6\""))
+            using (var harness = new EonCHarness())
+            {
+                var record = new SecondaryUserMemoryEonC(EonCMemoryMapHelper.GetSecondaryMemoryMap());
+                var data = Enumerable.Range(0, record.UserMemoryBytesToReadWrite).Select(i => (byte)(i % 251 + 1)).ToArray();
+                record.UpdateEE(data);
+                harness.CommManager.OpenPortName = "COM7";
+                Assert.True(harness.CommManager.OpenCommunication() && harness.CommManager.EnsurePasstruAndTestModeActive());
+                Assert.True(harness.CommManager.WriteSecondaryUserMemory(0, 0, record.UserMemoryBytesToReadWrite, data));
+                harness.CommManager.CloseCommunication();
+
+                var service = harness.Resolve<IMotorProgramService>(EonCHarness.ProductTypeName);
+                // What the report's Read asks first (MotorIdentityService, which the service builds): the connected motor's type.
+                var connected = new DetermineConnectedMotorTypeEventArgs();
+                harness.Resolve<ICommunicationService>().PublishEvent<DetermineConnectedMotorTypeEvent, DetermineConnectedMotorTypeEventArgs>(connected);
+                Assert.Equal((int)ProductTypes.EonC, connected.MotorType);
+                var model = Assert.Single(service.ReadBlaKBoxMotorDiagnostic().Models);
+
+                Assert.Equal(string.Concat(data.Select(b => b + "|")), model.RawBytes);
+                Assert.Equal(record.SerialNumberAsBase36, model.SerialNumberBase36);
             }
         }
     }
