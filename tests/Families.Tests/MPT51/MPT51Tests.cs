@@ -3,7 +3,8 @@
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
  * settings; a new program saved from the editor (its high limit speed read) is opened again with
- * its taps; a motor's memory is read into a new program, and from the Aldaza panel; a program is
+ * its taps and its high limit in range; a motor's memory is read into a new program, and from the
+ * Aldaza panel; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -107,6 +108,9 @@ namespace Families.Tests.MPT51
                 new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false), (int)ProductTypes.MPT51);
 
             Assert.Equal(60, saved.Taps.First().Demand, 1);
+            // Reopened in the editor as the module opens a saved program (edit mode): its high limit is in range.
+            new MPT51ConfigurationViewModel(saved, harness.ConfigurationLogic, true, false);
+            Assert.Empty(harness.Interactivity.Messages);
         }
 
         [Fact]
