@@ -67,6 +67,7 @@ namespace Tools.Tests
                 ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
                 var commManager = ToolsHarness.Container.Resolve<ICommManager>();
                 commManager.OpenPortName = "COM7";
+                commManager.LastSpeed = 0; // a speed left by an earlier test would end the wait below before the run has started
                 var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
                 motor.IsConnected = true;
                 var vm = NewAirflowViewModel(new AirflowDataRepository(), folder);

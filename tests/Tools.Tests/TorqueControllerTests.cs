@@ -55,6 +55,7 @@ namespace Tools.Tests
         {
             var viewModel = NewViewModel();
             var commManager = ToolsHarness.Container.Resolve<ICommManager>();
+            commManager.LastSpeed = 0; // a speed left by an earlier test would end the wait below before the run has started
             var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
             motor.IsConnected = true;
             try
