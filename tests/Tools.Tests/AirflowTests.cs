@@ -58,6 +58,19 @@ namespace Tools.Tests
             return "";
         }
 
+        // The stand-in motor on COM7, connected, and the tool with CCFM1 constants and a maximum airflow of 1800 cfm.
+        private static AirflowCharacterizationViewModel ConnectedCcfm1ViewModel(out ConnectedMotor motor)
+        {
+            ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
+            ToolsHarness.Container.Resolve<ICommManager>().OpenPortName = "COM7";
+            motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
+            motor.IsConnected = true;
+            var vm = NewAirflowViewModel(new AirflowDataRepository(), Path.GetTempPath());
+            vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
+            vm.MaxAirflow = 1800;
+            return vm;
+        }
+
         [Fact]
         public void Session_RunOnSimulatedMotor_RecordedSavedAndLoadedAgain()
         {
@@ -118,13 +131,7 @@ namespace Tools.Tests
         {
             using (var devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
             {
-                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
-                ToolsHarness.Container.Resolve<ICommManager>().OpenPortName = "COM7";
-                var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
-                motor.IsConnected = true;
-                var vm = NewAirflowViewModel(new AirflowDataRepository(), Path.GetTempPath());
-                vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
-                vm.MaxAirflow = 1800;
+                var vm = ConnectedCcfm1ViewModel(out var motor);
                 vm.AirflowDemand = 900;
 
                 try
@@ -152,13 +159,7 @@ namespace Tools.Tests
         {
             using (var devices = new DeviceStandIns("--no-aldaza --box-args \"--mpt 0x33\""))
             {
-                ToolsHarness.Settings.SelectedCommInterfaceType = CommInterfaceEnum.SerialBox;
-                ToolsHarness.Container.Resolve<ICommManager>().OpenPortName = "COM7";
-                var motor = ToolsHarness.Container.Resolve<ISharedVariablesService>().ConnectedMotor;
-                motor.IsConnected = true;
-                var vm = NewAirflowViewModel(new AirflowDataRepository(), Path.GetTempPath());
-                vm.CCFM1_A1 = 1.5; vm.CCFM1_A2 = 0.25; vm.CCFM1_A3 = 0.0004; vm.CCFM1_A4 = 0.8;
-                vm.MaxAirflow = 1800;
+                var vm = ConnectedCcfm1ViewModel(out var motor);
                 vm.TorquePercentage = 25f;
                 vm.AddNewItem();
                 var row = vm.AirflowDataPointCollection[0];
