@@ -9,8 +9,6 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Helpers;
 using DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory;
-using DorsaTra.Shared.Communication.SerialBox.Interfaces;
-using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Tools.Tests
@@ -24,11 +22,8 @@ namespace Tools.Tests
         /// </summary>
         public static void ResetClearsTheResettableFields(IMotorProgramService service, SecondaryUserMemory window)
         {
-            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
             var data = Enumerable.Range(0, window.UserMemoryBytesToReadWrite).Select(i => (byte)(i % 251 + 1)).ToArray();
-            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
-            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, data));
-            commManager.CloseCommunication();
+            BlakBoxHarness.WriteSecondaryMemory(window, data);
             BlakBoxHarness.DetermineConnectedMotorType();
 
             Assert.NotNull(service.BlaKBoxMotorFactoryReset(false));
@@ -89,10 +84,7 @@ namespace Tools.Tests
             var data = Enumerable.Range(0, window.UserMemoryBytesToReadWrite).Select(i => (byte)(i % 251 + 1)).ToArray();
             data[Offset("eeLast_indx")] = 1;
             data[Offset("eeBinPointer")] = 5;
-            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
-            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
-            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, data));
-            commManager.CloseCommunication();
+            BlakBoxHarness.WriteSecondaryMemory(window, data);
             BlakBoxHarness.DetermineConnectedMotorType();
 
             var groups = Assert.Single(service.ReadBlaKBoxMotorDiagnostic().Models).DiagnosticsInfo;

@@ -107,6 +107,15 @@ namespace Tools.Tests
             System.Threading.Thread.Sleep(500);
         }
 
+        /// <summary>Puts the bytes in the motor's secondary memory over the box, where the window reads and writes it.</summary>
+        public static void WriteSecondaryMemory(SecondaryUserMemory window, byte[] data, ICommManager commManager = null)
+        {
+            commManager = commManager ?? ToolsHarness.Container.Resolve<ICommManager>();
+            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
+            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, data));
+            commManager.CloseCommunication();
+        }
+
         /// <summary>What the report's Read asks first: the connected motor's product type.</summary>
         public static int DetermineConnectedMotorType()
         {
@@ -155,13 +164,10 @@ namespace Tools.Tests
         public void ReadFromMotor_FillsTheReportModelFromTheSecondaryMemory_AndItsCsvImportsBackEqual()
         {
             var service = BlakBoxHarness.Service();
-            var commManager = ToolsHarness.Container.Resolve<ICommManager>();
             // What the motor holds: a known pattern in its secondary memory.
             var window = new UserMemoryEonPlus(null, SecondaryMemoryReadType.Old).SecondaryUserMemory;
             var pattern = Enumerable.Range(0, window.UserMemoryBytesToReadWrite).Select(i => (byte)(i * 7 + 3)).ToArray();
-            Assert.True(commManager.OpenCommunication() && commManager.EnsurePasstruAndTestModeActive());
-            Assert.True(commManager.WriteSecondaryUserMemory(window.UserMemoryStartingOffsetLow, window.UserMemoryStartingOffsetHigh, window.UserMemoryBytesToReadWrite, pattern));
-            commManager.CloseCommunication();
+            BlakBoxHarness.WriteSecondaryMemory(window, pattern);
 
             Assert.Equal((int)ProductTypes.EonPlus, BlakBoxHarness.DetermineConnectedMotorType());
             var read = service.ReadBlaKBoxMotorDiagnostic();
@@ -261,9 +267,7 @@ namespace Tools.Tests
                 var data = Enumerable.Range(0, record.UserMemoryBytesToReadWrite).Select(i => (byte)(i % 251 + 1)).ToArray();
                 record.UpdateEE(data);
                 harness.CommManager.OpenPortName = "COM7";
-                Assert.True(harness.CommManager.OpenCommunication() && harness.CommManager.EnsurePasstruAndTestModeActive());
-                Assert.True(harness.CommManager.WriteSecondaryUserMemory(0, 0, record.UserMemoryBytesToReadWrite, data));
-                harness.CommManager.CloseCommunication();
+                BlakBoxHarness.WriteSecondaryMemory(record, data, harness.CommManager);
 
                 var service = harness.Resolve<IMotorProgramService>(EonCHarness.ProductTypeName);
                 // What the report's Read asks first (MotorIdentityService, which the service builds): the connected motor's type.
