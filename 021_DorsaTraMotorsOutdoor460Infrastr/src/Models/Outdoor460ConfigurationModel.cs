@@ -608,7 +608,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 				// memory and are converted from numeric units into the current demand units.
 				switch (UserMemory.RegMode)
 				{
-					case RegulationMode.speed:
+					case RegulationMode.Speed:
 						return 1200;
 					case RegulationMode.airflow:
 						return UserMemory.ConvertDemand(UserMemory.GetFullOutputAirflow(), UnitsType.NumericUnits, UserMemory.DemandUnits);
@@ -954,7 +954,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 		{
 			get
 			{
-				if (RegMode == RegulationMode.speed)
+				if (RegMode == RegulationMode.Speed)
 				{
 					// In speed mode the bound comes from VariableSpeedMaxDemand; in other modes it
 					// comes from DemandMaximumValue. The result is rounded to one decimal place.

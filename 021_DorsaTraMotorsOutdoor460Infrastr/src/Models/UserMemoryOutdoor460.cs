@@ -1458,6 +1458,8 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
                 case UnitsType.Percent:
                     // e.g. 42 with 84 full-output torque gives 50.
                     return (value * 100) / GetFullOutputTorque();
+                case UnitsType.NumericUnits:
+                case UnitsType.FractionalDemand:
                 case UnitsType.RPM:
                     return value;
                 case UnitsType.CFM:
@@ -1483,6 +1485,8 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
             {
                 case UnitsType.Percent:
                     return value * (float)GetFullOutputTorque() / 100;
+                case UnitsType.NumericUnits:
+                case UnitsType.FractionalDemand:
                 case UnitsType.RPM:
                     return value;
                 case UnitsType.CFM:

@@ -1549,10 +1549,10 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
             // model, demand and chart. The four constants are read from user memory into the
             // fields, with A3 kept to eleven places as in BindModel, and are then announced.
             MaximumAirFlow = (short) Model.DemandMaximumValue;
-            _a1 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.A, false), 4);
-            _a2 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.B, false), 4);
-            _a3 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.C, false), 11);
-            _a4 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.D, false), 4);
+            _a1 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.A1, false), 4);
+            _a2 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.A2, false), 4);
+            _a3 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.A3, false), 11);
+            _a4 = Math.Round(Model.UserMemory.DemandConstantAirflow(ConstantLetter.A4, false), 4);
             OnPropertyChanged(nameof(A1));
             OnPropertyChanged(nameof(A2));
             OnPropertyChanged(nameof(A3));

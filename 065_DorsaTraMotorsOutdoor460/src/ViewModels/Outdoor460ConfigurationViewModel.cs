@@ -412,7 +412,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// Writes the horsepower to the model, then sets the tap demand ceiling. SmartSpeed uses a
+        /// Writes the horsepower to the model, then sets the tap demand ceiling. Speed uses a
         /// fixed 1200, and every other mode uses the Max of the chosen horsepower range. The PWM
         /// demand values and chart are then refreshed for the new range.
         /// </summary>
@@ -429,7 +429,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                     return;
                 }
 
-                if (Model.UserMemory?.RegMode == RegulationMode.SmartSpeed)
+                if (Model.UserMemory?.RegMode == RegulationMode.Speed)
                 {
                     MotorTaps.MaxTorque = 1200;
                 }
@@ -536,7 +536,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
         /// <summary>
         /// The rescue demand is stored as a 0-255 count. In OpenLoop the count scales
-        /// AirflowDemandMax and is shown in airflow units. In SmartSpeed it is shown in rpm through
+        /// AirflowDemandMax and is shown in airflow units. In Speed it is shown in rpm through
         /// the speed factor. Otherwise it is count * 100 / 255 percent, converted to the torque
         /// display unit, so 255 shows as 100%.
         /// </summary>
@@ -550,7 +550,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                         _applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
                 }
 
-                if (Model.RegMode == RegulationMode.SmartSpeed)
+                if (Model.RegMode == RegulationMode.Speed)
                 {
                     return Model.UserMemory.SpeedInRPM(Model.UserMemory.RescueModeDemand, Model.UserMemory.DemandSpeedFactor);
                 }
@@ -558,14 +558,14 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 return ConvertDemand(Model.UserMemory.RescueModeDemand * 100 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }
             // Values above the mode's ceiling raise a dialog, and the property is re-raised so the
-            // bound editor shows the stored value again. In SmartSpeed the ceiling is the rpm of
+            // bound editor shows the stored value again. In Speed the ceiling is the rpm of
             // count 255, and the converted count is clamped to 255. Otherwise the ceiling is full
             // output torque in display units, and the value goes to percent and then to a count.
             // For example, 50% gives 127.5, which Math.Round turns into 128.
             set
             {
                 double maximumDemand = 0;
-                if (Model.RegMode == RegulationMode.SmartSpeed)
+                if (Model.RegMode == RegulationMode.Speed)
                 {
                     maximumDemand = Model.UserMemory.SpeedInRPM(255, Model.UserMemory.DemandSpeedFactor);
                     if (value > maximumDemand)
@@ -1034,12 +1034,12 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// Shows the stored minimum count as rpm in SmartSpeed. Otherwise it becomes count * 100 /
+        /// Shows the stored minimum count as rpm in Speed. Otherwise it becomes count * 100 /
         /// 255 percent converted to the torque display unit, so 255 shows as 100%.
         /// </summary>
         private double GetVspdMinDemand()
         {
-            if (Model.RegMode == RegulationMode.SmartSpeed)
+            if (Model.RegMode == RegulationMode.Speed)
             {
                 return Model.UserMemory.SpeedInRPM(Model.VariableSpeedMinDemand, Model.UserMemory.DemandSpeedFactor);
             }
@@ -1057,7 +1057,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 return;
             }
 
-            if (Model.RegMode == RegulationMode.SmartSpeed)
+            if (Model.RegMode == RegulationMode.Speed)
             {
                 // Convert demand from rpm to byte (0-255 counts)
                 Model.VariableSpeedMinDemand = (byte)Model.UserMemory.SpeedInByte((int)value, Model.UserMemory.DemandSpeedFactor);
@@ -1069,9 +1069,9 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
         private double GetVspdMaxDemand()
         {
-            if (Model.RegMode == RegulationMode.SmartSpeed)
+            if (Model.RegMode == RegulationMode.Speed)
             {
-                // Reading has a side effect here: a stored SmartSpeed count above the motor's
+                // Reading has a side effect here: a stored Speed count above the motor's
                 // maximum speed is rewritten from GetMaxSpeed before the value is returned, so
                 // reading MaximumDemand can change the model.
                 if (Model.UserMemory.SpeedInRPM(Model.VariableSpeedMaxDemand, Model.UserMemory.DemandSpeedFactor) > Model.UserMemory.GetMaxSpeed())
@@ -1086,7 +1086,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// Each cap depends on the mode. SmartSpeed is capped at GetMaxSpeed in rpm. Other modes
+        /// Each cap depends on the mode. Speed is capped at GetMaxSpeed in rpm. Other modes
         /// are capped at 100% expressed in the torque display unit and rounded to two decimals.
         /// Values above the cap raise a dialog, and the property is re-raised so the editor
         /// reverts.
@@ -1101,7 +1101,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 return;
             }
 
-            if (Model.RegMode == RegulationMode.SmartSpeed)
+            if (Model.RegMode == RegulationMode.Speed)
             {
                 maximumDemand = Model.UserMemory.GetMaxSpeed();
                 if (value > maximumDemand)
@@ -1466,7 +1466,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// Re-reads the demand unit and resets the tap ceiling: 1200 in SmartSpeed, otherwise the
+        /// Re-reads the demand unit and resets the tap ceiling: 1200 in Speed, otherwise the
         /// horsepower range maximum. PWM and mixed modes refresh the PWM values. Every mode except
         /// PWM tells the tap list whether the regulation mode has Id 2.
         /// </summary>
@@ -1476,7 +1476,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
             OnPropertyChanged(() => DemandUnitDescription);
             if (MotorTaps != null)
             {
-                if (Model?.UserMemory?.RegMode == RegulationMode.SmartSpeed)
+                if (Model?.UserMemory?.RegMode == RegulationMode.Speed)
                 {
                     MotorTaps.MaxTorque = 1200;
                 }
@@ -1608,12 +1608,12 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// SmartSpeed always uses the speed axis title. The other modes choose by torque unit, and
+        /// Speed always uses the speed axis title. The other modes choose by torque unit, and
         /// unknown units get the plain torque title.
         /// </summary>
         private void GetVerticalAxisLabelBasedOnDemandUnit(TorqueDemandUnits currentTorqueDemandUnits)
         {
-            if (Model.RegMode == RegulationMode.SmartSpeed)
+            if (Model.RegMode == RegulationMode.Speed)
             {
                 VerticalAxisLabel = CommonResource.SpeedLinearAxisTitle;
                 return;
@@ -1958,7 +1958,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         }
 
         /// <summary>
-        /// Runs whenever the application's values-and-statistics settings change. SmartSpeed stops
+        /// Runs whenever the application's values-and-statistics settings change. Speed stops
         /// after the refresh because speed units do not follow the torque unit setting. Otherwise
         /// the unit description, chart and, if it changed, the taps' torque unit are updated.
         /// </summary>
@@ -1966,7 +1966,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         {
             SetDemandUnitFromApplicationSettings();
             RefreshPWMDisplayValues();
-            if (Model?.RegMode == RegulationMode.SmartSpeed)
+            if (Model?.RegMode == RegulationMode.Speed)
             {
                 return;
             }
@@ -2086,7 +2086,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
             {
                 maximumDemand = ConvertDemand(Model.UserMemory.GetFullOutputTorque(), UnitsType.FractionalDemand, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }
-            else if (Model.UserMemory.RegMode == RegulationMode.SmartSpeed)
+            else if (Model.UserMemory.RegMode == RegulationMode.Speed)
             {
                 maximumDemand = Model.UserMemory.SpeedInRPM(255, 22);
             }

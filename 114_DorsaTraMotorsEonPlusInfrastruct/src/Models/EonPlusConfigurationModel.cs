@@ -1200,7 +1200,7 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
             {
                 // Reads the backing field, so the regulation mode set by any path, including the
                 // bulk copy from memory, selects the branch.
-                if (_regulationMode == RegulationMode.CFM)
+                if (_regulationMode == RegulationMode.Cfm)
                 {
                     // The inner CalcMultAuxOutBlink result is cast to short, which drops any
                     // fraction toward zero. That truncated value is then passed through

@@ -6,7 +6,8 @@
  * read back with its program identifier and the settings set in the editor, and the motor's
  * secondary memory records the write; the EON+ memory refuses an operating mode the motor does not
  * have. The editor's configuration view model, as the motor program module builds it, gets a new
- * program's defaults, and a program saved with changed settings is reopened with them.
+ * program's defaults (torque units in torque regulation, airflow units in airflow regulation), and a
+ * program saved with changed settings (airflow regulation among them) is reopened with them.
  */
 using System;
 using System.ComponentModel;
@@ -171,6 +172,13 @@ namespace Families.Tests.EonPlus
             Assert.Equal(5952, editor.MaximumAirFlow);
             program.Kp = 40;
             Assert.Equal(40, program.UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp));
+
+            // Torque regulation (the selected mode) has torque units; the airflow mode, airflow units.
+            Assert.Equal(RegulationMode.Torque, program.RegulationMode);
+            Assert.Equal("% of Full Torque", editor.DemandUnitDescription);
+            editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Airflow");
+            Assert.Equal(RegulationMode.Cfm, program.RegulationMode);
+            Assert.Equal("% of Motor Max Airflow", editor.DemandUnitDescription);
         }
 
         [Fact]
@@ -181,6 +189,7 @@ namespace Families.Tests.EonPlus
             program.Initialize();
             var editor = ConfigurationAsTheModuleBuildsIt(harness, program, false);
             program.Name = "Blower";
+            editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Airflow");
             var rate = editor.HiLimitRates.Last(r => r.Value.HasValue);
             editor.SelectedHiLimitRate = rate;
             editor.HighLimitSpeed = 1100;
@@ -200,6 +209,7 @@ namespace Families.Tests.EonPlus
 
             Assert.Equal(rate.Value, reopened.SelectedHiLimitRate.Value);
             Assert.Equal(1100, reopened.HighLimitSpeed);
+            Assert.Equal("Airflow", reopened.SelectedRegulationMode.Text);
             Assert.Equal(40, saved.Kp);
         }
 

@@ -2,7 +2,10 @@
  * Outdoor460 family (021, 027, 136; module 065): a program made from the Outdoor460 configuration is
  * written to the simulated Outdoor460 motor through the family's program service and read back with
  * the same settings; a motor's memory is read into a new program; the configuration logic refuses
- * the variable speed modes and extended delays the licence does not grant.
+ * the variable speed modes and extended delays the licence does not grant; the editor's configuration
+ * view model, as the program editor builds it for a new program, sets the model's regulation mode and
+ * shows the demand unit of the torque and speed regulation modes (a torque rescue demand, the speed
+ * chart axis).
  */
 using System.IO;
 using System.Linq;
@@ -11,7 +14,11 @@ using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.Outdoor460.Infrastructure.Models;
+using DorsaTra.Motors.Outdoor460.ViewModels;
+using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Tests.Devices;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Tests.Shared;
 using Xunit;
 
@@ -96,6 +103,28 @@ namespace Families.Tests.Outdoor460
             Assert.Equal(new[] { "Discrete Speeds" }, trimmed.Modes.Select(m => m.Text));
             Assert.Equal(new[] { "0", "30", "60" }, trimmed.OffDelaysList.Select(d => d.Text));
             Assert.Equal(2, trimmed.LowSpeedLimits.Count);
+        }
+
+        [Fact]
+        public void EditorShowsTheDemandUnitOfTheSelectedRegulationMode()
+        {
+            var harness = new Outdoor460Harness(new TestLicense());
+            // MotorProgramModuleBase.OpenNewMotorProgramConfigurationView, then Outdoor460MotorProgramViewModel's constructor.
+            var program = new Outdoor460ConfigurationModel();
+            program.Initialize();
+            var editor = new Outdoor460ConfigurationViewModel(harness.ConfigurationLogic, program, harness.Interactivity,
+                harness.Resolve<ICommunicationService>(), harness.Resolve<IApplicationSettingsServiceBase>(), harness.Resolve<ILicenseProvider>());
+
+            Assert.Equal("Torque", editor.SelectedRegulationMode.Value);
+            Assert.Equal(RegulationMode.Torque, editor.Model.RegMode);
+            Assert.Equal("% of Full Torque", editor.DemandUnitDescription);
+            editor.RescueModeDemand = 50;
+            Assert.Equal(128, program.UserMemory.RescueModeDemand);
+
+            editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(mode => mode.Value == "Speed");
+            Assert.Equal(RegulationMode.Speed, editor.Model.RegMode);
+            Assert.Equal("Speed (RPM)", editor.DemandUnitDescription);
+            Assert.Equal("Speed (RPM)", editor.VerticalAxisLabel);
         }
     }
 }

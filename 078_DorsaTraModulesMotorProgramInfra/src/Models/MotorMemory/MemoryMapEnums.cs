@@ -180,13 +180,14 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     }
 
     /// <summary>
-    /// What the motor regulates: speed, torque or airflow.
+    /// What the motor regulates: speed, torque or airflow. The editors read a regulation mode's
+    /// metadata id as torque 0, airflow (Cfm) 1 and speed 2, and cast it to this enum.
     /// </summary>
     public enum RegulationMode
     {
+        Torque,
         Cfm,
         Speed,
-        Torque,
         ConstantCfm,
         ConstantSpeed,
         BroadBand,
