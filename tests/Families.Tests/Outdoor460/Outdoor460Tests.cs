@@ -4,8 +4,7 @@
  * the same settings; a motor's memory is read into a new program; the configuration logic refuses
  * the variable speed modes and extended delays the licence does not grant; the editor's configuration
  * view model, as the program editor builds it for a new program, sets the model's regulation mode and
- * shows the demand unit of the torque and speed regulation modes (a torque rescue demand, the speed
- * chart axis).
+ * shows the demand unit of the torque and speed regulation modes and takes a rescue demand in each.
  */
 using System.IO;
 using System.Linq;
@@ -125,6 +124,9 @@ namespace Families.Tests.Outdoor460
             Assert.Equal(RegulationMode.Speed, editor.Model.RegMode);
             Assert.Equal("Speed (RPM)", editor.DemandUnitDescription);
             Assert.Equal("Speed (RPM)", editor.VerticalAxisLabel);
+            // 600 rpm at the map's speed exponent (8) and the default speed factor (44).
+            editor.RescueModeDemand = 600;
+            Assert.Equal(103, program.UserMemory.RescueModeDemand);
         }
     }
 }
