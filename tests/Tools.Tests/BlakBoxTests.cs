@@ -117,10 +117,10 @@ namespace Tools.Tests
         }
 
         /// <summary>What the report's Read asks first: the connected motor's product type.</summary>
-        public static int DetermineConnectedMotorType()
+        public static int DetermineConnectedMotorType(ICommunicationService communication = null)
         {
             var args = new DetermineConnectedMotorTypeEventArgs();
-            ToolsHarness.Container.Resolve<ICommunicationService>().PublishEvent<DetermineConnectedMotorTypeEvent, DetermineConnectedMotorTypeEventArgs>(args);
+            (communication ?? ToolsHarness.Container.Resolve<ICommunicationService>()).PublishEvent<DetermineConnectedMotorTypeEvent, DetermineConnectedMotorTypeEventArgs>(args);
             return args.MotorType;
         }
     }
@@ -271,9 +271,7 @@ namespace Tools.Tests
 
                 var service = harness.Resolve<IMotorProgramService>(EonCHarness.ProductTypeName);
                 // What the report's Read asks first (MotorIdentityService, which the service builds): the connected motor's type.
-                var connected = new DetermineConnectedMotorTypeEventArgs();
-                harness.Resolve<ICommunicationService>().PublishEvent<DetermineConnectedMotorTypeEvent, DetermineConnectedMotorTypeEventArgs>(connected);
-                Assert.Equal((int)ProductTypes.EonC, connected.MotorType);
+                Assert.Equal((int)ProductTypes.EonC, BlakBoxHarness.DetermineConnectedMotorType(harness.Resolve<ICommunicationService>()));
                 var model = Assert.Single(service.ReadBlaKBoxMotorDiagnostic().Models);
 
                 Assert.Equal(string.Concat(data.Select(b => b + "|")), model.RawBytes);
