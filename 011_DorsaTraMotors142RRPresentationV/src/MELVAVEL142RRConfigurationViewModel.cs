@@ -320,7 +320,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
 
             // A null user memory makes this null-conditional comparison false, so that case takes
             // the branch with the fixed 1400 maximum.
-            if (this.Model.UserMemory?.RegMode == RegulationMode.OpenLoop)
+            if (this.Model.UserMemory?.RegMode == RegulationMode.Torque)
             {
                 this.MotorTaps = new MotorTapsViewModel(
                                 this.Model.Taps,
@@ -333,7 +333,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             }
             else
             {
-                // Outside open loop the tap maximum is the constant 1400 rather than the
+                // Outside torque mode the tap maximum is the constant 1400 rather than the
                 // horsepower range, the same rule the SelectedHorsepower setter and
                 // RegulationModeUnitChanged apply.
                 this.MotorTaps = new MotorTapsViewModel(
@@ -526,7 +526,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // loop shows the description of Model.DemandUnit mapped back to a
                 // TorqueDemandUnits value, and every other mode shows speed in RPM.
                 // SelectedRegulationMode must be set before this is read.
-                return this.SelectedRegulationMode.Id == (int)RegulationMode.OpenLoop ?
+                return this.SelectedRegulationMode.Id == (int)RegulationMode.Torque ?
                     EnumUtils<TorqueDemandUnits>.GetDescription(this.ConvertUserMemoryUnitToTorqueDemandUnit(this.Model.DemandUnit)) : "Speed (RPM)";
             }
         }
@@ -574,9 +574,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
 
                 if (this.MotorTaps != null)
                 {
-                    // Closed loop caps tap demand at 1400 and ignores the horsepower range. Any
+                    // Speed mode caps tap demand at 1400 and ignores the horsepower range. Any
                     // other mode, including a null user memory, uses value.Max.
-                    if (this.Model.UserMemory?.RegMode == RegulationMode.ClosedLoop)
+                    if (this.Model.UserMemory?.RegMode == RegulationMode.Speed)
                     {
                         this.MotorTaps.MaxTorque = 1400d;
                     }
@@ -795,11 +795,11 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         {
             get
             {
-                // Closed loop converts the stored byte with SpeedInRPM and the demand speed
+                // Speed mode converts the stored byte with SpeedInRPM and the demand speed
                 // factor. Otherwise the byte becomes a percentage of full torque, converted to the
                 // unit chosen in application settings; byte 51 gives 51*100/255 = 20 percent
                 // before conversion.
-                return this.Model.RegMode == RegulationMode.ClosedLoop
+                return this.Model.RegMode == RegulationMode.Speed
                                           ? this.Model.UserMemory.SpeedInRPM(
                                               this.Model.UserMemory.RescueModeDemand,
                                               this.Model.UserMemory.DemandSpeedFactor)
@@ -815,9 +815,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // so the view rereads the unchanged stored value. An accepted value is converted
                 // back to a byte before storing.
                 double? valueResult = 0;
-                if (this.Model.RegMode == RegulationMode.ClosedLoop)
+                if (this.Model.RegMode == RegulationMode.Speed)
                 {
-                    // The closed-loop limit is the speed that byte 255 represents with the current
+                    // The speed limit is the speed that byte 255 represents with the current
                     // demand speed factor.
                     valueResult = this.Model.UserMemory.SpeedInRPM(255, this.Model.UserMemory.DemandSpeedFactor);
                     if (value > valueResult)
@@ -843,7 +843,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 }
                 else
                 {
-                    // The open-loop limit is the motor's full output torque, read as an unsigned
+                    // The torque limit is the motor's full output torque, read as an unsigned
                     // value and converted into the unit selected in application settings.
                     valueResult = this.ConvertDemand(
                         this.Model.UserMemory.GetFullOutputTorque(),
@@ -1122,7 +1122,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         {
             get
             {
-                if (this.Model.RegMode == RegulationMode.ClosedLoop)
+                if (this.Model.RegMode == RegulationMode.Speed)
                 {
                     return "Speed (RPM)";
                 }
@@ -1205,10 +1205,10 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         /// </returns>
         private double GetVspdMinDemand()
         {
-            // Closed loop reads the byte as RPM through SpeedInRPM. Open loop turns it into
+            // Speed mode reads the byte as RPM through SpeedInRPM. Torque mode turns it into
             // percent of full torque and converts it to the settings unit, so byte 255 reads as
             // 100 percent before conversion.
-            return this.Model.RegMode == RegulationMode.ClosedLoop
+            return this.Model.RegMode == RegulationMode.Speed
                 ? this.Model.UserMemory.SpeedInRPM(this.Model.VariableSpeedMinDemand, this.Model.UserMemory.DemandSpeedFactor)
                 : this.ConvertDemand(
                     (this.Model.VariableSpeedMinDemand * 100) / 255,
@@ -1225,8 +1225,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         private double GetVspdMaxDemand()
         {
             // Same conversion as GetVspdMinDemand, applied to VariableSpeedMaxDemand; byte 102
-            // gives 40 percent before open-loop conversion.
-            return this.Model.RegMode == RegulationMode.ClosedLoop
+            // gives 40 percent before torque conversion.
+            return this.Model.RegMode == RegulationMode.Speed
                 ? this.Model.UserMemory.SpeedInRPM(this.Model.VariableSpeedMaxDemand, this.Model.UserMemory.DemandSpeedFactor)
                 : this.ConvertDemand(
                     (this.Model.VariableSpeedMaxDemand * 100) / 255,
@@ -1251,10 +1251,10 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 return;
             }
 
-            // Closed loop converts RPM to a byte with SpeedInByte and the demand speed factor.
-            // Open loop converts from the settings unit to percent and scales to the byte range,
+            // Speed mode converts RPM to a byte with SpeedInByte and the demand speed factor.
+            // Torque mode converts from the settings unit to percent and scales to the byte range,
             // so 20 percent becomes 51.
-            if (this.Model.RegMode == RegulationMode.ClosedLoop)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
                 this.Model.VariableSpeedMinDemand = (byte)(this.Model.UserMemory.SpeedInByte((int)value, this.Model.UserMemory.DemandSpeedFactor));
             }
@@ -1290,9 +1290,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 return;
             }
 
-            if (this.Model.RegMode == RegulationMode.ClosedLoop)
+            if (this.Model.RegMode == RegulationMode.Speed)
             {
-                // The closed-loop limit is the speed for byte 255 computed with the literal factor
+                // The speed limit is the speed for byte 255 computed with the literal factor
                 // 22.
                 displayedMaxDemand = this.Model.UserMemory.SpeedInRPM(255, 22);
 
@@ -1321,7 +1321,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             }
             else
             {
-                // Open loop allows up to 100 percent of full torque expressed in the settings
+                // Torque mode allows up to 100 percent of full torque expressed in the settings
                 // unit, rounded to two decimals. The same rounded figure is compared and shown in
                 // the dialog.
                 displayedMaxDemand = Math.Round(
@@ -1942,11 +1942,11 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         /// </param>
         private void DemandUnitChanges(ValuesAndStatisticsChangedEventArgs args)
         {
-            // Unit and display values are refreshed in every mode. Closed loop then stops, because
+            // Unit and display values are refreshed in every mode. Speed mode then stops, because
             // its displays are in RPM and do not depend on the torque unit.
             this.SetDemandUnitFromApplicationSettings();
             this.RefreshPWMDisplayValues();
-            if (this.Model?.RegMode == RegulationMode.ClosedLoop)
+            if (this.Model?.RegMode == RegulationMode.Speed)
             {
                 return;
             }
@@ -1980,11 +1980,11 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         /// </summary>
         public void RegulationModeUnitChanged()
         {
-            // The tap maximum follows the mode: 1400 in closed loop and the selected horsepower
+            // The tap maximum follows the mode: 1400 in speed mode and the selected horsepower
             // maximum otherwise. A null user memory falls to the horsepower branch.
             if (this.MotorTaps != null)
             {
-                if (this.Model.UserMemory?.RegMode == RegulationMode.ClosedLoop)
+                if (this.Model.UserMemory?.RegMode == RegulationMode.Speed)
                 {
                     this.MotorTaps.MaxTorque = 1400d;
                 }
@@ -1997,7 +1997,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             this.SetDemandUnitFromApplicationSettings();
             this.OnPropertyChanged(() => this.DemandUnitDescription);
             // Variable speed has no taps, so only the PWM display is refreshed. Other modes tell
-            // the taps whether closed loop is now selected, which requires SelectedRegulationMode
+            // the taps whether speed mode is now selected, which requires SelectedRegulationMode
             // to be set.
             if (this.Model.OpMode == OperatingMode.VariableSpeed)
             {
@@ -2007,7 +2007,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             {
                 if (this.MotorTaps != null)
                 {
-                    this.MotorTaps.RegulationModeChanged = this.SelectedRegulationMode.Id == (int)RegulationMode.ClosedLoop;
+                    this.MotorTaps.RegulationModeChanged = this.SelectedRegulationMode.Id == (int)RegulationMode.Speed;
                 }
             }
         }
@@ -2068,18 +2068,18 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         {
             // The entered value is treated as percent of full torque and converted to the settings
             // unit, and MinimumDemand is converted the same way below. The limit is full output
-            // torque in open loop or the byte-255 speed with factor 22 in closed loop; any other
+            // torque in torque mode or the byte-255 speed with factor 22 in speed mode; any other
             // mode leaves it at 0.
             double newValueInShortValue = this.ConvertDemand(newValue, UnitsType.PercentOfFullTorque, this.ConvertTorqueDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits));
             double displayedMaxDemand = 0;
-            if (this.Model.UserMemory.RegMode == RegulationMode.OpenLoop)
+            if (this.Model.UserMemory.RegMode == RegulationMode.Torque)
             {
                 displayedMaxDemand = this.Model.UserMemory.ConvertDemand(
                         this.Model.UserMemory.GetFullOutputTorque(),
                         UnitsType.UnSigned,
                         this.ConvertTorqueDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits));
             }
-            else if (this.Model.UserMemory.RegMode == RegulationMode.ClosedLoop)
+            else if (this.Model.UserMemory.RegMode == RegulationMode.Speed)
             {
                 displayedMaxDemand = this.Model.UserMemory.SpeedInRPM(
                         255,

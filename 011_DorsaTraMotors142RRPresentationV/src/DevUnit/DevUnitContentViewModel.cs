@@ -1132,12 +1132,12 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
 
             // The target's label and unit follow the regulation mode. Any other mode leaves both
             // empty in the text.
-            if (MELVAVEL142ConfigurationViewModel.SelectedRegulationMode.Id == (int)RegulationMode.VariableSpeed)
+            if (MELVAVEL142ConfigurationViewModel.SelectedRegulationMode.Id == (int)RegulationMode.Speed)
             {
                 target = "Speed";
                 unit = "RPM";
             }
-            else if (MELVAVEL142ConfigurationViewModel.SelectedRegulationMode.Id == (int)RegulationMode.VariableTorque)
+            else if (MELVAVEL142ConfigurationViewModel.SelectedRegulationMode.Id == (int)RegulationMode.Torque)
             {
                 target = "Torque";
                 unit = "oz-ft";

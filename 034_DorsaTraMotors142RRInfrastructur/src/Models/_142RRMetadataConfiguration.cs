@@ -66,7 +66,7 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
         #region Serialized Source Lists
 
         /// <summary>
-        /// Serialized form of the RegulationModes.  Ex. Closed Loop
+        /// Serialized form of the RegulationModes.  Ex. Speed
         /// </summary>
         [XmlArray(_regulationModesXmlTag)]
         [XmlArrayItem(_regulationModesItemXmlTag)]

@@ -2,8 +2,10 @@
  * MELVAVEL142RR family (034, 107, 033; module 033, screens 011): a program made from the 142RR
  * configuration is written to the simulated 142RR motor (product type 42) through the family's
  * program service and read back with the same settings; a motor's memory is read into a new
- * program; the configuration logic refuses the variable-speed modes the licence does not grant; a
- * new program's configuration view model, as the motor program module builds it, gets its demands.
+ * program, its editor in the motor's regulation mode; the configuration logic refuses the
+ * variable-speed modes the licence does not grant; a new program's configuration view model, as the
+ * motor program module builds it, gets its demands, and with speed selected puts speed into the
+ * memory image, also once the program is saved and reopened.
  * The maps and metadata are the shipped files.
  */
 using System;
@@ -43,6 +45,10 @@ namespace Families.Tests.MELVAVEL142RR
 
         private static string BoxArgs(string image) => "--no-aldaza --timeout 120 --box-args \"--mpt 0x2A --map-type 5 --image " + image + "\"";
 
+        /// <summary>The configuration view model as MotorProgramModuleBase.InitializeProgramViewModel creates it.</summary>
+        private static MELVAVEL142RRConfigurationViewModel Editor(MELVAVEL142RRHarness harness, MELVAVEL142RRConfigurationModel program, bool loadFromMotor) =>
+            (MELVAVEL142RRConfigurationViewModel)Activator.CreateInstance(typeof(MELVAVEL142RRConfigurationViewModel), program, harness.ConfigurationLogic, false, loadFromMotor);
+
         [Fact]
         public void NewProgramGetsItsConfiguration()
         {
@@ -51,11 +57,15 @@ namespace Families.Tests.MELVAVEL142RR
                 // MotorProgramModuleBase: OpenNewMotorProgramConfigurationView, then InitializeProgramViewModel.
                 var program = new MELVAVEL142RRConfigurationModel();
                 program.Initialize();
-                var editor = (MELVAVEL142RRConfigurationViewModel)Activator.CreateInstance(typeof(MELVAVEL142RRConfigurationViewModel),
-                    program, harness.ConfigurationLogic, false, false);
+                var editor = Editor(harness, program, false);
 
                 // The full output torque in percent of itself.
                 Assert.Equal(100, editor.DemandMaximumValue, 3);
+
+                // Speed selected: the memory image to be written is in speed, also once saved and reopened.
+                editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(mode => mode.Text == "Speed");
+                Assert.Equal(RegulationMode.Speed, program.UserMemory.RegMode);
+                Assert.Equal(RegulationMode.Speed, harness.SaveAndReopen<MELVAVEL142RRConfigurationModel>(harness.Service, editor, 42).UserMemory.RegMode);
             }
         }
 
@@ -98,6 +108,7 @@ namespace Families.Tests.MELVAVEL142RR
                 var motor = NewProgram(harness).UserMemory;
                 motor.OpMode = OperatingMode.PWM;
                 motor.Demand(MotorTap.LowSpeed, 300);
+                motor.RegMode = RegulationMode.Speed;
                 using (new DeviceStandIns(BoxArgs(MotorImage(harness, motor))))
                 {
                     harness.CommManager.OpenPortName = "COM7";
@@ -107,6 +118,10 @@ namespace Families.Tests.MELVAVEL142RR
                     var program = (MELVAVEL142RRConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
                     Assert.Equal(OperatingMode.PWM, program.OpMode);
                     Assert.Equal(300, program.UserMemory.Demand(MotorTap.Tap3));
+                    // The editor (MotorProgramModuleBase's, loading from the motor) shows the motor's speed regulation.
+                    var editor = Editor(harness, program, true);
+                    Assert.Equal("Speed", editor.SelectedRegulationMode.Text);
+                    Assert.Equal("Speed (RPM)", editor.DemandUnitDescription);
                 }
             }
         }
