@@ -387,7 +387,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
                 // The maximum airflow line depends only on airflow regulation, so it appears for
                 // every operating mode that reaches this point.
-                if (data.RegMode == RegulationMode.Airflow)
+                if (data.RegMode == RegulationMode.Cfm)
                 {
                     sbAudit.AppendLine(
                             $"{CommonResource.PopulateAuditOutput_MaxAirflow} {data.AirflowDemandMax}")
@@ -410,7 +410,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                         .Append(CommonResource.PopulateAuditOutput_Rotation)
                         .Append(CommonResource.PopulateAuditOutput_Separator_Long);
                     }
-                    else if (data.RegMode == RegulationMode.Airflow)
+                    else if (data.RegMode == RegulationMode.Cfm)
                     {
                         sbAudit.AppendLine($"{CommonResource.PopulateAuditOutput_Demand_Unit} {ApplicationSettingService.ValuesAndStatistics.AirFlowDemandUnits.GetDescription()}")
                         .AppendLine()

@@ -31,7 +31,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             {
                 return (demandValue * 256 / 22);
             }
-            if (regulationMode == RegulationMode.Airflow)
+            if (regulationMode == RegulationMode.Cfm)
             {
                 // The setting is compared as an integer. A value other than 0, 1 or 2 matches no
                 // case and returns the demand unchanged.

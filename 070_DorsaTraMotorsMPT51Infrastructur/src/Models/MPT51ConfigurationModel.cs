@@ -865,11 +865,11 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
         {
             get
             {
-                if (this.UserMemory.RegMode == RegulationMode.VariableSpeed)
+                if (this.UserMemory.RegMode == RegulationMode.Speed)
                 {
                     return this.UserMemory.GetFullOutput();
                 }
-                else if (this.UserMemory.RegMode == RegulationMode.Airflow)
+                else if (this.UserMemory.RegMode == RegulationMode.Cfm)
                 {
                     return this.UserMemory.ConvertDemand(this.UserMemory.GetFullOutputAirflow(), UnitsType.PWM, this.UserMemory.DemandUnits);
                 }
@@ -1344,11 +1344,11 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
         { 
             get
             {
-                if (this.RegMode == RegulationMode.VariableSpeed)
+                if (this.RegMode == RegulationMode.Speed)
                 {
                     return Math.Round(this.UserMemory.CalcMultAuxOutBlink((short)this.UserMemory.CalcMultAuxOutBlink(this.VariableSpeedMaxDemand)), 1);
                 }
-                else if (this.RegMode == RegulationMode.ConstantAirflow)
+                else if (this.RegMode == RegulationMode.Cfm)
                 {
                     return Math.Round(this.UserMemory.CalcMultAuxOutBlink((short)this.UserMemory.CalcMultAuxOutBlink(this.UserMemory.AirflowDemandMax)), 1);
                 }

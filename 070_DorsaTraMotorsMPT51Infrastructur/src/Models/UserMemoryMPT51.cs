@@ -180,7 +180,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
 			return 2560 / (value * DemandConvFactor);
 		}
 
-		private double DemandConvFactor => RegMode == RegulationMode.Airflow ? 255d / AirflowDemandMax : 255 / GetFullOutputTorque();
+		private double DemandConvFactor => RegMode == RegulationMode.Cfm ? 255d / AirflowDemandMax : 255 / GetFullOutputTorque();
 
 		public short MultHiLimitRate
 		{
@@ -250,7 +250,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
 				return value;
 			}
 
-			double full = RegMode == RegulationMode.Airflow ? AirflowDemandMax : GetFullOutputTorque();
+			double full = RegMode == RegulationMode.Cfm ? AirflowDemandMax : GetFullOutputTorque();
 			double baseValue;
 			switch (fromUnits)
 			{

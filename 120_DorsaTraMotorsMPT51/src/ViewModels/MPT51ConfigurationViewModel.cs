@@ -598,7 +598,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 {
                     MotorTaps.MaxTorque = 1484;
                 }
-                else if (Model.UserMemory?.RegMode == RegulationMode.Airflow)
+                else if (Model.UserMemory?.RegMode == RegulationMode.Cfm)
                 {
                     MaximumAirFlow = Model.UserMemory.GetDefaultMaxAirflow();
                     MotorTaps.MaxTorque = MaximumAirFlow;
@@ -695,7 +695,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 {
                     return EnumUtils<SpeedDemandUnits>.GetDescription(ConvertUserMemoryUnitToSpeedDemandUnit(Model.DemandUnit));
                 }
-                else if (SelectedRegulationMode.Id == (int)RegulationMode.Airflow)
+                else if (SelectedRegulationMode.Id == (int)RegulationMode.Cfm)
                 {
                     return EnumUtils<AirflowDemandUnits>.GetDescription(ConvertUserMemoryUnitToAirflowDemandUnit(Model.DemandUnit));
                 }
@@ -866,7 +866,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         {
             get
             {
-                if (Model.RegMode == RegulationMode.Airflow)
+                if (Model.RegMode == RegulationMode.Cfm)
                 {
                     return ConvertDemand(
                             Model.UserMemory.RescueModeDemand * Model.UserMemory.AirflowDemandMax / 255,
@@ -916,7 +916,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                         Model.UserMemory.RescueModeDemand = rpmToByteVlaue;
                     }
                 }
-                else if (Model.RegMode == RegulationMode.Airflow)
+                else if (Model.RegMode == RegulationMode.Cfm)
                 {
                     speed = ConvertDemand(
                             Model.UserMemory.AirflowDemandMax,
@@ -1090,7 +1090,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             {
                 return Model.UserMemory.SpeedInRPM((short)Model.VariableSpeedMinDemand, Model.UserMemory.DemandSpeedFactor);
             }
-            else if (Model.RegMode == RegulationMode.Airflow)
+            else if (Model.RegMode == RegulationMode.Cfm)
             {
                 return ConvertDemand(
                         Model.VariableSpeedMinDemand * 100 / 255,
@@ -1122,7 +1122,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 Model.VariableSpeedMinDemand = (byte)Model.UserMemory.SpeedInByte((int)value, Model.UserMemory.DemandSpeedFactor);
 
             }
-            else if (Model.RegMode == RegulationMode.Airflow)
+            else if (Model.RegMode == RegulationMode.Cfm)
             {
                 Model.VariableSpeedMinDemand = (byte)Round(ConvertDemand(
                                     value,
@@ -1160,7 +1160,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                     (short)Model.VariableSpeedMaxDemand,
                     Model.UserMemory.DemandSpeedFactor);
             }
-            else if (Model.RegMode == RegulationMode.Airflow)
+            else if (Model.RegMode == RegulationMode.Cfm)
             {
                 return ConvertDemand(
                         Model.VariableSpeedMaxDemand * 100 / 255,
@@ -1200,7 +1200,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 }
                 Model.VariableSpeedMaxDemand = (byte)Model.UserMemory.SpeedInByte((int)value, Model.UserMemory.DemandSpeedFactor);
             }
-            else if (Model.RegMode == RegulationMode.Airflow)
+            else if (Model.RegMode == RegulationMode.Cfm)
             {
                 demandMax = Math.Round(ConvertDemand(100, UnitsType.PCT, _applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits), 2);
                 if (value > demandMax)
@@ -1719,7 +1719,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         private void SetDemandUnitFromApplicationSettings()
         {
             if (this.SelectedRegulationMode == null) return;
-            if (this.SelectedRegulationMode.Id == (int)RegulationMode.Airflow)
+            if (this.SelectedRegulationMode.Id == (int)RegulationMode.Cfm)
             {
                 this.Model.DemandUnit = ConvertAirflowDemandUnitToUserMemoryUnit(_applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
             }
@@ -1765,7 +1765,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 {
                     MotorTaps.MaxTorque = 1484;
                 }
-                else if (Model.UserMemory?.RegMode == RegulationMode.Airflow)
+                else if (Model.UserMemory?.RegMode == RegulationMode.Cfm)
                 {
                     MotorTaps.MaxTorque = Model.DemandMaximumValue;
                 }
@@ -1934,7 +1934,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             {
                 VerticalAxisLabel = CommonResource.SpeedLinearAxisTitle;
             }
-            else if (Model.RegMode == RegulationMode.Airflow)
+            else if (Model.RegMode == RegulationMode.Cfm)
             {
                 switch (_applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits)
                 {
@@ -2326,7 +2326,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
 
             OnPropertyChanged(() => DemandUnitDescription);
 
-            if (SelectedRegulationMode.Id == (int)RegulationMode.Airflow)
+            if (SelectedRegulationMode.Id == (int)RegulationMode.Cfm)
             {
                 MaximumAirFlow = (short)ConvertDemand(Model.AirflowDemandMax, UnitsType.CFM, Model.DemandUnit);
             }
@@ -2339,7 +2339,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                 DrawChart();
             }
 
-            if (Model?.RegMode == RegulationMode.Airflow)
+            if (Model?.RegMode == RegulationMode.Cfm)
             {
                 if (MotorTaps?.TorqueUnit == (int)args.SelectedAirflowDemandUnit)
                 {

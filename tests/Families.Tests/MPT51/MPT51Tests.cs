@@ -2,9 +2,10 @@
  * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
- * settings; a new program saved from the editor (its high limit speed read) is opened again with
- * its taps and its high limit in range; a motor's memory is read into a new program, and from the
- * Aldaza panel; a program is
+ * settings; a new program set to Airflow in the editor has the airflow mode in its memory and
+ * airflow units, and saved (its high limit speed read) is opened again with its taps, its high
+ * limit in range and Airflow, as is its memory opened as one read from a motor; a motor's memory
+ * is read into a new program, and from the Aldaza panel; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -103,14 +104,21 @@ namespace Families.Tests.MPT51
             var program = new MPT51ConfigurationModel();
             program.Initialize();
             program.Taps.First().Demand = 60;
+            var editor = new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false);
+            // Airflow reaches the memory image as the airflow mode, with an airflow unit.
+            editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Airflow");
+            Assert.Equal(RegulationMode.Cfm, program.UserMemory.RegMode);
+            Assert.Equal("% of Motor Max Airflow", editor.DemandUnitDescription);
 
-            var saved = harness.SaveAndReopen<MPT51ConfigurationModel>(harness.Service,
-                new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false), (int)ProductTypes.MPT51);
+            var saved = harness.SaveAndReopen<MPT51ConfigurationModel>(harness.Service, editor, (int)ProductTypes.MPT51);
 
             Assert.Equal(60, saved.Taps.First().Demand, 1);
-            // Reopened in the editor as the module opens a saved program (edit mode): its high limit is in range.
-            new MPT51ConfigurationViewModel(saved, harness.ConfigurationLogic, true, false);
+            // Reopened in the editor as the module opens a saved program (edit mode): its high limit is in range, Airflow selected.
+            Assert.Equal("Airflow", new MPT51ConfigurationViewModel(saved, harness.ConfigurationLogic, true, false).SelectedRegulationMode.Text);
             Assert.Empty(harness.Interactivity.Messages);
+            // Its memory opened as the module opens one read from a motor: Airflow selected.
+            var read = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(saved.UserMemory);
+            Assert.Equal("Airflow", new MPT51ConfigurationViewModel(read, harness.ConfigurationLogic, false, true).SelectedRegulationMode.Text);
         }
 
         [Fact]

@@ -129,9 +129,9 @@ namespace DorsaTra.Motors.MPT51.ViewModels.DevUnit
       /// <param name="regulationMode">String value of the regulation mode</param>
       private void SetRegulationMode(string regulationMode)
       {
-         // Compared case-insensitively, so airflow or AIRFLOW both show as Airflow; any other mode
+         // Compared case-insensitively, so Cfm (the airflow mode) shows as Airflow; any other mode
          // text, such as Speed, is kept unchanged.
-         RegulationMode = regulationMode.ToLower() == RegulationModeType.Airflow.ToString().ToLower() ? "Airflow" : regulationMode;
+         RegulationMode = regulationMode.ToLower() == RegulationModeType.Cfm.ToString().ToLower() ? "Airflow" : regulationMode;
       }
 
       /// <summary>
@@ -144,7 +144,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels.DevUnit
       {
          // Get the appropriate demand type based off regulation mode
          RegulationModeType regmode = configModel.RegMode;
-         if (regmode == RegulationModeType.Airflow)
+         if (regmode == RegulationModeType.Cfm)
          {
             string units = " CFM";
             FullDemand = configModel.AirflowDemandMax.ToString() + units;
