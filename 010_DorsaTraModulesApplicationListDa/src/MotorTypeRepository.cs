@@ -38,7 +38,7 @@ namespace DorsaTra.Modules.ApplicationList.DataAccess
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(MotorApplicationInformation), typeof(MotorApplicationInformation).GetNestedTypes());
 
-                        motorApplicationInfo = serializer.Deserialize(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(input))) as MotorApplicationInformation;
+                        motorApplicationInfo = serializer.Deserialize(new StringReader(input)) as MotorApplicationInformation;
 
                         doc.LoadXml(input);
                     }
@@ -64,7 +64,7 @@ namespace DorsaTra.Modules.ApplicationList.DataAccess
 
                         XmlSerializer serializer = new XmlSerializer(typeof(MotorApplicationInformation), typeof(MotorApplicationInformation).GetNestedTypes());
 
-                        motorApplicationInfo = serializer.Deserialize(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(doc.InnerXml.ToString()))) as MotorApplicationInformation;
+                        motorApplicationInfo = serializer.Deserialize(new StringReader(doc.InnerXml.ToString())) as MotorApplicationInformation;
 
 
                     }
