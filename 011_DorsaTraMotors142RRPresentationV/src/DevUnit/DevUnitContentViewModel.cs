@@ -692,7 +692,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                     {
                         // The queue holds boxed ints, so the value is turned into text and parsed
                         // as Int16.
-                        _dutyCycleLastApply = Int16.Parse(_dutyCycleQueue.Dequeue().ToString());
+                        lock (_locker)
+                            _dutyCycleLastApply = Int16.Parse(_dutyCycleQueue.Dequeue().ToString());
                         var applied = SetDutyCycle(_dutyCycleLastApply);
 
                         _logger.Log(LogTypes.TraceFile,LogLevels.Fatal,CommonResource.DevUnitModuleName,"Applying Duty Cycle Done");
@@ -703,6 +704,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                         {
                             //Release motor locker
                             _sharedVariableService.ConnectedMotor.ReleaseBusy(_powerOnOffMotorLock);
+                            _isreading = false;
                             return;
                         }
                     }
@@ -718,6 +720,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                         {
                             //Release motor locker
                             _sharedVariableService.ConnectedMotor.ReleaseBusy(_powerOnOffMotorLock);
+                            _isreading = false;
                             return;
                         }
                         _logger.Log(LogTypes.TraceFile, LogLevels.Trace, CommonResource.DevUnitModuleName, "Reading Speed and CFM Done");
@@ -745,7 +748,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                 {
                     // Any exception in the tick logs a speed-read error and powers the test off.
                     _logger.Log(LogTypes.File, LogLevels.Fatal, CommonResource.DevUnitModuleName, CommonResource.Msg_SpeedReadError);
-                    this.PowerOffCommand.Execute();
+                    _isreading = false;
+                    Application.Current.Dispatcher.Invoke(() => this.PowerOffCommand.Execute());
                 }
             });
         }
@@ -849,6 +853,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
         {
             // Each chart item gets a point at the same time. The boxed reading is converted
             // through its string form into a double.
+            lock (_locker)
             foreach (var chartItem in ChartItems)
                 chartItem.PointsSource.Add(new LineChartPoint(pointTime,
                                                               double.Parse(
@@ -879,11 +884,13 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                     line += "Mark";
                 // Opens in append mode and closes after each row, so rows written so far stay in
                 // the file if the application stops.
-                StreamWriter file = new StreamWriter(_loggingFileName, true);
-                //log the data
-                file.WriteLine(line);
-                //close the file
-                file.Close();
+                using (StreamWriter file = new StreamWriter(_loggingFileName, true))
+                {
+                    //log the data
+                    file.WriteLine(line);
+                    //close the file
+                    file.Close();
+                }
             }
             catch (IOException ex)
             {
@@ -1148,7 +1155,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
             sbVSpeed.AppendLine("Target " + target + ": " + CurrentDemand.ToString("F0") + " " + unit + " at " + this._dutyCycle.ToString("F1") + " Duty Cycle");
             sbVSpeed.AppendLine(string.Format("Off Point: {0:F0} {1} at {2:F1}% Duty Cycle", this.MELVAVEL142ConfigurationViewModel.OffDemand, unit, this.MELVAVEL142ConfigurationViewModel.MinimumDutyCycle));
             sbVSpeed.AppendLine(string.Format("On Point: {0:F0} {1} at {2:F1}% Duty Cycle", this.MELVAVEL142ConfigurationViewModel.OnDemand, unit, this.MELVAVEL142ConfigurationViewModel.OnDutyCycle));
-            sbVSpeed.AppendLine(string.Format("Full On Demand: {0:F0} {1}", _userMemory.VspMax, unit));
+            sbVSpeed.AppendLine(string.Format("Full On Demand: {0:F0} {1}", MELVAVEL142ConfigurationViewModel.MaximumDemand, unit));
 
             // Refreshes the analysis graph after the running state is set, because the annotation
             // uses CurrentDemand, which depends on it.
@@ -1550,6 +1557,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                                            // byte conversion, so 45.7 is sent as 45.
                                            _devUnitDescriptor.DutyCycle = Convert.ToByte((short)DutyCycle);
                                            started = _commManager.StartVariableSpeedTest(_developmentUnitDescriptor, false);
+                                           _readingTimer.Tick -= _readingTimer_Tick;
+                                           _readingTimer.Tick += _readingTimer_Tick;
                                        }
                                        else
                                        {
@@ -1733,7 +1742,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                                     // The value is also queued for the timer tick, which sends it
                                     // through the communication manager and records it as the last
                                     // applied value. The cast truncates, so 45.7 queues 45.
-                                    _dutyCycleQueue.Enqueue((int)DutyCycle);
+                                    lock (_locker)
+                                        _dutyCycleQueue.Enqueue((int)DutyCycle);
                                 },
                                 () => (_sharedVariableService.ConnectedMotor.MotorTypeIdentifier > 0) && IsPowerOn));
             }
