@@ -901,10 +901,10 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // percent.
                 if (this.InvertedPWM)
                 {
-                    return (255 - this.Model.VariableSpeedOff) * 100 / 255;
+                    return (255 - this.Model.VariableSpeedOff) * 100.0 / 255;
                 }
 
-                return this.Model.VariableSpeedOff * 100 / 255;
+                return this.Model.VariableSpeedOff * 100.0 / 255;
             }
 
             set
@@ -923,9 +923,9 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                     return;
                 }
 
-                // The value must stay below OnDutyCycle by a relative DEMAND_EPSILON margin. With
-                // OnDutyCycle at 50 the limit is 50 - 0.2 = 49.8, so 49.8 or more is rejected.
-                if (value >= this.OnDutyCycle - (this.OnDutyCycle * DEMAND_EPSILON))
+                // The value must stay below the stored on point by a relative DEMAND_EPSILON margin. With
+                // that point at 50 the limit is 50 - 0.2 = 49.8, so 49.8 or more is rejected.
+                if (value >= this.TurnOnPointAsPercent - (this.TurnOnPointAsPercent * DEMAND_EPSILON))
                 {
                     this._interactivityService.MessageDialog(
                         CommonResource.Msg_OnDCMinDCMinimumValue,
@@ -971,17 +971,18 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                     value = 100 - value;
                 }
 
-                // The upper limit is MaximumDutyCycle less the relative margin, which is 100 - 0.4
-                // = 99.6 with normal PWM. The next check then requires MinimumDutyCycle to stay
+                // The upper limit is the stored maximum duty cycle less the relative margin, which is 100 - 0.4
+                // = 99.6. The next check then requires the stored off point to stay
                 // below the new value less its own margin.
-                if (value > this.MaximumDutyCycle - (this.MaximumDutyCycle * DEMAND_EPSILON))
+                double maxDutyCycle = this.InvertedPWM ? 100 - this.MaximumDutyCycle : this.MaximumDutyCycle;
+                if (value > maxDutyCycle - (maxDutyCycle * DEMAND_EPSILON))
                 {
                     this._interactivityService.MessageDialog(CommonResource.Msg_OnDCMaxDCMaximumValue, CommonResource.Title_EnrGRiterInputError);
                     this.OnPropertyChanged(() => this.OnDutyCycle);
                     return;
                 }
 
-                if (this.MinimumDutyCycle >= value - (value * DEMAND_EPSILON))
+                if (this.TurnOffPointAsPercent >= value - (value * DEMAND_EPSILON))
                 {
                     this._interactivityService.MessageDialog(CommonResource.Msg_OnDCMinDCMinimumValue, CommonResource.Title_EnrGRiterInputError);
                     this.OnPropertyChanged(() => this.OnDutyCycle);
@@ -1211,7 +1212,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             return this.Model.RegMode == RegulationMode.Speed
                 ? this.Model.UserMemory.SpeedInRPM(this.Model.VariableSpeedMinDemand, this.Model.UserMemory.DemandSpeedFactor)
                 : this.ConvertDemand(
-                    (this.Model.VariableSpeedMinDemand * 100) / 255,
+                    (this.Model.VariableSpeedMinDemand * 100.0) / 255,
                     UnitsType.PercentOfFullTorque,
                     this.ConvertTorqueDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits));
         }
@@ -1229,7 +1230,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
             return this.Model.RegMode == RegulationMode.Speed
                 ? this.Model.UserMemory.SpeedInRPM(this.Model.VariableSpeedMaxDemand, this.Model.UserMemory.DemandSpeedFactor)
                 : this.ConvertDemand(
-                    (this.Model.VariableSpeedMaxDemand * 100) / 255,
+                    (this.Model.VariableSpeedMaxDemand * 100.0) / 255,
                     UnitsType.PercentOfFullTorque,
                     this.ConvertTorqueDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits));
         }
