@@ -5,7 +5,7 @@
  * class fetches through the service locator. Framework events arrive at overridden handlers, which
  * skip events for other product types or events already handled, then validate, open or read
  * programs. Opened views are tracked in OpenedMotorPrograms, so a program that is already open is
- * activated instead of opened again. Separate subscriptions read and toggle an emulation bit in
+ * activated instead of opened again. Separate subscriptions read and set an emulation bit in
  * motor RAM and find the motor type byte in raw memory.
  */
 using MELVAVEL.Shared.ApplicationSettings.Base;
@@ -423,12 +423,13 @@ namespace DorsaTra.Motors.EnduraProII460
         protected override void OpenExistingMotorProgramConfigurationView(OpenProgramEventArgs args)
         {
 
-            // A failed read is logged but does not return here. The later steps reach
+            // A failed read is logged and ends the open here. The later steps reach
             // configurationModel only through null-conditional access.
             if (!GetMotorProgramWithApplication(args.ProgramInformation.Application.FilePath, args.ProgramInformation.Name,
                 out ApplicationDataModel application, out EnduraProII460ConfigurationModel configurationModel))
             {
                 Logger.Log(LogTypes.APPLICATION, LogLevels.ERR1, EnsiteAir460.Resources.LOGGING_MODULE_NAME, EnsiteAir460.Resources.Msg_UnableToReadApplicationData);
+                return;
             }
 
             try
@@ -560,8 +561,8 @@ namespace DorsaTra.Motors.EnduraProII460
         }
 
         /// <summary>
-        /// Flips the emulation bit in motor RAM. The bit is toggled from the current value read
-        /// back from the motor, not set from args.Requested. Actual then echoes Requested when the
+        /// Sets the emulation bit in motor RAM. The bit is set from args.Requested, keeping the
+        /// other bits of the current value read back from the motor. Actual then echoes Requested when the
         /// write succeeds and takes its opposite when the write fails.
         /// </summary>
         private void HandleTorqueEmulationChange(TorqueEmulationChangeEventArgs args)
@@ -596,12 +597,12 @@ namespace DorsaTra.Motors.EnduraProII460
                 return;
             }
     
-            // Only bit zero changes and all other bits are kept; for example, 0x0004 becomes
-            // 0x0005 and 0x0005 becomes 0x0004.
+            // Only bit zero changes and all other bits are kept; for example, requesting on turns
+            // 0x0004 into 0x0005 and requesting off turns 0x0005 into 0x0004.
             ushort newEmulationSetting = result.Item2;
 
             //Set bit zero emulation bit on/off
-            newEmulationSetting = (ushort)(((newEmulationSetting & EmulationSettingBit) == EmulationSettingBit) ? (newEmulationSetting & ~EmulationSettingBit) : (newEmulationSetting | EmulationSettingBit));
+            newEmulationSetting = (ushort)(args.Requested ? (newEmulationSetting | EmulationSettingBit) : (newEmulationSetting & ~EmulationSettingBit));
 
             // The write result is the only confirmation, because the word is not read back after
             // writing.
@@ -658,7 +659,7 @@ namespace DorsaTra.Motors.EnduraProII460
 
             if (OpenedMotorPrograms != null && OpenedMotorPrograms.Any(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase)))
             {
-                (OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id)).ViewModel.IsActive = true;
+                (OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase))).ViewModel.IsActive = true;
                 return true;
             }
 
