@@ -360,6 +360,10 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 {
                     opModeStr = "0-10V Variable Speed";
                 }
+                else if (data.OpMode == OperatingMode.Torque)
+                {
+                    opModeStr = "Torque";
+                }
                 else
                 {
                     opModeStr = "No Run";
