@@ -238,7 +238,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             nfcSegments.Add(new NfcDataSectionEntry()
             {
                 Address = (uint)secondaryMemory.EEMap.OffsetOfParameter("eeProgBy"),
-                Data = new byte[] { 9 }
+                Data = new byte[] { runByteByte }
             });
 
             // add the toolbox version
