@@ -490,6 +490,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
                 // reprogramming has passed all checks
                 recoveryFileSaved = true; // trick to force removal of now useless recovery file stored in TEMP folder
+                memoryGuid = secondaryMemory.GUID_EE;
                 // Success feedback is given only after the identifier write, which is the last
                 // step that can fail.
                 NfcCommManager.InformUser();
