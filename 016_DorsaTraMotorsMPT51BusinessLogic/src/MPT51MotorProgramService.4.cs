@@ -234,7 +234,8 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                                          somethingHasBeenOverridden))
                 return false;
 
-            base.MotorSpecificActionsAfterWrite(writtenUserMemory, newUserMemory);
+            if (!base.MotorSpecificActionsAfterWrite(writtenUserMemory, newUserMemory))
+                return false;
 
             var assemblyVersion = DorsaTra.Common.Helpers.AssemblyHelper.AssemblyName.Version;
             prodMem.DorsaTraVersionMajor = Convert.ToByte(assemblyVersion.Major);
