@@ -291,7 +291,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 {
                     InteractivityService.ErrorDialog(CommonResource.Msg_CableCheckVerify,
                         CommonResource.Title_DataVerificationFailure);
-                    secondaryUserMemoryGet = GetMotorSecondaryMemory<SecondaryUserMemoryMPT51>(SecondaryMemoryReadType.ProductionArea);
+                    secondaryUserMemoryGet = GetMotorSecondaryMemory<SecondaryUserMemoryMPT51>(22, SecondaryMemoryReadType.ProductionArea);
                     if (secondaryUserMemoryGet != null)
                     {
                         if (!IntegrityVerificationService.IsChecksumValid(secondaryUserMemoryGet.SEE.Take(secondaryUserMemoryGet.UserMemoryBytesToReadWrite)
