@@ -417,6 +417,7 @@ namespace MELVAVEL.Shared.Comm.Nfc.Aldaza.Implementation {
                 var ret = RobustTransfer(_protocol.BuildRequest(AldazaCommCommand.CMD_START_LOAD_FILE), 7).Item1;
 
                 if(ret != NfcCommManagerCodes.NO_ERROR) {
+                    GetDeviceInformation(false);
                     return ret;
                 }
                 //write data section
