@@ -12,14 +12,15 @@ namespace BelriMex
     {
         static void Main(string[] args)
         {
-            // Redirection requires UseShellExecute to be false.
+            // CreateNoWindow needs UseShellExecute to be false. The script's streams are not
+            // redirected, as no one reads them once this program has exited.
             ProcessStartInfo processStartInfo = new ProcessStartInfo
             {
                 CreateNoWindow = true,
                 UseShellExecute = false,
-                RedirectStandardError = true,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
+                RedirectStandardError = false,
+                RedirectStandardInput = false,
+                RedirectStandardOutput = false
             };
 
             // Resolved against the application base directory, not the working directory.
