@@ -144,9 +144,9 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 			this.UserMemory.BrakingOption(String.Equals(this.BrakingEnabled, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
 			this.UserMemory.LowSpeedLimitFlag(false);
 			this.UserMemory.MaxOffDelay = this.MaxOffDelay;
-			// The casts drop the fraction: 12.7 is stored as 12.
-			this.UserMemory.PwmTurnOnPoint = (short)_variableSpeedOn;
-			this.UserMemory.PwmTurnOffPoint = (short)_variableSpeedOff;
+			// Rounded the same way as the setters: 12.7 is stored as 13.
+			this.UserMemory.PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn, 0);
+			this.UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff, 0);
 			this.UserMemory.OnDemandInterpolation = _onDemandInterpolation;
 			this.UserMemory.DemandUnits = _demandUnit;
 			this.UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp, this.Kp);
@@ -683,9 +683,9 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 				_serializedVariableSpeedOn = value;
 				if (string.IsNullOrEmpty(_serializedVariableSpeedOn)) return;
 
-				// Parsed with the current culture, and memory gets the rounded value while the
-				// field keeps the fraction.
-				if(Double.TryParse(value, out double result))
+				// Parsed with the invariant culture, then the current culture, and memory gets the
+				// rounded value while the field keeps the fraction.
+				if(Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double result) || Double.TryParse(value, out result))
 				{
 					_variableSpeedOn = result;
 					UserMemory.PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn, 0);
@@ -721,7 +721,8 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
 				_serializedVariableSpeedOff = value;
 				if (string.IsNullOrEmpty(_serializedVariableSpeedOff)) return;
 
-				if (Double.TryParse(value, out double result))
+				// Parsed the same way as the turn-on point.
+				if (Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double result) || Double.TryParse(value, out result))
 				{
 					_variableSpeedOff = result;
 					UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff, 0);
