@@ -538,7 +538,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
                 case RegulationMode.OnBoardPID:
                     return TorqueInByte(dmnd, truncate);
                 case RegulationMode.PWM:
-                    return SpeedInByte((int) dmnd, Convert.ToInt16(truncate));
+                    return SpeedInByte((int) dmnd, 22);
                 default:
                     return dmnd;
             }
@@ -1181,7 +1181,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
             var speedMemoryIndexes = SpeedTapDefinition.GetMemorySpeedIndexes(speedLogic, ControlPowerSource, tapNo);
             foreach (var speedMemoryIndex in speedMemoryIndexes)
             {
-                UpdateByteValueAt("_nvsr" + speedMemoryIndex, (byte)((slewRate | (GetByteValueAt("_nvsr" + speedMemoryIndex) & 0xF0))));
+                UpdateByteValueAt("_nvSr" + speedMemoryIndex, (byte)((slewRate | (GetByteValueAt("_nvSr" + speedMemoryIndex) & 0xF0))));
             }
         }
 
@@ -1225,7 +1225,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
             var speedMemoryIndexes = SpeedTapDefinition.GetMemorySpeedIndexes(speedLogic, ControlPowerSource, tapNo);
             foreach (var speedMemoryIndex in speedMemoryIndexes)
             {
-                UpdateByteValueAt("_nvsr" + speedMemoryIndex, (byte)(slewRate | (GetByteValueAt("_nvsr" + speedMemoryIndex) & 0x0F)));
+                UpdateByteValueAt("_nvSr" + speedMemoryIndex, (byte)(slewRate | (GetByteValueAt("_nvSr" + speedMemoryIndex) & 0x0F)));
             }
         }
 
