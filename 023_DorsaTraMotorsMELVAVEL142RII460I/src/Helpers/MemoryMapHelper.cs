@@ -139,7 +139,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Helpers
 
                     if (userMemoryEccEnsite != null)
                     {
-                        userMemoryEccEnsite.SupportingAdditionalSpeeds = userMemoryEccEnsite.SupportingAdditionalSpeeds;
+                        userMemoryEccEnsite.SupportingAdditionalSpeeds = maxDiscreteSpeeds != MaxDiscreteSpeeds.Max5Speeds;
                     }
                 }
                 
