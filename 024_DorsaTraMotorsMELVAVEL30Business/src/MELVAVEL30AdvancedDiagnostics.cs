@@ -80,10 +80,10 @@ namespace DorsaTra.Motors.MELVAVEL30.BusinessLogic
                 var OSCILLATOR_HAS_STOPPED = ushort.Parse(_userMemory.SecondaryUserMemory.TotalULLockouts);
 
                 newRow[0] = "Controller internal errors";
-                // The cell holds a boolean rather than a count; a counter of 0 or 0x7FFF does not
+                // The cell holds a boolean rather than a count; a counter of 0 or 0xFFFF does not
                 // count toward it, and bit 10 (mask 1024) of the fault word is tested as well.
-                newRow[1] = ((LOCKOUT > 0 && LOCKOUT != 0x7FFF)
-                                        || (OSCILLATOR_HAS_STOPPED > 0 && OSCILLATOR_HAS_STOPPED != 0x7FFF)
+                newRow[1] = ((LOCKOUT > 0 && LOCKOUT != 0xFFFF)
+                                        || (OSCILLATOR_HAS_STOPPED > 0 && OSCILLATOR_HAS_STOPPED != 0xFFFF)
                                         && (faults & (1 << 10)) == 0);
             }
             return report.AsDataView();
