@@ -535,7 +535,7 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
             // only changes when RefreshCommand runs.
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                try
+                lock (_locker)
                 {
                     if (_isreading)
                     {
@@ -543,6 +543,10 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                     }
 
                     _isreading = true;
+                }
+
+                try
+                {
 
                     // At most one queued duty cycle is sent per tick, so several quick applies
                     // reach the motor 200 ms apart, in the order they were made.
@@ -604,6 +608,10 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                     // motor off.
                     _logger.Log(LogTypes.Error, LogLevels.Low, Resource.Logging_ModuleName, CommonResource.Msg_SpeedReadError);
                     PowerOffCommand.Execute();
+                }
+                finally
+                {
+                    _isreading = false;
                 }
             });
 
@@ -697,9 +705,12 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
             // Every chart item needs an entry in _lastReads for its type, and a missing one throws
             // KeyNotFoundException. The stored values have mixed numeric types, so they go through
             // ToString and double.Parse to become chart values.
-            foreach (var item in ChartItems)
+            lock (_locker)
             {
-                item.PointsSource.Add(new LineChartPoint(pointTime, double.Parse(_lastReads[item.ChartType].ToString())));
+                foreach (var item in ChartItems)
+                {
+                    item.PointsSource.Add(new LineChartPoint(pointTime, double.Parse(_lastReads[item.ChartType].ToString())));
+                }
             }
         }
 
@@ -716,7 +727,6 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                     return;
                 }
                 var line = ParsePerformanceChartData(pointTime, ",", "F4");
-                line += ",";
                 // The row is marked when the first chart has a last-read hint at the same minute
                 // and second, compared in the same mm:ss form that the caller passes.
                 if (ChartItems[0].MonitorHints.FirstOrDefault(item => item.ChartLabelType == ChartLabelType.LastRead && item.PerformanceChartData.HorizontalValue.ToString("mm\\:ss").Equals(pointTime)) != null)
@@ -748,9 +758,12 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
             // delimiter, in ChartItems order to match the header. For example, 01:05 with readings
             // 1200, 350 and 40 gives 01:05,1200,350,40, with a trailing comma.
             var row = pointTime + delim;
-            foreach (var item in ChartItems)
+            lock (_locker)
             {
-                row += _lastReads[item.ChartType].ToString() + delim;
+                foreach (var item in ChartItems)
+                {
+                    row += _lastReads[item.ChartType].ToString() + delim;
+                }
             }
 
             return row.ToString();
@@ -1208,6 +1221,7 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
 
                         if (CheckConnectedMotorTypeChanged())
                         {
+                            IsPowerOn = false;
                             return;
                         }
 
@@ -1232,13 +1246,15 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                             // power-off.
                             _sharedVariableService.ConnectedMotor.IsBusy = true;
 
-                            if (IsSupportedSpeedSelected)
+                            if (!aborted && IsSupportedSpeedSelected)
                             {
                                 notificationId = _interactivityService.ShowNotification("Reading Required Data From Motor");
                                 _powerOnOffMotorLock = this._sharedVariableService.ConnectedMotor.SetBusyWithWait(300, false);
                                 // InitiatePerformanceGraph returns true when the PWM run command
                                 // failed, and this is read as an abort.
                                 aborted = InitiatePerformanceGraph();
+                                _readingTimer.Tick -= _readingTimer_Tick;
+                                _readingTimer.Tick += _readingTimer_Tick;
                             }
                         }
 
@@ -1295,6 +1311,11 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                                         IsPowerOn = IsPowerOn
                                     });
                             _logger.Log(LogTypes.Error, LogLevels.Low, Resource.Logging_ModuleName, CommonResource.Msg_DevUnitAndAnalyzerCouldNotStartTest);
+                            if (this.IsSupportedSpeedSelected)
+                            {
+                                this._commManager.StopVariableSpeedTest(this._devUnitDescriptor);
+                                this._sharedVariableService.ConnectedMotor.ReleaseBusy(this._powerOnOffMotorLock);
+                            }
                             _sharedVariableService.ConnectedMotor.IsBusy = false;
                         }
                     }));
@@ -1425,7 +1446,7 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                     // it for null.
                     if (this._dutyCycleQueue == null)
                     {
-                        this._dutyCycleQueue = new Queue();
+                        this._dutyCycleQueue = Queue.Synchronized(new Queue());
                     }
                     _dutyCycleQueue.Enqueue((int)DutyCycle);
                 },
