@@ -313,13 +313,13 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
                     SetProperty(ref _minimumDutyCycle, adjustedValue);
 
                     // Only requested for a normal signal. GetIntersection receives the points (0,
-                    // MaximumDemand) and (100, 0) and the new duty cycle. The field is written
+                    // 0) and (100, MaximumDemand) and the new duty cycle. The field is written
                     // directly, so MinimumDemand's validation does not run for this intermediate
                     // value.
                     if (RecalculateMinimumDemand) {
                         // Recalculating the Minimum demand
-                        _minimumDemand = Math.Round(UserMemory.GetIntersection(0, MaximumDemand, 100,
-                            0, adjustedValue));
+                        _minimumDemand = Math.Round(UserMemory.GetIntersection(0, 0, 100,
+                            MaximumDemand, adjustedValue));
 
                         OnPropertyChanged(nameof(MinimumDemand));
                     }
@@ -716,11 +716,11 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
         }
 
         /// <summary>
-        /// Writes the value to the model as given and raises the change under this method's name,
+        /// Writes the value to the model in English units and raises the change under this method's name,
         /// so callers follow with a notice for OutputBlinks.
         /// </summary>
         private void SetOutputBlinksValue(double newValue) {
-            Model.AuxOutBlink = newValue;
+            Model.AuxOutBlink = ConvertDemand(newValue, Model.DemandUnit, UnitsType.English);
             SetProperty(ref _outputBlinks, newValue, nameof(SetOutputBlinksValue));
         }
 
