@@ -12,8 +12,9 @@ namespace DorsaTra.Common
         public static T GetObjectFromCache<T>(string cacheItemName, int cacheTimeInMinutes, Func<T> objectSettingFunction)
         {
             var cache = System.Runtime.Caching.MemoryCache.Default;
-            var item = (T)cache[cacheItemName];
-            if (null == item)
+            var cachedItem = cache[cacheItemName];
+            var item = cachedItem == null ? default(T) : (T)cachedItem;
+            if (null == cachedItem)
             {
                 var policy = new System.Runtime.Caching.CacheItemPolicy
                 {
