@@ -41,7 +41,7 @@ namespace DorsaTra.Common
             // A loop rather than a single Dequeue, so a CacheLength lowered after items were
             // queued still trims down to size; with CacheLength 0 or less the queue is emptied and
             // then holds just the new item.
-            while (_cache.Count >= CacheLength)
+            while (_cache.Count > 0 && _cache.Count >= CacheLength)
             {
                 _cache.Dequeue();
             }
