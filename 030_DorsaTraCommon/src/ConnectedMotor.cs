@@ -112,6 +112,12 @@ namespace DorsaTra.Common
             System.Threading.Monitor.Enter(_locker, ref lockWasTaken);
             try
             {
+                if (_busyLock != Guid.Empty)
+                {
+                    busyLock = Guid.Empty;
+                    return false;
+                }
+
                 // The new Guid is both stored as the current token and handed back; IsBusy's
                 // setter takes _locker again, which Monitor allows because it is re-entrant on the
                 // same thread.
