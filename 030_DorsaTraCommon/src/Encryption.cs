@@ -36,6 +36,7 @@ namespace DorsaTra.Common
         /// <param name="outFile">The out file.</param>
         public static void EncryptTextFile(string srcFile, string outFile)
         {
+            var srcReader = new StreamReader(srcFile);
             // Creates or overwrites outFile; the IV goes in unencrypted ahead of the ciphertext so
             // the decrypt methods can recover it.
             var fsOut = new FileStream(outFile, FileMode.Create);
@@ -51,7 +52,6 @@ namespace DorsaTra.Common
             // mode with PKCS7 padding.
             var encryptor = rm.CreateEncryptor(CryptoKey, initVector);
 
-            var srcReader = new StreamReader(srcFile);
             var cs = new CryptoStream(fsOut, encryptor, CryptoStreamMode.Write);
             // StreamWriter encodes the text as UTF-8 as it writes into the crypto stream.
             var w = new StreamWriter(cs);
@@ -75,8 +75,8 @@ namespace DorsaTra.Common
         /// <param name="outFile">The out file.</param>
         public static void EncryptBinaryFile(string srcFile, string outFile)
         {
-            var fsOut = new FileStream(outFile, FileMode.Create);
             var fsIn = new FileStream(srcFile, FileMode.Open);
+            var fsOut = new FileStream(outFile, FileMode.Create);
 
             var rm = new RijndaelManaged();
             rm.GenerateIV();
@@ -95,6 +95,7 @@ namespace DorsaTra.Common
                 fsIn.CopyTo(memoryStream);
                 binaryWriter.Write(memoryStream.ToArray());
             }
+            fsIn.Close();
 
             // Closing the CryptoStream writes the final padded block; it has to happen before the
             // file is closed.
@@ -110,7 +111,7 @@ namespace DorsaTra.Common
         public static void DecryptBinaryFile(string srcFile, string outFile)
         {
             var fsIn = new FileStream(srcFile, FileMode.Open, FileAccess.Read, FileShare.Read);
-            Stream fileOutput = File.OpenWrite(outFile);
+            Stream fileOutput = File.Create(outFile);
 
             var rm = new RijndaelManaged();
             // Only the IV length is taken from this instance; its own random IV is unused, and the
@@ -128,8 +129,8 @@ namespace DorsaTra.Common
             using (var outFileStream = new BinaryWriter(fileOutput))
             {
                 var buffer = new byte[length];
-                cs.Read(buffer, 0, length);
-                outFileStream.Write(buffer);
+                var actualLength = cs.Read(buffer, 0, length);
+                outFileStream.Write(buffer, 0, actualLength);
             }
 
             fsIn.Close();
