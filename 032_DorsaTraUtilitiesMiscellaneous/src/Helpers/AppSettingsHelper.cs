@@ -1,8 +1,9 @@
 /*
  * Reads one application setting by key and converts its text to the requested type. GetValue looks
  * up the raw string and hands it to ConvertValue. When canThrowException is false, a missing or
- * unconvertible value quietly yields the type's default. When it is true, typed exceptions are
- * raised instead, and conversion failures are tagged with the key before they are rethrown.
+ * unconvertible value quietly yields the caller's default, or the type's default when none is
+ * given. When it is true, typed exceptions are raised instead, and conversion failures are tagged
+ * with the key before they are rethrown.
  */
 using DorsaTra.Utilities.Miscellaneous.Exceptions;
 using System;
@@ -13,8 +14,9 @@ namespace DorsaTra.Utilities.Miscellaneous.Helpers
     public class AppSettingsHelper
     {
         /// <summary>
-        /// A missing or unconvertible value returns default(TResult), for example 0 for int or null
-        /// for string, unless canThrowException is true.
+        /// A missing or unconvertible value returns getDefaultValue() when supplied, otherwise
+        /// default(TResult), for example 0 for int or null for string, unless canThrowException is
+        /// true.
         /// </summary>
         public static TResult GetValue<TResult>(string key, Func<TResult> getDefaultValue = null, bool canThrowException = false)
         {
@@ -34,10 +36,12 @@ namespace DorsaTra.Utilities.Miscellaneous.Helpers
                     {
                         throw new ValueNullException(key);
                     }
+
+                    result = getDefaultValue != null ? getDefaultValue() : default(TResult);
                 }
                 else
                 {
-                    result = ConvertValue<TResult>(appConfigValue, canThrowException);
+                    result = ConvertValue<TResult>(appConfigValue, canThrowException || getDefaultValue != null);
                 }
             }
             catch (ValueNullException)
@@ -46,6 +50,10 @@ namespace DorsaTra.Utilities.Miscellaneous.Helpers
             }
             catch (ValueConvertException ex)
             {
+                if (!canThrowException)
+                {
+                    return getDefaultValue();
+                }
                 // ConvertValue does not know the key, so it is attached here before the same
                 // exception object is rethrown.
                 ex.Key = key;
