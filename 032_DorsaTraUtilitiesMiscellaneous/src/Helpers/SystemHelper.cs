@@ -20,8 +20,9 @@ namespace DorsaTra.Utilities.Miscellaneous.Helpers
 
         public static void SetDefaultPrinter(string printerName)
         {
-            var mgmt = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
-            foreach (ManagementObject mo in mgmt.Get())
+            using (var mgmt = new ManagementObjectSearcher("SELECT * FROM Win32_Printer"))
+            using (var results = mgmt.Get())
+            foreach (ManagementObject mo in results)
             {
                 // Matching uses Contains, so the first printer whose name includes printerName is
                 // chosen. If none matches, the method returns without changing anything.
@@ -36,12 +37,15 @@ namespace DorsaTra.Utilities.Miscellaneous.Helpers
         public static string GetDefaultPrinter()
         {
             // Returns an empty string when the machine has no default print queue.
-            if (LocalPrintServer.GetDefaultPrintQueue() == null)
+            using (var queue = LocalPrintServer.GetDefaultPrintQueue())
             {
-                return string.Empty;
-            }
+                if (queue == null)
+                {
+                    return string.Empty;
+                }
 
-            return LocalPrintServer.GetDefaultPrintQueue().FullName;
+                return queue.FullName;
+            }
         }
     }
 }
