@@ -263,9 +263,9 @@ namespace DorsaTra.Motors._142RR
             // is activated instead of opened again.
             if (OpenedMotorPrograms != null && OpenedMotorPrograms.Any(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase)))
             {
-                // Activation takes the first open program with the same configuration Id, without
-                // checking the application name again.
-                OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id).ViewModel.IsActive = true;
+                // Activation takes the first open program with the same configuration Id and
+                // application name.
+                OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase)).ViewModel.IsActive = true;
                 return true;
             }
             // Overwrite reloads the active tab in place. For example, reading from the motor with
