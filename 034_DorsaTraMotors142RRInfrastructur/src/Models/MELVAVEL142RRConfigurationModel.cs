@@ -57,6 +57,9 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
             if (UserMemory == null)
             {
                 UserMemory = new UserMemory142RR();
+                // A blank image holds no program's taps, so the list stays unset for a loaded
+                // file or the editor to fill.
+                Taps = null;
             }
         }
 
@@ -366,7 +369,8 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
                 }
 
                 double demandValue;
-                if (double.TryParse(value, out demandValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out demandValue)
+                    || double.TryParse(value, out demandValue))
                 {
                     _variableSpeedOn = demandValue;
                     // Math.Round uses banker's rounding by default, so 12.5 becomes 12 and 13.5
@@ -392,9 +396,9 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
             set
             {
                 _variableSpeedOn = value;
-                // This ToString and the TryParse in the serialized setter both use the current
-                // culture, so the cached text reads back under the same culture settings.
-                _serializedVariableSpeedOn = _variableSpeedOn.ToString();
+                // This ToString and the first TryParse in the serialized setter both use the
+                // invariant culture, so the cached text reads back under any culture settings.
+                _serializedVariableSpeedOn = _variableSpeedOn.ToString(CultureInfo.InvariantCulture);
                 UserMemory.PwmTurnOnPoint = (short)Math.Round(value, 0);
             }
         }
@@ -422,7 +426,8 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
                 }
 
                 double demandValue;
-                if (double.TryParse(value, out demandValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out demandValue)
+                    || double.TryParse(value, out demandValue))
                 {
                     _variableSpeedOff = demandValue;
                     // Same rules as the turn-on point: empty or unparsable text leaves the numeric
@@ -448,7 +453,7 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
             set
             {
                 _variableSpeedOff = value;
-                _serializedVariableSpeedOff = _variableSpeedOff.ToString();
+                _serializedVariableSpeedOff = _variableSpeedOff.ToString(CultureInfo.InvariantCulture);
                 UserMemory.PwmTurnOffPoint = (short)Math.Round(value, 0);
             }
         }
@@ -977,10 +982,10 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
         {
             // Update usermemory with configurationModel values. 
             UserMemory.BrakingOption(string.Equals(BrakingEnabled, "True", StringComparison.CurrentCultureIgnoreCase));
-            // These casts truncate, unlike the property setters, which round. A cached 12.7 is
-            // written here as 12, but as 13 through VariableSpeedOn.
-            UserMemory.PwmTurnOnPoint = (short)_variableSpeedOn;
-            UserMemory.PwmTurnOffPoint = (short)_variableSpeedOff;
+            // These values are rounded the same way as in the property setters, so a cached 12.7
+            // is written here as 13, as through VariableSpeedOn.
+            UserMemory.PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn, 0);
+            UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff, 0);
             UserMemory.OnDemandInterpolation = _onDemandInterpolation;
             UserMemory.DemandUnits = _demandUnit;
             UserMemory.RotationDirection = DirectionOfRotation;
@@ -1033,15 +1038,21 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models
             MaxOffDelay = UserMemory.MaxOffDelay;
 
 
-            // Without a tap list, no taps are rebuilt from memory.
+            // The count is read once, before the list is emptied, because RemoveTap and each
+            // AddTap call rewrite NumOfTaps with the running list size.
+            var numOfTaps = UserMemory.NumOfTaps;
+
+            // Without a tap list, an empty one is created. An existing list is emptied so the
+            // taps are rebuilt from memory.
             if (Taps == null)
             {
-                return;
+                Taps = new MotorTapsModel();
             }
 
-            // The count is read once because each AddTap call rewrites NumOfTaps with the running
-            // list size.
-            var numOfTaps = UserMemory.NumOfTaps;
+            while (Taps.Count > 0)
+            {
+                RemoveTap();
+            }
             for (int i = 1; i <= numOfTaps; i++)
             {
                 // AddTap appends and numbers each tap one past the current count. The numbers
