@@ -1,6 +1,6 @@
 /*
  * Turns a bound Base64 string into a bitmap image through ImageHelper, using the value's ToString.
- * A null value throws NullReferenceException, and ConvertBack is not supported.
+ * A null value yields no image, and ConvertBack is not supported.
  */
 using System;
 using System.Globalization;
@@ -13,6 +13,8 @@ namespace MELVAVEL.Shared.Shell.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value == null)
+                return null;
             return ImageHelper.ImageBase64StringToBitmapImage(value.ToString());
         }
 
