@@ -6,6 +6,7 @@
  * point. It also installs a ContainerMaintaining callback on the view model, which the shared
  * PropertyChanged handler runs whenever IsExpanded changes.
  */
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DorsaTra.Shared.MVVM.ViewModels;
@@ -87,7 +88,7 @@ namespace MELVAVEL.Shared.Shell.Helpers
 
             var elementDataContext = element.DataContext as ViewModelBase;
 
-            if (!IsOrderedElement(element, out var orderedElement))
+            if (!IsOrderedElement(element, out var orderedElement) || !container.Children.Cast<object>().Any(item => IsOrderedElementPostion(orderedElement, item)))
             {
                 container.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
                 element.SetValue(Grid.RowProperty, container.RowDefinitions.Count - 1);
