@@ -35,24 +35,42 @@ namespace MELVAVEL.Shared.Shell.Regions
 
     public void OnViewRegistered(object sender, ViewRegisteredEventArgs e)
     {
-      HandleViewActivation(e.GetView());
+      if (e.RegionName != Region.Name) return;
+
+      foreach (object view in Region.Views)
+      {
+        HandleViewRemoval(view);
+        HandleViewActivation(view);
+      }
     }
 
     public void OnViewIsActiveChanged(object sender, EventArgs e)
     {
-      // The sender must be the view itself, a FrameworkElement whose DataContext is the
-      // IRegionContent; any other sender is ignored.
-      var content = (sender as FrameworkElement)?.DataContext as IRegionContent;
+      // The sender is the IRegionContent view model; the view in this region whose DataContext
+      // it is gets activated or deactivated. Any other sender is ignored.
+      var content = sender as IRegionContent;
 
       if (content == null) return;
 
+      object target = null;
+      foreach (object view in Region.Views)
+      {
+        if ((view as FrameworkElement)?.DataContext == sender)
+        {
+          target = view;
+          break;
+        }
+      }
+
+      if (target == null) return;
+
       if (content.IsActive)
       {
-        Region.Activate(sender);
+        Region.Activate(target);
       }
       else
       {
-        Region.Deactivate(sender);
+        Region.Deactivate(target);
       }
     }
 
