@@ -75,6 +75,11 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
         /// </summary>
         private bool _disposed = false;
         /// <summary>
+        /// Incremented on every folder change so that per-motor loads started before it do not add
+        /// their nodes to the rebuilt tree.
+        /// </summary>
+        private int _treeLoadGeneration;
+        /// <summary>
         /// Holds programs with Deleted status that RemoveDeletedProgramsFromTree took out of the
         /// tree while the setting hides them, so ChangeDeletedProgramsAppearanceAppearance can put
         /// them back later.
@@ -224,6 +229,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             }
 
             // clear the registered motors viewmodel
+            _treeLoadGeneration++;
             _registeredMotors.Clear();
 
             // clear the motor type service stored data
@@ -263,8 +269,8 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
         /// <summary>
         /// When the setting is turned off, the holding list is reset and then refilled by
         /// RemoveDeletedProgramsFromTree. When it is turned on, each held program is added back to
-        /// the first application in the tree whose name matches the name of the program's own
-        /// application.
+        /// the first application in the tree whose name and motor type id match those of the
+        /// program's own application.
         /// </summary>
         private void ChangeDeletedProgramsAppearanceAppearance(AppearanceShowProgramEventArgs args)
         {
@@ -285,11 +291,10 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
                 foreach (MotorProgramInformationViewModel deletedProgram in DeletedPrograms)
                 {
 
-                    // Matches by application name across all motor types, so if two motor types
-                    // have applications with the same name, the first one found receives the
-                    // program.
+                    // Matches by application name and motor type id, so an application of the same
+                    // name under another motor type does not receive the program.
                     MotorApplicationInformationViewModel correspondingApplicationToAddIn = RegisteredMotors.SelectMany(q => q.Applications)
-                                                                                                  .Where(a => a.MotorApplication.Name == deletedProgram.Application.Name)
+                                                                                                  .Where(a => a.MotorApplication.Name == deletedProgram.Application.Name && a.MotorApplication.MotorTypeId == deletedProgram.Application.MotorTypeId)
                                                                                                   .ToList()
                                                                                                   .FirstOrDefault();
 
@@ -1016,7 +1021,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             if (ApplicationEntityIfSelected != null)
                 ApplicationEntityIfSelected.CopyCommand.RaiseCanExecuteChanged();
 
-            AddNewCommandCanExecute();
+            AddNewCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -1261,6 +1266,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
         {
             try
             {
+                var loadGeneration = _treeLoadGeneration;
                 Stopwatch sw = new Stopwatch();
                 var preservedApplications = _motorTypesService.GetPreservedApplications(motor);
                 var validApplications = new List<MotorApplicationInformation>();
@@ -1289,10 +1295,20 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
 
                 }).ContinueWith(testc =>
                 {
+                    if (testc.Exception != null)
+                    {
+                        _logger.Error(LogTypes.SystemLog, Resource.LOGGING_MODULE_NAME, Properties.Resources.Msg_UpdatingApplicationsListError, testc.Exception);
+                    }
+
                     // The model and tree collections are changed on the UI thread, because the
                     // view binds to them.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        if (loadGeneration != _treeLoadGeneration)
+                        {
+                            return;
+                        }
+
                         // Replaces the list instead of merging into it, so the motor model ends up
                         // holding only the applications that passed the checks.
                         motor.Applications.Clear();
@@ -1347,6 +1363,11 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
 
             if (disposing)
             {
+                if (_sharedVariableService?.RegisteredMotors != null)
+                {
+                    _sharedVariableService.RegisteredMotors.CollectionChanged -= RegisteredMotors_CollectionChanged;
+                }
+
                 _motorTypesService.Dispose();
             }
 
