@@ -718,8 +718,8 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             bool deleteSuccessful = _motorProgramService.MarkProgramAsDeleted(Name, Application.Name, lastEdited, timeModifies);
             // Names shorter than 128 characters are renamed to Name, a hyphen and a UTC
             // "yyyy-MM-dd HH-mm-ss-fff" stamp, so "Main" becomes "Main-" followed by that stamp.
-            // This step runs whatever MarkProgramAsDeleted returned.
-            if (Name.Length < 128)
+            // This step runs only when MarkProgramAsDeleted succeeded.
+            if (deleteSuccessful && Name.Length < 128)
             {
                 string programNameWithTimeStamp = Name + "-" + DateTime.UtcNow.ToString("yyyy-MM-dd HH-mm-ss-fff", System.Globalization.CultureInfo.InvariantCulture);
                 // The same variable is passed as the new name and as the out result, so the name
