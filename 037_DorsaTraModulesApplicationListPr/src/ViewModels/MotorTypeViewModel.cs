@@ -356,8 +356,8 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
 				                                                           MotorApplicationInformation pastedApplication;
 				                                                           // PasteCopiedApplication reports success and returns
 				                                                           // the new application. When it fails or returns
-				                                                           // null, nothing is added, but the cleanup and events
-				                                                           // below still run.
+				                                                           // null, nothing is added, but the cleanup and the
+				                                                           // copy-paste event below still run.
 				                                                           if (_motorProgramService.PasteCopiedApplication(MotorType, out pastedApplication))
 				                                                           	if (pastedApplication != null)
 				                                                           	{
@@ -388,10 +388,11 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
                                                                 // pasted only once.
                                                                 _sharedVariablesService.CopiedWorkItem = null;
                                                                 _communicationService.PublishEvent<CopyPastApplicationListItemEvent>(new CommunicationEventArgsBase());
-                                                                // The paste event carries the application of the
-                                                                // last view model in the list, which after a
-                                                                // successful paste is the one just appended.
-                                                                _communicationService.PublishEvent<PastApplicationListItemEvent, PastApplicationListItemEventArgs>(new PastApplicationListItemEventArgs { MotorApplicationInformation = Applications.Last().MotorApplication});
+                                                                // The paste event carries the application
+                                                                // returned by the paste, and is published only
+                                                                // when the paste produced one.
+                                                                if (pastedApplication != null)
+                                                                    _communicationService.PublishEvent<PastApplicationListItemEvent, PastApplicationListItemEventArgs>(new PastApplicationListItemEventArgs { MotorApplicationInformation = pastedApplication});
                                                             }, () =>
 				                                                                             {
 				                                                                                 var copiedWorkItem = _sharedVariablesService.CopiedWorkItem;
