@@ -147,13 +147,17 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
         {
             string _selectedMotor = string.Empty;
              
-            // For a program, the motor title is reached through its application and motor type;
-            // every other selection is cast to MotorType.
+            // For a program, the motor title is reached through its application and motor type,
+            // for an application through its motor type; with nothing selected no title matches.
             if(_selectedModel is MotorProgramInformation)
             {
                 _selectedMotor = ((MotorProgramInformation)_selectedModel).Application.MotorType.Title;
             }
-            else
+            else if (_selectedModel is MotorApplicationInformation)
+            {
+                _selectedMotor = ((MotorApplicationInformation)_selectedModel).MotorType.Title;
+            }
+            else if (_selectedModel is MotorType)
             {
                 _selectedMotor = ((MotorType)_selectedModel).Title;
             }
