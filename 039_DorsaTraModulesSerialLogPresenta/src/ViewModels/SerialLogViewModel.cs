@@ -227,24 +227,14 @@ namespace DorsaTra.Modules.SerialLog.Presentation.ViewModels
                      !SelectedSerialLogCommands.Contains(serialLogEntity.SerialLogCommandType.Value)))
                     return;
 
-                // Each set kind flag demands its own kind, so with no flag set every kind passes.
+                // An entry passes when its kind matches any set kind flag, so with no flag set every kind passes.
                 // Entries are tested once, on arrival; toggling a flag later leaves entries
                 // already listed unchanged.
-                if (InfoFilter)
+                if (InfoFilter || SentFilter || RecievedFilter)
                 {
-                    if (serialLogEntity.SerialLogType != SerialLogType.Info)
-                        return;
-                }
-
-                if (SentFilter)
-                {
-                    if (serialLogEntity.SerialLogType != SerialLogType.Sent)
-                        return;
-                }
-
-                if (RecievedFilter)
-                {
-                    if (serialLogEntity.SerialLogType != SerialLogType.Received)
+                    if (!((InfoFilter && serialLogEntity.SerialLogType == SerialLogType.Info) ||
+                          (SentFilter && serialLogEntity.SerialLogType == SerialLogType.Sent) ||
+                          (RecievedFilter && serialLogEntity.SerialLogType == SerialLogType.Received)))
                         return;
                 }
 
