@@ -1091,10 +1091,10 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
             // Compared against the literal "True" with the same culture-sensitive,
             // case-insensitive rule as the BrakingEnabled setter.
             UserMemory.BrakingOption(string.Equals(BrakingEnabled, "True", StringComparison.CurrentCultureIgnoreCase));
-            // These casts truncate toward zero rather than round, so 12.7 goes into memory as 12,
-            // while the VariableSpeedOn setter would store 13.
-            UserMemory.PwmTurnOnPoint = (short)_variableSpeedOn;
-            UserMemory.PwmTurnOffPoint = (short)_variableSpeedOff;
+            // These round the same way as the VariableSpeedOn and VariableSpeedOff setters, so
+            // 12.7 goes into memory as 13.
+            UserMemory.PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn);
+            UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff);
             UserMemory.OnDemandInterpolation = _onDemandInterpolation;
             UserMemory.DemandUnits = _demandUnit;
             UserMemory.RotationDirection = DirectionOfRotation;
