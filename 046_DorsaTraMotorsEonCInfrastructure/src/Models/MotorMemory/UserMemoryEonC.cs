@@ -625,7 +625,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         {
             // A stored maximum of 0 is replaced by the Horsepower default and written back, which
             // also rewrites _nvCfmScl through SetAirflowDemandMax. If the Horsepower value has no
-            // default, 0 is written again and returned.
+            // default, 0 is returned and nothing is written.
             get
             {
                 var value = GetAirflowDemandMax();
@@ -634,7 +634,8 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
                 {
                     value = GetDefaultMaxAirflow();
 
-                    SetAirflowDemandMax(value);
+                    if (value != 0)
+                        SetAirflowDemandMax(value);
                 }
 
                 return value;
@@ -646,19 +647,25 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         }
 
         /// <summary>
-        /// The new maximum is written before the scale byte is recomputed, so the conversion below
-        /// uses the new maximum.
+        /// The multiplier is read in user units against the stored maximum before the new maximum
+        /// is written, and the scale byte is then recomputed against the new maximum.
         /// </summary>
         private void SetAirflowDemandMax(Int16 value)
         {
+            // A stored maximum of 0 is replaced first, so reading the multiplier does not fall
+            // back to the default maximum.
+            if (GetAirflowDemandMax() == 0)
+                UpdateWordValueAt("_nvMaxCFM", value);
+
+            var multiplier = GetMultAuxOutBlink();
+
             UpdateWordValueAt("_nvMaxCFM", value);
 
             try
             {
-                // The current byte is converted to user units, rounded by adding .5 and
-                // truncating, then converted back. The byte therefore ends up at about its
-                // previous value. Any exception in this chain sets the byte to 0xFF instead.
-                UpdateByteValueAt("_nvCfmScl", Convert.ToByte(Math.Round(CalcMultAuxOutBlink((Int16)(GetMultAuxOutBlink() + .5)))));
+                // The multiplier is rounded by adding .5 and truncating, then converted back
+                // against the new maximum. Any exception in this chain sets the byte to 0xFF instead.
+                UpdateByteValueAt("_nvCfmScl", Convert.ToByte(Math.Round(CalcMultAuxOutBlink((Int16)(multiplier + .5)))));
             }
             catch (Exception)
             {
@@ -831,7 +838,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
                                 val = Convert.ToSingle(2.34e-10);
 
                             Int32 M = Convert.ToInt32((Math.Log(Convert.ToSingle(1.0) / val) / Math.Log(Convert.ToSingle(2.0)) / Convert.ToSingle(2.0)) * Convert.ToSingle(4096.0));
-                            UpdateWordValueAt(LookupDemandConstantTag(constant), (Byte)(M & 0xFFFF));
+                            UpdateWordValueAt(LookupDemandConstantTag(constant), (Int16)(M & 0xFFFF));
                             break;
                         }
                     case ConstantLetter.Gamma:
@@ -909,8 +916,8 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
         }
 
         /// <summary>
-        /// Default airflow maximum per Horsepower value. Unlisted values return 0, and
-        /// AirflowDemandMax stores that 0.
+        /// Default airflow maximum per Horsepower value. Unlisted values return 0, which
+        /// AirflowDemandMax returns without storing it.
         /// </summary>
         public Int16 GetDefaultMaxAirflow()
         {
@@ -1115,7 +1122,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
                 case RegulationMode.Torque:
                     return TorqueInByte(dmnd, truncate);
                 case RegulationMode.Speed:
-                    return SpeedInByte(dmnd, Convert.ToInt16(truncate));
+                    return SpeedInByte(dmnd, DemandSpeedFactor);
                 default:
                     return dmnd;
             }
