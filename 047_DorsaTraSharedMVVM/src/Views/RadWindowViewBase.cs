@@ -17,7 +17,9 @@ namespace DorsaTra.Shared.MVVM.Views
 		public RadWindowViewBase()
 			: base()
 		{
-
+			this.Opened += TaskbarRadWindow_Opened;
+			this.Closed += TaskbarRadWindow_Closed;
+			this.WindowStateChanged += TaskbarRadWindow_WindowStateChanged;
 		}
 
 		public RadWindowViewBase(IViewModel viewModel)
@@ -62,12 +64,15 @@ namespace DorsaTra.Shared.MVVM.Views
         }
 
         /// <summary>
-        /// Copies the state the other way. It reads window without checking for null, so the host
-        /// must already have been found.
+        /// Copies the state the other way. Before the window has opened, or without a host, window
+        /// is null and nothing is copied.
         /// </summary>
-        private void TaskbarRadWindow_WindowStateChanged(object sender, RoutedEventArgs e)
+        private void TaskbarRadWindow_WindowStateChanged(object sender, EventArgs e)
         {
-            this.window.WindowState = this.WindowState;
+            if (window != null)
+            {
+                this.window.WindowState = this.WindowState;
+            }
         }
 
         private IViewModel _viewModel;

@@ -54,6 +54,10 @@ namespace Telerik.Windows.Controls
             set => base.Owner = value as Window;
         }
 
+        /// <summary>Telerik's open and state events; this plain stand-in declares them and does not raise them.</summary>
+        public event RoutedEventHandler Opened;
+        public event EventHandler WindowStateChanged;
+
         public new event EventHandler<WindowClosedEventArgs> Closed;
         public event EventHandler<WindowPreviewClosedEventArgs> PreviewClosed;
 
