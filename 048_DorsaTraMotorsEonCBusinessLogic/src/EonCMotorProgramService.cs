@@ -642,7 +642,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
             // Reads the five NFC blocks into userMemory's sEE, rebuilds primary from them, repairs
             // a corrupt motor from a recovery file if the user agrees, then checks tool version
             // and customer letters and runs the after-read step. readCode is preset to Failed and
-            // changes only when that step sets its out flag.
+            // changes only when that step succeeds.
             readCode = MotorReadCode.Failed;
             if (IsSerialTypeInterface)
                 // This function creates a wrong secondary user memory and as a result is not allowed for SB programmer.
@@ -792,9 +792,9 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
             }
             bool forceSerialDetect;
             // The returned value is the after-read result; readCode becomes Success only when the
-            // out flag comes back true, and otherwise stays Failed.
+            // step succeeds, and otherwise stays Failed.
             var success = MotorSpecificActionsAfterRead(userMemory, out forceSerialDetect);
-            if (forceSerialDetect) readCode = MotorReadCode.Success;
+            if (success) readCode = MotorReadCode.Success;
             return success;
         }
 
@@ -2179,7 +2179,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
         {
             try
             {
-                return base.ReadFromMotor(userMemory, out readCode, testModeActive, enterRecoveryMode, recoveryCb);
+                return base.ReadFromMotor(userMemory, out readCode, testModeActive, enterRecoveryMode, recoveryCb, motorProductType);
             }
             catch
             {
