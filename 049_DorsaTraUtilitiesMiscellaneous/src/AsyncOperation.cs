@@ -14,13 +14,25 @@ namespace DorsaTra.Utilities.Miscellaneous
 
         public override void Start()
         {
-            RunningOperations.Add(this);
+            lock (RunningOperations)
+                RunningOperations.Add(this);
             // Handlers run on this new thread, not on the caller's thread.
             _thread = new Thread(() =>
             {
-                RaiseStartedEvent();
-                RaiseCompletedEvent();
-                RunningOperations.Remove(this);
+                try
+                {
+                    RaiseStartedEvent();
+                    RaiseCompletedEvent();
+                }
+                catch
+                {
+                    // ignored
+                }
+                finally
+                {
+                    lock (RunningOperations)
+                        RunningOperations.Remove(this);
+                }
             });
             _thread.Start();
         }
@@ -29,7 +41,8 @@ namespace DorsaTra.Utilities.Miscellaneous
         {
             try
             {
-                RunningOperations.Remove(this);
+                lock (RunningOperations)
+                    RunningOperations.Remove(this);
                 _thread?.Abort();
                 RaiseAbortedEvent();
             }
