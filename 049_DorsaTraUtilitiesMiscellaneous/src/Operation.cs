@@ -37,13 +37,20 @@ namespace DorsaTra.Utilities.Miscellaneous
 
         public virtual void Start()
         {
-            RunningOperations.Add(this);
+            lock (RunningOperations)
+                RunningOperations.Add(this);
 
-            RaiseStartedEvent();
-            RaiseCompletedEvent();
-
-            // This step is skipped if a handler throws, which leaves the operation in the list.
-            RunningOperations.Remove(this);
+            try
+            {
+                RaiseStartedEvent();
+                RaiseCompletedEvent();
+            }
+            finally
+            {
+                // This step runs even if a handler throws, so the operation leaves the list.
+                lock (RunningOperations)
+                    RunningOperations.Remove(this);
+            }
         }
 
         protected virtual void OnAborted()
@@ -53,7 +60,8 @@ namespace DorsaTra.Utilities.Miscellaneous
         public virtual void Abort()
         {
             RaiseAbortedEvent();
-            RunningOperations.Remove(this);
+            lock (RunningOperations)
+                RunningOperations.Remove(this);
         }
 
         protected void RaiseStartedEvent()
