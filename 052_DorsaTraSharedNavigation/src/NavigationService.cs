@@ -187,8 +187,8 @@ namespace DorsaTra.Shared.Navigation
                         {
                             if ((view as Shared.MVVM.Views.Interfaces.IView)?.ViewModel is IRegionContent)
                             {
-                                ((v as Shared.MVVM.Views.Interfaces.IView)?.ViewModel as IRegionContent).IsSelected =
-                                    false;
+                                if ((v as Shared.MVVM.Views.Interfaces.IView)?.ViewModel is IRegionContent paneContent)
+                                    paneContent.IsSelected = false;
                             }
                         }
                     }
