@@ -85,10 +85,6 @@ namespace DorsaTra.Modules.SoftwareUpdater
 
             // Set languge
             Resources.Resources.Culture = new CultureInfo(Languages.GetCode(_settingsService.MiscellaneousSettings.Language));
-
-            // Forces automatic checks on for each construction, so the check in
-            // HandleCommunication finds them enabled and starts the timer.
-            _settingsService.MiscellaneousSettings.CheckUpdatesAutomatically = true;
         }
 
         /// <summary>
@@ -192,6 +188,10 @@ namespace DorsaTra.Modules.SoftwareUpdater
                     // A true result arms the installer to be launched by
                     // OnApplicationClosingEvent.
                     _executeInstaller = await _softwareUpdaterService.CheckToolboxUpdate();
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error(LogTypes.Both, Resources.Resources.LOGGING_MODULE_NAME, ex.Message, ex, "");
                 }
                 finally
                 {
@@ -301,8 +301,15 @@ namespace DorsaTra.Modules.SoftwareUpdater
             // associated program through the shell.
             Task.Run(async () =>
             {
-                var toolboxPathChangelogTextFile = await _softwareUpdaterService.GetListOfChangesAsync();
-                Process.Start(toolboxPathChangelogTextFile);
+                try
+                {
+                    var toolboxPathChangelogTextFile = await _softwareUpdaterService.GetListOfChangesAsync();
+                    Process.Start(toolboxPathChangelogTextFile);
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error(LogTypes.Both, Resources.Resources.LOGGING_MODULE_NAME, ex.Message, ex, "");
+                }
             });
         }
 
