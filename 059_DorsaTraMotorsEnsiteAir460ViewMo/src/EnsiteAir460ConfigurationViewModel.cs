@@ -99,8 +99,8 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
         /// </summary>
         private const double MINIMUM_TAPS_NUMBER = 5d;
         /// <summary>
-        /// Factor used instead of the user memory's own factor when GetVspdMaxDemand writes back a
-        /// clamped maximum speed.
+        /// Fixed speed factor. GetVspdMaxDemand writes back a clamped maximum speed with the user
+        /// memory's own factor instead.
         /// </summary>
         private const short DEMAND_SPEED_FACTOR_DEFAULT = 44;
         /// <summary>
@@ -220,7 +220,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
         /// <summary>
         /// Locks particular tap rows when the input type is Voltage230. Row index 2 is always
         /// locked. Index 4 is locked when the model has five or fewer taps, otherwise indices 5, 7
-        /// and 8. With nine taps, for example, rows 2, 5, 7 and 8 end up disabled. The branch is
+        /// and 8 where those rows exist. With nine taps, for example, rows 2, 5, 7 and 8 end up disabled. The branch is
         /// chosen by Model.Taps.Count, not by the row count, and no path here sets IsEnabled back
         /// to true.
         /// </summary>
@@ -242,8 +242,8 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
                 else
                 {
                     MotorTaps[5].IsEnabled = false;
-                    MotorTaps[7].IsEnabled = false;
-                    MotorTaps[8].IsEnabled = false;
+                    if (MotorTaps.Count > 7) MotorTaps[7].IsEnabled = false;
+                    if (MotorTaps.Count > 8) MotorTaps[8].IsEnabled = false;
                 }
             }
         }
@@ -1048,7 +1048,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
                 if (Model.UserMemory.SpeedInRPM(Model.VariableSpeedMaxDemand, Model.UserMemory.DemandSpeedFactor) >
                     Model.UserMemory.GetMaxSpeed())
                 {
-                    Model.VariableSpeedMaxDemand = (byte)Model.UserMemory.SpeedInByte((int) Model.UserMemory.GetMaxSpeed(), DEMAND_SPEED_FACTOR_DEFAULT);
+                    Model.VariableSpeedMaxDemand = (byte)Model.UserMemory.SpeedInByte((int) Model.UserMemory.GetMaxSpeed(), Model.UserMemory.DemandSpeedFactor);
                 }
                 return Model.UserMemory.SpeedInRPM(Model.VariableSpeedMaxDemand, Model.UserMemory.DemandSpeedFactor);
             }
@@ -1190,9 +1190,9 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
                 }
                 else
                 {
-                    // The torque ceiling is the full output torque converted into the selected
-                    // torque unit.
-                    localMaxDemand = ConvertDemand(Model.UserMemory.GetFullOutputTorque(), UnitsType.Airflow,
+                    // The torque ceiling is 100% demand, the largest storable value, converted into
+                    // the selected torque unit.
+                    localMaxDemand = ConvertDemand(100, UnitsType.Demand,
                _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
                     if (value > localMaxDemand)
                     {
@@ -1223,7 +1223,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
             // and 80 inverted.
             get => InvertedPWM ? (255 - Model.VariableSpeedOff) * 100.0 / 255.0 : (Model.VariableSpeedOff) * 100.0 / 255.0;
             // An inverted entry is mirrored back with 100 - value before it is checked and stored.
-            // Negative values are refused, as is anything within 0.4% of OnDutyCycle. With On at
+            // Negative values are refused, as is anything within 0.4% of the stored on percentage. With On at
             // 40, for example, 39.9 is refused (the limit is 39.84) and 39.8 is accepted.
             set
             {
@@ -1238,7 +1238,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
                     this.OnPropertyChanged(() => this.MinimumDutyCycle);
                     return;
                 }
-                if (value >= this.OnDutyCycle - this.OnDutyCycle * DEMAND_EPSILON)
+                if (value >= (Model.VariableSpeedOn * 100.0 / 255.0) - (Model.VariableSpeedOn * 100.0 / 255.0) * DEMAND_EPSILON)
                 {
                     this._interactivityService.MessageDialog(CommonResource.Msg_OnDCMinDCMinimumValue,
                         CommonResource.Title_EnrGRiterInputError);
@@ -1259,8 +1259,8 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
         public double OnDutyCycle
         {
             get => InvertedPWM ? (255 - Model.VariableSpeedOn) * 100.0 / 255.0 : (Model.VariableSpeedOn) * 100.0 / 255.0;
-            // Must stay more than 0.4% below MaximumDutyCycle and above MinimumDutyCycle by the
-            // same margin. Without inversion, 99.7 is refused. With the minimum at 20, an entry of
+            // Once mirrored, must stay more than 0.4% below 100 and above the stored minimum percentage
+            // by the same margin. Without inversion, 99.7 is refused. With the minimum at 20, an entry of
             // 40 passes, because 20 is below 39.84, and 40% is stored as 102.
             set
             {
@@ -1268,14 +1268,14 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
                 {
                     value = 100.0 - value;
                 }
-                if (value > this.MaximumDutyCycle - this.MaximumDutyCycle * DEMAND_EPSILON)
+                if (value > 100.0 - 100.0 * DEMAND_EPSILON)
                 {
                     this._interactivityService.MessageDialog(CommonResource.Msg_OnDCMaxDCMaximumValue,
                         CommonResource.Title_EnrGRiterInputError);
                     this.OnPropertyChanged(() => this.OnDutyCycle);
                     return;
                 }
-                if (this.MinimumDutyCycle >= value - value * DEMAND_EPSILON)
+                if ((Model.VariableSpeedOff * 100.0 / 255.0) >= value - value * DEMAND_EPSILON)
                 {
                     this._interactivityService.MessageDialog(CommonResource.Msg_OnDCMinDCMinimumValue,
                         CommonResource.Title_EnrGRiterInputError);
@@ -1456,7 +1456,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
 
         /// <summary>
         /// Adds a zeroed tap to the model and wraps it as the next 1-based row number, with the
-        /// current unit, the voltage selection's Id and the horsepower ceiling. Both commands
+        /// current unit, the input type selection's Id and the horsepower ceiling. Both commands
         /// re-evaluate afterwards.
         /// </summary>
         private void OnAddTap()
@@ -1467,7 +1467,7 @@ namespace DorsaTra.Motors.EnsiteAir460.ViewModels
             }
             var motorTapViewModel = new MotorTapViewModel(Model.AddTap(0, 0, 0), MotorTaps.Count + 1,
                 (int)_applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                (ControlVoltage)SelectedVoltage.Id,
+                (ControlVoltage)SelectedInputType.Id,
                 Model.UserMemory,
                 SelectedHorsepower.Max);
             
