@@ -4,8 +4,8 @@
  * report that the port list may have changed. Open sets up and opens the port. Write, Read, Purge
  * and the RTS/DTR methods need the port open and throw CommSerialPortException otherwise. Open,
  * Close, Write, Read, Purge and the port-list properties all wait on one static lock shared by
- * every instance. Dispose stops the watchers and sets a flag so that a read failing after disposal
- * returns 0.
+ * every instance. Dispose stops the watchers, disposes (and so closes) the port and sets a flag so
+ * that a read failing after disposal returns 0.
  */
 using System;
 using System.Collections.Generic;
@@ -488,6 +488,10 @@ namespace MELVAVEL.Shared.Communication.Base
                 _removeWatcher?.Stop();
                 _insertWatcher?.Dispose();
                 _removeWatcher?.Dispose();
+                lock (SyncObject)
+                {
+                    _serialPort?.Dispose();
+                }
             }
             _isDisposed = true;
         }
