@@ -90,9 +90,9 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         motorProgramElement.Element("editedBy").Value = Environment.UserName;
       });
 
-      // The tree is saved as ExtractApplication returned it, and any existing file at the
-      // destination path is overwritten.
-      applicationxml.Save(newCompleteFilePath);
+      // The tree is saved through Helper.SaveDocument, which encrypts the programs section again,
+      // and any existing file at the destination path is overwritten.
+      Helper.SaveDocument(applicationxml, newCompleteFilePath);
       return true;
     }
 
@@ -166,17 +166,17 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
       catch (UnauthorizedAccessException ex)
       {
         // Access errors get a message that points the user to the File Paths setting. Both
-        // handlers log the full exception first and then pass its InnerException to
+        // handlers log the full exception first and then pass it as the inner exception to
         // SaveApplicationFileException.
         _appLogger.Error(LogTypes.Jobs, "Application Repository", "Ex msg: " + ex.Message + Environment.NewLine + " Stack:" + ex.StackTrace, ex);
-        throw new SaveApplicationFileException("Error while saving application file '" + applicationData.Name + "'.  Either the folder you are trying to save to, or the file is write-protected.  Please verify that Applications / Programs in Settings -> File Paths points to a folder that a program can write to.", ex.InnerException);
+        throw new SaveApplicationFileException("Error while saving application file '" + applicationData.Name + "'.  Either the folder you are trying to save to, or the file is write-protected.  Please verify that Applications / Programs in Settings -> File Paths points to a folder that a program can write to.", ex);
       }
       catch(Exception exception)
       {
         _appLogger.Error(LogTypes.Jobs, "Application Repository", "Ex msg: " + exception.Message + Environment.NewLine + "Stack:" + exception.StackTrace, exception);
         throw new SaveApplicationFileException(
           "Error While Saving Application File" + applicationData.Name,
-          exception.InnerException);
+          exception);
       }
     }
 
@@ -198,14 +198,14 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
       catch (UnauthorizedAccessException ex)
       {
         _appLogger.Error(LogTypes.Jobs, "Application Repository", "Ex msg: " + ex.Message + Environment.NewLine + " Stack:" + ex.StackTrace, ex);
-        throw new SaveApplicationFileException("Error while saving application file '" + filePath + "'.  Either the folder you are trying to save to, or the file is write-protected.  Please verify that Applications / Programs in Settings -> File Paths points to a folder that a program can write to.", ex.InnerException);
+        throw new SaveApplicationFileException("Error while saving application file '" + filePath + "'.  Either the folder you are trying to save to, or the file is write-protected.  Please verify that Applications / Programs in Settings -> File Paths points to a folder that a program can write to.", ex);
       }
       catch (Exception exception)
       {
         _appLogger.Error(LogTypes.Jobs, "Application Repository", "Ex msg: " + exception.Message + Environment.NewLine + " Stack:" + exception.StackTrace, exception);
         throw new SaveApplicationFileException(
           "Error while saving application file '" + filePath + "'.",
-          exception.InnerException);
+          exception);
       }
     }
 
@@ -239,9 +239,8 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         {
           _serializerCache.Add(typeof(T), new XmlSerializer(typeof(T), typeof(T).GetNestedTypes()));
         }
+        serializer = _serializerCache[typeof (T)];
       }
-
-      serializer = _serializerCache[typeof (T)];
 
       bool outIsEncrypted;
 
