@@ -4,6 +4,7 @@
  * instance, and the runtime type of that instance decides which type the serializer reads.
  */
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -19,6 +20,8 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
   public class MetadataRepositoryBase : IMetadataRepository
   {
     protected string MetaDataFileName { get; set; }
+
+    private static readonly ConcurrentDictionary<Type, XmlSerializer> Serializers = new ConcurrentDictionary<Type, XmlSerializer>();
 
     /// <summary>
     /// The base method returns null, so GetMetadata fails and reports CorruptedMetadataException
@@ -39,7 +42,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
 
         string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), MetaDataFileName);
         var objMetadataInstance = InitiateMetadataConfigurationObject();
-        var serializer = new XmlSerializer(objMetadataInstance.GetType(), objMetadataInstance.GetType().GetNestedTypes());
+        var serializer = Serializers.GetOrAdd(objMetadataInstance.GetType(), t => new XmlSerializer(t, t.GetNestedTypes()));
 
         // The file is opened read-only with shared read access, so other readers are not blocked,
         // and PKCS7 padding is requested for decryption.
