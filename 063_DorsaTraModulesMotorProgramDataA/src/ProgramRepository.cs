@@ -37,7 +37,8 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         /// Saves by replacing: a program with the same name, in any letter case, is removed before
         /// the new one is appended. A name clash becomes a SaveProgramException with the clash
         /// message, and any other failure gets a generic message naming the program. In both cases
-        /// the inner exception passed on is the caught exception's own InnerException.
+        /// the inner exception passed on is the caught exception's own InnerException; the generic
+        /// case passes the caught exception itself when it has no InnerException.
         /// </summary>
         public void SaveProgram(string filePath, ProgramConfigurationModel programData)
         {
@@ -50,7 +51,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 if (e.GetType() == typeof(UniqueProgramNameException))
                     throw new SaveProgramException(e.Message, e.InnerException);
 
-                throw new SaveProgramException("Error While Saving Program " + programData.Name, e.InnerException);
+                throw new SaveProgramException("Error While Saving Program " + programData.Name, e.InnerException ?? e);
             }
         }
 
@@ -69,7 +70,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 if (e.GetType() == typeof(UniqueProgramNameException))
                     throw new SaveProgramException(e.Message, e.InnerException);
 
-                throw new SaveProgramException("Error While Saving Program " + programData.Name, e.InnerException);
+                throw new SaveProgramException("Error While Saving Program " + programData.Name, e.InnerException ?? e);
             }
         }
 
@@ -89,6 +90,9 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
             if (programDataElement == null)
                 throw new SaveProgramException("Error While Moving Program " + programName, null);
 
+            if (GetApplicationProgramsElement(destinationApplicationXml) != null && !IsUniqueProgramName(destinationApplicationXml, programName))
+                throw new SaveProgramException($"Program name {programName} Already Exists!", null);
+
             // The removal helper always reports true, so the element detached from the source is
             // always appended to the destination, where it gets fresh editedBy and lastEdited
             // values.
@@ -97,10 +101,10 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 AppendMotorProgramDataToApplication(destinationApplicationXml, programDataElement, programName);
             }
 
-            // The source is written before the destination, so an exception while writing the
-            // destination comes after the source file has already been saved without the program.
-            Helper.SaveDocument(sourceApplicationXml, sourceFilePath);
+            // The destination is written before the source, so an exception while writing the
+            // destination leaves the source file still holding the program.
             Helper.SaveDocument(destinationApplicationXml, destinationFilePath);
+            Helper.SaveDocument(sourceApplicationXml, sourceFilePath);
         }
 
         /// <summary>
@@ -166,6 +170,8 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         {
             bool isEncrypted;
             var applicationXml = GetApplicationElement(applicationfilePath, out isEncrypted);
+            if (applicationXml == null)
+                throw new SaveProgramException("Error While Deleting Program " + programName, null);
             var motorprogram = GetApplicationMotorProgramElements(applicationXml).SingleOrDefault(FindProgramByNameCriteria(programName));
             var publicationStatus = motorprogram?.Element("publicationStatus");
             if (publicationStatus == null)
@@ -237,7 +243,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
 
             // Nested types of T are passed as extra types so XmlSerializer can handle members
             // declared inside T.
-            var serializer = new XmlSerializer(typeof(T), typeof(T).GetNestedTypes());
+            var serializer = GetCachedSerializer(typeof(T));
 
             return (T)serializer.Deserialize(programXml.CreateReader());
         }
@@ -265,7 +271,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
             schemaVersion = applicationXml.Element("SchemaVer") != null && applicationXml.Element("SchemaVer").Value != null ?
                 applicationXml.Element("SchemaVer").Value : string.Empty;
 
-             var serializer = new XmlSerializer(typeof(T), typeof(T).GetNestedTypes());
+             var serializer = GetCachedSerializer(typeof(T));
 
             return (T)serializer.Deserialize(programXml.CreateReader());
         }
@@ -283,7 +289,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 throw new OpenProgramException(string.Format(Resources.Msg_ErrorWhileOpeningProgram, programName));
             }
 
-            var serializer = new XmlSerializer(typeof(T), typeof(T).GetNestedTypes());
+            var serializer = GetCachedSerializer(typeof(T));
             applicationData = (T)serializer.Deserialize(applicationXml.CreateReader());
 
             var programsXml = GetApplicationProgramsElement(applicationXml);
@@ -294,7 +300,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 throw new OpenProgramException(string.Format(Resources.Msg_ProgramNotExists, programName));
             }
 
-            serializer = new XmlSerializer(typeof(P), typeof(P).GetNestedTypes());
+            serializer = GetCachedSerializer(typeof(P));
             programData = (P)serializer.Deserialize(programXml.CreateReader());
 
             return true;
@@ -336,6 +342,22 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         static XElement GetApplicationElement(string filePath, out bool isEncrypted)
         {
             return Helper.ExtractApplication(filePath, out isEncrypted);
+        }
+
+        private static readonly Dictionary<Type, XmlSerializer> SerializerCache = new Dictionary<Type, XmlSerializer>();
+
+        private static XmlSerializer GetCachedSerializer(Type type)
+        {
+            lock (SerializerCache)
+            {
+                XmlSerializer serializer;
+                if (!SerializerCache.TryGetValue(type, out serializer))
+                {
+                    serializer = new XmlSerializer(type, type.GetNestedTypes());
+                    SerializerCache[type] = serializer;
+                }
+                return serializer;
+            }
         }
 
         static XElement GetApplicationProgramsElement(XContainer applicationXml)
