@@ -325,6 +325,11 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                 // The binder restricts which types the stream may name. Any other type makes
                 // Deserialize throw SerializationException.
                 bf.Binder = new FontSerializationBinder();
+                if (string.IsNullOrEmpty(value))
+                {
+                    Font = null;
+                    return;
+                }
                 // Malformed Base64 throws FormatException here, before the try, so no stream is
                 // created.
                 MemoryStream mems = new MemoryStream(Convert.FromBase64String(value));
@@ -1538,9 +1543,9 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
         {
             get
             {
-                // Rounded to two places, not the four used by the other getters: a Y of 100 reads
-                // 1.04 here but 1.0417 as Top.
-                return Math.Round((double)(Math.Max(this.Y1, this.Y2) / (float)96), 2);
+                // Rounded to four places, like the other getters: a Y of 100 reads 1.0417 here
+                // and as Top.
+                return Math.Round((double)(Math.Max(this.Y1, this.Y2) / (float)96), 4);
             }
             set
             {
