@@ -278,7 +278,11 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
             if (drawable.WordWrap == true && string.IsNullOrEmpty(drawable.Source))
             {
                 // Example: MaxWidth = 300, X1 = 20, X2 = 400 gives Math.Min(275, 400) - 20 = 255.
-                textShape.Width = Math.Min(drawable.MaxWidth - 25, drawable.X2) - drawable.X1;
+                double wrappedWidth = Math.Min(drawable.MaxWidth - 25, drawable.X2) - drawable.X1;
+                if (wrappedWidth > 0)
+                {
+                    textShape.Width = wrappedWidth;
+                }
             }
 
             // Every drawable whose Source is not the marker string gets a left margin of 2. The
@@ -313,6 +317,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
             System.Drawing.Color color = System.Drawing.ColorTranslator.FromHtml(textShape.ForegroundC);
             drawable.FontColor = color;
             drawable.BContent = textShape.BContent;
+            drawable.ZIndex = radShape.ZIndex;
             return drawable;
         }
 
