@@ -123,9 +123,9 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
         {
             try
             {
-                // OpenOrCreate creates a missing file instead of failing, so a nonexistent path
-                // leaves an empty file behind and the call returns null.
-                using (var stream = new FileStream(fullFileName, FileMode.OpenOrCreate))
+                // A nonexistent path makes the open fail, which is logged and the call returns
+                // null.
+                using (var stream = new FileStream(fullFileName, FileMode.Open, FileAccess.Read))
                 {
                     using (var reader = new StreamReader(stream))
                     {
@@ -203,6 +203,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                 shape = null;
                 foreach (var drawable in drawablePicture.Drawables)
                 {
+                    shape = null;
                     if (drawable is DrawableRectangle)
                     {
                         shape = LabelEditorMapper.ToRadShape(drawable as DrawableRectangle);
@@ -283,6 +284,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                 // the XML and the order in which Deserialize later rebuilds them.
                 foreach (var shape in shapesCollection)
                 {
+                    drawable = null;
                     // Anything that is not a shape is tried as a connection, and items that are
                     // neither are not added.
                     var diagramShape = shape as RadDiagramShapeBase;
@@ -376,6 +378,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                 Drawable drawable = null;
                 foreach (var shape in shapesCollection)
                 {
+                    drawable = null;
                     var diagramShape = shape as RadDiagramShapeBase;
                     if (diagramShape == null)
                     {
