@@ -31,7 +31,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                 // empty string as the result.
                 MemoryStream ms = new MemoryStream();
                 ImageBitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                base64String = Convert.ToBase64String(ms.GetBuffer());
+                base64String = Convert.ToBase64String(ms.ToArray());
                 ms.Close();
             }
             catch (Exception ex)
@@ -52,8 +52,11 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
             {
                 // Invalid base64 or unreadable image data is caught and gives null, while a
                 // successful decode is copied into a new Bitmap.
-                System.IO.MemoryStream ms = new System.IO.MemoryStream(Convert.FromBase64String(Base64));
-                return new Bitmap(Image.FromStream(ms));
+                using (System.IO.MemoryStream ms = new System.IO.MemoryStream(Convert.FromBase64String(Base64)))
+                using (Image img = Image.FromStream(ms))
+                {
+                    return new Bitmap(img);
+                }
             }
             catch (Exception ex)
             {
