@@ -129,7 +129,7 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
             int schemaVer;
             // The schema version must parse as an integer or the method logs a warning and returns
             // failure; beyond this check the value is not used.
-            if (!int.TryParse(applicationElements.FirstOrDefault(x => x.Name.ToString().CompareIgnoreCase("SchemaVer")).Value, out schemaVer))
+            if (!int.TryParse(applicationElements.FirstOrDefault(x => x.Name.ToString().CompareIgnoreCase("SchemaVer"))?.Value, out schemaVer))
             {
                 Logger.Log(LogTypes.Local, LogLevels.Warning, ModuleName, CannotCrossProgram + " Could not obtain the schema version from the program file.");
 
@@ -179,8 +179,8 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
 
             return applicationElements
                 .FirstOrDefault(mp => mp.Name.ToString().CompareIgnoreCase("motorPrograms"))
-                .Elements()
-                .FirstOrDefault(p => p.Attribute("name").Value.CompareIgnoreCase(programName));
+                ?.Elements()
+                .FirstOrDefault(p => p.Attribute("name")?.Value.CompareIgnoreCase(programName) == true);
         }
 
         /// <summary>
@@ -253,12 +253,12 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         }
 
         /// <summary>
-        /// Mirrors DecodeValue: from schema version 7 upward the value's ASCII bytes are
+        /// Mirrors DecodeValue: from schema version 7 upward the value's UTF-8 bytes are
         /// base64-encoded, below that the value is returned unchanged.
         /// </summary>
         protected virtual string EncodeValue(string value, int schemaVer)
         {
-            var bytes = Encoding.ASCII.GetBytes(value);
+            var bytes = Encoding.UTF8.GetBytes(value);
 
             return schemaVer >= 7 
                 ? System.Convert.ToBase64String(bytes)
