@@ -266,10 +266,9 @@ namespace DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram
                             // on both sides; Math.Round rounds halves to even, so a quarter of 130
                             // (32.5) adds 32.
                             image.Width = image.Height = barcode.Width + Math.Round(barcode.Width / 4);
-                            // Returning here ends the handler, so items after the first resized QR
-                            // barcode with Image or RadBarcodeQR content are not processed in this
-                            // pass.
-                            return;
+                            // Continuing here moves on to the next resized item, so every QR
+                            // barcode in the selection is processed in this pass.
+                            continue;
                         }
                         else
                         {
@@ -278,7 +277,7 @@ namespace DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram
                             if (telerikQR != null)
                             {
                                 telerikQR.Width = telerikQR.Height = barcode.Width + Math.Round(barcode.Width / 4);
-                                return;
+                                continue;
                             }
                         }
                     }
