@@ -359,6 +359,8 @@ namespace DorsaTra.Modules.MotorProgram.Helpers
 
             MemoryStream imageStream = new MemoryStream();
             target.Save(imageStream,System.Drawing.Imaging.ImageFormat.Jpeg);
+            target.Dispose();
+            image.Dispose();
 
             BitmapImage retval = new BitmapImage();
             retval.BeginInit();
