@@ -181,8 +181,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         /// <summary>
         /// Holds raw demand. An unchanged value still rewrites Model.Demand but skips the display
         /// refresh. Values above 2047 are capped, e.g. 3000 is stored as 2047, and no lower bound
-        /// is applied here. A real change recomputes DisplayValue, which may set DemandValue again
-        /// from the converted-back number.
+        /// is applied here. A real change recomputes DisplayValue without converting it back.
         /// </summary>
         public double DemandValue
         {
@@ -199,7 +198,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
 
                 SetProperty(ref _demandValue, value);
 
-                DisplayValue = GetDisplayValue(value);
+                SetProperty(ref _displayValue, GetDisplayValue(value), nameof(DisplayValue));
                 Model.Demand = value;
 
             }
@@ -224,7 +223,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         public void RegulationModeChanged()
         {
             if (_userMemory == null) return;
-            DisplayValue = GetDisplayValue(DemandValue);
+            SetProperty(ref _displayValue, GetDisplayValue(DemandValue), nameof(DisplayValue));
         }
 
         /// <summary>
@@ -233,9 +232,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         public bool SuspendRegulationMode { get; set; }
 
         /// <summary>
-        /// Converts a value in display units back to raw demand. Setting DemandValue re-enters this
-        /// setter with the round-trip value; that nested pass may adjust demand and _displayValue,
-        /// and the outer SetProperty afterwards makes the value clamped here the one shown.
+        /// Converts a value in display units back to raw demand. Setting DemandValue refreshes
+        /// _displayValue from the round-trip value, and the outer SetProperty afterwards makes the
+        /// value clamped here the one shown.
         /// </summary>
         public double DisplayValue
         {
@@ -360,7 +359,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             set
             {
                 SetProperty(ref _torqueUnit, value);
-                DisplayValue = GetDisplayValue(DemandValue);
+                SetProperty(ref _displayValue, GetDisplayValue(DemandValue), nameof(DisplayValue));
             }
         }
 
