@@ -14,6 +14,12 @@ namespace DorsaTra.Modules.MotorProgram.ValidationAttributes
     {
         public override bool IsValid(object value)
         {
+            // A name not yet set is left to other checks.
+            if(value == null)
+            {
+                return true;
+            }
+
             // Example: a 250-character path with an 11-character name sums to 261 and fails, while
             // a 10-character name reaches exactly 260 and passes.
             if(ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>().FilePaths.ApplicationPath.Length + value.ToString().Length > 260)
