@@ -124,14 +124,15 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
                 }
 
                 // all that we need to do is to set the dec version, it will do the rest.
-                if (this._lastAcceptedParameter_Default_Hex == null || (this._lastAcceptedParameter_Default_Hex != value))
+                if (this._lastAcceptedParameter_Default_Hex == null || (this._lastAcceptedParameter_Default_Hex != value) || hexOut.ToString() != this._parameter_Default)
                     Parameter_Default = hexOut.ToString();
                 else
                     SetProperty(ref _parameter_Default_Hex, value);
                 // Above, a valid value that differs from the last accepted hex, or with none
                 // pending, goes through Parameter_Default, which rewrites this field in the
                 // converter's format and applies the override check. Returning to the exact last
-                // accepted hex only stores it. Clearing ends the rejected run either way.
+                // accepted hex while the decimal still matches it only stores it. Clearing ends the
+                // rejected run either way.
                 this._lastAcceptedParameter_Default_Hex = null;
             }
         }
