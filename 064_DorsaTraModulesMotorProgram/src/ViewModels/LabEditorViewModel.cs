@@ -962,9 +962,20 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
                 {
                     Logger.Info(LogTypes.Module, Resources.LOGGING_MODULE_NAME,
                         Resources.LabEditorHexFileLoadedSuccessfully, string.Empty);
-                    // UpdateData is called without turning WatchUpdate off, so any row whose value
-                    // changed also goes through the change handler.
+                    // WatchUpdate is off while UpdateData runs, so the reloaded values are not
+                    // treated as user edits; its previous value is then restored. While watching,
+                    // the subscribers are told once, so they rebuild from the loaded memory.
+                    var wasWatching = WatchUpdate;
+                    WatchUpdate = false;
                     UpdateData();
+                    if (wasWatching && OnUserMemoryUpdating != null)
+                    {
+                        UserMemory.GuidAutoUpdateAllowed = false;
+                        InvokeOnUserMemoryUpdating(new UserMemoryUpdatingEventArgs());
+                        UserMemory.GuidAutoUpdateAllowed = true;
+                        UpdateData();
+                    }
+                    WatchUpdate = wasWatching;
 
                 }
 
