@@ -413,7 +413,7 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
         private void OnZoomOutCommandExecute()
         {
             if (Zoom <= ZOOM_MIN) return;
-            Zoom -= ZOOM_INCREMENTAL;
+            Zoom = Math.Max(ZOOM_MIN, Zoom - ZOOM_INCREMENTAL);
         }
 
         #endregion
