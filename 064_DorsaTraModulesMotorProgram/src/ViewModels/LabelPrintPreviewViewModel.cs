@@ -84,8 +84,14 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
         {
             var printServer = new LocalPrintServer();
             // Reads the orientation from the default printer's current job ticket, not from
-            // SelectedPrintQueue, and reads the nullable orientation through Value.
-            SelectedPageOrientation = printServer.DefaultPrintQueue.CurrentJobSettings.CurrentPrintTicket.PageOrientation.Value;
+            // SelectedPrintQueue; with no default printer, or no orientation in its ticket, the
+            // orientation is left as it is.
+            var defaultQueue = printServer.DefaultPrintQueue;
+            var orientation = defaultQueue != null ? defaultQueue.CurrentJobSettings.CurrentPrintTicket.PageOrientation : null;
+            if (orientation.HasValue)
+            {
+                SelectedPageOrientation = orientation.Value;
+            }
         }
 
         private void PreparePageSizesForQ()
@@ -95,23 +101,26 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
                 try
                 {
                     var printCap = SelectedPrintQueue.GetPrintCapabilities();
+                    var pageSizes = new List<PageMediaSize>();
+                    var defaultSize = SelectedPrintQueue.DefaultPrintTicket != null ? SelectedPrintQueue.DefaultPrintTicket.PageMediaSize : null;
                     // If the queue's default media size, matched by exact width and height, is
                     // missing from the capability list, an Unknown entry is added first. It uses
                     // the capability's oriented page width and height, with 0 for either value
                     // when it is unset.
-                    if (printCap.PageMediaSizeCapability
+                    if (defaultSize != null && printCap.PageMediaSizeCapability
                         .OrderBy(c => c.PageMediaSizeName)
                         .ToList()
-                        .Any(s => s.Width == SelectedPrintQueue.DefaultPrintTicket.PageMediaSize.Width && s.Height == SelectedPrintQueue.DefaultPrintTicket.PageMediaSize.Height) == false)
+                        .Any(s => s.Width == defaultSize.Width && s.Height == defaultSize.Height) == false)
                     {
-                        PageSizes.Add(new PageMediaSize(PageMediaSizeName.Unknown, printCap.OrientedPageMediaWidth.GetValueOrDefault(), printCap.OrientedPageMediaHeight.GetValueOrDefault()));
+                        pageSizes.Add(new PageMediaSize(PageMediaSizeName.Unknown, printCap.OrientedPageMediaWidth.GetValueOrDefault(), printCap.OrientedPageMediaHeight.GetValueOrDefault()));
                     }
 
-                    // Capability sizes are added sorted by PageMediaSizeName enum value. Adding to
-                    // the list in place raises no PropertyChanged; only replacing PageSizes does.
-                    PageSizes.AddRange(printCap.PageMediaSizeCapability
+                    // Capability sizes are added sorted by PageMediaSizeName enum value. The new
+                    // list replaces PageSizes, which raises PropertyChanged.
+                    pageSizes.AddRange(printCap.PageMediaSizeCapability
                             .OrderBy(c => c.PageMediaSizeName)
                             .ToList());
+                    PageSizes = pageSizes;
                 }
                 catch (PrintQueueException) // Thrown when the Start printer service is disabled and user can't connect to the printer
                 {
@@ -279,7 +288,7 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
                 // Returns Size.Empty when no page size is selected; otherwise it returns the
                 // selected media size's width and height in PageMediaSize units.
                 var result = Size.Empty;
-                if (SelectedPageSize == null) return result;
+                if (SelectedPageSize == null || !SelectedPageSize.Width.HasValue || !SelectedPageSize.Height.HasValue) return result;
                 return new Size(SelectedPageSize.Width ?? Size.Empty.Width, SelectedPageSize.Height ?? Size.Empty.Height);
             }
         }
