@@ -530,6 +530,7 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             get { return _labEditorViewModel; }
             set
             {
+                if (_labEditorViewModel != null) _labEditorViewModel.OnUserMemoryUpdating -= LabEditorViewModelOnOnUserMemoryUpdating;
                 SetProperty(ref _labEditorViewModel, value);
                 if (ShowLabEditor && _labEditorViewModel != null)
                 {
@@ -1443,16 +1444,17 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
         /// </summary>
         public override bool OnClosing()
         {
-            _communicationService.UnsubscribeFrom<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(ProgramStatusChanged);
             if (IsDirty)
             {
                 var dialogOutput = InteractivityService.ConfirmationDialog(Resources.Msg_MotorProgramCloseNotSavedBody, Resources.Msg_MotorProgramNotSavedHeader);
                 if (dialogOutput == true)
                 {
                     IsDirty = false; // To avoid the prism bug closing the windows twice. (Close - CanClose each time)
+                    _communicationService.UnsubscribeFrom<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(ProgramStatusChanged);
                 }
                 return dialogOutput;
             }
+            _communicationService.UnsubscribeFrom<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(ProgramStatusChanged);
             return true;
         }
 
