@@ -23,42 +23,43 @@ namespace DorsaTra.Modules.MotorProgram.Views
 		/// </summary>
 		public ApplicationDataView(ApplicationDataViewModel viewModel) : base(viewModel)
 		{
+			InitializeComponent();
 		}
 
 		public string ApplicationName
 		{
-			// The getter returns the stored value's string form.
-			get { return this.GetValue(ApplicationNameProperty).ToString(); }
+			// The getter returns the stored value as a string.
+			get { return (string)this.GetValue(ApplicationNameProperty); }
 			set { this.SetValue(ApplicationNameProperty, value); }
 		}
 
 		public string ApplicationNote
 		{
-			get { return this.GetValue(ApplicationNoteProperty).ToString(); }
+			get { return (string)this.GetValue(ApplicationNoteProperty); }
 			set { this.SetValue(ApplicationNoteProperty, value); }
 		}
 
 		public string ProgramName
 		{
-			get { return this.GetValue(ProgramNameProperty).ToString(); }
+			get { return (string)this.GetValue(ProgramNameProperty); }
 			set { this.SetValue(ProgramNameProperty, value); }
 		}
 
 		public string ProgramNote
 		{
-			get { return this.GetValue(ProgramNoteProperty).ToString(); }
+			get { return (string)this.GetValue(ProgramNoteProperty); }
 			set { this.SetValue(ProgramNoteProperty, value); }
 		}
 
 		public string ProgramPartNumber
 		{
-			get { return this.GetValue(ProgramPartNumberProperty).ToString(); }
+			get { return (string)this.GetValue(ProgramPartNumberProperty); }
 			set { this.SetValue(ProgramPartNumberProperty, value); }
 		}
 
 		public string RegalPartNumber
 		{
-			get { return this.GetValue(RegalPartNumberProperty).ToString(); }
+			get { return (string)this.GetValue(RegalPartNumberProperty); }
 			set { this.SetValue(RegalPartNumberProperty, value); }
 		}
 
