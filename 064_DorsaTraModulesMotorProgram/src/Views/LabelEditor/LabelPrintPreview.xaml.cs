@@ -79,9 +79,9 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
         /// <returns>Whether the event was handled</returns>
         private bool FirePreviewPrintEvent()
         {
-            // Builds the args with the event registered on RadDiagramPrintPreview and this window
+            // Builds the args with the event registered on this window and this window
             // as source, raises them, and returns whether any handler set Handled.
-            var args = new RoutedEventArgs(RadDiagramPrintPreview.PreviewPrintEvent, this);
+            var args = new RoutedEventArgs(PreviewPrintEvent, this);
             this.RaiseEvent(args);
             return args.Handled;
         }
@@ -91,7 +91,7 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
         /// </summary>
         private void FirePrintedEvent()
         {
-            var args = new RoutedEventArgs(RadDiagramPrintPreview.PrintedEvent, this);
+            var args = new RoutedEventArgs(PrintedEvent, this);
             this.RaiseEvent(args);
         }
 
@@ -235,7 +235,10 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
             var viewModel = DataContext as LabelPrintPreviewViewModel;
-            FirePreviewPrintEvent();
+            if (FirePreviewPrintEvent())
+            {
+                return;
+            }
             labelEditorService.PrintDiagram(string.Empty,
                 viewModel.SelectedPageOrientation,
                 viewModel.SelectedPrintQueue,
