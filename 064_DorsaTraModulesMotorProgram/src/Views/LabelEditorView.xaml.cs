@@ -134,9 +134,8 @@ namespace DorsaTra.Modules.MotorProgram.Views
                 return;
             }
 
-            // Where on a non-null sequence returns a non-null sequence, so this is true whenever
-            // deserialisation returned items.
-            var showPasteDialog = items.Where(shape => IsValidShape((RadDiagramItem)shape)) != null;
+            // True only when every deserialised item is a supported shape or a connection.
+            var showPasteDialog = items.All(shape => IsValidShape((RadDiagramItem)shape));
             if (showPasteDialog)
             {
                 diagram.Paste();
@@ -665,6 +664,10 @@ namespace DorsaTra.Modules.MotorProgram.Views
         public void SaveControlStatusBeforeSaving()
         {
             var ttool = this.diagramArea.ServiceLocator.GetService<IToolService>() as ToolService;
+            if (clickCount != 0)
+            {
+                diagramArea_ShapeClicked(this.diagramArea, null);
+            }
             this.diagramArea.SelectedItem = null;
             ttool.ActivateTool("Pointer Tool");
         }
