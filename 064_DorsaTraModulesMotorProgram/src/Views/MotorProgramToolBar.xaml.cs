@@ -60,7 +60,7 @@ namespace DorsaTra.Modules.MotorProgram.Views
 		/// </summary>
 		public MotorProgramToolBar(MotorProgramToolBarViewModel viewModel) : base(viewModel)
 		{
-			
+			InitializeComponent();
 		}
 
 		public Command SaveCommand
