@@ -81,7 +81,8 @@ namespace DorsaTra.Modules.MotorProgram.Views
 					// distributor handler removes the shared PropertiesView and its own settings
 					// view. The add calls therefore come after it, or the view just added would be
 					// taken away again.
-					ViewModel.DistributorLabelEditorViewModel.IsSelected = false;
+					if (ViewModel.DistributorLabelEditorViewModel != null)
+						ViewModel.DistributorLabelEditorViewModel.IsSelected = false;
 					ServiceLocator.Current.GetInstance<INavigationService>().AddViewToRegionOrActive("ContentRegion", typeof(PropertiesView), PropertiesView);
 					ServiceLocator.Current.GetInstance<INavigationService>().AddViewToRegionOrActive("PropertiesRegion", typeof(LabelEditorSettingsView), FactorylabelEditorSettingsView);
 				}
@@ -180,7 +181,10 @@ namespace DorsaTra.Modules.MotorProgram.Views
 					try
 					{
 						PropertiesView.RemoveFromParent();
-						ServiceLocator.Current.GetInstance<INavigationService>().RemoveViewFromRegion("PropertiesRegion", DistributorLabelEditorSettingsView);
+						if (ViewModel.FactoryLabelEditorViewModel != null && ViewModel.FactoryLabelEditorViewModel.IsSelected)
+							ServiceLocator.Current.GetInstance<INavigationService>().RemoveViewFromRegion("PropertiesRegion", FactorylabelEditorSettingsView);
+						else
+							ServiceLocator.Current.GetInstance<INavigationService>().RemoveViewFromRegion("PropertiesRegion", DistributorLabelEditorSettingsView);
 						ServiceLocator.Current.GetInstance<INavigationService>().RemoveViewFromRegion("ContentRegion", PropertiesView);
 					}
 					catch (Exception)
@@ -202,7 +206,7 @@ namespace DorsaTra.Modules.MotorProgram.Views
 						try
 						{
 							ServiceLocator.Current.GetInstance<INavigationService>().AddViewToRegionOrActive("ContentRegion", typeof(PropertiesView), PropertiesView);
-							if (ViewModel.DistributorLabelEditorViewModel.IsSelected)
+							if (ViewModel.DistributorLabelEditorViewModel != null && ViewModel.DistributorLabelEditorViewModel.IsSelected)
 							{
 								ServiceLocator.Current.GetInstance<INavigationService>().AddViewToRegionOrActive("PropertiesRegion", typeof(LabelEditorSettingsView), DistributorLabelEditorSettingsView);
 							}
