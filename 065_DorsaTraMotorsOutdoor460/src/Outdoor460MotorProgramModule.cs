@@ -377,11 +377,12 @@ namespace DorsaTra.Motors.Outdoor460
         /// </summary>
         protected override void OpenExistingMotorProgramConfigurationView(OpenProgramEventArgs args)
         {
-            // A read failure is only logged; execution continues, and a null configuration skips
-            // both validation and user-memory initialization.
+            // A read failure is logged and stops the open; a null configuration skips both
+            // validation and user-memory initialization.
             if (!GetMotorProgramWithApplication(args.ProgramInformation.Application.FilePath, args.ProgramInformation.Name, out ApplicationDataModel application, out Outdoor460ConfigurationModel configurationModel))
             {
                 Logger.Log(LogTypes.MotorProgram, LogLevels.Error, Resources.LOGGING_MODULE_NAME, Resources.Msg_UnableToReadApplicationData, null, "");
+                return;
             }
 
             // Validation may throw on malformed content, so both a false result and an exception
@@ -592,7 +593,7 @@ namespace DorsaTra.Motors.Outdoor460
             // program ids must be equal.
             if (OpenedMotorPrograms != null && OpenedMotorPrograms.Any(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase)))
             {
-                OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id).ViewModel.IsActive = true;
+                OpenedMotorPrograms.FirstOrDefault(p => p.ViewModel.ApplicationDataViewModel.ProgramModel.Id == programModel.ProgramConfiguration.Id && string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName, programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase)).ViewModel.IsActive = true;
                 return true;
             }
 
