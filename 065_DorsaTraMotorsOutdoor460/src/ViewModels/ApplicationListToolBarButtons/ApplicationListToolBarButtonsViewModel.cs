@@ -3,7 +3,7 @@
  * from a motor type or from an existing application. The user gets either a single New button or
  * separate five- and nine-speed buttons. The constructor uses the shared list of
  * creation-supported motors and the license to decide whether creation and the multi-speed option
- * are available, and it subscribes to motor-type appearance events. Once such an event lists
+ * are available, and it subscribes to motor-type appearance events. While the latest such event lists
  * Outdoor460, each change of SelectedModel recomputes CanExecuteNew and IsMultiSpeedsSupported.
  * Every button ends in PublishEventNewProgramEvent, which sends a NewProgramEvent carrying the
  * selection and a speed count.
@@ -54,7 +54,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
 
         #region [-- Public Fields ----]
         /// <summary>
-        /// Only the appearance handler sets this, and it only ever sets it to true. Until then,
+        /// Only the appearance handler sets this, to true when Outdoor460 is listed and false otherwise. Until then,
         /// changing SelectedModel leaves the button states untouched.
         /// </summary>
         public bool isMotorSupoported { get; set; }
@@ -274,6 +274,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
             {
                 // When Outdoor460 is not among the shown motor types, creation is disabled
                 // whatever is selected.
+                isMotorSupoported = false;
                 CanExecuteNew = false;
                 IsMultiSpeedsSupported = false;
             }
