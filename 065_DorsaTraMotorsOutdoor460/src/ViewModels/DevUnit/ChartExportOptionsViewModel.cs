@@ -55,6 +55,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
       // defaults; ShowLegend keeps whatever the model starts with.
       AllowImageOutput = true;
       ShowDateTime = true;
+      ShowLegend = model.ShowLegend;
     }
 
     #endregion
