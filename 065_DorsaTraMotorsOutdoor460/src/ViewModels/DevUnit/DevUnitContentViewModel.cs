@@ -1482,14 +1482,14 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
             // updated when the trim check reads _chartSourceCount.
             ChartSource.Add(newPoint);
 
-            // Removes up to _devUnitChartBufferAdjust items by index, starting at 0. Each removal
-            // lowers the counter through the change handler, and the loop also stops once the
-            // counter no longer exceeds the index.
+            // Removes up to _devUnitChartBufferAdjust of the oldest items, each taken from index 0.
+            // Each removal lowers the counter through the change handler, and the loop also stops
+            // once the counter no longer exceeds the loop index.
             if (_chartSourceCount > _devUnitChartBufferLength)
             {
                 for (var i = 0; i < _devUnitChartBufferAdjust && _chartSourceCount > i; i++)
                 {
-                    ChartSource.RemoveAt(i);
+                    ChartSource.RemoveAt(0);
                 }
             }
 
@@ -2046,7 +2046,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
                     // Walks i over 0 to 18 seconds; the RPM field carries demand. Traced with slew
                     // on and slew off both 3.8 s and a target of 10: i 0 to 3 ramp as i*10/3.8. i
                     // 4 adds a point at x = slew on = 3.8. i 5 to 14 hold at 10, and i 15 adds x =
-                    // 18 minus slew on = 14.2. i 16 to 18 give x = i - 1 with a value of (19 -
+                    // 18 minus slew off = 14.2. i 16 to 18 give x = i - 1 with a value of (19 -
                     // i)*10/3.8. A last point at (18, 0) follows.
                     for (var i = 0; i <= 18; i++)
                     {
@@ -2088,7 +2088,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
                         }
                         else if (i < (18 - _tstatSlewOff + 1))
                         {
-                            // Target-level point at 18 minus the slew-on value, as the same ratio
+                            // Target-level point at 18 minus the slew-off value, as the same ratio
                             // reduces.
                             DevelopmentUnitAndAnalyzerSharedModel.ProgramAnalysisGraphSource.Add(new ProgramAnalysisChartData
                                                                                    {
@@ -2097,21 +2097,21 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
                                                                                            (targetDemand*
                                                                                             i/
                                                                                             ((i*targetDemand/
-                                                                                              (_tstatSlewOn)))),
+                                                                                              (_tstatSlewOff)))),
                                                                                        RPM = targetDemand
                                                                                    });
                         }
                         else
                         {
                             // Falling side: x is i - 1, and the value drops by the target divided
-                            // by slew on for each step.
+                            // by slew off for each step.
                             DevelopmentUnitAndAnalyzerSharedModel.ProgramAnalysisGraphSource.Add(new ProgramAnalysisChartData
                                                                                    {
                                                                                        DutyCycle = i - 1,
                                                                                        RPM =
                                                                                            ((18 - i + 1)*
                                                                                             targetDemand/
-                                                                                            (_tstatSlewOn))
+                                                                                            (_tstatSlewOff))
                                                                                    });
                         }
                     }
@@ -2501,8 +2501,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.DevUnit
                 if (interactivityService.SaveFileDialog(ref fileName, "MELVAVEL Performance Graph.jpg", ".jpg", "JPG files (*.jpg)|*.jpg|All files (*.*)|*.*", null))
                 {
                     bitmap.Save(fileName);
-                    bitmap.Dispose();
                 }
+                bitmap.Dispose();
                 return;
             }
 
