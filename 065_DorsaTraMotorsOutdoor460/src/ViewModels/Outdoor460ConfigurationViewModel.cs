@@ -180,7 +180,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
         /// <summary>
         /// Appends a blank tap to the model and wraps it in a view model numbered Count + 1, so
-        /// numbers start at 1. SelectedVoltage and SelectedHorsepower must already be set, because
+        /// numbers start at 1. SelectedInputType and SelectedHorsepower must already be set, because
         /// both are dereferenced here.
         /// </summary>
         void OnAddTap()
@@ -192,7 +192,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
             var tap = new MotorTapViewModel(Model.AddTap(0, 0, 0, RotationDirection.Undefined, 1, 1),
                 MotorTaps.Count + 1, (int) _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                (ControlVoltage)SelectedVoltage.Id, Model.UserMemory, SelectedHorsepower.Max);
+                (ControlVoltage)SelectedInputType.Id, Model.UserMemory, SelectedHorsepower.Max);
 
             MotorTaps.Add(tap);
 
@@ -555,7 +555,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                     return Model.UserMemory.SpeedInRPM(Model.UserMemory.RescueModeDemand, Model.UserMemory.DemandSpeedFactor);
                 }
 
-                return ConvertDemand(Model.UserMemory.RescueModeDemand * 100 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
+                return ConvertDemand(Model.UserMemory.RescueModeDemand * 100.0 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }
             // Values above the mode's ceiling raise a dialog, and the property is re-raised so the
             // bound editor shows the stored value again. In Speed the ceiling is the rpm of
@@ -642,7 +642,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
                 // The off point must sit below the on point by more than the epsilon margin. With
                 // OnDutyCycle at 20, anything at or above 19.92 is rejected.
-                if (value >= (OnDutyCycle - OnDutyCycle * DEMAND_EPSILON))
+                var onDutyCycle = InvertedPWM ? 100 - OnDutyCycle : OnDutyCycle;
+                if (value >= (onDutyCycle - onDutyCycle * DEMAND_EPSILON))
                 {
                     _interactivityService.MessageDialog(CommonResource.Msg_OnDCMinDCMinimumValue, CommonResource.Title_EnrGRiterInputError);
                     OnPropertyChanged(() => MinimumDutyCycle);
@@ -1044,7 +1045,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 return Model.UserMemory.SpeedInRPM(Model.VariableSpeedMinDemand, Model.UserMemory.DemandSpeedFactor);
             }
 
-            return ConvertDemand(Model.VariableSpeedMinDemand * 100 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
+            return ConvertDemand(Model.VariableSpeedMinDemand * 100.0 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
         }
 
         private void SetVspdMinDemand(double value)
@@ -1076,13 +1077,13 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 // reading MaximumDemand can change the model.
                 if (Model.UserMemory.SpeedInRPM(Model.VariableSpeedMaxDemand, Model.UserMemory.DemandSpeedFactor) > Model.UserMemory.GetMaxSpeed())
                 {
-                    Model.VariableSpeedMaxDemand = (byte)Model.UserMemory.SpeedInByte((int)Model.UserMemory.GetMaxSpeed(), (short)44);
+                    Model.VariableSpeedMaxDemand = (byte)Model.UserMemory.SpeedInByte((int)Model.UserMemory.GetMaxSpeed(), Model.UserMemory.DemandSpeedFactor);
                 }
 
                 return Model.UserMemory.SpeedInRPM(Model.VariableSpeedMaxDemand, Model.UserMemory.DemandSpeedFactor);
             }
 
-            return ConvertDemand(Model.VariableSpeedMaxDemand * 100 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
+            return ConvertDemand(Model.VariableSpeedMaxDemand * 100.0 / 255, UnitsType.Percent, _applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
         }
 
         /// <summary>
@@ -1362,8 +1363,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         /// <summary>
         /// Picks the item flagged Selected from each metadata list. First throws if none is
         /// flagged, and any failure is rethrown as CorruptedMetadataException. SelectedMode is
-        /// applied last because its setter can rebuild the taps, which reads the input type,
-        /// voltage and horsepower set above.
+        /// applied last because its setter can rebuild the taps, which reads the input type
+        /// and horsepower set above.
         /// </summary>
         protected override void SetDefaultItemsFromMetadata()
         {
@@ -1518,7 +1519,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 return;
             }
 
-            if (MotorTaps.VoltageInputType == ControlVoltage.V0_10)
+            if (MotorTaps.VoltageInputType == ControlVoltage.V0_10 && MotorTaps.Count > 0)
             {
                 MotorTaps[2].IsEnabled = false;
 
@@ -1530,8 +1531,14 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                 else
                 {
                     MotorTaps[5].IsEnabled = false;
-                    MotorTaps[7].IsEnabled = false;
-                    MotorTaps[8].IsEnabled = false;
+                    if (MotorTaps.Count > 7)
+                    {
+                        MotorTaps[7].IsEnabled = false;
+                    }
+                    if (MotorTaps.Count > 8)
+                    {
+                        MotorTaps[8].IsEnabled = false;
+                    }
                 }
             }
         }
@@ -1819,7 +1826,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
             if (Model != outdoorConfigModel)
             {
                 Model.MaxDiscreteSpeedsSupported = outdoorConfigModel.MaxDiscreteSpeedsSupported;
-                 var loadedVee = userMemory.VEE.ToArray();
+                 var loadedVee = outdoorConfigModel.UserMemory.VEE.ToArray();
                  userMemory.UpdateVEE(loadedVee, (short) loadedVee.Length);
             }
 
