@@ -120,6 +120,8 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                 }
             }).ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                    _logger.Error(LogTypes.Application, Resources.LOGGING_MODULE_NAME, Resources.Msg_TestConnectionError, t.Exception);
                 
             }, TaskContinuationOptions.AttachedToParent);
         }
