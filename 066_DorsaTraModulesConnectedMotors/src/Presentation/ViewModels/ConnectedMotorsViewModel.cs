@@ -349,8 +349,15 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                         _commManager.OpenCommunication();
                         // This quick type read opens and closes communication on its own, outside
                         // the busy hold that TestConnection takes.
-                        var mpt = _commManager.GetMotorProductType(false);
-                        _commManager.CloseCommunication();
+                        var mpt = ProductTypes.NoMotor;
+                        try
+                        {
+                            mpt = _commManager.GetMotorProductType(false);
+                        }
+                        finally
+                        {
+                            _commManager.CloseCommunication();
+                        }
                         _interactivityService.HideNotification(popup);
 
                         // When no type was known yet, the value just read is adopted, so the
