@@ -184,11 +184,12 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models
             // The base step runs after the Eon-specific demand and profile writes above.
             base.ConfigurationModelToUserMemory();
             // Writes the aux-out blink rate again from the stored text, making it the last write
-            // of that setting in this method. Unlike the AuxOutBlink setter, which uses TryParse,
-            // double.Parse throws on null or non-numeric text. The method then fails here, after
-            // all earlier writes have already reached memory. Parsing uses the current culture, so
+            // of that setting in this method. Like the AuxOutBlink setter, it uses TryParse, so
+            // null or non-numeric text writes nothing here and the value already in memory stays.
+            // Parsing uses the current culture, so
             // "1.5" reads as 1.5 only where the period is the decimal separator.
-            UserMemory.MultAuxOutBlink(double.Parse(AuxOutBlink), false);
+            double auxOutBlinkHertz;
+            if (double.TryParse(AuxOutBlink, out auxOutBlinkHertz)) UserMemory.MultAuxOutBlink(auxOutBlinkHertz, false);
         }
 
         #endregion
@@ -1003,7 +1004,7 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models
                 _auxOutBlink = value;
                 double hertz;
                 // Written as soon as the text parses. ConfigurationModelToUserMemory later writes
-                // the same stored text again, but only this setter tolerates text that is not a
+                // the same stored text again, and both skip text that is not a
                 // number.
                 if (double.TryParse(value, out hertz)) UserMemory?.MultAuxOutBlink(hertz, false);
             }
