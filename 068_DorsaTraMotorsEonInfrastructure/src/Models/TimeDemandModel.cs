@@ -4,6 +4,7 @@
  * succeeds.
  */
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Helpers;
 
@@ -26,9 +27,9 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Models
             {
                 _serializedTime = value;
 
-                // Parses with the current culture's number format, so the decimal separator is
-                // read according to the machine's settings.
-                if (float.TryParse(value, out float time))
+                // Parses with the invariant culture's number format, so the decimal separator is
+                // always read as a dot whatever the machine's settings.
+                if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float time))
                 {
                     Time = time;
                 }
