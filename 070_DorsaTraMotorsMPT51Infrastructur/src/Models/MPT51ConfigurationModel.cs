@@ -213,10 +213,10 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
             // The low speed flag is always written as false, whatever LowSpeedLimit holds.
             this.UserMemory.LowSpeedLimitFlag(false);
             this.UserMemory.MaxOffDelay = this.MaxOffDelay;
-            // The casts truncate toward zero, unlike the VariableSpeedOn and VariableSpeedOff
-            // setters, which round: 12.7 is written as 12 here but as 13 through the property.
-            this.UserMemory.PwmTurnOnPoint = (short)this._variableSpeedOn;
-            this.UserMemory.PwmTurnOffPoint = (short)this._variableSpeedOff;
+            // Rounded the same way as the VariableSpeedOn and VariableSpeedOff setters, so 12.7 is
+            // written as 13 here and through the property.
+            this.UserMemory.PwmTurnOnPoint = (short)Math.Round(this._variableSpeedOn, 0);
+            this.UserMemory.PwmTurnOffPoint = (short)Math.Round(this._variableSpeedOff, 0);
             this.UserMemory.OnDemandInterpolation = this._onDemandInterpolation;
             this.UserMemory.DemandUnits = this._demandUnit;
             this.UserMemory.FeedbackConstant(FeedbackConstantLetter.P, this.Kp);
@@ -267,9 +267,10 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
             this.Taps = new MotorTapsModel();
             this.EnduraEmulation = this.UserMemory.EnduraTorqueEmulation;
             this.MotorOffAtZeroDC = this.UserMemory.PWMDCoff;
-            // Assigned to the field only, so SerializedAirflowDemanMax keeps its previous text and
-            // nothing is written back to memory.
+            // Assigned to the field and its serialized text only, so nothing is written back to
+            // memory.
             this._airflowDemandMax = this.UserMemory.AirflowDemandMax;
+            this._serializedAirflowDemanMax = this._airflowDemandMax.ToString();
 
             // Captured in a local because each AddTap call rewrites NumOfTaps with the growing
             // list count. Reading it in the loop condition would stop after the first tap: after
