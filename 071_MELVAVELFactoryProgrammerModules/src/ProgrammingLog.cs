@@ -100,6 +100,10 @@ namespace MELVAVELFactoryProgrammer.Modules.ProgrammingLog.DataAccess
 			{
 				_logger.Error(LogTypes.Debug, "Programming Log", $"An exception was encountered while purging old entries from the programming log. Ex: {ex.Message}", string.Empty);
 			}
+			finally
+			{
+				_dbConn.Close();
+			}
 		}
 
 		private bool OpenDBConn()
