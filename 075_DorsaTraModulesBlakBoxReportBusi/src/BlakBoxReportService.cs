@@ -75,9 +75,10 @@ namespace DorsaTra.Modules.BlakBoxReport.BusinessLogic
                         
             // Date and time come from the clock at export, in current-culture short date and long
             // time formats, not from the model.
-            result = result + DateTime.Now.ToShortDateString() + delimiter.ToString();
+            var exportTime = DateTime.Now;
+            result = result + exportTime.ToShortDateString() + delimiter.ToString();
 
-            result = result + DateTime.Now.ToLongTimeString() + delimiter.ToString();
+            result = result + exportTime.ToLongTimeString() + delimiter.ToString();
 
             result = result + model.Group + delimiter.ToString();
 
