@@ -12,8 +12,8 @@ namespace DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport
     public class MotorMemoryDiagnosticGridDataCollection<T> : DorsaTra.Common.Models.ModelBindableBase, IEnumerator, IEnumerable where T : IMotorMemoryDiagnosticDataType
     {
         /// <summary>
-        /// This one cursor is shared by every enumeration of the instance. GetEnumerator resets it,
-        /// so starting a second foreach restarts any that is running.
+        /// Cursor of this instance. GetEnumerator hands out a new instance over the same Groups,
+        /// so each foreach has its own cursor.
         /// </summary>
         private int index = -1;
 
@@ -35,8 +35,7 @@ namespace DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport
 
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return (this);
+            return (new MotorMemoryDiagnosticGridDataCollection<T> { CollectionName = CollectionName, Groups = Groups });
         }
 
         public bool MoveNext()
