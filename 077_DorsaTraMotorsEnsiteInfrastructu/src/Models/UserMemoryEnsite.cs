@@ -433,16 +433,16 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
 
             // Read under the old CurrentSpeedLogic, because every getter resolves slots through
             // it; the number of taps read is the stored NumOfTaps.
-            var existingTapConfigs = new System.Collections.Generic.List<Tuple<MotorTap, double?, short, RotationDirection>>();
+            var existingTapConfigs = new System.Collections.Generic.List<Tuple<MotorTap, double?, short, RotationDirection, short>>();
             for (int iii = 1; iii <= NumOfTaps; iii++)
             {
-                existingTapConfigs.Add(new Tuple<MotorTap, double?, short, RotationDirection>((MotorTap)iii, Demand((MotorTap)iii), OffDelay((MotorTap)iii), Rotation((MotorTap)iii)));
+                existingTapConfigs.Add(new Tuple<MotorTap, double?, short, RotationDirection, short>((MotorTap)iii, Demand((MotorTap)iii), OffDelay((MotorTap)iii), Rotation((MotorTap)iii), OnDelay((MotorTap)iii)));
             }
 
             // Switched before the writes so that they land in the new layout's slots;
             // _nvFeatureSet is left untouched.
             CurrentSpeedLogic = targetSpeedLogic;
-            foreach (Tuple<MotorTap, double?, short, RotationDirection> currentConfig in existingTapConfigs)
+            foreach (Tuple<MotorTap, double?, short, RotationDirection, short> currentConfig in existingTapConfigs)
             {
                 Rotation(currentConfig.Item1, currentConfig.Item4);
 
@@ -458,7 +458,7 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
                 }
 
                 OffDelay(currentConfig.Item1, currentConfig.Item3);
-                OnDelay(currentConfig.Item1, currentConfig.Item3);
+                OnDelay(currentConfig.Item1, currentConfig.Item5);
             }
 
             // Shrinking caps the stored count at the target, so 7 taps become 5 when converting to
