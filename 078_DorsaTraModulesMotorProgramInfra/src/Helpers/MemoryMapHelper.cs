@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Xml;
 using System.Xml.Serialization;
@@ -14,6 +15,13 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
         private static readonly byte[] CryptoKey = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00,
                                                      0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00,
                                                      0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+        private static readonly ConcurrentDictionary<Type, XmlSerializer> SerializerCache = new ConcurrentDictionary<Type, XmlSerializer>();
+
+        private static XmlSerializer GetSerializer(Type type)
+        {
+            return SerializerCache.GetOrAdd(type, t => new XmlSerializer(t, t.GetNestedTypes()));
+        }
+
         public static T DecryptedMemoryMapFile<T>(string filePath)
         {
             using (var inputFileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -36,7 +44,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
                using (var myTextReader = new StreamReader(new MemoryStream(fileBackerArray, 0, totalBytesDecrypted)))
                using (TextReader reader = new StringReader(myTextReader.ReadToEnd()))
                {
-                   var xmlSerializer = new XmlSerializer(typeof(T),typeof(T).GetNestedTypes());
+                   var xmlSerializer = GetSerializer(typeof(T));
                    returnValue = (T)xmlSerializer.Deserialize(reader);
                }
 
@@ -52,7 +60,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
                 T returntype;
                 using (var sr = XmlReader.Create(inputFileStream))
                 {
-                    var xmlSerializer = new XmlSerializer(typeof(T), typeof(T).GetNestedTypes());
+                    var xmlSerializer = GetSerializer(typeof(T));
                     returntype =(T)xmlSerializer.Deserialize(sr);
                 }             
                 inputFileStream.Close();
@@ -66,7 +74,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
             T returnValue;
             using (var sr = XmlReader.Create(dataStream))
             {
-                var xmlSerializer = new XmlSerializer(typeof(T), typeof(T).GetNestedTypes());
+                var xmlSerializer = GetSerializer(typeof(T));
                 returnValue = (T)xmlSerializer.Deserialize(sr);
             }
             return returnValue;
