@@ -454,7 +454,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             for (Int16 index = 1; index <= 4; index++)
             {
                 string columnname = "PictureFromFile" + index.ToString();
-                if (m_LabelInfoHashTable.Contains(columnname.ToUpper()))
+                if (m_tbl.Columns.Contains(columnname) && m_LabelInfoHashTable.Contains(columnname.ToUpper()))
                 {
                     m_tbl.Rows[0][columnname] = m_LabelInfoHashTable[columnname.ToUpper()];
                 }
