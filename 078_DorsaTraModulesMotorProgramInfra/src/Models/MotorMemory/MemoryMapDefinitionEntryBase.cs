@@ -35,10 +35,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
         [XmlIgnore()]
         public bool GUICustomer {
             get {
-                // Compared after ToUpper, so "y" and "Y" both count as yes. Throws
-                // NullReferenceException when GUI_Customer is null, for example when the element
+                // Compared after ToUpper, so "y" and "Y" both count as yes. Returns false
+                // when GUI_Customer is null, for example when the element
                 // was absent.
-                return GUI_Customer.ToUpper() == PARAMETER_YES_VALUE;
+                return GUI_Customer != null && GUI_Customer.ToUpper() == PARAMETER_YES_VALUE;
             }
         }
 
