@@ -43,8 +43,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             catch (Exception e)
             {
                 // Any decryption or deserialization failure is rewrapped with the caught
-                // exception's InnerException, not the caught exception itself.
-                throw new MotorCommunicationException("Unable to decrypt Secondary Memory Map Definition File", e.InnerException);
+                // exception itself as the inner exception.
+                throw new MotorCommunicationException("Unable to decrypt Secondary Memory Map Definition File", e);
             }
             finally
             {
