@@ -259,7 +259,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
                      float tmpTime;
                      // byte.TryParse rejects anything outside 0–255, so "300" leaves Demand as it
                      // was.
-                     if (float.TryParse(UserMemory.Decode(node.InnerText), out tmpTime)) {
+                     if (float.TryParse(UserMemory.Decode(node.InnerText), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpTime)) {
                         this.Time = tmpTime;
                      }
                      break;
