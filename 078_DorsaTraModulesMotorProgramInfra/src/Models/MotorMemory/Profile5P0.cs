@@ -165,7 +165,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 // The product type is encoded regardless of schema; LoadData decodes it to check
                 // the file type.
                 data.AppendXmlElement("motorProductType", UserMemory.Encode(ProductTypes.MELVAVEL_5_0.ToString()));
-                data.AppendPlainText(GetXml(data.Indent));
+                data.AppendPlainText(GetXml(indentSpaces: data.Indent));
                 data.AppendXmlCloseElement("motorProfile");
 
                 sw.Write(data);
