@@ -141,7 +141,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 			// order, which is the order the loader reads them back in.
 			foreach (Profile profile in this)
 			{
-				xmlBuilder.AppendPlainText(profile.GetXml(xmlBuilder.Indent));
+				xmlBuilder.AppendPlainText(profile.GetXml(indentSpaces: xmlBuilder.Indent));
 			}
 
 			xmlBuilder.AppendXmlCloseElement("profiles");
@@ -164,8 +164,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 			xRead.Load(pathAndFileName);
 			var rootElement = xRead.DocumentElement;
 
-			// Becomes true only if a motorProductType element decodes to melvavel_5_0, compared
-			// case-insensitively; the profiles node is loaded whatever the product type, so a
+			// Becomes true only if a motorProductType element decodes to melvavel_5_0 or to the
+			// name SaveData writes, compared case-insensitively; the profiles node is loaded
+			// whatever the product type, so a
 			// false result does not mean the collection was left unchanged.
 			var productTypeSet = false;
 			//Loop through root nodes
@@ -174,7 +175,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 				switch (n.Name.ToLower())
 				{
 					case "motorproducttype":
-						if (UserMemory.Decode(n.InnerText).ToLower() == "melvavel_5_0")
+						var productType = UserMemory.Decode(n.InnerText).ToLower();
+						if (productType == "melvavel_5_0" || productType == ProductTypes.Melvavel50.ToString().ToLower())
 						{
 							productTypeSet = true;
 						}
@@ -323,6 +325,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 						SlewRates(Profile.ProfileSlewRateMode.Heat, GetSlewRate(UserMemory.Decode(n.InnerText)));
 						break;
 					case "heat_pump":
+					case "heatpump":
 						SlewRates(Profile.ProfileSlewRateMode.HeatPump, GetSlewRate(UserMemory.Decode(n.InnerText)));
 						break;
 					case "off":
