@@ -75,7 +75,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             }
             catch (Exception ex)
             {
-                throw new MotorCommunicationException("Unable to decrypt Secondary Memory Map Definition File", ex.InnerException);
+                throw new MotorCommunicationException("Unable to decrypt Secondary Memory Map Definition File", ex);
             }
         }
 
@@ -201,7 +201,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             // True only when the entry exists and its customer GUI field is "Y" in any letter
             // case.
-            string showInGui = ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.GUI_Customer.ToUpper();
+            string showInGui = ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.GUI_Customer?.ToUpper();
             return showInGui == PARAMETER_YES_VALUE;
         }
 
@@ -216,7 +216,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             // Uses the same rule as the GUI flag: only "Y", in any case, grants the reset.
             string allowCustomerReset =
-                ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.Reset_Customer.ToUpper();
+                ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.Reset_Customer?.ToUpper();
 
             return allowCustomerReset == PARAMETER_YES_VALUE;
         }
@@ -224,7 +224,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         public bool AllowLabReset(int parameterId)
         {
             string allowLabReset =
-                ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.Reset_Lab.ToUpper();
+                ((SecondaryMemoryMapDefinitionEntryBase)ParameterById(parameterId))?.Reset_Lab?.ToUpper();
 
             return allowLabReset == PARAMETER_YES_VALUE;
         }
