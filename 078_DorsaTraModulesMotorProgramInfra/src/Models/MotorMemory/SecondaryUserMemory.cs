@@ -494,10 +494,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
         #endregion
 
         /// <summary>
-        /// The stream from File.OpenWrite is disposed by the writer in the stream overload.
+        /// The stream from File.Create is disposed by the writer in the stream overload.
         /// </summary>
         public void SaveToMotorolaHexFile(string strFilespec) {
-            SaveToMotorolaHexFile(File.OpenWrite(strFilespec));
+            SaveToMotorolaHexFile(File.Create(strFilespec));
         }
 
         /// <summary>
