@@ -564,9 +564,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // denominator before that factor.
             results[0] = Math.Round(WordValueAt("eeX_VbusDev_L") / 16.0 * 1.25, 1);
             results[1] = Math.Round(((WordValueAt("eeX_TmodDev_L") + 1070) / TemperatureFactorDenominator) * 1.25, 1);
-            // Index 2 reads eeX_TmodDev_L, the same entry as index 1, without the temperature
+            // Index 2 reads eeX_TdevDev_L, the device temperature deviation, without the temperature
             // conversion.
-            results[2] = (WordValueAt("eeX_TmodDev_L") * 1.25);
+            results[2] = (WordValueAt("eeX_TdevDev_L") * 1.25);
             results[3] = (WordValueAt("eeX_ADchkDev_L") * 1.25);
             return results;
         }
