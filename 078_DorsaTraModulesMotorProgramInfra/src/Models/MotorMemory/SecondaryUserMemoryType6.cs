@@ -630,7 +630,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             {
                 Math.Round(this.WordValueAt("eeX_VbusDev_L") / 16F * 1.25, 1), 
                 Math.Round((this.WordValueAt("eeX_TmodDev_L") + 1070) / TemperatureFactorDenominator * 1.25, 1),               
-                this.WordValueAt("eeX_TmodDev_L") * 1.25,
+                this.WordValueAt("eeX_TdevDev_L") * 1.25,
                 this.WordValueAt("eeX_ADchkDev_L") * 1.25
             };
         }
