@@ -155,8 +155,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 return;
             }
 
-            // CopyMemory ends by keeping the passed array itself as M_VEE. Later edits made
-            // through this object therefore land in the caller's array.
+            // CopyMemory copies the passed array into M_VEE. Later edits made through this object
+            // therefore do not touch the caller's array.
             CopyMemory(memoryData);
         }
 
@@ -219,9 +219,6 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 // IndexOutOfRangeException partway through the copy.
                 M_VEE[i] = memoryData[i];
             }
-
-            //Store the value.
-            M_VEE = memoryData;
         }
 
         /// <summary>
@@ -585,7 +582,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             get
             {
-                if (((GetByteValueAt("_nvFlg1") | 0x02) == 0x02) && ((GetByteValueAt("_nvFlg2") & 0xFB) == 0xFB) && ((GetByteValueAt("_nvFlg3_23") | 0x04) == 0x04))
+                if (((GetByteValueAt("_nvFlg1") & 0x02) == 0x02) && ((GetByteValueAt("_nvFlg2") & 0x04) == 0) && ((GetByteValueAt("_nvFlg3_23") & 0x04) == 0x04))
                     return true;
                 return false;
             }
@@ -768,7 +765,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             if (truncate)
             {
-                return System.Convert.ToInt16((speedInRpm / (double)DemandScaleFactor) * DemandSpeedFactor * System.Math.Pow(2, DemandShiftFactor));
+                return System.Convert.ToInt16(System.Math.Truncate((speedInRpm / (double)DemandScaleFactor) * DemandSpeedFactor * System.Math.Pow(2, DemandShiftFactor)));
             }
 
             return System.Convert.ToInt16(System.Math.Round((speedInRpm / (double)DemandScaleFactor) * DemandSpeedFactor * System.Math.Pow(2, DemandShiftFactor)));
@@ -786,9 +783,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // multiplying by DemandScaleFactor.
             if (ImportedFrom2P3)
             {
-                return System.Convert.ToInt16(((speed / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+                return System.Convert.ToInt16((((double)speed / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
             }
-            return System.Convert.ToInt16(System.Math.Round(speed / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+            return System.Convert.ToInt16(System.Math.Round((double)speed / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
         }
 
         /// <summary>
@@ -1807,10 +1804,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // Uses the same scaling and the same two imported/non-imported paths as SpeedInRPM.
             if (ImportedFrom2P3)
             {
-                return Convert.ToInt16(((demandInByte / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+                return Convert.ToInt16((((double)demandInByte / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
             }
 
-            return Convert.ToInt16(System.Math.Round(demandInByte / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+            return Convert.ToInt16(System.Math.Round((double)demandInByte / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
         }
 
         /// <summary>
@@ -1880,10 +1877,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         /// <returns>The minimum air value.</returns>
         public short MinAirFlowValue(UnitsType units)
         {
-            // Scales AirflowDemandMax by DemandFloor/32, then converts from the given units to
-            // DemandUnits. For example, max 2000 and floor 4 give 2000 × 4/32 = 250 before
+            // Scales AirflowDemandMax by DemandFloor/32, then converts from English units to the
+            // given units. For example, max 2000 and floor 4 give 2000 × 4/32 = 250 before
             // conversion. The result is truncated to short.
-            return (short)ConvertDemand((double)(AirflowDemandMax * (double)((double)DemandFloor / 32.0)), units, DemandUnits);
+            return (short)ConvertDemand((double)(AirflowDemandMax * (double)((double)DemandFloor / 32.0)), UnitsType.English, units);
         }
 
         /// <summary>
@@ -2698,12 +2695,12 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         /// <param name="value"></param>
         private void SetAirflowDemandMax(short value)
         {
-            // The new maximum is written before the blink value is read. MultAuxOutBlink and
-            // CalcMultAuxOutBlink therefore both use the DemandConvFactor derived from the new
-            // value.
-            UpdateWordValueAt("_nvMaxCFM", value);
-
+            // The blink value is read before the new maximum is written. MultAuxOutBlink
+            // therefore uses the old DemandConvFactor, and CalcMultAuxOutBlink the one derived
+            // from the new value.
             var blinkVal = MultAuxOutBlink();
+
+            UpdateWordValueAt("_nvMaxCFM", value);
             try
             {
                 // The blink CFM is rounded to whole units by adding 0.5 and truncating to short,
@@ -3827,7 +3824,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         private AlternateWMode GetVSpdAlternateW()
         {
             var onlyTriggerWCool = ((GetByteValueAt("_nvFlg2_23") & 0x01) == 0x01);
-            var isAlternateW = ((GetByteValueAt("_nvFlg2_23") & 0x04) == 0x04);
+            var isAlternateW = ((GetByteValueAt("_nvFlg4_23") & 0x04) == 0x04);
 
             if (!isAlternateW) return AlternateWMode.Back;
 
