@@ -231,10 +231,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 // The extension test is case-insensitive because of ToLower, and every non-.xml
                 // file goes to the decrypt path. Assigning a new definitions object drops any
                 // Override flags set earlier. On failure the new exception carries the caught
-                // exception's InnerException, which can be null.
+                // exception itself as its inner exception.
                 MemoryMapDefinitions = filePath.ToLower().EndsWith(".xml") ? Helpers.MemoryMapHelper.DeserializeMemoryMapFile<T1>(filePath) : Helpers.MemoryMapHelper.DecryptedMemoryMapFile<T1>(filePath);
             }
-            catch (Exception ex) { throw new MotorCommunicationException("Unable to decrypt User Memory Map Definition File", ex.InnerException); }
+            catch (Exception ex) { throw new MotorCommunicationException("Unable to decrypt User Memory Map Definition File", ex); }
         }
 
         #endregion Methods
