@@ -1026,26 +1026,26 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     /// <summary>
     /// Counts taps from the highest nonzero demand slot, checking from slot 12 downward; the result
     /// depends on the power source because DC setups group the slots differently. Example: slot 12
-    /// at zero and slot 6 at 40 give 4 under DC and 3 otherwise. If slots 1, 2, 4, 6 and 12 are all
+    /// at zero and slot 6 at 40 give 3 under DC and 4 otherwise. If slots 1, 2, 4, 6 and 12 are all
     /// zero, the result is 0.
     /// </summary>
     public override short Taps()
     {
       if (GetByteValueAt("_nvSpd12") != 0)
       {
-        if (ControlPowerSource == ControlVoltage.DC)
+        if (ControlPowerSource != ControlVoltage.DC)
           return 5;
         return 3;
       }
       if (GetByteValueAt("_nvSpd6") != 0)
       {
-        if (ControlPowerSource == ControlVoltage.DC)
+        if (ControlPowerSource != ControlVoltage.DC)
           return 4;
         return 3;
       }
       if (GetByteValueAt("_nvSpd4") != 0)
       {
-        if (ControlPowerSource == ControlVoltage.DC)
+        if (ControlPowerSource != ControlVoltage.DC)
           return 3;
         return 2;
       }
@@ -1090,8 +1090,8 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     }
 
     /// <summary>
-    /// T2 writes slots 2-3 and, under DC, slots 4-5; T3 writes slots 4-5 only under DC; T4 writes
-    /// slots 6-11 and, under DC, slots 12-17; T5 writes slots 12-17 only under DC. T0 and unknown
+    /// T2 writes slots 2-3 and, under DC, slots 4-5; T3 writes slots 4-5 only without DC; T4 writes
+    /// slots 6-11 and, under DC, slots 12-17; T5 writes slots 12-17 only without DC. T0 and unknown
     /// taps throw ArgumentException.
     /// </summary>
     public override void SlewOff(MotorTap tapNo, SlewRate value)
@@ -1102,53 +1102,53 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
       switch (tapNo)
       {
         case MotorTap.T1:
-          UpdateByteValueAt("_nvSr1", (byte) ((lValue | GetByteValueAt("_nvSr1")) & 0xF));
+          UpdateByteValueAt("_nvSr1", (byte) (lValue | (GetByteValueAt("_nvSr1") & 0xF0)));
           break;
         case MotorTap.T2:
-          UpdateByteValueAt("_nvSr2", (byte) ((lValue | GetByteValueAt("_nvSr2")) & 0xF));
-          UpdateByteValueAt("_nvSr3", (byte) ((lValue | GetByteValueAt("_nvSr3")) & 0xF));
+          UpdateByteValueAt("_nvSr2", (byte) (lValue | (GetByteValueAt("_nvSr2") & 0xF0)));
+          UpdateByteValueAt("_nvSr3", (byte) (lValue | (GetByteValueAt("_nvSr3") & 0xF0)));
           if (ControlPowerSource == ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr4", (byte) ((lValue | GetByteValueAt("_nvSr4")) & 0xF));
-            UpdateByteValueAt("_nvSr5", (byte) ((lValue | GetByteValueAt("_nvSr5")) & 0xF));
+            UpdateByteValueAt("_nvSr4", (byte) (lValue | (GetByteValueAt("_nvSr4") & 0xF0)));
+            UpdateByteValueAt("_nvSr5", (byte) (lValue | (GetByteValueAt("_nvSr5") & 0xF0)));
             break;
           }
           break;
         case MotorTap.T3:
-          if (ControlPowerSource == ControlVoltage.DC)
+          if (ControlPowerSource != ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr4", (byte) ((lValue | GetByteValueAt("_nvSr4")) & 0xF));
-            UpdateByteValueAt("_nvSr5", (byte) ((lValue | GetByteValueAt("_nvSr5")) & 0xF));
+            UpdateByteValueAt("_nvSr4", (byte) (lValue | (GetByteValueAt("_nvSr4") & 0xF0)));
+            UpdateByteValueAt("_nvSr5", (byte) (lValue | (GetByteValueAt("_nvSr5") & 0xF0)));
             break;
           }
           break;
         case MotorTap.T4:
-          UpdateByteValueAt("_nvSr6", (byte) ((lValue | GetByteValueAt("_nvSr6")) & 0xF));
-          UpdateByteValueAt("_nvSr7", (byte) ((lValue | GetByteValueAt("_nvSr7")) & 0xF));
-          UpdateByteValueAt("_nvSr8", (byte) ((lValue | GetByteValueAt("_nvSr8")) & 0xF));
-          UpdateByteValueAt("_nvSr9", (byte) ((lValue | GetByteValueAt("_nvSr9")) & 0xF));
-          UpdateByteValueAt("_nvSr10", (byte) ((lValue | GetByteValueAt("_nvSr10")) & 0xF));
-          UpdateByteValueAt("_nvSr11", (byte) ((lValue | GetByteValueAt("_nvSr11")) & 0xF));
+          UpdateByteValueAt("_nvSr6", (byte) (lValue | (GetByteValueAt("_nvSr6") & 0xF0)));
+          UpdateByteValueAt("_nvSr7", (byte) (lValue | (GetByteValueAt("_nvSr7") & 0xF0)));
+          UpdateByteValueAt("_nvSr8", (byte) (lValue | (GetByteValueAt("_nvSr8") & 0xF0)));
+          UpdateByteValueAt("_nvSr9", (byte) (lValue | (GetByteValueAt("_nvSr9") & 0xF0)));
+          UpdateByteValueAt("_nvSr10", (byte) (lValue | (GetByteValueAt("_nvSr10") & 0xF0)));
+          UpdateByteValueAt("_nvSr11", (byte) (lValue | (GetByteValueAt("_nvSr11") & 0xF0)));
           if (ControlPowerSource == ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr12", (byte) ((lValue | GetByteValueAt("_nvSr12")) & 0xF));
-            UpdateByteValueAt("_nvSr13", (byte) ((lValue | GetByteValueAt("_nvSr13")) & 0xF));
-            UpdateByteValueAt("_nvSr14", (byte) ((lValue | GetByteValueAt("_nvSr14")) & 0xF));
-            UpdateByteValueAt("_nvSr15", (byte) ((lValue | GetByteValueAt("_nvSr15")) & 0xF));
-            UpdateByteValueAt("_nvSr16", (byte) ((lValue | GetByteValueAt("_nvSr16")) & 0xF));
-            UpdateByteValueAt("_nvSr17", (byte) ((lValue | GetByteValueAt("_nvSr17")) & 0xF));
+            UpdateByteValueAt("_nvSr12", (byte) (lValue | (GetByteValueAt("_nvSr12") & 0xF0)));
+            UpdateByteValueAt("_nvSr13", (byte) (lValue | (GetByteValueAt("_nvSr13") & 0xF0)));
+            UpdateByteValueAt("_nvSr14", (byte) (lValue | (GetByteValueAt("_nvSr14") & 0xF0)));
+            UpdateByteValueAt("_nvSr15", (byte) (lValue | (GetByteValueAt("_nvSr15") & 0xF0)));
+            UpdateByteValueAt("_nvSr16", (byte) (lValue | (GetByteValueAt("_nvSr16") & 0xF0)));
+            UpdateByteValueAt("_nvSr17", (byte) (lValue | (GetByteValueAt("_nvSr17") & 0xF0)));
             break;
           }
           break;
         case MotorTap.T5:
-          if (ControlPowerSource == ControlVoltage.DC)
+          if (ControlPowerSource != ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr12", (byte) ((lValue | GetByteValueAt("_nvSr12")) & 0xF));
-            UpdateByteValueAt("_nvSr13", (byte) ((lValue | GetByteValueAt("_nvSr13")) & 0xF));
-            UpdateByteValueAt("_nvSr14", (byte) ((lValue | GetByteValueAt("_nvSr14")) & 0xF));
-            UpdateByteValueAt("_nvSr15", (byte) ((lValue | GetByteValueAt("_nvSr15")) & 0xF));
-            UpdateByteValueAt("_nvSr16", (byte) ((lValue | GetByteValueAt("_nvSr16")) & 0xF));
-            UpdateByteValueAt("_nvSr17", (byte) ((lValue | GetByteValueAt("_nvSr17")) & 0xF));
+            UpdateByteValueAt("_nvSr12", (byte) (lValue | (GetByteValueAt("_nvSr12") & 0xF0)));
+            UpdateByteValueAt("_nvSr13", (byte) (lValue | (GetByteValueAt("_nvSr13") & 0xF0)));
+            UpdateByteValueAt("_nvSr14", (byte) (lValue | (GetByteValueAt("_nvSr14") & 0xF0)));
+            UpdateByteValueAt("_nvSr15", (byte) (lValue | (GetByteValueAt("_nvSr15") & 0xF0)));
+            UpdateByteValueAt("_nvSr16", (byte) (lValue | (GetByteValueAt("_nvSr16") & 0xF0)));
+            UpdateByteValueAt("_nvSr17", (byte) (lValue | (GetByteValueAt("_nvSr17") & 0xF0)));
             break;
           }
           break;
@@ -1165,53 +1165,53 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
       switch (tapNo)
       {
         case MotorTap.T1:
-          UpdateByteValueAt("_nvSr1", (byte) ((lValue | GetByteValueAt("_nvSr1")) & 0xF));
+          UpdateByteValueAt("_nvSr1", (byte) (lValue | (GetByteValueAt("_nvSr1") & 0xF)));
           break;
         case MotorTap.T2:
-          UpdateByteValueAt("_nvSr2", (byte) ((lValue | GetByteValueAt("_nvSr2")) & 0xF));
-          UpdateByteValueAt("_nvSr3", (byte) ((lValue | GetByteValueAt("_nvSr3")) & 0xF));
+          UpdateByteValueAt("_nvSr2", (byte) (lValue | (GetByteValueAt("_nvSr2") & 0xF)));
+          UpdateByteValueAt("_nvSr3", (byte) (lValue | (GetByteValueAt("_nvSr3") & 0xF)));
           if (ControlPowerSource == ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr4", (byte) ((lValue | GetByteValueAt("_nvSr4")) & 0xF));
-            UpdateByteValueAt("_nvSr5", (byte) ((lValue | GetByteValueAt("_nvSr5")) & 0xF));
+            UpdateByteValueAt("_nvSr4", (byte) (lValue | (GetByteValueAt("_nvSr4") & 0xF)));
+            UpdateByteValueAt("_nvSr5", (byte) (lValue | (GetByteValueAt("_nvSr5") & 0xF)));
             break;
           }
           break;
         case MotorTap.T3:
-          if (ControlPowerSource == ControlVoltage.DC)
+          if (ControlPowerSource != ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr4", (byte) ((lValue | GetByteValueAt("_nvSr4")) & 0xF));
-            UpdateByteValueAt("_nvSr5", (byte) ((lValue | GetByteValueAt("_nvSr5")) & 0xF));
+            UpdateByteValueAt("_nvSr4", (byte) (lValue | (GetByteValueAt("_nvSr4") & 0xF)));
+            UpdateByteValueAt("_nvSr5", (byte) (lValue | (GetByteValueAt("_nvSr5") & 0xF)));
             break;
           }
           break;
         case MotorTap.T4:
-          UpdateByteValueAt("_nvSr6", (byte) ((lValue | GetByteValueAt("_nvSr6")) & 0xF));
-          UpdateByteValueAt("_nvSr7", (byte) ((lValue | GetByteValueAt("_nvSr7")) & 0xF));
-          UpdateByteValueAt("_nvSr8", (byte) ((lValue | GetByteValueAt("_nvSr8")) & 0xF));
-          UpdateByteValueAt("_nvSr9", (byte) ((lValue | GetByteValueAt("_nvSr9")) & 0xF));
-          UpdateByteValueAt("_nvSr10", (byte) ((lValue | GetByteValueAt("_nvSr10")) & 0xF));
-          UpdateByteValueAt("_nvSr11", (byte) ((lValue | GetByteValueAt("_nvSr11")) & 0xF));
+          UpdateByteValueAt("_nvSr6", (byte) (lValue | (GetByteValueAt("_nvSr6") & 0xF)));
+          UpdateByteValueAt("_nvSr7", (byte) (lValue | (GetByteValueAt("_nvSr7") & 0xF)));
+          UpdateByteValueAt("_nvSr8", (byte) (lValue | (GetByteValueAt("_nvSr8") & 0xF)));
+          UpdateByteValueAt("_nvSr9", (byte) (lValue | (GetByteValueAt("_nvSr9") & 0xF)));
+          UpdateByteValueAt("_nvSr10", (byte) (lValue | (GetByteValueAt("_nvSr10") & 0xF)));
+          UpdateByteValueAt("_nvSr11", (byte) (lValue | (GetByteValueAt("_nvSr11") & 0xF)));
           if (ControlPowerSource == ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr12", (byte) ((lValue | GetByteValueAt("_nvSr12")) & 0xF));
-            UpdateByteValueAt("_nvSr13", (byte) ((lValue | GetByteValueAt("_nvSr13")) & 0xF));
-            UpdateByteValueAt("_nvSr14", (byte) ((lValue | GetByteValueAt("_nvSr14")) & 0xF));
-            UpdateByteValueAt("_nvSr15", (byte) ((lValue | GetByteValueAt("_nvSr15")) & 0xF));
-            UpdateByteValueAt("_nvSr16", (byte) ((lValue | GetByteValueAt("_nvSr16")) & 0xF));
-            UpdateByteValueAt("_nvSr17", (byte) ((lValue | GetByteValueAt("_nvSr17")) & 0xF));
+            UpdateByteValueAt("_nvSr12", (byte) (lValue | (GetByteValueAt("_nvSr12") & 0xF)));
+            UpdateByteValueAt("_nvSr13", (byte) (lValue | (GetByteValueAt("_nvSr13") & 0xF)));
+            UpdateByteValueAt("_nvSr14", (byte) (lValue | (GetByteValueAt("_nvSr14") & 0xF)));
+            UpdateByteValueAt("_nvSr15", (byte) (lValue | (GetByteValueAt("_nvSr15") & 0xF)));
+            UpdateByteValueAt("_nvSr16", (byte) (lValue | (GetByteValueAt("_nvSr16") & 0xF)));
+            UpdateByteValueAt("_nvSr17", (byte) (lValue | (GetByteValueAt("_nvSr17") & 0xF)));
             break;
           }
           break;
         case MotorTap.T5:
-          if (ControlPowerSource == ControlVoltage.DC)
+          if (ControlPowerSource != ControlVoltage.DC)
           {
-            UpdateByteValueAt("_nvSr12", (byte) ((lValue | GetByteValueAt("_nvSr12")) & 0xF));
-            UpdateByteValueAt("_nvSr13", (byte) ((lValue | GetByteValueAt("_nvSr13")) & 0xF));
-            UpdateByteValueAt("_nvSr14", (byte) ((lValue | GetByteValueAt("_nvSr14")) & 0xF));
-            UpdateByteValueAt("_nvSr15", (byte) ((lValue | GetByteValueAt("_nvSr15")) & 0xF));
-            UpdateByteValueAt("_nvSr16", (byte) ((lValue | GetByteValueAt("_nvSr16")) & 0xF));
-            UpdateByteValueAt("_nvSr17", (byte) ((lValue | GetByteValueAt("_nvSr17")) & 0xF));
+            UpdateByteValueAt("_nvSr12", (byte) (lValue | (GetByteValueAt("_nvSr12") & 0xF)));
+            UpdateByteValueAt("_nvSr13", (byte) (lValue | (GetByteValueAt("_nvSr13") & 0xF)));
+            UpdateByteValueAt("_nvSr14", (byte) (lValue | (GetByteValueAt("_nvSr14") & 0xF)));
+            UpdateByteValueAt("_nvSr15", (byte) (lValue | (GetByteValueAt("_nvSr15") & 0xF)));
+            UpdateByteValueAt("_nvSr16", (byte) (lValue | (GetByteValueAt("_nvSr16") & 0xF)));
+            UpdateByteValueAt("_nvSr17", (byte) (lValue | (GetByteValueAt("_nvSr17") & 0xF)));
             break;
           }
           break;
