@@ -40,7 +40,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
                 // was. A string that fails to parse does the same: after "abc", OffDelay keeps its
                 // previous number while SerializedOffDelay returns "abc".
                 if(string.IsNullOrEmpty(_serializedOffDelay)) return;
-                if (double.TryParse(value, out var newValue))
+                if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var newValue))
                 {
                     _offDelay = newValue;
                 }
@@ -56,7 +56,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
                 _serializedOnDelay=value;
                 if (string.IsNullOrEmpty(_serializedOnDelay)) return;
 
-                if (double.TryParse(value, out var newValue))
+                if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var newValue))
                 {
                     _onDelay = newValue;
                 }
@@ -105,7 +105,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             {
                 _serializedTorqueValue=value;
                 if (string.IsNullOrEmpty(_serializedTorqueValue)) return;
-                if (double.TryParse(value, out var newValue))
+                if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var newValue))
                 {
                     _demand = newValue;
                 }
