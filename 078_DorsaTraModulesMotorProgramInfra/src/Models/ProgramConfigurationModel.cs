@@ -91,6 +91,9 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             this.HP = UserMemory.Horsepower;
             this.OpMode = UserMemory.OpMode;
             this.RegMode = UserMemory.RegMode;
+            // Stored in the field only: the DirectionOfRotation setter would write it back to
+            // memory. The family models write the direction into memory themselves.
+            this._directionOfRotation = UserMemory.RotationDirection;
             this.Guid = UserMemory.GUID_EE;
         }
 
@@ -132,6 +135,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
                 base.UserMemory = value;
                 UserMemoryToConfigurationModel();
                 Initialized = true;
+                _serializedRegMode = _regMode.ToString();
+                _serializedHorsePower = _horsePower.ToString();
+                _serializedMode = _opMode.ToString();
+                _serializedRotationDirection = _directionOfRotation.ToString();
             }
         }
 
@@ -145,11 +152,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             {
                 _serializedRegMode = value;
                 RegulationMode regulationMode;
-                // Enum.TryParse ignores case and also accepts numeric strings. During XML
-                // deserialization UserMemory is still null, so only the raw string is kept and
-                // RegMode keeps its earlier value.
+                // Enum.TryParse ignores case and also accepts numeric strings. A parsed value goes
+                // to RegMode, whose setter stops before touching memory until Initialized is true.
                 var tryparse = Enum.TryParse(value, true, out regulationMode);
-                if (!tryparse || UserMemory == null) return;
+                if (!tryparse) return;
                 RegMode = regulationMode;
             }
         }
@@ -236,7 +242,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
                 }
 
                 HorsePower hp;
-                // Unlike SerializedRegMode, a parsed value goes to HP even with no UserMemory; the
+                // Like SerializedRegMode, a parsed value goes to HP even with no UserMemory; the
                 // HP setter stops before touching memory until Initialized is true.
                 var tryparse = Enum.TryParse(value, true, out hp);
                 if(tryparse)
