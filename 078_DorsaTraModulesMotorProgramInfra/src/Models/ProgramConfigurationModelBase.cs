@@ -167,10 +167,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             set
             {
                 _factoryLabel = value;
-                // The value must be non-null, since Contains is called on it. Text containing
+                // A null value is stored as is. Text containing
                 // DefaultLabelDesign is replaced by whatever the legacy label converter returns
                 // for it, and the converter is resolved on this first use.
-                if (value.Contains("DefaultLabelDesign"))
+                if (value != null && value.Contains("DefaultLabelDesign"))
                 {
                     _factoryLabel = this.LabelConverter.GetLabel(value);
                 }
