@@ -183,7 +183,7 @@ namespace DorsaTra.Modules.MiscModules.Presentation.ViewModels
 
                 // Get current version to compare with archived versions
                 Version currentVersion = Assembly.GetEntryAssembly().GetName().Version;
-                var currentVersionWithoutBuild = new Version(currentVersion.Major, currentVersion.Minor, currentVersion.Revision);
+                var currentVersionWithoutBuild = new Version(currentVersion.Major, currentVersion.Minor, currentVersion.Build);
 
                 // enrgFiles is lazy, so the version info filter runs file by file during this
                 // loop. Files whose ProductName is null or lacks the product text never reach the
