@@ -126,7 +126,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             {
                 try
                 {
-                    var applicationFilePath = System.IO.Path.Combine(applicationPath, applicationFile);
+                    var applicationFilePath = applicationFile;
                     MotorApplicationInformation applicationInfo =
                         ApplicationRepository.GetApplicationData<MotorApplicationInformation>(applicationFilePath);
                     if (applicationInfo == null)
@@ -242,7 +242,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                         motorPrograms = new List<MotorProgramInformation>();
                     }
 
-                    var applicationFilePath = Path.Combine(applicationPath, applicationFile);
+                    var applicationFilePath = applicationFile;
                     MotorApplicationInformation application =
                         ApplicationRepository.GetApplicationData<MotorApplicationInformation>(applicationFilePath);
                     if (application == null)
