@@ -305,6 +305,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 
                 // we only want to retain the previous EEPROM data
                 motorUserMemoryData = CreateUserMemory(motorUserMemoryData.VEE.ToArray());
+                motorUserMemoryData.MemoryMapType = motorUserMemoryBackup.MemoryMapType;
                 motorUserMemoryData.UpdateByteValueAt("_nvFeatureSet", currentFeatureSetData);
                 motorUserMemoryData.RecalculateStoredChecksums();
 
