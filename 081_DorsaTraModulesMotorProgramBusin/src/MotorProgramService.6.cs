@@ -145,11 +145,11 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                 if (!DetectInvalidDataAndRecoverFromMOT(CommManager, userMemoryMotor, out motfilespec, true, string.Empty, getDataRecoveryInfo, out userAborted,
                         out verificationRecoveryStatus, true))
                 {
-                    // Non-factory runs stop only when the user aborted; any other failure falls
-                    // through to the unrecoverable-failure check at the end.
+                    // Non-factory runs stop only when the user aborted or communication failed; any
+                    // other failure falls through to the unrecoverable-failure check at the end.
                     if (!SharedVariablesService.IsFactoryProgrammer) 
                     {
-                        if (userAborted)
+                        if (userAborted || (verificationRecoveryStatus & VerificationRecoveryStatus.CommFailure) == VerificationRecoveryStatus.CommFailure)
                         {
                             return false;
                         }
@@ -484,7 +484,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             {
                 // Only the SerialBox MotorCommunicationException is caught here; other exception
                 // types from either check propagate to the caller.
-                verificationRecoveryStatus = VerificationRecoveryStatus.ChecksumFailure;
+                verificationRecoveryStatus = VerificationRecoveryStatus.CommFailure | VerificationRecoveryStatus.ChecksumFailure;
 
                 Logger.Log(LogTypes.Info, LogLevels.ExceptionHandled, Properties.Resources.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                     "Exception encountered when calling RequestMotorMemoryChecksumVerification.", ex, ApplicationType.ToString());
