@@ -312,7 +312,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
 
 			// Each index is offset plus i cast to short, and the first byte that differs from the
 			// reference returns false at once.
-			for (short i = 0; i <= length; i++)
+			for (short i = 0; i < length; i++)
 			{
 				// make sure the user memory at the index has the same value as the reference motor
 				if (motorToValidate.ByteValueAt(((short)(offset + i))) != refMotor.ByteValueAt(((short)(offset + i))))
