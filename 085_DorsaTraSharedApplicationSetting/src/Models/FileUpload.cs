@@ -34,7 +34,7 @@ namespace DorsaTra.Shared.ApplicationSettings.Models
                 // If the directory doesn't exist, then restore the default directory.
                 if (!Directory.Exists(Settings.Default.DistributorApplicationFilePath))
                 {
-                    Settings.Default.DistributorApplicationFilePath = "C:\\\\Users\\\\Public\\\\Documents\\\\Northwind Drive Systems\\\\ENR-G-RITER™\\\\Applications";
+                    Settings.Default.DistributorApplicationFilePath = "C:\\Users\\Public\\Documents\\Northwind Drive Systems\\ENR-G-RITER™\\Applications";
                     Settings.Default.Save();
 
                     // The logger is looked up on each fallback instead of being cached; the
