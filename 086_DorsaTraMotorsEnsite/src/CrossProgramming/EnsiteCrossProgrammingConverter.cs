@@ -757,10 +757,10 @@ namespace DorsaTra.Motors.Ensite.CrossProgramming
 
 		/// <summary>
 		/// Takes a rate from the source product's column, then scans column 2 from row 0 for the
-		/// first value not above that rate. It compares that row with the next one and returns the
+		/// first value not above that rate. It compares that row with the previous one and returns the
 		/// closer index. Example for Endura, value 2: the rate is 0.353; rows 0 to 8 are above it,
-		/// and row 9 holds 0.30. Since |0.30 − 0.353| = 0.053 is not greater than |0.24 − 0.353| =
-		/// 0.113, 9 is returned.
+		/// and row 9 holds 0.30. Since |0.30 − 0.353| = 0.053 is greater than |0.38 − 0.353| =
+		/// 0.027, 8 is returned.
 		/// </summary>
 		private byte ComputeSlewRate(int val, int sourceMPT)
 		{
@@ -790,16 +790,16 @@ namespace DorsaTra.Motors.Ensite.CrossProgramming
 			{
 				if (slewRate >= SlewRateLookup[row][2])
 				{
-					// The last row has no row below it to compare with, so its index is returned
+					// The first row has no row above it to compare with, so its index is returned
 					// as is.
-					if (row == SlewRateLookup.Count - 1)
+					if (row == 0)
 					{
 						return (byte) row;
 					}
 
-					if (Math.Abs(SlewRateLookup[row][2] - slewRate) > Math.Abs(SlewRateLookup[row+1][2] - slewRate))
+					if (Math.Abs(SlewRateLookup[row][2] - slewRate) > Math.Abs(SlewRateLookup[row-1][2] - slewRate))
 					{
-						return (byte) (row + 1);
+						return (byte) (row - 1);
 					}
 
 					return (byte) row;
