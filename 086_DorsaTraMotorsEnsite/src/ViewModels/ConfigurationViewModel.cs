@@ -171,19 +171,19 @@ namespace DorsaTra.Motors.Ensite.ViewModels
             // disabled instead.
             if (MotorTaps.VoltageInputType == ControlVoltage.Phase)
             {
-                MotorTaps[2].IsEnabled = false;
+                if (MotorTaps.Count > 2) MotorTaps[2].IsEnabled = false;
 
                 // If only 5 taps are configured than the disable the 5th taps
                 if (Model.Taps.Count <= MINIMUM_TAPS_NUMBER)
                 {
-                    MotorTaps[4].IsEnabled = false;
+                    if (MotorTaps.Count > 4) MotorTaps[4].IsEnabled = false;
                 }
                 else
                 {
                     // disable 6 ,8, 9
-                    MotorTaps[5].IsEnabled = false;
-                    MotorTaps[7].IsEnabled = false;
-                    MotorTaps[8].IsEnabled = false;
+                    if (MotorTaps.Count > 5) MotorTaps[5].IsEnabled = false;
+                    if (MotorTaps.Count > 7) MotorTaps[7].IsEnabled = false;
+                    if (MotorTaps.Count > 8) MotorTaps[8].IsEnabled = false;
                 }
             }
         }
@@ -337,6 +337,8 @@ namespace DorsaTra.Motors.Ensite.ViewModels
                     {
                         OnAddTap();
                     }
+
+                    MaintainTapsUIBasedOnInputVoltage();
 
                     break;
                 default:
@@ -499,6 +501,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels
             if (ensiteModel.OpMode == OperatingMode.ELMHold)
             {
                 ConfigureMotorTaps(ensiteModel);
+                MaintainTapsUIBasedOnInputVoltage();
             }
 
 
@@ -959,7 +962,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels
 
         /// <summary>
         /// Creates the model tap with zero values and pairs it with a view model numbered from 1
-        /// (Count + 1). The view model takes the current demand unit, SelectedVoltage and the
+        /// (Count + 1). The view model takes the current demand unit, SelectedInputType and the
         /// selected horsepower's maximum.
         /// </summary>
         private void OnAddTap()
@@ -973,7 +976,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels
                 Model.AddTap(0.0, 0.0, 0.0),
                 MotorTaps.Count + 1,
                 (int)_applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits,
-                (ControlVoltage)SelectedVoltage.Id,
+                (ControlVoltage)SelectedInputType.Id,
                 Model.UserMemory,
                 SelectedHorsepower.Max);
 
