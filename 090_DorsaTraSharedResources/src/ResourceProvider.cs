@@ -63,6 +63,13 @@ namespace DorsaTra.Shared.Resources
         {
             // Done before merging so the clear cannot touch the new theme's files.
             Application.Current.Resources.Clear();
+            // Only the files an earlier call merged are removed; the dictionaries that modules
+            // merged stay.
+            foreach (ResourceDictionary themeDictionary in _resourceDictionary.Values)
+            {
+                Application.Current.Resources.MergedDictionaries.Remove(themeDictionary);
+            }
+            _resourceDictionary.Clear();
             List<string> themeFilesOrder;
             // For theme "Dark" this opens <base>\Styles\Themes\Dark\ThemeFilesOrder.json; an
             // unknown theme name makes the reader throw after the resources were already cleared
@@ -71,13 +78,16 @@ namespace DorsaTra.Shared.Resources
             {
                 themeFilesOrder = JsonConvert.DeserializeObject<ThemeFilesOrder>(sr.ReadToEnd()).DefaultFilesOrder;
             }
-            // Files are merged in the listed order; when two files define the same key, WPF lookup
-            // finds the one merged later.
+            // Files are merged in the listed order, in front of the modules' dictionaries as on the
+            // first call; when two files define the same key, WPF lookup finds the one merged later.
+            var position = 0;
             foreach (string xamlFile in themeFilesOrder)
             {
                 // Each name is resolved inside the theme folder and turned into an absolute file
                 // URI.
-                Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri(Path.Combine(_applicationPath, Constants.THEMES_PATH, themeName, xamlFile)) });
+                var themeDictionary = new ResourceDictionary { Source = new Uri(Path.Combine(_applicationPath, Constants.THEMES_PATH, themeName, xamlFile)) };
+                Application.Current.Resources.MergedDictionaries.Insert(position++, themeDictionary);
+                _resourceDictionary[xamlFile] = themeDictionary;
             }
             // Each colour is set only when its setting converts; otherwise the Palette keeps its
             // previous value.
