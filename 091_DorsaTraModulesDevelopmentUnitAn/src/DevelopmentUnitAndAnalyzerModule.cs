@@ -74,7 +74,10 @@ namespace DorsaTra.Modules.DevelopmentUnitAndAnalyzer
         {
             ModuleTracker.RecordModuleInitialized(Constants.MODULE_NAME);
 
-            RegisterWithRegion();
+            if (!_registedWithRegion)
+            {
+                RegisterWithRegion();
+            }
         }
 
         void RegisterWithRegion()
