@@ -54,6 +54,7 @@ namespace DorsaTra.Shared.UIControls.Behaviors
         {
             base.OnDetaching();
             Grid.Items.CollectionChanged -= Items_CollectionChanged;
+            Grid.DataLoaded -= Grid_DataLoaded;
         }
 
         /// <summary>Items_s the collection changed.</summary>
