@@ -411,12 +411,12 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart
             // ConvertPointToData maps the mouse position to axis values, and SecondValue is the
             // vertical value.
             DataTuple dataValue = chart.ConvertPointToData(Mouse.GetPosition(chart));
-            // The limits are checked on the value rounded to 2 decimals, but 1 decimal is written.
-            // With a maximum of 100, 42.347 passes as 42.35 and is stored as 42.3, while 0.004
+            // The limits are checked on the value rounded to 1 decimal, the same value that is
+            // written. With a maximum of 100, 42.347 passes and is stored as 42.3, while 0.04
             // rounds to 0 and is rejected.
-            if (Math.Round((double)dataValue.SecondValue, 2) > VerticalAxisMaximum)
+            if (Math.Round((double)dataValue.SecondValue, 1) > VerticalAxisMaximum)
                 return;
-            if (Math.Round((double)dataValue.SecondValue, 2) <= 0)
+            if (Math.Round((double)dataValue.SecondValue, 1) <= 0)
                 return;
 
             // The data item comes from the bar's CategoricalDataPoint and is updated by reflection
