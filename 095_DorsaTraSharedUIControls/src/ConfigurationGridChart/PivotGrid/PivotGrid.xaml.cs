@@ -184,6 +184,7 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart.PivotGrid
 		/// </summary>
 		public PivotGrid()
 		{
+			SetValue(RowsProperty, new System.Collections.ObjectModel.ObservableCollection<PivotGridRow>());
 			InitializeComponent();
 			this.Loaded +=
 			(sender, args) =>
@@ -345,7 +346,7 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart.PivotGrid
 						// checks or the label.
 						content = new TextBox()
 						{
-							Text = col.GetType().GetProperty(rowConfig.RowProperty).GetValue(col).ToString(),
+							Text = col.GetType().GetProperty(rowConfig.RowProperty).GetValue(col)?.ToString(),
 							DataContext = col
 						};
 						// RowProperty must match a public property name of the item exactly, and
