@@ -25,7 +25,7 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart.PivotGrid
 		}
 		public string RowProperty
 		{
-			get { return GetValue(RowBindingProperty).ToString(); }
+			get { return (string)GetValue(RowBindingProperty); }
 			set { SetValue(RowBindingProperty, value); }
 		}
 		#endregion Properties
