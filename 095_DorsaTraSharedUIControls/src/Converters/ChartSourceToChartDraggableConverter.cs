@@ -126,6 +126,7 @@ namespace DorsaTra.Shared.UIControls.Converters
                 // index.
                 foreach (var itemSource in _sourceItems)
                 {
+                    itemSource.PropertyChanged -= ItemSource_PropertyChanged;
                     itemSource.PropertyChanged += ItemSource_PropertyChanged;
                 }
                 
