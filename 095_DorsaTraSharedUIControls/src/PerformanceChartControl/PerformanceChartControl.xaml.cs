@@ -86,6 +86,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 		public PerformanceChartControl()
 		{
 			InitializeComponent();
+			SetCurrentValue(ChartSourceProperty, new ObservableCollection<PerformanceChartControlItem>());
 			InitializeSampleRates();
 			InitializeTimer();
 			_isPaused                               = false;
@@ -132,8 +133,8 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 		}
 
 		/// <summary>
-		/// The default collection is created once in the property metadata, so every control that
-		/// is not given its own value shares that instance.
+		/// The default collection is created once in the property metadata; the constructor gives
+		/// each control its own instance unless a value is assigned.
 		/// </summary>
 		public static readonly DependencyProperty ChartSourceProperty = DependencyProperty.Register(
 			"ChartSource", typeof (ObservableCollection<PerformanceChartControlItem>), typeof (PerformanceChartControl), new PropertyMetadata(new ObservableCollection<PerformanceChartControlItem>()));
@@ -267,6 +268,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 			if (e.NewValue != null)
 			{
 				((PerformanceChartControl)d).FrequencyTimer.Tick += ((PerformanceChartControl)d)._controlTimer_Tick;
+				((PerformanceChartControl)d).DrpSampleRates_OnSelectionChanged(null, null);
 			}
 		}
 
@@ -327,9 +329,9 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 				var now = DateTime.Now.TimeOfDay;
 				// Whole minutes elapsed, truncated: a start at 10:00:00 and a tick at 10:02:05
 				// give 2, which exceeds a _lastMinute of 1, so one hint labelled 02:00 is added.
-				if ((int) now.Subtract(MonitoringStartTime).TotalMinutes > _lastMinute)
+				if ((int) GetElapsedSinceStart(now).TotalMinutes > _lastMinute)
 				{ 
-					_lastMinute = (int)now.Subtract(MonitoringStartTime).TotalMinutes; 
+					_lastMinute = (int)GetElapsedSinceStart(now).TotalMinutes; 
 					SetActionMonitorHint(ChartLabelType.Minute, now);
 				}
 			}
@@ -359,6 +361,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 			if (_fisrtTimeStart)
 			{
 				_fisrtTimeStart = false;
+				_isPaused = false;
 				_isDrowingPoints = true;
 				MonitoringStartTime = DateTime.Now.TimeOfDay;
 			}
@@ -455,10 +458,16 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 					{
 						PerformanceChartData = lastPoint,
 						ChartLabelType = action,
-						LabelValue = action == ChartLabelType.Minute ? TimeSpan.FromMinutes(_lastMinute).ToString("mm\\:ss") : actionTime.Subtract(MonitoringStartTime).ToString("mm\\:ss")
+						LabelValue = action == ChartLabelType.Minute ? TimeSpan.FromMinutes(_lastMinute).ToString("mm\\:ss") : GetElapsedSinceStart(actionTime).ToString("mm\\:ss")
 					}
 				);
 			}
+		}
+
+		private TimeSpan GetElapsedSinceStart(TimeSpan timeOfDay)
+		{
+			var elapsed = timeOfDay.Subtract(MonitoringStartTime);
+			return elapsed < TimeSpan.Zero ? elapsed.Add(TimeSpan.FromDays(1)) : elapsed;
 		}
 
 		private void ExportChartImage(bool showLinesLegend = false, bool showDateTime = false, string printingNotes = "")
@@ -479,12 +488,19 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 			var result2 = saveFileDialog.ShowDialog();
 			if (!result2.HasValue || result2.Value != true)
 			{
+				result.Dispose();
 				return;
 			}
 
 			var localFile = saveFileDialog.FileName;
-			result.Save(localFile);
-			result.Dispose();
+			try
+			{
+				result.Save(localFile);
+			}
+			finally
+			{
+				result.Dispose();
+			}
 		}
 
 
