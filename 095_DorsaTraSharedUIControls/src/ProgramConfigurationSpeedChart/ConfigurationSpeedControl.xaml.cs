@@ -6,7 +6,7 @@
  * ChartSourceToChartDraggableConverter. The binding is two-way, so changes the chart makes to its
  * Items flow back through the converter to this control. The remaining dependency properties carry
  * axis ranges, labels, chart height and on/off delay lists. When the pointer leaves the border,
- * the application-wide override cursor is reset to an arrow.
+ * the application-wide override cursor is cleared.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -45,6 +45,8 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
         public ConfigurationSpeedControl()
         {
             InitializeComponent();
+            SetCurrentValue(ItemsProperty, new ObservableCollection<ChartItemSource>());
+            SetCurrentValue(ColorsListProperty, new ObservableCollection<Brush>());
             LoadTapsBrushes();
             BindDraggableItems(chart, DynamicCartesianChart.ItemsProperty);
         }
@@ -596,12 +598,11 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
 
         /// <summary>
         /// Mouse.OverrideCursor applies to the whole application, not just this control. Setting it
-        /// to Arrow here replaces any override set earlier, and the arrow stays in force everywhere
-        /// until other code sets OverrideCursor again.
+        /// to null here clears any override set earlier, so each element shows its own cursor again.
         /// </summary>
         private void Border_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+            System.Windows.Input.Mouse.OverrideCursor = null;
         }
     }
 
