@@ -93,6 +93,9 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
                 //Set DataContext.
                 DataContext = this;
 
+                // Each chart starts with its own collection.
+                SetCurrentValue(ItemsProperty, new ObservableCollection<ChartDraggableItem>());
+
                 // Series and axes are built after DataContext is set to the chart itself, so
                 // relative paths such as Items and MaxVerticalValue bind to this control's own
                 // properties.
@@ -343,8 +346,8 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
 
 
         /// <summary>
-        /// Mouse.OverrideCursor applies to the whole application, not only the chart, and outside a
-        /// resize it is set to Arrow rather than cleared.
+        /// Mouse.OverrideCursor applies to the whole application, not only the chart, so outside a
+        /// resize it is cleared.
         /// </summary>
         private void SetMouseCursor()
         {
@@ -354,22 +357,19 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
                 return;
             }
 
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         /// <summary>
         /// Leaving the chart drops the dragged item, so coming back with the button still held does
-        /// not resume the drag; the cursor is reset only if no button was down, and listeners get
+        /// not resume the drag; the cursor is reset, and listeners get
         /// the leave event with no item.
         /// </summary>
         private void DynamicCartesianChart_MouseLeave(object sender, MouseEventArgs e)
         {
             _draggedItem = null;
-            if (!_isMouseClicking)
-            {
-                _direction = ResizeDirection.None;
-                SetMouseCursor();
-            }
+            _direction = ResizeDirection.None;
+            SetMouseCursor();
 
             _isMouseClicking = false;
             RaiseOnMouseLeaveDraggableItemEvent();
@@ -618,8 +618,8 @@ namespace DorsaTra.Shared.UIControls.ProgramConfigurationSpeedChart
         #region Dependency properties
 
         /// <summary>
-        /// The default collection is created once in the metadata, so every chart that never
-        /// assigns Items shares that same instance.
+        /// The default collection is created once in the metadata; each chart replaces it with its
+        /// own instance in the constructor.
         /// </summary>
         public static readonly DependencyProperty ItemsProperty =
             DependencyProperty.Register(
