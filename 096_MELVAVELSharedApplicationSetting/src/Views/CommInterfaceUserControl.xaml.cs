@@ -1,6 +1,6 @@
 /*
- * Code-behind for the interface picker view. The parameterless constructor loads the markup, and
- * the other constructor hands the given CommInterfaceViewModel to the base class.
+ * Code-behind for the interface picker view. Both constructors load the markup; the second one
+ * first hands the given CommInterfaceViewModel to the base class.
  */
 using System.Windows.Controls;
 using MELVAVEL.Shared.ApplicationSettings.Base.Presentation.ViewModels;
@@ -21,6 +21,7 @@ namespace MELVAVEL.Shared.ApplicationSettings.Base.Presentation.Views
 
         public CommInterfaceUserControl(CommInterfaceViewModel viewModel) : base(viewModel)
         {
+            InitializeComponent();
         }
     }
 }
