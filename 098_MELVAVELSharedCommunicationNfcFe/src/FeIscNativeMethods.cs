@@ -141,7 +141,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         /// </summary>
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0x18_Destroy (Int32 iReaderHnd, Byte cBusAdr, Byte cMode, Byte cLen,
-                                                        Byte cEPC,  Byte cPW);
+                                                        Byte[] cEPC,  Byte[] cPW);
 
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0x1A_Halt (Int32 iReaderHnd, Byte cBusAdr);
@@ -226,7 +226,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         internal static extern Int32 FEISC_0x72_SetOutput (Int32 iReaderHnd, Byte cBusAdr, Byte cMode, Byte cOutN, Byte cRecords);
 
         [DllImport("FEISC.dll")]
-        internal static extern Int32 FEISC_0x74_ReadInput (Int32 iReaderHnd, Byte cBusAdr, Byte cInput);
+        internal static extern Int32 FEISC_0x74_ReadInput (Int32 iReaderHnd, Byte cBusAdr, ref Byte cInput);
 
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0x75_AdjAntenna (Int32 iReaderHnd, Byte cBusAdr, Byte[] cLevel, Int32 iDataType);
@@ -265,9 +265,9 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
                                                               Byte cMinute, Int32 iMilliSecond);
 
         [DllImport("FEISC.dll")]
-        internal static extern Int32 FEISC_0x88_GetSystemDate (Int32 iReaderHnd, Byte cBusAdr, Byte cCentury, Byte cYear, 
-                                                               Byte cMonth, Byte cDay, Byte cTimezone, Byte cHour, 
-                                                               Byte cMinute, Byte iMilliSecond);
+        internal static extern Int32 FEISC_0x88_GetSystemDate (Int32 iReaderHnd, Byte cBusAdr, ref Byte cCentury, ref Byte cYear, 
+                                                               ref Byte cMonth, ref Byte cDay, ref Byte cTimezone, ref Byte cHour, 
+                                                               ref Byte cMinute, ref Int32 iMilliSecond);
 
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0xA0_RdLogin (Int32 iReaderHnd, Byte cBusAdr, Byte[] cRd_PW, Int32 iDataType);
@@ -352,7 +352,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         internal static extern Int32 FEISC_GetErrorText (Int32 iErrorCode, Byte[] cErrorText);
 
         [DllImport("FEISC.dll")]
-        internal static extern Int32 FEISC_GetLastError (Int32 iReaderHnd, Int32 iErrorCode, Byte[] cErrorText);
+        internal static extern Int32 FEISC_GetLastError (Int32 iReaderHnd, ref Int32 iErrorCode, Byte[] cErrorText);
 
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_GetLastRecProt (Int32 iReaderHnd, Byte[] cRecProt, Int32 iDataType);
