@@ -222,14 +222,14 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         /// <summary>
         /// Runs once, before any member of the class is first used, so the identifier arrays are
         /// filled before any call can receive them. The names are ASCII, so UTF-8 gives one byte
-        /// per character; for example "DeviceHnd" becomes 9 bytes.
+        /// per character, and each name ends with a zero byte; for example "DeviceHnd" becomes 10 bytes.
         /// </summary>
         static FeUsbNativeMethods() {
-            FEUSB_DEVICEHND_IDENTIFIER = Encoding.UTF8.GetBytes("DeviceHnd");
-            FEUSB_FAMILYNAME_IDENTIFIER = Encoding.UTF8.GetBytes("FamilyName");
-            FEUSB_DEVICENAME_IDENTIFIER = Encoding.UTF8.GetBytes("DeviceName");
-            FEUSB_PRESENT_IDENTIFIER = Encoding.UTF8.GetBytes("Present");
-            FEUSB_DEVICE_ID_IDENTIFIER = Encoding.UTF8.GetBytes("Device-ID");
+            FEUSB_DEVICEHND_IDENTIFIER = Encoding.UTF8.GetBytes("DeviceHnd\0");
+            FEUSB_FAMILYNAME_IDENTIFIER = Encoding.UTF8.GetBytes("FamilyName\0");
+            FEUSB_DEVICENAME_IDENTIFIER = Encoding.UTF8.GetBytes("DeviceName\0");
+            FEUSB_PRESENT_IDENTIFIER = Encoding.UTF8.GetBytes("Present\0");
+            FEUSB_DEVICE_ID_IDENTIFIER = Encoding.UTF8.GetBytes("Device-ID\0");
         }
 
         #endregion
