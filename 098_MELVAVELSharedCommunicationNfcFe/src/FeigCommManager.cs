@@ -31,6 +31,11 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         /// </summary>
         private int? _usbHandle;
 
+        /// <summary>
+        /// Device handle from FEUSB_OpenDevice that the reader in _usbHandle was created on.
+        /// </summary>
+        private int? _deviceHandle;
+
         private const int MaxReadTries = 3;
         private const int MaxWriteTries = 3;
         /// <summary>
@@ -119,10 +124,12 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
                 {
                     // Now get the device handler created for communication. 
                     _usbHandle = FeIscNativeMethods.FEISC_NewReader(deviceHandle);
+                    _deviceHandle = deviceHandle;
 
                     // Set the reader to communication with the host
                     if (!ForceFeigHostMode())
                     {
+                        CloseCommunication();
                         return false;
                     }
 
@@ -138,7 +145,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
                     if (results.Item2 == null)
                     {
                         // To ensure a proper functioning version of the Feig was detected
-                        FeUsbNativeMethods.FEUSB_CloseDevice(id);
+                        CloseCommunication();
                         PublishFeigChangeEvent(notify, feigInfo);
                         return false;
                     }
@@ -163,16 +170,17 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         }
 
         /// <summary>
-        /// Always returns true and can be called repeatedly; the same handle value is given to both
-        /// the reader delete and the device close before it is cleared.
+        /// Always returns true and can be called repeatedly; the reader is deleted and its device
+        /// closed before both handles are cleared.
         /// </summary>
         public bool CloseCommunication()
         {
             if (_usbHandle != null)
             {
                 FeIscNativeMethods.FEISC_DeleteReader((int)_usbHandle);
-                FeUsbNativeMethods.FEUSB_CloseDevice((int)_usbHandle);
+                FeUsbNativeMethods.FEUSB_CloseDevice((int)_deviceHandle);
                 _usbHandle = null;
+                _deviceHandle = null;
             }
 
             return true;
@@ -256,9 +264,9 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
 
             if (!readSuccess)
             {
-                // Clearing the handle without closing the reader makes the next call run
+                // Closing the reader clears the handle, so the next call runs
                 // OpenCommunication again.
-                _usbHandle = null;
+                CloseCommunication();
                 return NfcCommManagerCodes.FailedReadData;
             }
             else
@@ -282,7 +290,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
                 readSuccess = ReadSection(tmp);
                 if (!readSuccess)
                 {
-                    _usbHandle = null;
+                    CloseCommunication();
                     return NfcCommManagerCodes.FailedReadData;
                 }
             }
@@ -379,7 +387,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
             {
                 if (!WriteSection(tmp))
                 {
-                    _usbHandle = null;
+                    CloseCommunication();
                     return NfcCommManagerCodes.FailedReadData;
                 }
             }
@@ -540,8 +548,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
             if (blockCounter != 0)
             {
                 var tmp = new byte[BlockSize];
-                // If this read fails, control falls through to the write below, which uses the
-                // truncated block index section.Address / 4.
+                // If this read fails, the section is not written.
                 if (ReadSingleBlock((ushort)realAddress, tmp))
                 {
                     var preData = tmp.ToList().Take(blockCounter).ToList();
@@ -549,6 +556,8 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
 
                     return WriteMultipleBlocks((ushort)(realAddress / 4), (ushort)((preData.Count + BlockSize - 1) / BlockSize), preData.ToArray());
                 }
+
+                return false;
             }
 
             // Aligned addresses convert directly to a block index, so address 8 becomes block 2.
@@ -589,6 +598,10 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
             for (int i = 0; i < numberOfBlocks && success == true; i++)
             {
                 int length = Math.Min(BlockSize, data.Length - curBufferIndex);
+                if (length < BlockSize && !ReadSingleBlock((ushort)(address * BlockSize), curBlockData))
+                {
+                    return false;
+                }
                 Array.Copy(data, curBufferIndex, curBlockData, 0, length);
                 success = WriteSingleBlock(address, curBlockData);
                 address++;
