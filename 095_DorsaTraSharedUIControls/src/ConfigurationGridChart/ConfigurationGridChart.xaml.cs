@@ -390,7 +390,7 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart
             }
             else
             {
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
                 _isCursorOnTop = false;
             }
             _currentBar = sender as Canvas;
@@ -398,9 +398,9 @@ namespace DorsaTra.Shared.UIControls.ConfigurationGridChart
 
         private void UIElement_OnMouseLeave(object sender, MouseEventArgs e)
         {
-            // Restores the arrow but leaves _isCursorOnTop and _currentBar set, which lets a drag
-            // that leaves the bar keep going.
-            Mouse.OverrideCursor = Cursors.Arrow;
+            // Clears the application-wide override but leaves _isCursorOnTop and _currentBar set,
+            // which lets a drag that leaves the bar keep going.
+            Mouse.OverrideCursor = null;
         }
 
         private void Chart_OnMouseMove(object sender, MouseEventArgs e)
