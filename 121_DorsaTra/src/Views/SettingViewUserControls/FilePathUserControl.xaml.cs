@@ -1,6 +1,6 @@
 /*
- * File path settings page with two constructors: one only loads the XAML, the other passes a
- * FilePathViewModel to the base view.
+ * File path settings page with two constructors: both load the XAML, and the second one first
+ * passes a FilePathViewModel to the base view.
  */
 using DorsaTra.Shared.MVVM.Views;
 using DorsaTra.ViewModels.SettingViewModelUserControls;
@@ -20,6 +20,7 @@ namespace DorsaTra.Views.SettingViewUserControls
         public FilePathUserControl(FilePathViewModel viewModel)
             : base(viewModel)
         {
+            InitializeComponent();
         }
     }
 }

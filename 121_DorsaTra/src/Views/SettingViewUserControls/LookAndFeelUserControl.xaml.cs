@@ -1,6 +1,6 @@
 /*
- * Look-and-feel settings page: the parameterless constructor only loads the XAML, while the other
- * hands a LookAndFeelViewModel to the base view.
+ * Look-and-feel settings page: both constructors load the XAML, and the second one first hands a
+ * LookAndFeelViewModel to the base view.
  */
 using DorsaTra.Shared.MVVM.Views;
 using DorsaTra.ViewModels.SettingViewModelUserControls;
@@ -20,6 +20,7 @@ namespace DorsaTra.Views.SettingViewUserControls
         public LookAndFeelUserControl(LookAndFeelViewModel viewModel)
             : base(viewModel)
         {
+            InitializeComponent();
         }
     }
 }
