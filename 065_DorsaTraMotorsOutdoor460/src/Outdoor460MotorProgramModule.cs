@@ -2,7 +2,7 @@
  * Connects the shared motor-program framework to the Outdoor motor type. It registers this type's
  * services and view models in the Unity container, and it answers application-wide events:
  * creating, opening, validating and moving programs; reading a program from a connected motor;
- * dumping motor memory; flipping an emulation bit in motor RAM; and supplying factory-programmer
+ * dumping motor memory; setting an emulation bit in motor RAM; and supplying factory-programmer
  * details. Every event handler first checks the Handled flag and the motor type, so other motor
  * modules receiving the same event are left alone. All new, opened and read-back programs pass
  * through OpenMotorProgramConfigurationView, which either reactivates an existing tab, overwrites
@@ -502,7 +502,7 @@ namespace DorsaTra.Motors.Outdoor460
         }
 
         /// <summary>
-        /// Flips bit 0 of RAM word 0x0B and reports the resulting state through args.Actual.
+        /// Sets bit 0 of RAM word 0x0B to the requested state and reports the result through args.Actual.
         /// </summary>
         private void HandleTorqueEmulationChange(TorqueEmulationChangeEventArgs args)
         {
@@ -535,9 +535,9 @@ namespace DorsaTra.Motors.Outdoor460
 
             UInt16 word = readResult.Item2;
 
-            // Bit 0 is inverted and the other bits are kept: 0x0005 becomes 0x0004 and 0x0004
-            // becomes 0x0005, whatever args.Requested says.
-            word = (word & 0x0001) == 0x0001 ? (UInt16)(word & 0xFFFE) : (UInt16)(word | 0x0001);
+            // Bit 0 takes the requested state and the other bits are kept: requesting off turns
+            // 0x0005 into 0x0004 and requesting on turns 0x0004 into 0x0005.
+            word = args.Requested ? (UInt16)(word | 0x0001) : (UInt16)(word & 0xFFFE);
 
             bool success = CommManager.WriteRamWord(0x0B, word);
 

@@ -5,7 +5,7 @@
  * OpenMotorProgramConfigurationView. That method either activates an already open view, rebinds
  * the active view, or builds a fresh view through InitializeProgramViewModel. License checks on
  * speed count and horsepower gate the opening paths before any view is created. The torque
- * emulation handlers read and flip the lowest bit of one RAM word through the comm manager. The
+ * emulation handlers read and set the lowest bit of one RAM word through the comm manager. The
  * factory-programmer handlers fill program details either through the base class or, for other
  * motor types, through the cross-programming converter, and several handlers share the Handled
  * flag on their event args so only the first matching module acts.
@@ -622,7 +622,7 @@ namespace DorsaTra.Motors.Ensite
         }
 
         /// <summary>
-        /// Toggles the torque emulation flag in the motor's RAM.
+        /// Sets the torque emulation flag in the motor's RAM to the requested state.
         /// </summary>
         /// <param name="args">The args<see cref="TorqueEmulationChangeEventArgs"/></param>
         private void HandleTorqueEmulationChange(TorqueEmulationChangeEventArgs args)
@@ -654,10 +654,9 @@ namespace DorsaTra.Motors.Ensite
             }
 
             var value = emulationWord.Item2;
-            // Bit 0 is flipped from its current state and the other fifteen bits are kept: 0x0A05
-            // becomes 0x0A04, and 0x0A04 becomes 0x0A05. The new state comes from the value read,
-            // while args.Requested is used only when reporting the result below.
-            value = (ushort)((value & 1) == 1 ? value & ~1 : value | 1);
+            // Bit 0 takes the requested state and the other fifteen bits are kept: requesting off
+            // turns 0x0A05 into 0x0A04, and requesting on turns 0x0A04 into 0x0A05.
+            value = (ushort)(args.Requested ? value | 1 : value & ~1);
 
             var written = CommManager.WriteRamWord(EmulationFlagRamAddress, value);
             // A successful write reports the requested state as the actual one. A failed write
