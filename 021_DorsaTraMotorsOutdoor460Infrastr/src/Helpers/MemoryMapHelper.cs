@@ -212,10 +212,10 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Helpers
 
                     featureSet.Parameter_Default_Hex = maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_HEX_DISABLED : FEATURE_SET3_HEX_ENABLED;
 
-                    // Re-assign to run the update mechanism of the additional speeds setting
+                    // The additional speeds setting follows the licence, like the defaults above
                     if (userMemory is UserMemoryOutdoor460 userMemoryOutdoor460)
                     {
-                        userMemoryOutdoor460.SupportingAdditionalSpeeds = userMemoryOutdoor460.SupportingAdditionalSpeeds;
+                        userMemoryOutdoor460.SupportingAdditionalSpeeds = maxDiscreteSpeeds != MaxDiscreteSpeeds.Five;
                     }
                 }
 

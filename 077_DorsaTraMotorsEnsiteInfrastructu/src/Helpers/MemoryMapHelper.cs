@@ -140,9 +140,9 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Helpers
                     if(userMemory is UserMemoryEnsite)
                     {
                         var userMemoryEnsite = (UserMemoryEnsite)userMemory;
-                        // Reading the property and writing it back runs its setter with the
-                        // current value after the default changed.
-                        userMemoryEnsite.SupportingAdditionalSpeeds = userMemoryEnsite.SupportingAdditionalSpeeds;
+                        // The setter runs with the licence's value, the same one the defaults
+                        // above were set from.
+                        userMemoryEnsite.SupportingAdditionalSpeeds = maxDiscreteSpeeds != MaxDiscreteSpeeds.FiveSpeeds;
                     }
                 }
 
