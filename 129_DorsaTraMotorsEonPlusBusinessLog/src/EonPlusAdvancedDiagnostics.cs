@@ -93,10 +93,10 @@ namespace DorsaTra.Motors.EonPlus.BusinessLogic
                 ushort totalLockouts = ushort.Parse(_userMemory.SecondaryUserMemory.TotalULLockouts);
                 shortRow[0] = "Controller internal errors";
                 // Stores a boolean, not a count: true only when lockouts are nonzero and not
-                // 0x7FFF, the bitmap is not 0xFFFFFFFF and bit 0x0400 is clear. With 3 lockouts
+                // 0xFFFF, the bitmap is not 0xFFFFFFFF and bit 0x0400 is clear. With 3 lockouts
                 // and bitmap 0x10 this is true; with bitmap 0x410 it is false.
                 shortRow[1] = totalLockouts > 0
-                    && totalLockouts != 0x7FFF
+                    && totalLockouts != 0xFFFF
                     && faultsBitmap != 0xFFFFFFFF
                     && ((faultsBitmap & 0x0400) == 0);
             }
