@@ -3,7 +3,7 @@
  * family. The constructor checks its services and sets the starting button state from whether this
  * motor type may create applications and holds both five- and nine-speed licences. It then
  * subscribes to the event that says which motor types the view currently supports. That event sets
- * isMotorSupoported, after which each change of SelectedModel recomputes CanExecuteNew and
+ * isMotorSupoported, and while it is set each change of SelectedModel recomputes CanExecuteNew and
  * IsMultiSpeedsSupported. The three commands all publish a NewProgramEvent carrying the selected
  * motor type or application and a speed count of five, nine or one read from the application.
  */
@@ -52,7 +52,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
       private Command _addNewFiveSpdcommand;
       private Command _addNewNineSpdcommand;
       /// <summary>
-      /// Stays false until the supported-motor event names this motor family; until then, selection
+      /// True while the latest supported-motor event names this motor family; otherwise selection
       /// changes leave the button state alone.
       /// </summary>
       public bool isMotorSupoported { get; set; }
@@ -288,6 +288,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
          }
          else
          {
+            isMotorSupoported = false;
             CanExecuteNew = false;
             IsMultiSpeedsSupported = false;
          }
