@@ -56,8 +56,11 @@ namespace DorsaTra.Modules.AirflowCharacterization
         protected override void OnInitialization()
         {
             ModuleTracker.RecordModuleInitialized(Constants.MODULE_NAME);
-            // Runs regardless of the flag, so it registers even if a motor change already has.
-            RegisterWithRegion();
+            // Skipped when a motor change has already registered, so the menu entry is added once.
+            if (!_registedWithRegion)
+            {
+                RegisterWithRegion();
+            }
         }
 
         private void RegisterWithRegion()
