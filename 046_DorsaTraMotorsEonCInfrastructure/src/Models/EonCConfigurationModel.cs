@@ -316,7 +316,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
                 }
 
                 double d;
-                if (double.TryParse(value, out d))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) || double.TryParse(value, out d))
                 {
                     _variableSpeedOn = d;
                     // Math.Round uses banker's rounding by default, so 12.5 becomes 12 and 13.5
@@ -339,9 +339,9 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
             set
             {
                 _variableSpeedOn = value;
-                // ToString here and double.TryParse in the serialization setter both use the
-                // current culture. Under a comma-decimal culture 12.5 is written as "12,5" and
-                // reads back correctly only under a matching culture.
+                // ToString here uses the current culture; the serialization setter reads the
+                // invariant form first and then the current culture's, so "12.5" reads back under
+                // any culture and "12,5" under a comma-decimal one.
                 _serializedVariableSpeedOn = _variableSpeedOn.ToString();
                 UserMemory.PwmTurnOnPoint = (short)Math.Round(value);
             }
@@ -367,7 +367,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models
                 }
 
                 double d;
-                if (double.TryParse(value, out d))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) || double.TryParse(value, out d))
                 {
                     _variableSpeedOff = d;
                     UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff);

@@ -981,9 +981,9 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
                 return this._serializedVariableSpeedOn;
             }
 
-            // Empty text keeps the previous value. The parse uses the current culture, and memory
-            // gets the value rounded with Math.Round's default to-even rule, so 12.5 becomes 12
-            // and 13.5 becomes 14.
+            // Empty text keeps the previous value. The parse takes the invariant culture first,
+            // then the current culture, and memory gets the value rounded with Math.Round's
+            // default to-even rule, so 12.5 becomes 12 and 13.5 becomes 14.
             set
             {
                 this._serializedVariableSpeedOn = value;
@@ -994,7 +994,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
                 }
 
                 double doubleValue;
-                if (double.TryParse(value, out doubleValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) || double.TryParse(value, out doubleValue))
                 {
                     this._variableSpeedOn = doubleValue;
                     this.UserMemory.PwmTurnOnPoint = (short)Math.Round(this._variableSpeedOn, 0);
@@ -1043,7 +1043,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
                 }
 
                 double doubleValue;
-                if (double.TryParse(value, out doubleValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) || double.TryParse(value, out doubleValue))
                 {
                     this._variableSpeedOff = doubleValue;
                     this.UserMemory.PwmTurnOffPoint = (short)Math.Round(this._variableSpeedOff, 0);

@@ -860,9 +860,9 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 }
 
                 double decimalValue;
-                // Parsed with the current culture. Memory receives the value rounded to even at
-                // midpoints, so "12.5" gives 12 and "13.5" gives 14.
-                if (double.TryParse(value, out decimalValue))
+                // Parsed with the invariant culture, then the current culture. Memory receives the
+                // value rounded to even at midpoints, so "12.5" gives 12 and "13.5" gives 14.
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalValue) || double.TryParse(value, out decimalValue))
                 {
                     _variableSpeedOn = decimalValue;
                     ((UserMemory)UserMemory).PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn,0);
@@ -914,9 +914,9 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 }
 
                 double decimalValue;
-                // Same culture-dependent parsing and round-to-even as the turn-on point; for
-                // example, "20.5" writes 20.
-                if (double.TryParse(value, out decimalValue))
+                // Same parsing and round-to-even as the turn-on point; for example, "20.5"
+                // writes 20.
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalValue) || double.TryParse(value, out decimalValue))
                 {
                     _variableSpeedOff = decimalValue;                    
                     ((UserMemory)UserMemory).PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff,0);
