@@ -4,8 +4,11 @@
  * the same settings; a motor's memory is read into a new program; the configuration logic refuses
  * the variable speed modes and extended delays the licence does not grant; the editor's configuration
  * view model, as the program editor builds it for a new program, sets the model's regulation mode and
- * shows the demand unit of the torque and speed regulation modes and takes a rescue demand in each.
+ * shows the demand unit of the torque and speed regulation modes and takes a rescue demand in each;
+ * a turn-on point saved under a decimal point opens under a decimal comma; the editor bound to a
+ * program read from the motor takes that program's memory.
  */
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
@@ -127,6 +130,50 @@ namespace Families.Tests.Outdoor460
             // 600 rpm at the map's speed exponent (8) and the default speed factor (44).
             editor.RescueModeDemand = 600;
             Assert.Equal(103, program.UserMemory.RescueModeDemand);
+        }
+
+        [Fact]
+        public void TurnOnPointSavedWithADecimalPointOpensUnderADecimalComma()
+        {
+            var harness = new Outdoor460Harness(new TestLicense());
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                var program = NewProgram(harness, 600);
+                program.VariableSpeedOn = 12.7;
+                Assert.True(harness.Service.SaveApplication(new ApplicationDataModel(new MotorType { TypeIdentifier = (int)ProductTypes.Outdoor }) { Name = "Furnace" }));
+                Assert.True(harness.Service.AddProgramData(program, "Furnace"));
+
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.True(harness.Service.GetProgramWithApplicationData<ApplicationDataModel, Outdoor460ConfigurationModel>(
+                    harness.FileOf("Furnace"), "Condenser", out _, out var saved));
+                saved.InitializeUserMemory();
+                Assert.Equal(13, saved.UserMemory.PwmTurnOnPoint);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void EditorBoundToAnotherProgramTakesThatProgramsMemory()
+        {
+            var harness = new Outdoor460Harness(new TestLicense());
+            var program = new Outdoor460ConfigurationModel();
+            program.Initialize();
+            var editor = new Outdoor460ConfigurationViewModel(harness.ConfigurationLogic, program, harness.Interactivity,
+                harness.Resolve<ICommunicationService>(), harness.Resolve<IApplicationSettingsServiceBase>(), harness.Resolve<ILicenseProvider>());
+            // A program read from the motor, bound into the open editor (Outdoor460MotorProgramModule, overwrite).
+            var read = new Outdoor460ConfigurationModel();
+            read.Initialize();
+            read.UserMemory.FeedbackCoeffP = 77;
+
+            editor.BindModel(read);
+
+            Assert.Equal(77, editor.FeedbackCoefficientP);
+            Assert.Equal(77, program.UserMemory.FeedbackCoeffP);
         }
     }
 }
