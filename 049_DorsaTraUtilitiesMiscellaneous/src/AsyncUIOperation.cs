@@ -1,8 +1,8 @@
 /*
  * Runs the Started and Completed notifications on the dispatcher taken from the current WPF
  * application. It can block until they finish, or queue them and return. Exceptions from Completed
- * handlers are swallowed, but exceptions from Started handlers reach the caller. On every path
- * that finishes, the operation is then removed from the shared running list.
+ * handlers are swallowed, but exceptions from Started handlers reach the caller. On every path,
+ * including a throwing Started handler, the operation is then removed from the shared running list.
  */
 using System;
 using System.Windows;
@@ -28,47 +28,31 @@ namespace DorsaTra.Utilities.Miscellaneous
 
         public void BeginStart()
         {
-            RunningOperations.Add(this);
+            lock (RunningOperations)
+                RunningOperations.Add(this);
 
             // Already on the dispatcher thread, so the handlers run inline and finish before
             // BeginStart returns.
             if (CanAccess)
             {
-                RaiseStartedEvent();
-                try
-                {
-                    RaiseCompletedEvent();
-                }
-                catch
-                {
-                    // ignored
-                }
-                RunningOperations.Remove(this);
+                RunHandlers();
                 return;
             }
 
-            _dispatcher.BeginInvoke((Action) (() =>
-            {
-                RaiseStartedEvent();
-                try
-                {
-                    RaiseCompletedEvent();
-                }
-                catch
-                {
-                    // ignored
-                }
-
-                RunningOperations.Remove(this);
-
-            }));
+            _dispatcher.BeginInvoke((Action) RunHandlers);
         }
 
         public override void Start()
         {
-            RunningOperations.Add(this);
+            lock (RunningOperations)
+                RunningOperations.Add(this);
             // Invoke blocks the caller until the handlers have run on the dispatcher thread.
-            _dispatcher.Invoke(() =>
+            _dispatcher.Invoke(RunHandlers);
+        }
+
+        private void RunHandlers()
+        {
+            try
             {
                 RaiseStartedEvent();
                 try
@@ -79,8 +63,13 @@ namespace DorsaTra.Utilities.Miscellaneous
                 {
                     // ignored
                 }
-                RunningOperations.Remove(this);
-            });
+            }
+            finally
+            {
+                // Also after a Started handler throws, so the operation leaves the list.
+                lock (RunningOperations)
+                    RunningOperations.Remove(this);
+            }
         }
     }
 }
