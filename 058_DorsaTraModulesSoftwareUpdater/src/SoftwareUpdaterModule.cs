@@ -327,6 +327,10 @@ namespace DorsaTra.Modules.SoftwareUpdater
                         _executeInstaller = (bool)toolboxPathInstaller;
                     }
                 }
+                catch (Exception ex)
+                {
+                    _logger.Error(LogTypes.Both, Resources.Resources.LOGGING_MODULE_NAME, ex.Message, ex, "");
+                }
                 finally
                 {
                     // Released whether or not the download succeeds, which ends the sequence
