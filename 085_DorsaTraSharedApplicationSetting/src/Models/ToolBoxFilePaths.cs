@@ -43,7 +43,7 @@ namespace DorsaTra.Shared.ApplicationSettings.Models
                     // The old value is captured before it is overwritten so the log message can
                     // name it; the other folder getters log only the new path.
                     string previousPath = Settings.Default.ApplicationFilePath;
-                    Settings.Default.ApplicationFilePath = "C:\\\\Users\\\\Public\\\\Documents\\\\Northwind Drive Systems\\\\ENR-G-RITER™\\\\Applications";
+                    Settings.Default.ApplicationFilePath = "C:\\Users\\Public\\Documents\\Northwind Drive Systems\\ENR-G-RITER™\\Applications";
                     // Saved straight away so the fallback is persisted even if nothing else saves
                     // the settings later.
                     Settings.Default.Save();
@@ -77,7 +77,7 @@ namespace DorsaTra.Shared.ApplicationSettings.Models
                 {
                     // The fallback is the same string the applications folder uses, so both can
                     // end up pointing at one folder.
-                    Settings.Default.RecoveryFilePath = "C:\\\\Users\\\\Public\\\\Documents\\\\Northwind Drive Systems\\\\ENR-G-RITER™\\\\Applications";
+                    Settings.Default.RecoveryFilePath = "C:\\Users\\Public\\Documents\\Northwind Drive Systems\\ENR-G-RITER™\\Applications";
                     Settings.Default.Save();
 
                     Logger?.Info(LogTypes.Data, "File Paths", $"The recovery file path has been set to " +
@@ -123,7 +123,7 @@ namespace DorsaTra.Shared.ApplicationSettings.Models
                 // If the directory doesn't exist, then restore the default directory.
                 if (!Directory.Exists(Settings.Default.LabelDataFilePath))
                 {
-                    Settings.Default.LabelDataFilePath = "C:\\\\Users\\\\Public\\\\Documents\\\\Northwind Drive Systems\\\\ENR-G-RITER™\\\\Applications";
+                    Settings.Default.LabelDataFilePath = "C:\\Users\\Public\\Documents\\Northwind Drive Systems\\ENR-G-RITER™\\Applications";
                     Settings.Default.Save();
 
                     Logger?.Info(LogTypes.Data, "File Paths", $"The label file path has been set to " +
@@ -150,7 +150,7 @@ namespace DorsaTra.Shared.ApplicationSettings.Models
                 // If the directory doesn't exist, then restore the default directory.
                 if (!Directory.Exists(Settings.Default.BlakBoxDataFileBath))
                 {
-                    Settings.Default.BlakBoxDataFileBath = "C:\\\\Users\\\\Public\\\\Documents\\\\Northwind Drive Systems\\\\ENR-G-RITER™\\\\Diagnostic Data";
+                    Settings.Default.BlakBoxDataFileBath = "C:\\Users\\Public\\Documents\\Northwind Drive Systems\\ENR-G-RITER™\\Diagnostic Data";
                     Settings.Default.Save();
 
                     Logger?.Info(LogTypes.Data, "File Paths", $"The diagnostics file path has been set to " +
