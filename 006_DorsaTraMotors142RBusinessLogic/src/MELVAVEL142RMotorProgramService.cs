@@ -176,7 +176,7 @@ namespace DorsaTra.Motors._142R.BusinessLogic
         protected override string PopulateAuditOutput(string applicationName, string programName)
         {
             var applicationPath = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, $"{applicationName}.MELVAVEL_Application");
-            var programConfiguration = GetProgramData<MELVAVEL142RConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationPath), programName, out string fileExtensionVersion);
+            var programConfiguration = GetProgramData<MELVAVEL142RConfigurationModel>(applicationPath, programName, out string fileExtensionVersion);
 
             // Decodes the loaded configuration in place using the version returned by
             // GetProgramData; the mode, HP and rotation fields read below depend on this step.

@@ -1781,7 +1781,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
             var applicationFile = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath,
                 applicationName + ".MELVAVEL_Application");
             var result =
-                GetProgramData<EonCConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationFile), programName, out var errorMessage);
+                GetProgramData<EonCConfigurationModel>(applicationFile, programName, out var errorMessage);
             Encryption.Decode(result, errorMessage);
 
             string opMode;

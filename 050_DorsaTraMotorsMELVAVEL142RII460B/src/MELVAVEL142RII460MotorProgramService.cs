@@ -248,8 +248,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.BusinessLogic
             var applicationFilePath = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath,
                 applicationName + ".MELVAVEL_Application");
             string signature;
-            var model = GetProgramData<MELVAVEL142RII460ConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath,
-                applicationFilePath), programName, out signature);
+            var model = GetProgramData<MELVAVEL142RII460ConfigurationModel>(applicationFilePath, programName, out signature);
             // Decoding uses the signature returned by the load.
             Encryption.Decode(model, signature);
 

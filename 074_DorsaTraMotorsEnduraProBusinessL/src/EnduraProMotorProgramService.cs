@@ -298,7 +298,7 @@ namespace DorsaTra.Motors.EnduraPro.BusinessLogic
 			}
 			var applicationPath = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationPathWithFileName);
 
-			var programConfiguration = GetProgramData<EnduraProConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationPath), programName, out var dateTimeGenerated);
+			var programConfiguration = GetProgramData<EnduraProConfigurationModel>(applicationPath, programName, out var dateTimeGenerated);
 			// Program fields are decoded with the generation time before any of them is read
 			// below.
 			Encryption.Decode(programConfiguration, dateTimeGenerated);

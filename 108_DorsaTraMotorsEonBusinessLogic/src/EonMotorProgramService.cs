@@ -160,7 +160,7 @@ namespace DorsaTra.Motors.Eon.BusinessLogic
             // The program table file is named after the application with the ".MELVAVEL_Application"
             // extension, inside the application folder.
             string tableFile = Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
-            var programData = GetProgramData<EonConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, tableFile), programName, out var hashKey);
+            var programData = GetProgramData<EonConfigurationModel>(tableFile, programName, out var hashKey);
             // Decoding uses the hash key returned by the read and happens before any field is
             // formatted.
             Encryption.Decode(programData, hashKey);

@@ -360,7 +360,7 @@ namespace DorsaTra.Motors.EnduraProII.BusinessLogic
             // ".MELVAVEL_Application" extension; the program is then loaded from it together with an
             // integrity value that the decode step receives.
             var applName = System.IO.Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applicationName + ".MELVAVEL_Application");
-            var key = this.GetProgramData<EnduraProIIConfigurationModel>(System.IO.Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, applName), programName, out var integrity);
+            var key = this.GetProgramData<EnduraProIIConfigurationModel>(applName, programName, out var integrity);
             Encryption.Decode(key, integrity);
             string operationMode;
 

@@ -123,7 +123,7 @@ namespace DorsaTra.Motors.EonPlus.BusinessLogic
 
             EonPlusConfigurationModel modelOut;
             string integrityCrc;
-            modelOut = GetProgramData<EonPlusConfigurationModel>(Path.Combine(ApplicationSettingService.FilePaths.ApplicationPath, motorProgramFileName), programName, out integrityCrc);
+            modelOut = GetProgramData<EonPlusConfigurationModel>(motorProgramFileName, programName, out integrityCrc);
 
             // GetProgramData returns the named program's model together with its integrity CRC,
             // and Decode uses that CRC on the same model object before any of its fields are read.
