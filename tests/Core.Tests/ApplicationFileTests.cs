@@ -8,7 +8,9 @@ using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Exceptions;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.ApplicationSettings.Base.Models;
+using Microsoft.Practices.ServiceLocation;
 using Xunit;
 
 namespace Core.Tests
@@ -51,6 +53,24 @@ namespace Core.Tests
             Assert.Equal("notes of High speed", program.Notes);
             Assert.Equal("4711", program.PartNumber);
             Assert.True(program.Validate());
+        }
+
+        [Fact]
+        public void ApplicationsInARelativeFolderAreListed()
+        {
+            var harness = new CoreHarness();
+            var folder = Directory.CreateDirectory("Applications-" + Guid.NewGuid().ToString("N")).Name;
+            try
+            {
+                ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>().FilePaths.ApplicationPath = folder;
+                SaveApplicationWithPrograms(harness, "Pump");
+
+                Assert.Equal(new[] { "Pump" }, harness.Service.GetAllApplicationNames());
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
