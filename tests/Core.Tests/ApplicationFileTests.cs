@@ -74,6 +74,17 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void ProgramNameWithAccentsIsListedAsWritten()
+        {
+            var harness = new CoreHarness();
+            SaveApplicationWithPrograms(harness, "Pump", "Vitesse \u00e9lev\u00e9e");
+
+            harness.MotorTypes.ClearLoadedApplications();
+            harness.MotorTypes.LoadAllApplications(out _);
+            Assert.Equal("Vitesse \u00e9lev\u00e9e", harness.MotorTypes.GetPreservedApplications(harness.RegisteredMotor).Single().Programs.Single().Name);
+        }
+
+        [Fact]
         public void SavingAnApplicationFileIsReportedToTheApplicationList()
         {
             var harness = new CoreHarness();
