@@ -67,7 +67,7 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
             // With no default printer the name is empty, so nothing matches and SelectedPrintQueue
             // stays null, which leaves PageSizes empty. The match is an exact, case-sensitive
             // FullName comparison.
-            var defaultQueueFullName = LocalPrintServer.GetDefaultPrintQueue() != null ? LocalPrintServer.GetDefaultPrintQueue().FullName : string.Empty;
+            var defaultQueueFullName = DorsaTra.Utilities.Miscellaneous.Helpers.SystemHelper.GetDefaultPrinter();
             SelectedPrintQueue = PrintQueues.FirstOrDefault((q) => q.FullName.Equals(defaultQueueFullName));
         }
 
