@@ -325,7 +325,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
                 {
 
                     MotorApplicationInformationViewModel correspondingApplicationToAddIn = RegisteredMotors.SelectMany(q => q.Applications)
-                                                                                                  .Where(a => a.MotorApplication.Name == archivedProgram.Application.Name)
+                                                                                                  .Where(a => a.MotorApplication.Name == archivedProgram.Application.Name && a.MotorApplication.MotorTypeId == archivedProgram.Application.MotorTypeId)
                                                                                                   .ToList()
                                                                                                   .FirstOrDefault();
 
