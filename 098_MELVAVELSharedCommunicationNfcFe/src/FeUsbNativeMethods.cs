@@ -282,11 +282,11 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         [DllImport("FEUSB.dll")]
         internal static extern int FEUSB_GetErrorText(int iError, byte[] cText);
         /// <summary>
-        /// Unlike FEUSB_GetErrorText, this call is tied to a device handle and takes both a code
+        /// Unlike FEUSB_GetErrorText, this call is tied to a device handle and fills both a code
         /// and a text buffer.
         /// </summary>
         [DllImport("FEUSB.dll")]
-        internal static extern int FEUSB_GetLastError(int iDevHnd, int iErrorCode, byte[] cErrorText);
+        internal static extern int FEUSB_GetLastError(int iDevHnd, ref int iErrorCode, byte[] cErrorText);
         /// <summary>
         /// iIndex selects one scan-list entry; FEUSB_GetScanListSize gives the number of entries to
         /// walk.
