@@ -66,6 +66,30 @@ namespace Nfc.Tests
         }
 
         [Fact]
+        public void FeigWriteEndingInsideABlockKeepsTheBytesAfterIt()
+        {
+            Environment.SetEnvironmentVariable("FEIG_SIM_TAG_PASSWORD", "00000000");
+            try
+            {
+                var nfc = Build(CommInterfaceEnum.Feig, null);
+                var before = new NfcDataSectionEntry { Address = 0x200, Data = Enumerable.Repeat((byte)0xEE, 8).ToArray() };
+                var written = new NfcDataSectionEntry { Address = 0x200, Data = new byte[] { 1, 2, 3, 4, 5, 6 } };
+                var read = new NfcDataSectionEntry { Address = 0x200, Data = new byte[8] };
+
+                Assert.Equal(NfcCommManagerCodes.Success, nfc.UnlockControl());
+                Assert.Equal(NfcCommManagerCodes.Success, nfc.WriteTagData(new[] { before }));
+                Assert.Equal(NfcCommManagerCodes.Success, nfc.WriteTagData(new[] { written }));
+                Assert.Equal(NfcCommManagerCodes.Success, nfc.ReadTagData(new[] { read }));
+                Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 0xEE, 0xEE }, read.Data);
+                nfc.CloseCommunication();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FEIG_SIM_TAG_PASSWORD", null);
+            }
+        }
+
+        [Fact]
         public void AldazaDeviceLogsAreReadAsNfcDeviceLogEntries()
         {
             var program = Guid.NewGuid();
