@@ -245,6 +245,8 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                 return;
             }).ContinueWith((t) =>
             {
+                if (t.IsFaulted)
+                    _logger.Error(LogTypes.Trace, Resources.LOGGING_MODULE_NAME, Resources.Msg_TestConnectionError, t.Exception);
             }, TaskContinuationOptions.AttachedToParent);
         }
 

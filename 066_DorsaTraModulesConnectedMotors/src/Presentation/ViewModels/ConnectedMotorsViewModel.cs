@@ -227,6 +227,8 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
             // properties.
             return task.ContinueWith(t =>
                 {
+                    if (t.IsFaulted)
+                        _logger.Error(LogTypes.All, Resources.LOGGING_MODULE_NAME, Resources.Msg_TestConnectionError, t.Exception);
                 },
                 TaskContinuationOptions.AttachedToParent);
         }
