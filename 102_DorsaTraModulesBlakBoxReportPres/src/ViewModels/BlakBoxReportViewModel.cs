@@ -541,7 +541,8 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 		/// </summary>
 		private string GetExportedFilePath()
 		{
-			string fileName = string.Format(EXPORTED_FILE_PATH_FORMAT, Models.Models[0].BlakBoxType, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Year);
+			var exportTime = DateTime.Now;
+			string fileName = string.Format(EXPORTED_FILE_PATH_FORMAT, Models.Models[0].BlakBoxType, exportTime.Month, exportTime.Day, exportTime.Year);
 			return Path.Combine(_applicationSettingsService.FilePaths.DiagnosticsDataFilePath, fileName);
 		}
 
