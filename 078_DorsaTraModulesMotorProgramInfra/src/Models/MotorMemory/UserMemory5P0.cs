@@ -326,10 +326,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
             // results outside the short range, even though the method returns int.
             if (ImportedFrom2P3)
             {
-                return System.Convert.ToInt16((int)((speed / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+                return System.Convert.ToInt16((int)(((double)speed / DemandSpeedFactor) / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
             }
             
-            return System.Convert.ToInt16(System.Math.Round(speed / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
+            return System.Convert.ToInt16(System.Math.Round((double)speed / DemandSpeedFactor / System.Math.Pow(2, DemandShiftFactor)) * DemandScaleFactor);
         }
 
         /// <summary>
