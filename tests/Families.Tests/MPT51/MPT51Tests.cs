@@ -104,6 +104,8 @@ namespace Families.Tests.MPT51
             var program = new MPT51ConfigurationModel();
             program.Initialize();
             program.Taps.First().Demand = 60;
+            program.Taps.First().OnSlewRate = 3;
+            program.Taps.First().OffSlewRate = 5;
             var editor = new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false);
             // Airflow reaches the memory image as the airflow mode, with an airflow unit.
             editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Airflow");
@@ -113,6 +115,9 @@ namespace Families.Tests.MPT51
             var saved = harness.SaveAndReopen<MPT51ConfigurationModel>(harness.Service, editor, (int)ProductTypes.MPT51);
 
             Assert.Equal(60, saved.Taps.First().Demand, 1);
+            // The tap's on- and off-slew share one _nvSr byte, each in its own nibble.
+            Assert.Equal(SlewRate.S3, saved.UserMemory.SlewOn(saved.Taps.First().MotorTap));
+            Assert.Equal(SlewRate.S5, saved.UserMemory.SlewOff(saved.Taps.First().MotorTap));
             // Reopened in the editor as the module opens a saved program (edit mode): its high limit is in range, Airflow selected.
             Assert.Equal("Airflow", new MPT51ConfigurationViewModel(saved, harness.ConfigurationLogic, true, false).SelectedRegulationMode.Text);
             Assert.Empty(harness.Interactivity.Messages);
