@@ -804,7 +804,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                                               this.Model.UserMemory.RescueModeDemand,
                                               this.Model.UserMemory.DemandSpeedFactor)
                                           : this.ConvertDemand(
-                                              (this.Model.UserMemory.RescueModeDemand * 100) / 255,
+                                              (this.Model.UserMemory.RescueModeDemand * 100.0) / 255,
                                               UnitsType.PercentOfFullTorque,
                                               this.ConvertTorqueDemandUnitToUserMemoryUnit(this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits));
             }
@@ -956,10 +956,10 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // Same mirroring as MinimumDutyCycle, applied to VariableSpeedOn.
                 if (this.InvertedPWM)
                 {
-                    return (255 - this.Model.VariableSpeedOn) * 100 / 255;
+                    return (255 - this.Model.VariableSpeedOn) * 100.0 / 255;
                 }
 
-                return this.Model.VariableSpeedOn * 100 / 255;
+                return this.Model.VariableSpeedOn * 100.0 / 255;
             }
 
             set
@@ -2128,7 +2128,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         {
             // Same arithmetic as the normal-PWM branch of the OnDutyCycle getter, ignoring
             // InvertedPWM.
-            return this.Model.VariableSpeedOn * 100 / 255;
+            return this.Model.VariableSpeedOn * 100.0 / 255;
         }
 
         /// <summary>
@@ -2141,7 +2141,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
         {
             // Same arithmetic as the normal-PWM branch of the MinimumDutyCycle getter, ignoring
             // InvertedPWM.
-            return this.Model.VariableSpeedOff * 100 / 255;
+            return this.Model.VariableSpeedOff * 100.0 / 255;
         }
 
         /// <summary>
