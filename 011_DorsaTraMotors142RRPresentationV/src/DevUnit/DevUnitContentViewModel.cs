@@ -68,8 +68,8 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
     {
         #region Control Objects
         /// <summary>
-        /// Guards `_lastReads`, which the background reading task writes while the refresh command
-        /// on the UI side reads it.
+        /// Guards `_lastReads` and `_dutyCycleQueue`, which the background reading task uses while
+        /// the refresh and apply commands on the UI side read and fill them.
         /// </summary>
         private readonly object _locker = new object();
         /// <summary>
@@ -808,14 +808,16 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
             // Opens without append, so an existing file at the chosen path is overwritten. The
             // date and time fill the header resource's format placeholders, and a blank line comes
             // before the column header.
-            StreamWriter file = new StreamWriter(_loggingFileName);
-            //log the Header
-            file.WriteLine(CommonResource.FileLoggingMonitorHeader, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
-            file.WriteLine();
-            //log the columns
-            file.WriteLine(GetColumnsHeader(","));
-            //close the file
-            file.Close();
+            using (StreamWriter file = new StreamWriter(_loggingFileName))
+            {
+                //log the Header
+                file.WriteLine(CommonResource.FileLoggingMonitorHeader, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
+                file.WriteLine();
+                //log the columns
+                file.WriteLine(GetColumnsHeader(","));
+                //close the file
+                file.Close();
+            }
         }
 
         /// <summary>
@@ -872,11 +874,10 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                                 string.Format(CommonResource.Msg_LoggingToFileError, _loggingFileName));
                     return;
                 }
-                //Log the chart parameter (Speed,Air,Duty Cycle, Torque)
+                //Log the chart parameter (Speed,Air,Duty Cycle, Torque); the row already ends with
+                // the delimiter before the mark column.
                 var line = ParsePerformanceChartData(pointTime, ",", "F4");
 
-                //Log the mark point
-                line += ",";
                 // A row is tagged "Mark" when the first chart has a middle hint whose time,
                 // formatted as mm:ss, equals this row's time. Matching by text means every row
                 // sharing that minute and second is tagged.
@@ -908,6 +909,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
         private string ParsePerformanceChartData(string pointTime, string delim, string format)
         {
             string line = pointTime + delim;
+            lock (_locker)
             foreach (PerformanceChartControlItem chartItem in ChartItems)
                 line += _lastReads[chartItem.ChartType].ToString() + delim;
             return line.ToString();
