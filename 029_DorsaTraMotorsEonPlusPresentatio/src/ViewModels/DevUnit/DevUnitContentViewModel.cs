@@ -605,9 +605,9 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
                 catch
                 {
                     // Any exception in the tick is logged as a speed read error and powers the
-                    // motor off.
+                    // motor off on the UI thread, because power-off clears the bound charts.
                     _logger.Log(LogTypes.Error, LogLevels.Low, Resource.Logging_ModuleName, CommonResource.Msg_SpeedReadError);
-                    PowerOffCommand.Execute();
+                    Application.Current.Dispatcher.Invoke(() => PowerOffCommand.Execute());
                 }
                 finally
                 {
@@ -663,12 +663,14 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
             // time, a blank line, and the comma-separated column names. The columns follow
             // ChartItems as they are at this moment and must match the order of the rows, so the
             // charts need to be set up before logging is enabled.
-            var writer = new System.IO.StreamWriter(_loggingFileName);
-            writer.WriteLine(CommonResource.FileLoggingMonitorHeader,
-                DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
-            writer.WriteLine();
-            writer.WriteLine(GetColumnsHeader(","));
-            writer.Close();
+            using (var writer = new System.IO.StreamWriter(_loggingFileName))
+            {
+                writer.WriteLine(CommonResource.FileLoggingMonitorHeader,
+                    DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
+                writer.WriteLine();
+                writer.WriteLine(GetColumnsHeader(","));
+                writer.Close();
+            }
         }
 
         private string GetColumnsHeader(string delim)
@@ -736,9 +738,11 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels.DevUnit
 
                 // Opening in append mode for each row means no handle stays open between
                 // refreshes.
-                var fileStreamWriter = new System.IO.StreamWriter(_loggingFileName, true);
-                fileStreamWriter.WriteLine(line);
-                fileStreamWriter.Close();
+                using (var fileStreamWriter = new System.IO.StreamWriter(_loggingFileName, true))
+                {
+                    fileStreamWriter.WriteLine(line);
+                    fileStreamWriter.Close();
+                }
             }
             catch (System.IO.IOException ex)
             {
