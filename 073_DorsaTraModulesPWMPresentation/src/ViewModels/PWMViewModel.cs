@@ -884,6 +884,7 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                     if (!dutyCycleIsApplied)
                     {
                         _sharedVariablesService.ConnectedMotor.ReleaseBusy(_powerOnOffMotorLock, false);
+                        _isreading = false;
                         return;
                     }
 
@@ -907,6 +908,7 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                         if (!GetMotorSpeedAndCFM(out motorRPM, out motorCFM))
                         {
                             _sharedVariablesService.ConnectedMotor.ReleaseBusy(_powerOnOffMotorLock, false);
+                            _isreading = false;
                             return;
                         }
 
@@ -952,6 +954,7 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                 // Any exception in the tick is logged as a speed read error, and the session is
                 // ended through PowerOffCommand.
                 _appLogger.Log(LogTypes.ErrorAndStatus, LogLevels.Mid, Resource.MODULE_NAME, Resource.Msg_SpeedReadError, ex);
+                _isreading = false;
                 PowerOffCommand.Execute();
             }
         }
@@ -1215,17 +1218,19 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
         private void CreateLogFile()
         {
             // Opening without append creates the file, or truncates it if it already exists.
-            StreamWriter file = new StreamWriter(_loggingFileName);
-            // The header resource is used as a format string, filled with the current long date
-            // and long time.
-            file.WriteLine(Resource.FileLoggingMonitorHeader, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
-            file.WriteLine();
-            file.WriteLine(GetColumnsHeader(COMMA_DELIM));
+            using (StreamWriter file = new StreamWriter(_loggingFileName))
+            {
+                // The header resource is used as a format string, filled with the current long date
+                // and long time.
+                file.WriteLine(Resource.FileLoggingMonitorHeader, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString());
+                file.WriteLine();
+                file.WriteLine(GetColumnsHeader(COMMA_DELIM));
 
 
-            // The writer is closed at once. FileLoggingExecute reopens the file in append mode for
-            // each row.
-            file.Close();
+                // The writer is closed at once. FileLoggingExecute reopens the file in append mode for
+                // each row.
+                file.Close();
+            }
         }
 
         /// <summary>
@@ -1285,10 +1290,9 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                     return;
                 }
 
+                // The row already ends with the delimiter before the mark column, as in
+                // "01:12,2400,350,", and "Mark" may follow.
                 var logRow = ParsePerformanceChartData(pointTime, COMMA_DELIM, "F4");
-                // After this step the row ends with two commas, as in "01:12,2400,350,,", and
-                // "Mark" may follow.
-                logRow += COMMA_DELIM;
                 // A row is marked when the first chart has a Mark hint whose horizontal time
                 // formats to the same mm:ss text as this row.
                 if (ChartItems[0].MonitorHints.FirstOrDefault(item => (item.ChartLabelType == ChartLabelType.Mark && item.PerformanceChartData.HorizontalValue.ToString(@"mm\:ss").Equals(pointTime))) != null)
@@ -1296,11 +1300,12 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                     logRow += "Mark";
                 }
                 // Append mode adds the row after the header and the earlier rows.
-                StreamWriter file = new StreamWriter(_loggingFileName, true);
-                
-                file.WriteLine(logRow);
-                
-                file.Close();
+                using (StreamWriter file = new StreamWriter(_loggingFileName, true))
+                {
+                    file.WriteLine(logRow);
+
+                    file.Close();
+                }
             }
             catch (IOException ex)
             {
