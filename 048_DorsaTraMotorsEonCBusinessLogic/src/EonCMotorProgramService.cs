@@ -604,6 +604,7 @@ namespace DorsaTra.Motors.EonC.BusinessLogic
                 // deletes the recovery file only when this is true, so any failure leaves the file
                 // in place for a later recovery.
                 writeOperationSucceeded = true;
+                memoryGuid = secondaryMemory.GUID_EE;
                 //At this point, the motor is probably okay.  However, a power cycle will cause these values to change - we don't want that!
                 //The FW will compare the secondary to the primary, see that the data doesn't match, and then overwrite the few bytes we just
                 //changed.  While it would be best to shut off power to the motor here, since the user may opt to read back the motor
