@@ -2,7 +2,7 @@
  * MELVAVEL142RR family (034, 107, 033; module 033, screens 011): a program made from the 142RR
  * configuration is written to the simulated 142RR motor (product type 42) through the family's
  * program service and read back with the same settings; a motor's memory is read into a new
- * program, its editor in the motor's regulation mode; the configuration logic refuses the
+ * program with the motor's taps, its editor in the motor's regulation mode; the configuration logic refuses the
  * variable-speed modes the licence does not grant; a new program's configuration view model, as the
  * motor program module builds it, gets its demands, and with speed selected puts speed into the
  * memory image, also once the program is saved and reopened.
@@ -118,6 +118,8 @@ namespace Families.Tests.MELVAVEL142RR
                     var program = (MELVAVEL142RRConfigurationModel)harness.Service.InitializeConfigurationModel(memory);
                     Assert.Equal(OperatingMode.PWM, program.OpMode);
                     Assert.Equal(300, program.UserMemory.Demand(MotorTap.Tap3));
+                    // The program's taps are the motor's.
+                    Assert.Equal(300, program.Taps[2].Demand);
                     // The editor (MotorProgramModuleBase's, loading from the motor) shows the motor's speed regulation.
                     var editor = Editor(harness, program, true);
                     Assert.Equal("Speed", editor.SelectedRegulationMode.Text);
