@@ -5,7 +5,8 @@
  * program with the motor's taps, its editor in the motor's regulation mode; the configuration logic refuses the
  * variable-speed modes the licence does not grant; a new program's configuration view model, as the
  * motor program module builds it, gets its demands, and with speed selected puts speed into the
- * memory image, also once the program is saved and reopened.
+ * memory image, also once the program is saved and reopened; with inverted PWM the editor takes a
+ * new turn-on point.
  * The maps and metadata are the shipped files.
  */
 using System;
@@ -125,6 +126,25 @@ namespace Families.Tests.MELVAVEL142RR
                     Assert.Equal("Speed", editor.SelectedRegulationMode.Text);
                     Assert.Equal("Speed (RPM)", editor.DemandUnitDescription);
                 }
+            }
+        }
+
+        [Fact]
+        public void InvertedPwmTurnOnPointIsChangedInTheEditor()
+        {
+            using (var harness = new MELVAVEL142RRHarness(new TestLicense()))
+            {
+                var program = new MELVAVEL142RRConfigurationModel();
+                program.Initialize();
+                program.VariableSpeedMaxDemand = 200;
+                program.UserMemory.InvertedPWM = true;
+                var editor = Editor(harness, program, false);
+                Assert.True(editor.InvertedPWM);
+
+                editor.OnDutyCycle = 70;
+
+                Assert.Empty(harness.Interactivity.Messages);
+                Assert.Equal(70, editor.OnDutyCycle, 0);
             }
         }
 
