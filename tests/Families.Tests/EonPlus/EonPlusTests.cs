@@ -176,6 +176,11 @@ namespace Families.Tests.EonPlus
             // Torque regulation (the selected mode) has torque units; the airflow mode, airflow units.
             Assert.Equal(RegulationMode.Torque, program.RegulationMode);
             Assert.Equal("% of Full Torque", editor.DemandUnitDescription);
+            // Choosing the torque regulation again keeps the output blink multiplier (English units in the model).
+            editor.OutputBlinks = 100;
+            var blinks = program.AuxOutBlink;
+            editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Torque");
+            Assert.Equal(blinks, program.AuxOutBlink, 0);
             editor.SelectedRegulationMode = editor.MetadataConfigurations.RegulationModes.Single(m => m.Text == "Airflow");
             Assert.Equal(RegulationMode.Cfm, program.RegulationMode);
             Assert.Equal("% of Motor Max Airflow", editor.DemandUnitDescription);
