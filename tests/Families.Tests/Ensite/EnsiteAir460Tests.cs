@@ -1,7 +1,8 @@
 /*
  * EnsiteAir460 (112, 127, 004; module 059): a program made from the EnsiteAir460 configuration is
  * written to the simulated EnsiteAir460 motor (product type 49, the vEE_MPT50 maps) through the
- * family's program service and read back with the same settings.
+ * family's program service and read back with the same settings; the editor's configuration view
+ * model, as the program editor builds it for a new program, takes an On duty cycle with inverted PWM.
  */
 using System;
 using System.IO;
@@ -10,7 +11,11 @@ using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
 using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteAir460.Infrastructure.Models;
+using DorsaTra.Motors.EnsiteAir460.ViewModels;
+using DorsaTra.Shared.Licensing.Interfaces;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Tests.Devices;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Tests.Shared;
 using Xunit;
 
@@ -59,6 +64,27 @@ namespace Families.Tests.Ensite
                     Assert.Equal(700, read.Taps[0].Demand, 1);
                     Assert.Equal(program.UserMemory.GUID_EE, read.Guid);
                 }
+            }
+        }
+
+        [Fact]
+        public void EditorTakesAnOnDutyCycleWithInvertedPwm()
+        {
+            using (var harness = new EnsiteHarness(new TestLicense()))
+            {
+                // EnsiteFamilyMotorProgramModuleBase.OpenNewProgram, then EnsiteAir460MotorProgramViewModel's constructor.
+                var program = new EnsiteAir460ConfigurationModel(MaxDiscreteSpeeds.FiveSpeeds);
+                program.Initialize();
+                var editor = new EnsiteAir460ConfigurationViewModel(harness.EnsiteAir460ConfigurationLogic, program, harness.Resolve<ICommunicationService>(),
+                    harness.Interactivity, harness.Resolve<IApplicationSettingsServiceBase>(), harness.Resolve<ILicenseProvider>());
+
+                // Inversion is the order of the stored minimum and maximum demands.
+                program.VariableSpeedMaxDemand = 255;
+                editor.InvertedPWM = true;
+                editor.OnDutyCycle = 60;
+
+                // 60 % inverted is 40 % of 255.
+                Assert.Equal(102, program.VariableSpeedOn);
             }
         }
     }
