@@ -594,6 +594,9 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                     value = 100 - value;
                 }
 
+                // The on DC in the same raw orientation as value.
+                var onDutyCycle = this.InvertedPWM ? 100 - this.OnDutyCycle : this.OnDutyCycle;
+
                 // Raising the notification without changing the model makes the bound control
                 // re-read the old value and drop the rejected text.
                 if (value < 0)
@@ -606,7 +609,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                 }
 
                 // The min DC cannot be greater or equal than the on DC
-                else if (value >= this.OnDutyCycle - this.OnDutyCycle * DEMAND_EPSILON)
+                else if (value >= onDutyCycle - onDutyCycle * DEMAND_EPSILON)
                 {
                     // Example: with OnDutyCycle at 60 the limit is 60 - 0.24 = 59.76, so 59.8 is
                     // refused.
