@@ -785,7 +785,9 @@ namespace DorsaTra.Motors.MPT51.ViewModels
                     OnPropertyChanged(() => MinimumDutyCycle);
                     return;
                 }
-                if (value >= OnDutyCycle - OnDutyCycle * DEMAND_EPSILON)
+                // The on DC in the same raw orientation as value.
+                var onDutyCycle = InvertedPWM ? 100 - OnDutyCycle : OnDutyCycle;
+                if (value >= onDutyCycle - onDutyCycle * DEMAND_EPSILON)
                 {
                     _interactivityService.MessageDialog(CommonResource.Msg_OnDCMinDCMinimumValue, CommonResource.Title_EnrGRiterInputError);
                     OnPropertyChanged(() => MinimumDutyCycle);
