@@ -695,17 +695,18 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 			}
 
 			// Retrieve current Taps Information
-			var taps = new List<Tuple<MotorTap, double?, short, RotationDirection>>();
+			var taps = new List<Tuple<MotorTap, double?, short, RotationDirection, short>>();
 			// Settings are captured while CurrentSpeedLogic still names the old layout, because
 			// every accessor resolves memory indexes through it; reading after the switch would
 			// read the new layout's records.
 			for (int i = 1; i <= this.NumOfTaps; i++)
 			{
-				taps.Add(new Tuple<MotorTap, double?, short, RotationDirection>(
+				taps.Add(new Tuple<MotorTap, double?, short, RotationDirection, short>(
 					(MotorTap)i,
 					this.Demand((MotorTap)i),
 					this.OffDelay((MotorTap)i),
-					this.Rotation((MotorTap)i)));
+					this.Rotation((MotorTap)i),
+					this.OnDelay((MotorTap)i)));
 			}
 
 			// Calc New Speed Logic
@@ -727,7 +728,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 					this.Demand(tap.Item1, 0);
 				}
 				this.OffDelay(tap.Item1, tap.Item3);
-				this.OnDelay(tap.Item1, tap.Item3);
+				this.OnDelay(tap.Item1, tap.Item5);
 			}
 
 			// Deactivating Taps of Speed Logic if needed
