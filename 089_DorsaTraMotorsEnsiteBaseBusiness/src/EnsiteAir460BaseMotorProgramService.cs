@@ -609,7 +609,7 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                         new string[] {"eeX_VbusDev_L", "eeX_VbusDev_H"},
                         new string[] {"eeX_TmodDev_L", "eeX_TmodDev_H"},
                         new string[] {"eeX_TdevDev_L", "eeX_TdevDev_H"},
-                        new string[] {"eeX_ADchkSDev_L", "eeX_ADchkDev_H"},
+                        new string[] {"eeX_ADchkDev_L", "eeX_ADchkDev_H"},
                     }
                 };
                 columnNames = new string[] { "Bus V", "Module Temp (ºC)", "Device Temp (ºC)", "A/D Check" };

@@ -371,7 +371,7 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                                                           new[] { "eeX_VbusDev_L", "eeX_VbusDev_H" },
                                                           new[] { "eeX_TmodDev_L", "eeX_TmodDev_H" },
                                                           new[] { "eeX_TdevDev_L", "eeX_TdevDev_H" },
-                                                          new[] { "eeX_ADchkSDev_L", "eeX_ADchkDev_H" }
+                                                          new[] { "eeX_ADchkDev_L", "eeX_ADchkDev_H" }
                                                       }
                 };
                 // Four headers here, against three in the other branch. The header length drives
