@@ -382,7 +382,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             set
             {
                 SetProperty(ref _maxTorque, value);
-                DisplayValue = GetDisplayValue(_demandValue);
+                SetProperty(ref _displayValue, GetDisplayValue(_demandValue), nameof(DisplayValue));
             }
         }
 
