@@ -5,7 +5,8 @@
  * settings; a new program set to Airflow in the editor has the airflow mode in its memory and
  * airflow units, and saved (its high limit speed read) is opened again with its taps, its high
  * limit in range and Airflow, as is its memory opened as one read from a motor; a motor's memory
- * is read into a new program, and from the Aldaza panel; a program is
+ * is read into a new program, and from the Aldaza panel; a tap's demand stays as it is when the
+ * settings change the torque unit of the editor's taps; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -25,10 +26,14 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.ViewModels;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Tests.Devices;
 using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.Communication.Nfc.Base;
 using Microsoft.Practices.ServiceLocation;
 using Tests.Shared;
@@ -124,6 +129,32 @@ namespace Families.Tests.MPT51
             // Its memory opened as the module opens one read from a motor: Airflow selected.
             var read = (MPT51ConfigurationModel)harness.Service.InitializeConfigurationModel(saved.UserMemory);
             Assert.Equal("Airflow", new MPT51ConfigurationViewModel(read, harness.ConfigurationLogic, false, true).SelectedRegulationMode.Text);
+        }
+
+        [Fact]
+        public void ChangingTheTorqueUnitKeepsTheTapDemand()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var program = new MPT51ConfigurationModel();
+            program.Initialize();
+            program.Taps.First().Demand = 1000;
+            new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false);
+
+            // The settings screen stores another torque unit and publishes it (SettingsViewModel.ValuesAndStatisticsChanged).
+            var settings = harness.Resolve<IApplicationSettingsServiceBase>();
+            var unit = settings.ValuesAndStatistics.TorqueDemandUnits;
+            settings.ValuesAndStatistics.TorqueDemandUnits = unit == TorqueDemandUnits.English ? TorqueDemandUnits.Percentage : TorqueDemandUnits.English;
+            try
+            {
+                harness.Resolve<ICommunicationService>().PublishEvent<ValuesAndStatisticsChangedEvent, ValuesAndStatisticsChangedEventArgs>(new ValuesAndStatisticsChangedEventArgs(
+                    0, settings.ValuesAndStatistics.TorqueDemandUnits, settings.ValuesAndStatistics.AirFlowDemandUnits));
+            }
+            finally
+            {
+                settings.ValuesAndStatistics.TorqueDemandUnits = unit;
+            }
+
+            Assert.Equal(1000, program.Taps.First().Demand);
         }
 
         [Fact]
