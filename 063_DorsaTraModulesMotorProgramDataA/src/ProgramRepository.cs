@@ -243,7 +243,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
 
             // Nested types of T are passed as extra types so XmlSerializer can handle members
             // declared inside T.
-            var serializer = GetCachedSerializer(typeof(T));
+            var serializer = MemoryMapHelper.GetSerializer(typeof(T));
 
             return (T)serializer.Deserialize(programXml.CreateReader());
         }
@@ -271,7 +271,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
             schemaVersion = applicationXml.Element("SchemaVer") != null && applicationXml.Element("SchemaVer").Value != null ?
                 applicationXml.Element("SchemaVer").Value : string.Empty;
 
-             var serializer = GetCachedSerializer(typeof(T));
+             var serializer = MemoryMapHelper.GetSerializer(typeof(T));
 
             return (T)serializer.Deserialize(programXml.CreateReader());
         }
@@ -289,7 +289,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 throw new OpenProgramException(string.Format(Resources.Msg_ErrorWhileOpeningProgram, programName));
             }
 
-            var serializer = GetCachedSerializer(typeof(T));
+            var serializer = MemoryMapHelper.GetSerializer(typeof(T));
             applicationData = (T)serializer.Deserialize(applicationXml.CreateReader());
 
             var programsXml = GetApplicationProgramsElement(applicationXml);
@@ -300,7 +300,7 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
                 throw new OpenProgramException(string.Format(Resources.Msg_ProgramNotExists, programName));
             }
 
-            serializer = GetCachedSerializer(typeof(P));
+            serializer = MemoryMapHelper.GetSerializer(typeof(P));
             programData = (P)serializer.Deserialize(programXml.CreateReader());
 
             return true;
@@ -342,22 +342,6 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
         static XElement GetApplicationElement(string filePath, out bool isEncrypted)
         {
             return Helper.ExtractApplication(filePath, out isEncrypted);
-        }
-
-        private static readonly Dictionary<Type, XmlSerializer> SerializerCache = new Dictionary<Type, XmlSerializer>();
-
-        private static XmlSerializer GetCachedSerializer(Type type)
-        {
-            lock (SerializerCache)
-            {
-                XmlSerializer serializer;
-                if (!SerializerCache.TryGetValue(type, out serializer))
-                {
-                    serializer = new XmlSerializer(type, type.GetNestedTypes());
-                    SerializerCache[type] = serializer;
-                }
-                return serializer;
-            }
         }
 
         static XElement GetApplicationProgramsElement(XContainer applicationXml)

@@ -17,7 +17,11 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Helpers
                                                      0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
         private static readonly ConcurrentDictionary<Type, XmlSerializer> SerializerCache = new ConcurrentDictionary<Type, XmlSerializer>();
 
-        private static XmlSerializer GetSerializer(Type type)
+        /// <summary>
+        /// One serializer per type, built with the type's nested types as extra types; an
+        /// XmlSerializer built that way is never freed, so each is built once.
+        /// </summary>
+        public static XmlSerializer GetSerializer(Type type)
         {
             return SerializerCache.GetOrAdd(type, t => new XmlSerializer(t, t.GetNestedTypes()));
         }
