@@ -96,11 +96,12 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.Reports
 
             var row = 0;
             // For each column index, takes the longest string value; non-string cells such as
-            // DBNull are skipped by OfType, and a column with no strings makes Max throw.
+            // DBNull are skipped by OfType, and a column with no strings counts as length 0.
             var maxColumnSize = Enumerable.Range(0, dataTable.Columns.Count)
                                           .Select(col => dataTable.AsEnumerable()
                                                                   .Select(dataRow => dataRow[col])
-                                                                  .OfType<string>().Max(val => val.Length)
+                                                                  .OfType<string>().Select(val => val.Length)
+                                                                  .DefaultIfEmpty(0).Max()
                                           ).ToList();
 
             var c = 0;
@@ -126,7 +127,7 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.Reports
                 }
                 else
                 {
-                    resultTable.Body.Columns.Add(new TableBodyColumn(Unit.Inch(2.4)));
+                    resultTable.Body.Columns.Add(new TableBodyColumn(Unit.Inch(5.3)));
                     header.Size = new SizeU(Unit.Inch(5.3), Unit.Inch(0.3));
                     detail.Size = new SizeU(Unit.Inch(5.3), Unit.Inch(0.3));
                 }
@@ -185,12 +186,13 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.Reports
             resultTable.RowGroups.Add(detailTableGroup);
 
             int row = 0;
-            // Same per-column longest-string scan as in GenerateOneColumnTable; every column needs
-            // at least one string value or Max throws.
+            // Same per-column longest-string scan as in GenerateOneColumnTable; a column with
+            // no string values counts as length 0.
             var maxColumnSize = Enumerable.Range(0, dataTable.Columns.Count)
                                           .Select(col => dataTable.AsEnumerable()
                                                                   .Select(dataRow => dataRow[col])
-                                                                  .OfType<string>().Max(val => val.Length)
+                                                                  .OfType<string>().Select(val => val.Length)
+                                                                  .DefaultIfEmpty(0).Max()
                                           ).ToList();
 
             int c = 0;
@@ -383,10 +385,10 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.Reports
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                System.Diagnostics.Trace.WriteLine("Unable to build report groups");
+                System.Diagnostics.Trace.WriteLine(ex);
             }
         }
 
