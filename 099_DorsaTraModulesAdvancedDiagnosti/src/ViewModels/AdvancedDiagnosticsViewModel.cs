@@ -755,6 +755,9 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.ViewModels
             {
             }
 
+            ((ModelBindableBase) SharedVariableService.ConnectedMotor).PropertyChanged -= ConnectedMotor_PropertyChanged;
+            CommService.UnsubscribeFrom<CommInterfaceSettingsChangedEvent, CommunicationEventArgsBase>(HandleCommInterfaceChangedEvent);
+
             // Pairs with the IsActive setter, telling other modules the tool is no longer active.
             CommService.PublishEvent<ToolsNavigationStateEvent, ToolsNavigationStateEventArgs>(new ToolsNavigationStateEventArgs()
             {
@@ -803,6 +806,7 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.ViewModels
         {
             // Results from a previous run are cleared on the UI thread before the task starts, so
             // a report viewed mid-test cannot mix old pass flags with new data.
+            _connectionTestExecuted = false;
             _optoTestSuccess = false;
             _cableTestSuccess = false;
             // Removes both seeded tuples, so AddMotorRun shows "Not tested" for each mode until
