@@ -25,7 +25,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.Helpers
         /// </summary>
         public static System.Data.DataView GetDiagnosticDataView(MotorMemoryDiagnosticGridDataGroup<IMotorMemoryDiagnosticDataType> diagnosticInfo)
         {
-            if (diagnosticInfo == null)
+            if (diagnosticInfo == null || diagnosticInfo.Rows.Count == 0)
                 return null;
 
             // Every row's object array must have exactly ColumnNames.Count entries, so the minimum
