@@ -64,8 +64,8 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels.Bases
             get
             {
                 // The default view is created on the first read that finds a collection and is
-                // cached after that.
-                if (_mastercollectionView == null && _masterCollection != null)
+                // cached while that collection stays the master collection.
+                if (_masterCollection != null && (_mastercollectionView == null || _mastercollectionView.SourceCollection != _masterCollection))
                 {
                     _mastercollectionView = CollectionViewSource.GetDefaultView(MasterCollection);
                 }
