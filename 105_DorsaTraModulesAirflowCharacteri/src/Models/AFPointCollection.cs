@@ -43,8 +43,9 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
 
         public int Add(AirflowConstants ccfm)
         {
-            // Add constants to CollectionBase dataset
-            return InnerList.Add(ccfm);
+            // Keep constants apart from the CollectionBase dataset, which holds only points
+            _airflowConstants = ccfm;
+            return -1;
         }
 
         public void Remove(Point point)
