@@ -962,13 +962,16 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
         public Session Deserialize(string filename)
         {
             var oSerializer = new XmlSerializer(typeof(Session));
-            var oXMLReader = new XmlTextReader(new FileStream(filename + ".MELVAVEL_AFSession", FileMode.Open) { Position = 0 });
-            // With no resolver, the reader does not fetch external DTDs or entities referenced by
-            // the file.
-            oXMLReader.XmlResolver = null;
+            Session result;
+            using (var oXMLReader = new XmlTextReader(new FileStream(filename + ".MELVAVEL_AFSession", FileMode.Open, FileAccess.Read, FileShare.ReadWrite) { Position = 0 }))
+            {
+                // With no resolver, the reader does not fetch external DTDs or entities referenced by
+                // the file.
+                oXMLReader.XmlResolver = null;
 
-            Session result = (Session)oSerializer.Deserialize(oXMLReader);
-            oXMLReader.Close();
+                result = (Session)oSerializer.Deserialize(oXMLReader);
+                oXMLReader.Close();
+            }
 
             return result;
         }
