@@ -247,14 +247,14 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
                     if (assumeA1)
                     {
                         inputs.Add(new double[] { Math.Log(speedScaled) });
-                        // The held term is subtracted from the output before the whole output is
+                        // The held term is divided out of the output before the whole output is
                         // logged by Generate.Map below.
-                        outputs.Add(torqueScaled - a2_assumed * speedScaled - _A1 * Math.Log(airflowScaled));
+                        outputs.Add((torqueScaled - a2_assumed * speedScaled) / Math.Pow(airflowScaled, _A1));
                     }
                     else if (assumeA4)
                     {
                         inputs.Add(new double[] { Math.Log(airflowScaled) });
-                        outputs.Add(torqueScaled - a2_assumed * speedScaled - _A4 * Math.Log(speedScaled));
+                        outputs.Add((torqueScaled - a2_assumed * speedScaled) / Math.Pow(speedScaled, _A4));
                     }
                     else
                     {
