@@ -285,6 +285,13 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
                 }
                 else
                 {
+                    foreach (Common.Point datum in data)
+                    {
+                        double estimatedTorque = A0 + A1 * datum.MeasuredAirflow + A2 * datum.Speed + A3 * Math.Pow(datum.Speed, A6) + A4 * Math.Pow(datum.MeasuredAirflow, AirflowExponent) + A5 * datum.MeasuredAirflow * datum.Speed;
+                        datum.TorqueEstimated = Math.Min(estimatedTorque, 100.0);
+                        datum.ErrorPerc = (Math.Abs(datum.Torque - datum.TorqueEstimated) * 100.0) / datum.Torque;
+                    }
+
                     return true;
                 }
             }
