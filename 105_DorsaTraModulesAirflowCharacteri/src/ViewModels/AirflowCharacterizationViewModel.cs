@@ -351,11 +351,14 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         }
         /// <summary>
         /// Any property change on the connected motor, such as its connection or busy state,
-        /// re-evaluates whether a torque run may start.
+        /// re-evaluates whether the run, stop and record commands may execute.
         /// </summary>
         private void ConnectedMotor_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             RunTorqueCommand.RaiseCanExecuteChanged();
+            RunAirflowCommand.RaiseCanExecuteChanged();
+            StopCommand.RaiseCanExecuteChanged();
+            RecordCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -1460,7 +1463,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         /// </summary>
         private void TestFailureAction(string errorMessage)
         {
-            _logger.Error(LogTypes.Diagnostic, "AirflowCharacterization", errorMessage, new Exception(string.Format("Motor failed to start", errorMessage)));
+            _logger.Error(LogTypes.Diagnostic, "AirflowCharacterization", errorMessage, new Exception(string.Format("Motor failed to start: {0}", errorMessage)));
             IsTestRunning = false;
             _sharedVariableService.ConnectedMotor.IsBusy = false;
         }
@@ -1617,6 +1620,9 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             navigationService.RemoveViewFromRegion("ContentRegion", typeof(ConstantCalcView), true);
 
             _airflowDataRepository.Clear();
+
+            _sharedVariableService.ConnectedMotor.PropertyChanged -= ConnectedMotor_PropertyChanged;
+            _airflowDataRepository.PropertyChanged -= AirflowDataRepository_PropertyChanged;
 
             GlobalCommands.CloseApplicationCommand.UnregisterCommand(CloseCommand);
         }
