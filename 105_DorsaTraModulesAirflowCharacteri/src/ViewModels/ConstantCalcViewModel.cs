@@ -74,6 +74,10 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         /// recompute happens once, after all constants are consistent.
         /// </summary>
         private bool _isBulkUpdating;
+        /// <summary>
+        /// Guards the shared CCFM fit and the reading of its coefficients.
+        /// </summary>
+        private static readonly object _ccfmLock = new object();
 
         /// <summary>
         /// The docking properties below return fixed values. The pane opens on the right, sits at
@@ -173,11 +177,13 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         {
             switch (e.PropertyName)
             {
-                // The recompute is done with the CCFM2 estimator regardless of the selected
-                // AlgorithmVersion.
+                // The recompute uses the estimator of the selected AlgorithmVersion.
                 case "CharacterizationData":
                     // Recalculate torque estimates when characterization data changes
-                    _airflowDataRepository.UpdateTorqueEstimatesCCFM2();
+                    if (_airflowDataRepository.AlgorithmVersion == AlgorithmVersionEnum.CCFM2)
+                        _airflowDataRepository.UpdateTorqueEstimatesCCFM2();
+                    else
+                        _airflowDataRepository.UpdateTorqueEstimatesCCFM1();
                     break;
                 // Forwarded so that changes made elsewhere, such as a load or a paste on another
                 // pane, refresh this pane's bindings.
@@ -864,7 +870,17 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                 // The fit sees a copy, so the repository points are untouched if it fails. On
                 // failure nothing is written and only an error is logged. The fitted values are
                 // then read from CCFM's A1 to A4.
-                if (!CCFM.CalculateConstants(CreateDeepCopy(_airflowDataRepository.CharacterizationData), MaxAirflow, out rsquared))
+                bool fitted;
+                double a1, a2, a3, a4;
+                lock (_ccfmLock)
+                {
+                    fitted = CCFM.CalculateConstants(CreateDeepCopy(_airflowDataRepository.CharacterizationData), MaxAirflow, out rsquared);
+                    a1 = CCFM.A1;
+                    a2 = CCFM.A2;
+                    a3 = CCFM.A3;
+                    a4 = CCFM.A4;
+                }
+                if (!fitted)
                 {
                     _logger.Error(LogTypes.AirflowConstantCalc, "Airflow Characterization", "No valid coefficients could be found.");
                     return;
@@ -879,10 +895,10 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                     // Scales airflow against MaxAirflow onto 0 to 65535. For example, an airflow
                     // of 600 with a MaxAirflow of 1200 gives 600 * 65535 / 1200 = 32767.5.
                     double measuredFlowCount = pt.MeasuredAirflow * 65535 / MaxAirflow;
-                    // The result is scaled by 100/65535, so a raw value of 65535 becomes 100. Note
-                    // that A1 appears both as the speed coefficient and as the exponent on the
-                    // flow count.
-                    double estimatedTorque = (CCFM.A1 * measuredSpeedCount + CCFM.A2 * Math.Pow(measuredSpeedCount, CCFM.A3) * Math.Pow(measuredFlowCount, CCFM.A1)) * 100.0 / 65535.0;
+                    // The result is scaled by 100/65535, so a raw value of 65535 becomes 100. As in
+                    // the fit, A2 is the speed coefficient, A4 the exponent on the speed count and
+                    // A1 the exponent on the flow count.
+                    double estimatedTorque = (a2 * measuredSpeedCount + a3 * Math.Pow(measuredSpeedCount, a4) * Math.Pow(measuredFlowCount, a1)) * 100.0 / 65535.0;
                     // Only the upper bound is clamped. An estimate of 130 is stored as 100, and
                     // negative estimates are kept as they are.
                     if (estimatedTorque > 100) estimatedTorque = 100;
@@ -907,10 +923,10 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                 // repository never sees a half-updated set.
                 _isBulkUpdating = true;
 
-                CCFM1_A1 = CCFM.A1;
-                CCFM1_A2 = CCFM.A2;
-                CCFM1_A3 = CCFM.A3;
-                CCFM1_A4 = CCFM.A4;
+                CCFM1_A1 = a1;
+                CCFM1_A2 = a2;
+                CCFM1_A3 = a3;
+                CCFM1_A4 = a4;
                 // With the flag cleared, one rebuild and one torque recompute cover all four new
                 // constants.
                 _isBulkUpdating = false;
@@ -930,7 +946,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                 // failure still reaches the command caller.
                 _logger.Error(LogTypes.AirflowConstantCalc, "Airflow Characterization", "Ex msg: " + ex.Message + Environment.NewLine + " Stack:" + ex.StackTrace, ex, "");
                 _logger.Error(LogTypes.AirflowConstantCalc, "Airflow Characterization", "Error occured when trying to calculate Airflow Constants.", "");
-                throw new Exception("Error while caclulating Airflow Constants.", ex.InnerException);
+                throw new Exception("Error while caclulating Airflow Constants.", ex);
             }
         }
 
@@ -1095,7 +1111,12 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                                     firstPoint.Enabled = false;
                                     secondPoint.Enabled = false;
                                     //Only calculate if we don't have any fit yet, or the retest is an improvement
-                                    if (CCFM.CalculateConstants(dataCopy, MaxAirflow, out newRSquared) && newRSquared > originalRSquared)
+                                    bool fitted;
+                                    lock (_ccfmLock)
+                                    {
+                                        fitted = CCFM.CalculateConstants(dataCopy, MaxAirflow, out newRSquared);
+                                    }
+                                    if (fitted && newRSquared > originalRSquared)
                                     {
                                         // Identity, not value equality, separates the
                                         // single-removal trial from a pair trial.
