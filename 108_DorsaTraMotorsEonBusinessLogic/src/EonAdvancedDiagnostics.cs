@@ -118,9 +118,9 @@ namespace DorsaTra.Motors.Eon.BusinessLogic
 
                 row[0] = "Controller internal errors";
                 // Non-internal users see one true or false row: true only with at least one
-                // lockout, a count not equal to 0x7fff, a fault word not all ones, and bit 0x400
+                // lockout, a count not equal to 0xffff, a fault word not all ones, and bit 0x400
                 // of it clear.
-                row[1] = (ul_lockCount > 0 && ul_lockCount != 0x7fff && ul_fault != 0xffffffff && ((ul_fault & 0x400) == 0) );
+                row[1] = (ul_lockCount > 0 && ul_lockCount != 0xffff && ul_fault != 0xffffffff && ((ul_fault & 0x400) == 0) );
 
             }
 
