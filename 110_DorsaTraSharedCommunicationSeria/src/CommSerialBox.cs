@@ -105,7 +105,8 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                     { PDIMCommandsIDs.PDIM_READ_RPM, "TIB {0} (Read RPM) {1}:\t{2}" },
                     { PDIMCommandsIDs.PDIM_STARTKIT, "TIB {0} (Startkit) {1}:\t{2}" },
                     { PDIMCommandsIDs.PDIM_PERFORM_OPTO_TEST, "TIB {0} (Perform Opto-Test) {1}:\t{2}" },
-                    { PDIMCommandsIDs.PDIM_APPLY_FQ_SIGNAL, "TIB {0} (Set Frequency and Duty Cycle) {1}:\t{2}" }
+                    { PDIMCommandsIDs.PDIM_APPLY_FQ_SIGNAL, "TIB {0} (Set Frequency and Duty Cycle) {1}:\t{2}" },
+                    { PDIMCommandsIDs.PDIM_SET_BAUD_4800, "TIB {0} (Set Baud 4800) {1}:\t{2}" }
         };
         }
 
