@@ -42,7 +42,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.DevUnit
 
         private Queue<DevUnitMessage> _queue;
         /// <summary>
-        /// Set by the task when it starts and cleared in its finally block; Start reads it so that
+        /// Set just before the task is scheduled and cleared in its finally block; Start reads it so that
         /// a second task is never launched.
         /// </summary>
         private bool _isProcessorRunning;
@@ -154,6 +154,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.DevUnit
         {
             try
             {
+                _isProcessorRunning = true;
                 Task.Run(() =>
                 {
                     try
@@ -161,7 +162,6 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.DevUnit
                         DevUnitMessage dum;
                         var failures = 0;
 
-                        _isProcessorRunning = true;
                         while (true)
                         {
                             // Waits by polling every 200 ms instead of blocking, and leaves the
@@ -319,6 +319,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.DevUnit
             {
                 // Only a failure to schedule the task lands here; errors inside the task are
                 // handled by its own catch.
+                _isProcessorRunning = false;
                 return false;
             }
 
