@@ -320,7 +320,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Helpers
             }
             // Any other byte count, including a partial read, is reported as no response and
             // returns null.
-            logger.Warn(LogTypes.All, Resources.LOGGING_MODULE_NAME, "No rsp rcvd for command '" + GetCommandName(requestBuffer[0]) + "'", "");
+            logger.Warn(LogTypes.All, Resources.LOGGING_MODULE_NAME, "No rsp rcvd for command '" + GetCommandName(requestBuffer[4]) + "'", "");
             return null;
         }
 
