@@ -2160,7 +2160,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
         public double OutputBlinks
         {
-            get { return this.Model.UserMemory.MultAuxOutBlink; }
+            get { return this.ConvertDemand(this.Model.UserMemory.MultAuxOutBlink, UnitsType.ENGLISH_UNITS, this.Model.DemandUnit); }
             // Out-of-range entries are clamped by ValidateOutPutBlinks rather than refused, then
             // converted from the current DemandUnit into English units for storage.
             set
