@@ -269,7 +269,9 @@ namespace DorsaTra.Motors.EonC
                 var motorProgramView = OpenedMotorPrograms.FirstOrDefault(
                     p =>
                         p.ViewModel.ApplicationDataViewModel.ProgramModel.Id ==
-                        programModel.ProgramConfiguration.Id);
+                        programModel.ProgramConfiguration.Id &&
+                        string.Equals(p.ViewModel.ApplicationDataViewModel.ApplicationName,
+                            programModel.Application.Name, StringComparison.CurrentCultureIgnoreCase));
                 motorProgramView.ViewModel.IsActive = true;
                
               
