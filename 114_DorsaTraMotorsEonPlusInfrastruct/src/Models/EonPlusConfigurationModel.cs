@@ -872,9 +872,9 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
                     short tempKi;
                     if (short.TryParse(value, out tempKi))
                     {
-                        // Only the field is set here. The memory image receives Ki through the Ki
-                        // setter once the model is initialized.
+                        // The parsed value goes into the field and into the memory image.
                         _ki = tempKi;
+                        UserMemory.FeedbackConstant(FeedbackConstantLetter.Ki, _ki);
                     }
                 }
             }
@@ -916,9 +916,9 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
                     short tempKp;
                     if (short.TryParse(value, out tempKp))
                     {
-                        // As with Ki, parsing only fills the field; the memory write happens in
-                        // the Kp setter.
+                        // As with Ki, parsing fills the field and the memory image.
                         _kp = tempKp;
+                        UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp, _kp);
                     }
                 }
             }
@@ -958,9 +958,9 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
                     short tempKd;
                     if (short.TryParse(value, out tempKd))
                     {
-                        // As with Ki and Kp, the memory image is written only through the typed Kd
-                        // setter.
+                        // As with Ki and Kp, parsing fills the field and the memory image.
                         _kd = tempKd;
+                        UserMemory.FeedbackConstant(FeedbackConstantLetter.Kd, _kd);
                     }
                 }
             }
@@ -1049,6 +1049,11 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
                 else
                 {
                     _highLimitRate = null;
+                }
+                int rateIndex = HiLimitRates.IndexOf(_highLimitRate.HasValue ? _highLimitRate.Value.ToString() : "None");
+                if (rateIndex >= 0)
+                {
+                    UserMemory.MultHiLimitRate = UserMemory.HiLimRateSlopes[rateIndex];
                 }
             }
         }
@@ -1308,9 +1313,11 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models
             _a3 = Math.Round(UserMemory.DemandConstantAirflow(ConstantLetter.A3), 11);
             _a4 = Math.Round(UserMemory.DemandConstantAirflow(ConstantLetter.A4));
             _highLimitSpeed = UserMemory.MultHiLimitSpeed();
-            // Copies the memory's MultHiLimitRate value directly. GetHighLimitRateDefaultValue is
-            // the method that maps that value back to a label from HiLimitRates.
-            _highLimitRate = UserMemory.MultHiLimitRate;
+            // Maps the memory's MultHiLimitRate slope back to its label from HiLimitRates, as
+            // GetHighLimitRateDefaultValue does. A label that is not numeric gives null.
+            int slopeIndex = Array.IndexOf(UserMemory.HiLimRateSlopes, UserMemory.MultHiLimitRate);
+            double rate;
+            _highLimitRate = slopeIndex >= 0 && double.TryParse(HiLimitRates[slopeIndex], out rate) ? rate : (double?)null;
             _onDemandInterpolation = UserMemory.OnDemandInterpolation;
             _demandUnit = UserMemory.DemandUnits;
             _airflowDemandMax = UserMemory.AirflowDemandMax;
