@@ -87,7 +87,7 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory
         // gives 0, and 255 gives 100.
         double dutyCyclePointer = Math.Ceiling(((double)PwmTurnOnPoint / 255) * 100);
         if (IsInverted)
-          dutyCyclePointer = 1 - dutyCyclePointer;
+          dutyCyclePointer = 100 - dutyCyclePointer;
           
         return dutyCyclePointer;
       }   
@@ -104,7 +104,7 @@ namespace DorsaTra.Motors.EonPlus.Infrastructure.Models.MotorMemory
         // Uses the same scaling as the turn-on duty cycle, taken from the turn-off point.
         double dutyCyclePointer = Math.Ceiling(((double)PwmTurnOffPoint / 255) * 100);
         if (IsInverted)
-          dutyCyclePointer = 1 - dutyCyclePointer;
+          dutyCyclePointer = 100 - dutyCyclePointer;
 
         return dutyCyclePointer;
       }
