@@ -236,9 +236,21 @@ namespace DorsaTra.ViewModels
 
             _communicationService.SubscribeToEvent<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(arg =>
             {
-                // Adds the program on a status change when it belongs to the selected motor type
-                // and is not yet listed. The publication status is not checked here.
+                // Removes the program on a change to archived when it belongs to the selected motor
+                // type, deferring removal of the selected entry. Otherwise adds it when not yet listed.
                 if (arg.ProgramInformation.Application.MotorTypeId == SelectedMotor.TypeIdentifier &&
+                    arg.ProgramInformation.Status == MotorProgramPublicationStatus.Archived)
+                {
+                    foreach (var archivedProgram in MotorProgramInformations.Where(prog => prog.Name == arg.ProgramInformation.Name &&
+                            prog.Application.Name == arg.ProgramInformation.Application.Name).ToList())
+                    {
+                        if (archivedProgram == SelectedProgram)
+                            toBeDeleted = archivedProgram;
+                        else
+                            MotorProgramInformations.Remove(archivedProgram);
+                    }
+                }
+                else if (arg.ProgramInformation.Application.MotorTypeId == SelectedMotor.TypeIdentifier &&
                     !MotorProgramInformations.Where(prog => prog.Name == arg.ProgramInformation.Name &&
                             prog.Application.Name == arg.ProgramInformation.Application.Name).Any())
                 {
