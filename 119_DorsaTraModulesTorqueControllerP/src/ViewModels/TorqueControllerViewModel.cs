@@ -723,6 +723,8 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
                                                              {
                                                                  //Prevention logic of the TorqueTest's start
                                                                  RunCommandExecuteSetup();
+                                                                 if (actualConnectedMotorType == -1)
+                                                                     return;
 
                                                                  // Advanced mode needs a ramp of at least one
                                                                  // percentage point and a nonzero slew time.
@@ -1050,7 +1052,8 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
         #region ViewModelBase
 
         /// <summary>
-        /// OnClose only stops a running test and leaves the global close command. OnRemoving does
+        /// OnClose only stops a running test, leaves the global close command and detaches the
+        /// constructor's motor and comm-interface handlers. OnRemoving does
         /// the same, and first clears the shared tap values and publishes that the tool is
         /// inactive.
         /// </summary>
@@ -1071,7 +1074,8 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
 
         /// <summary>
         /// Stops a running test first, so the motor's busy flag is released. Then unregisters
-        /// CloseCommand from the application-wide close command it joined in the constructor.
+        /// CloseCommand from the application-wide close command it joined in the constructor, and
+        /// detaches the handlers it attached there.
         /// </summary>
         private void HandleClosing()
         {
@@ -1081,6 +1085,8 @@ namespace DorsaTra.Modules.TorqueController.Presentation.ViewModels
             }
 
             DorsaTra.Shared.ModulesCommunication.GlobalCommands.CloseApplicationCommand.UnregisterCommand(CloseCommand);
+            _sharedVariableService.ConnectedMotor.PropertyChanged -= ConnectedMotor_PropertyChanged;
+            _communicationService.UnsubscribeFrom<CommInterfaceSettingsChangedEvent, CommunicationEventArgsBase>(HandleCommInterfaceChangedEvent);
         }
 
         #endregion
