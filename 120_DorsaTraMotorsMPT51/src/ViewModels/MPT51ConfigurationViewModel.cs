@@ -1821,7 +1821,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         /// </summary>
         private void MaintainTapsUIBasedOnInputVoltage()
         {
-            if (MotorTaps == null)
+            if (MotorTaps == null || MotorTaps.Count == 0)
             {
                 return;
             }
@@ -2163,13 +2163,13 @@ namespace DorsaTra.Motors.MPT51.ViewModels
             var userMemory = Model.UserMemory;
 
             // Used when a different model is passed in: copies its discrete speed limit and
-            // rewrites the current user memory's VEE from its own array, of that array's length.
+            // its VEE into the current user memory.
             if (Model != MPT51ConfigModel)
             {
                 Model.MaxDiscreteSpeedsSupported = MPT51ConfigModel.MaxDiscreteSpeedsSupported;
                 userMemory.UpdateVEE(
-                    userMemory.VEE.ToArray(),
-                    (short)userMemory.VEE.ToArray().Length);
+                    MPT51ConfigModel.UserMemory.VEE.ToArray(),
+                    (short)MPT51ConfigModel.UserMemory.VEE.ToArray().Length);
             }
 
             if (MotorTaps != null)
@@ -2670,7 +2670,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         /// </summary>
         public double OutputBlinks
         {
-            get { return Model.UserMemory.MultAuxOutBlink; }
+            get { return ConvertDemand(Model.UserMemory.MultAuxOutBlink, UnitsType.CFM, Model.DemandUnit); }
             set
             {
                 var validatedValue = ValidateOutPutBlinks(value);
@@ -2734,7 +2734,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels
         {
             get
             {
-                return Model.UserMemory.UseCCFM2 ? 1 : 0;
+                return AlgorithmVersions.IndexOf(Model.UserMemory.UseCCFM2 ? 2 : 1);
             }
             set
             {
