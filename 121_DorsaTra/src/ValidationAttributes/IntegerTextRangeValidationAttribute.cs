@@ -1,7 +1,7 @@
 /*
  * Checks that a value, taken as text, is a whole number within an inclusive range, for properties
  * bound to text boxes. IsValid converts the value to a string, parses it with the invariant
- * culture, and compares the result with the bounds given to the integer constructor.
+ * culture, and compares the result with the constructor's bounds (fractional bounds rounded inward).
  */
 using System;
 using System.ComponentModel.DataAnnotations;
@@ -25,11 +25,15 @@ namespace DorsaTra.ValidationAttributes
         public IntegerTextRangeValidationAttribute(double minimum, double maximum)
             : base(minimum, maximum)
         {
+            _minimum = (int)Math.Ceiling(minimum);
+            _maximum = (int)Math.Floor(maximum);
         }
 
         public IntegerTextRangeValidationAttribute(Type type, string minimum, string maximum)
             : base(type, minimum, maximum)
         {
+            _minimum = (int)Math.Ceiling(Convert.ToDouble(minimum, CultureInfo.InvariantCulture));
+            _maximum = (int)Math.Floor(Convert.ToDouble(maximum, CultureInfo.InvariantCulture));
         }
 
         public override bool IsValid(object value)
