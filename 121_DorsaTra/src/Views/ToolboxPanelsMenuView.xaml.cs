@@ -1,6 +1,6 @@
 /*
- * Menu view listing the toolbox panels; the constructor taking a ToolBoxPanelsMenuViewModel gives
- * it to the base view and loads the XAML.
+ * Menu view listing the toolbox panels; both constructors load the XAML, and the one taking a
+ * ToolBoxPanelsMenuViewModel first gives it to the base view.
  */
 using DorsaTra.Shared.MVVM.Views;
 using DorsaTra.ViewModels;
@@ -12,7 +12,10 @@ namespace DorsaTra.Views
     /// </summary>
     public partial class ToolBoxPanelsMenuView : UserControlViewBase
     {
-        public ToolBoxPanelsMenuView() : base() { }
+        public ToolBoxPanelsMenuView() : base()
+        {
+            InitializeComponent();
+        }
         public ToolBoxPanelsMenuView(ToolBoxPanelsMenuViewModel viewModel)
             : base(viewModel)
         {
