@@ -38,7 +38,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Base.Implemenation
         #region Constructors
 
         /// <summary>
-        /// Subscribes to miscellaneous settings changes first, then builds the polling timer; the
+        /// Subscribes to miscellaneous and comm interface settings changes first, then builds the polling timer; the
         /// timer starts only if proximity notification is on and an interface other than None is
         /// selected.
         /// </summary>
@@ -49,6 +49,8 @@ namespace MELVAVEL.Shared.Communication.Nfc.Base.Implemenation
             _commService = commService;
             _commService.SubscribeToEvent<MiscellaneousSettingsChangedEvent, MiscellaneousSettingsChangedEventArgs>
                 (OnMiscellaneousSettingsChangeEvent);
+            // Polling kept off while no interface is selected starts when one is selected.
+            _commService.SubscribeToEvent<CommInterfaceSettingsChangedEvent>(args => OnMiscellaneousSettingsChangeEvent(null));
 
             ApplicationSettingsService = settingsService;
             _logger = logger;
@@ -476,7 +478,8 @@ namespace MELVAVEL.Shared.Communication.Nfc.Base.Implemenation
         private void OnMiscellaneousSettingsChangeEvent(MiscellaneousSettingsChangedEventArgs args)
         {
             _tagInProxityNotification = null;
-            _nfcProximityTimer.Enabled = ApplicationSettingsService.MiscellaneousSettings.NotifyOfNfcDeviceProximity;
+            _nfcProximityTimer.Enabled = ApplicationSettingsService.MiscellaneousSettings.NotifyOfNfcDeviceProximity &&
+                                         ApplicationSettingsService.CommInterface.SelectedCommInterfaceType != CommInterfaceEnum.None;
         }
 
         /// <summary>
