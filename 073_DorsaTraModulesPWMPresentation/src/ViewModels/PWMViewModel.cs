@@ -830,6 +830,7 @@ namespace DorsaTra.Modules.PWM.Presentation.ViewModels
                 CloseCommunication();
             }
 
+            _sharedVariablesService.ConnectedMotor.PropertyChanged -= ConnectedMotor_PropertyChanged;
             base.OnRemoving();
         }
         /// <summary>
