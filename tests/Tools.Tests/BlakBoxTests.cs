@@ -34,6 +34,7 @@ using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport;
+using DorsaTra.Shared.ModulesCommunication.Models.BlakBoxReport.DataTypeDefinitions;
 using DorsaTra.Shared.ReportingService;
 using DorsaTra.Shared.ReportingService.Interfaces;
 using DorsaTra.Utilities.IntegrityVerification;
@@ -296,6 +297,15 @@ namespace Tools.Tests
             panelScope.RegisterType<IBlakBoxReportService, BlakBoxReportService>();
 
             Assert.True(panelScope.Resolve<BlakBoxReportViewModel>().ToolBarViewModel.FactoryResetAllowed);
+        }
+
+        [Fact]
+        public void SelectingAGroupWithoutRows_ShowsNoTable()
+        {
+            var details = new DiagnosticInfoDetailsViewModel();
+            details.CurrentMasterItem = new MotorMemoryDiagnosticGridDataGroup<IMotorMemoryDiagnosticDataType>();
+
+            Assert.Null(details.DiagnosticDataView);
         }
     }
 
