@@ -77,6 +77,38 @@ namespace Tools.Tests
         }
 
         [Fact]
+        public void ArchivingAListedProgram_TakesItOffTheList()
+        {
+            var harness = new EonPlusHarness();
+            var c = ServiceLocator.Current.GetInstance<IUnityContainer>();
+            var name = EonPlusHarness.ProductTypeName;
+            c.RegisterType(typeof(DevelopmentUnitAndAnalyzerSharedModel), new ContainerControlledLifetimeManager());
+            c.RegisterType<ProgramSummaryViewModelBase, EonPlusProgramSummaryViewModel>(name, new InjectionConstructor(
+                harness.ConfigurationLogic, c.Resolve<IApplicationSettingsServiceBase>(), harness.Service, c.Resolve<DevelopmentUnitAndAnalyzerSharedModel>()));
+            c.RegisterType<ProgramAnalysisGraphViewModelBase, ProgramAnalysisGraphViewModel>(name, new InjectionConstructor(c.Resolve<DevelopmentUnitAndAnalyzerSharedModel>()));
+            var program = (EonPlusConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
+            program.Initialize();
+            program.Name = "Blower";
+            Assert.True(harness.Service.SaveApplication(EonPlusHarness.NewApplication("Furnace")));
+            Assert.True(harness.Service.AddProgramData(program, "Furnace"));
+            var shared = c.Resolve<ISharedVariablesService>();
+            var motor = shared.RegisteredMotors.First(m => m.MotorTypeEnum == ProductTypes.EonPlus);
+            motor.Applications.Clear();
+            motor.Applications.Add(harness.Service.ReadMotorTypeApplicationInformation(new FileInfo(harness.FileOf("Furnace"))));
+            shared.ApplicationCreationSupported = new[] { ProductTypes.EonPlus };
+            var vm = new AnalyzerViewModel(c.Resolve<ICommunicationService>(), null, shared, harness.ConfigurationLogic,
+                harness.Service, (IApplicationSettingsService)c.Resolve<IApplicationSettingsServiceBase>(), new HelpDouble(), c.Resolve<ICommManager>());
+            Assert.Contains(vm.MotorProgramInformations, p => p.Name == "Blower");
+
+            // As the application list (037) publishes a status change: the program's model first takes the new status.
+            var blower = motor.Applications[0].Programs.Single(p => p.Name == "Blower");
+            blower.Status = MotorProgramPublicationStatus.Archived;
+            c.Resolve<ICommunicationService>().PublishEvent<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(new ProgramChangeStatusEventArgs { ProgramInformation = blower });
+
+            Assert.DoesNotContain(vm.MotorProgramInformations, p => p.Name == "Blower");
+        }
+
+        [Fact]
         public void SelectingASavedEonCProgram_ThePoweredUnitAnalysesWhatTheProgramSets()
         {
             var harness = new EonCHarness();
