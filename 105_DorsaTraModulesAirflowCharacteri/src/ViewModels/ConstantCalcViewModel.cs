@@ -75,7 +75,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         /// </summary>
         private bool _isBulkUpdating;
         /// <summary>
-        /// Guards the shared CCFM fit and the reading of its coefficients.
+        /// Guards the shared CCFM and CCFM2 fits and the reading of their coefficients.
         /// </summary>
         private static readonly object _ccfmLock = new object();
 
@@ -966,7 +966,15 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             double rsquared;
             // Fits on a copy, as CCFM1 does. On success the raw results are read from CCFM2's K0
             // to K6 for storage and from A0 to A6 for the estimate loop.
-            if (!CCFM2.CalculateConstants(CreateDeepCopy(_airflowDataRepository.CharacterizationData), MaxAirflow, out rsquared))
+            bool fitted;
+            double[] a, k;
+            lock (_ccfmLock)
+            {
+                fitted = CCFM2.CalculateConstants(CreateDeepCopy(_airflowDataRepository.CharacterizationData), MaxAirflow, out rsquared);
+                a = new[] { CCFM2.A0, CCFM2.A1, CCFM2.A2, CCFM2.A3, CCFM2.A4, CCFM2.A5, CCFM2.A6 };
+                k = new[] { CCFM2.K0, CCFM2.K1, CCFM2.K2, CCFM2.K3, CCFM2.K4, CCFM2.K5, CCFM2.K6 };
+            }
+            if (!fitted)
             {
                 _logger.Error(LogTypes.AirflowConstantCalc, "Airflow Characterization", "No valid coefficients could be found.");
                 return;
@@ -980,7 +988,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             foreach (Point pt in _airflowDataRepository.CharacterizationData)
             {
                 //Torque Estimation 
-                double estimatedTorque = CCFM2.A0 + CCFM2.A1 * pt.MeasuredAirflow + CCFM2.A2 * pt.Speed + CCFM2.A3 * Math.Pow(pt.Speed, CCFM2.A6) + CCFM2.A4 * Math.Pow(pt.MeasuredAirflow, kappa) + CCFM2.A5 * pt.MeasuredAirflow *  pt.Speed;
+                double estimatedTorque = a[0] + a[1] * pt.MeasuredAirflow + a[2] * pt.Speed + a[3] * Math.Pow(pt.Speed, a[6]) + a[4] * Math.Pow(pt.MeasuredAirflow, kappa) + a[5] * pt.MeasuredAirflow *  pt.Speed;
                 // Capped at 100, like the CCFM1 path. Values below zero pass through.
                 if (estimatedTorque > 100) estimatedTorque = 100;
                 pt.TorqueEstimated = estimatedTorque;
@@ -1002,13 +1010,13 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
             // Each stored constant is K divided by 2^15 (32768), rounded by RoundToNearestHalf and
             // then passed through Half.GetWord. What is stored is that converted value, not the
             // raw fit result.
-            CCFM2_A0 = Half.GetWord((CCFM2.K0 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A1 = Half.GetWord((CCFM2.K1 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A2 = Half.GetWord((CCFM2.K2 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A3 = Half.GetWord((CCFM2.K3 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A4 = Half.GetWord((CCFM2.K4 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A5 = Half.GetWord((CCFM2.K5 / Math.Pow(2, 15)).RoundToNearestHalf());
-            CCFM2_A6 = Half.GetWord((CCFM2.K6 / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A0 = Half.GetWord((k[0] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A1 = Half.GetWord((k[1] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A2 = Half.GetWord((k[2] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A3 = Half.GetWord((k[3] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A4 = Half.GetWord((k[4] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A5 = Half.GetWord((k[5] / Math.Pow(2, 15)).RoundToNearestHalf());
+            CCFM2_A6 = Half.GetWord((k[6] / Math.Pow(2, 15)).RoundToNearestHalf());
             // One rebuild and recompute after all seven constants are in place.
             _isBulkUpdating = false;
             // Update constants and torque estimates through repository
@@ -1278,7 +1286,12 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                                     firstPoint.Enabled = false;
                                     secondPoint.Enabled = false;
                                     //Only calculate if we don't have any fit yet, or the retest is an improvement
-                                    if (CCFM2.CalculateConstants(dataCopy, MaxAirflow, out newRSquared) && newRSquared > originalRSquared)
+                                    bool fitted;
+                                    lock (_ccfmLock)
+                                    {
+                                        fitted = CCFM2.CalculateConstants(dataCopy, MaxAirflow, out newRSquared);
+                                    }
+                                    if (fitted && newRSquared > originalRSquared)
                                     {
                                         if (ReferenceEquals(firstPoint, secondPoint))
                                         {
