@@ -242,6 +242,27 @@ namespace Tools.Tests
         }
 
         [Fact]
+        public void ConstantCalculator_FitsCcfm1WithTheAirflowExponentAtItsBound_FindsTheModelsConstants()
+        {
+            // T = (A2*s + A3*s^A4*q^A1) / 655.35 on counts (s = rpm*22, q = cfm*65535/1800), with A1 = 2, held by the fit.
+            var repository = new AirflowDataRepository { MaxAirflow = 1800 };
+            foreach (var q in new[] { 400.0, 800, 1200, 1600 })
+                foreach (var s in new[] { 300.0, 600, 900, 1200 })
+                    repository.CharacterizationData.Add(new Point("Black", 0, q, q, s,
+                        (float)((0.1 * s * 22 + 7e-10 * (s * 22) * Math.Pow(q * 65535 / 1800, 2)) / 655.35), "Normal", "", true, 0));
+            var c = ToolsHarness.Container;
+            var calc = new ConstantCalcViewModel(repository, c.Resolve<IAppLogger>(), c.Resolve<ISharedVariablesService>(),
+                c.Resolve<IInteractivityService>(), NewAirflowViewModel(repository, Path.GetTempPath()));
+
+            calc.CalculateCCFM1CommandExecute();
+
+            Assert.Equal(2.0, calc.CCFM1_A1, 6);
+            Assert.Equal(0.1, calc.CCFM1_A2, 4);
+            Assert.InRange(calc.CCFM1_A3, 6.93e-10, 7.07e-10);
+            Assert.Equal(1.0, calc.CCFM1_A4, 3);
+        }
+
+        [Fact]
         public void CsvImport_SkipsRowsThatDoNotParse_AndRaisesMaxAirflowByTenPercent()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
