@@ -7,7 +7,8 @@
  * secondary memory records the write; the EON+ memory refuses an operating mode the motor does not
  * have. The editor's configuration view model, as the motor program module builds it, gets a new
  * program's defaults (torque units in torque regulation, airflow units in airflow regulation), and a
- * program saved with changed settings (airflow regulation among them) is reopened with them.
+ * program saved with changed settings (airflow regulation among them) is reopened with them, its
+ * feedback constant and high-limit rate in the reopened memory.
  */
 using System;
 using System.ComponentModel;
@@ -216,6 +217,28 @@ namespace Families.Tests.EonPlus
             Assert.Equal(1100, reopened.HighLimitSpeed);
             Assert.Equal("Airflow", reopened.SelectedRegulationMode.Text);
             Assert.Equal(40, saved.Kp);
+        }
+
+        [Fact]
+        public void SavedProgramIsReopenedWithItsFeedbackConstantAndHighLimitRateInMemory()
+        {
+            var harness = new EonPlusHarness();
+            var program = (EonPlusConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
+            program.Initialize();
+            program.Name = "Blower";
+            program.Kp = 40;
+            var rate = double.Parse(program.HiLimitRates[3]);
+            program.HighLimitRate = rate;
+
+            Assert.True(harness.Service.SaveApplication(EonPlusHarness.NewApplication("Furnace")));
+            Assert.True(harness.Service.AddProgramData(program, "Furnace"));
+            Assert.True(harness.Service.GetProgramWithApplicationData<ApplicationDataModel, EonPlusConfigurationModel>(
+                harness.FileOf("Furnace"), "Blower", out _, out var saved));
+            saved.InitializeUserMemory();
+
+            Assert.Equal(40, saved.UserMemory.FeedbackConstant(FeedbackConstantLetter.Kp));
+            // The memory as a motor read gives it back: the rate, not the memory's slope.
+            Assert.Equal(rate, new EonPlusConfigurationModel(saved.UserMemory).HighLimitRate);
         }
 
         [Fact]
