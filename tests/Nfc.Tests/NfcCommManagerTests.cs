@@ -3,12 +3,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DorsaTra.Shared.ModulesCommunication;
+using DorsaTra.Shared.ModulesCommunication.Events;
+using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
 using DorsaTra.Tests.Devices;
 using DorsaTra.Utilities.IntegrityVerification;
 using DorsaTra.Utilities.IntegrityVerification.Implementation;
 using DorsaTra.Utilities.Logging.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base;
 using MELVAVEL.Shared.ApplicationSettings.Base.Enums;
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using MELVAVEL.Shared.Communication.Nfc.Base;
@@ -129,6 +133,30 @@ namespace Nfc.Tests
             Assert.Equal(NfcCommManagerCodes.TagNotPresent, Build(CommInterfaceEnum.Aldaza, "COM99").ReadTagData(new[] { section }));
         }
 
+        [Fact]
+        public void ProximityPollingWaitsUntilACommInterfaceIsSelected()
+        {
+            var nfc = Build(CommInterfaceEnum.None, null);
+            var settings = ServiceLocator.Current.GetInstance<IApplicationSettingsServiceBase>();
+            var comm = ServiceLocator.Current.GetInstance<ICommunicationService>();
+            var probes = 0;
+            nfc.NFCTagInRangeChangeEvent += (s, e) => probes++;
+
+            settings.MiscellaneousSettings.NotifyOfNfcDeviceProximity = true;
+            comm.PublishEvent<MiscellaneousSettingsChangedEvent, MiscellaneousSettingsChangedEventArgs>(new MiscellaneousSettingsChangedEventArgs());
+            Thread.Sleep(2000);
+            Assert.Equal(0, probes);
+
+            settings.CommInterface.SelectedCommInterfaceType = CommInterfaceEnum.Feig;
+            comm.PublishEvent<CommInterfaceSettingsChangedEvent, CommunicationEventArgsBase>(new CommunicationEventArgsBase());
+            Thread.Sleep(2000);
+            settings.MiscellaneousSettings.NotifyOfNfcDeviceProximity = false;
+            comm.PublishEvent<MiscellaneousSettingsChangedEvent, MiscellaneousSettingsChangedEventArgs>(new MiscellaneousSettingsChangedEventArgs());
+            Thread.Sleep(500);
+            nfc.CloseCommunication();
+            Assert.NotEqual(0, probes);
+        }
+
         /// <summary>
         /// Registers the services as the Bootstrapper does and resolves INfcCommManager.
         /// </summary>
@@ -140,6 +168,7 @@ namespace Nfc.Tests
             container.RegisterType<IIntegrityVerification, FletcherChecksum>(new ContainerControlledLifetimeManager());
             container.RegisterInstance<IAppLogger>(new TestLogger());
             container.RegisterInstance<IApplicationSettingsServiceBase>(new TestSettings(reader));
+            container.RegisterType<ISharedVariablesService, SharedVariablesService>(new ContainerControlledLifetimeManager());
             container.RegisterType<INfcCommManager, NfcCommManager>(new ContainerControlledLifetimeManager());
             ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(container));
 
