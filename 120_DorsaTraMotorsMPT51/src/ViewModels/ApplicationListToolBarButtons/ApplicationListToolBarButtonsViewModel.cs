@@ -202,9 +202,8 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
 
       /// <summary>
       /// A motor type gets nine speeds when the nine-speed licence is present for this motor
-      /// family, and five otherwise. Any other selection is read as a MotorApplicationInformation
-      /// whose speed count comes from its file through GetApplicationSpeed, so the selection must
-      /// be one.
+      /// family, and five otherwise. An application's speed count comes from its file through
+      /// GetApplicationSpeed; any other selection, or none, publishes nothing.
       /// </summary>
       public void OnAddNewExecute()
       {
@@ -214,7 +213,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
          {
             applicationMaxDescritSpeed = _licenseProvider.IsNineSpeedModeSupported(ProductTypes.MPT51) ? NINE_SPEEDS_VALUE : FIVE_SPEEDS_VALUE;
          }
-         else
+         else if (_selectedModel is MotorApplicationInformation)
          {
             applicationMaxDescritSpeed = (int)_motorService.GetApplicationSpeed((_selectedModel as MotorApplicationInformation).FilePath).Value;
          }
@@ -247,8 +246,9 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
       #endregion
 
       /// <summary>
-      /// Selecting a program disables both New and multi-speed; any other selection enables New,
-      /// and enables multi-speed only for a motor type with both licences for this motor family.
+      /// Selecting a program disables both New and multi-speed; any other selection enables New
+      /// when this motor type may create applications (as in the constructor), and enables
+      /// multi-speed only for a motor type with both licences for this motor family.
       /// </summary>
       private void OnApplicationListSelectedItemChanged()
       {
@@ -267,7 +267,7 @@ namespace DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons
             {
                IsMultiSpeedsSupported = false;
             }
-            CanExecuteNew = true;
+            CanExecuteNew = _sharedVariablesService.ApplicationCreationSupported.Contains((ProductTypes)_motorService.MotorTypeId);
          }
 
          AddNewCommand.RaiseCanExecuteChanged();
