@@ -171,9 +171,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
 
         /// <summary>
         /// A motor-type selection gives nine speeds when the Outdoor460 nine-speed license is held
-        /// and five otherwise. Any other selection is treated as MotorApplicationInformation and
-        /// takes the speed count of its file, so a null selection or one of another type fails when
-        /// FilePath is read.
+        /// and five otherwise. An application selection takes the speed count of its file; any
+        /// other selection, or none, publishes nothing.
         /// </summary>
         public void OnAddNewExecute()
         {
@@ -184,7 +183,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
                     NINE_SPEEDS_VALUE :
                     FIVE_SPEEDS_VALUE;
             }
-            else
+            else if (_selectedModel is MotorApplicationInformation)
             {
                 maxDescritSpeedCount = (int)_motorService.GetApplicationSpeed((_selectedModel as MotorApplicationInformation).FilePath);
             }
@@ -238,8 +237,8 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
             else
             {
                 // Multi-speed is offered only for a motor-type selection with both licenses. An
-                // application selection keeps New enabled but without the five-speed and
-                // nine-speed choice.
+                // application selection gets no five-speed and nine-speed choice. New follows the
+                // creation-supported list, as in the constructor.
                 if (_selectedModel is MotorType &&
                     _licenseProvider.IsNineSpeedModeSupported(MotorID.Outdoor460) &&
                     _licenseProvider.IsFiveSpeedModeSupported(MotorID.Outdoor460))
@@ -250,7 +249,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels.ApplicationListToolBarButtons
                 {
                     IsMultiSpeedsSupported = false;
                 }
-                CanExecuteNew = true;
+                CanExecuteNew = _sharedVariablesService.ApplicationCreationSupported.Contains((ProductTypes)_motorService.MotorTypeId);
             }
             // Only AddNewCommand is refreshed here. The five-speed and nine-speed commands are
             // refreshed by ChangeSupportedMotorViewAppearance.
