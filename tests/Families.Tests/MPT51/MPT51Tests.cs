@@ -6,7 +6,8 @@
  * airflow units, and saved (its high limit speed read) is opened again with its taps, its high
  * limit in range and Airflow, as is its memory opened as one read from a motor; a motor's memory
  * is read into a new program, and from the Aldaza panel; a tap's demand stays as it is when the
- * settings change the torque unit of the editor's taps; a program is
+ * settings change the torque unit of the editor's taps; an editor bound to another program takes
+ * that program's memory; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -155,6 +156,23 @@ namespace Families.Tests.MPT51
             }
 
             Assert.Equal(1000, program.Taps.First().Demand);
+        }
+
+        [Fact]
+        public void EditorBoundToAnotherProgramTakesThatProgramsMemory()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var program = new MPT51ConfigurationModel();
+            program.Initialize();
+            var editor = new MPT51ConfigurationViewModel(program, harness.ConfigurationLogic, false, false);
+            // A program read from the motor, bound into the open editor (MotorProgramModuleBase, overwrite).
+            var read = new MPT51ConfigurationModel();
+            read.Initialize();
+            read.Kp = 77;
+
+            editor.BindModel(read);
+
+            Assert.Equal(77, program.UserMemory.FeedbackCoeffP);
         }
 
         [Fact]
