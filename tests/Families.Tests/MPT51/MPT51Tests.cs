@@ -7,7 +7,8 @@
  * limit in range and Airflow, as is its memory opened as one read from a motor; a motor's memory
  * is read into a new program, and from the Aldaza panel; a tap's demand stays as it is when the
  * settings change the torque unit of the editor's taps; an editor bound to another program takes
- * that program's memory; a program is
+ * that program's memory; the toolbar's New follows the creation list and with nothing selected
+ * publishes nothing; a program is
  * written over NFC to the motor's tag (Aldaza handheld stand-in) and read back with the same speed
  * taps; the NFC write refuses, before the tag is probed, a program carrying an override the
  * secondary-memory mapping does not hold (E430); a program is loaded into the Aldaza handheld with
@@ -16,9 +17,11 @@
  * logic refuses the choices the licence does not grant.
  */
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
+using DorsaTra.Common.Helpers;
 using DorsaTra.Modules.MotorProgram.CrossProgramming;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Enums;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
@@ -27,6 +30,8 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.Infrastructure.Helpers;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Motors.MPT51.ViewModels;
+using DorsaTra.Motors.MPT51.ViewModels.ApplicationListToolBarButtons;
+using DorsaTra.Shared.Licensing.Interfaces;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
 using DorsaTra.Shared.ModulesCommunication.Interfaces;
@@ -173,6 +178,21 @@ namespace Families.Tests.MPT51
             editor.BindModel(read);
 
             Assert.Equal(77, program.UserMemory.FeedbackCoeffP);
+        }
+
+        [Fact]
+        public void ToolbarNewFollowsTheCreationListAndPublishesNothingWithNoSelection()
+        {
+            var harness = new MPT51Harness(new TestLicense());
+            var communication = harness.Resolve<ICommunicationService>();
+            // A creation list without MPT51, as the Bootstrapper's.
+            var toolbar = new ApplicationListToolBarButtonsViewModel(harness.Resolve<ILicenseProvider>(), communication,
+                new SharedVariablesService { ApplicationCreationSupported = new[] { ProductTypes.Outdoor460 } }, harness.Service);
+            communication.PublishEvent<AppearanceMotorTypeChangedEvent, AppearanceMotorTypeEventArgs>(new AppearanceMotorTypeEventArgs(
+                new ObservableCollection<string> { EnumUtils<ProductTypes>.GetDescription(ProductTypes.MPT51) }));
+
+            Assert.False(toolbar.CanExecuteNew);
+            toolbar.AddNewCommand.Execute();
         }
 
         [Fact]
