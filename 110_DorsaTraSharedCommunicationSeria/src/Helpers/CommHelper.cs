@@ -305,7 +305,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation.Helpers
                 // frame.
                 if (totalRespBytesRead >= 4 && !IntegrityVerification.IsChecksumValid(responseBuffer.Take(responseBuffer.Length - 1).ToArray()))
                 {
-                    logger.Log(LogTypes.All, LogLevels.Exception, "SB", $"The integrity check of the response for command '{requestBuffer[0]:X2}' failed.", null, "");
+                    logger.Log(LogTypes.All, LogLevels.Exception, "SB", $"The integrity check of the response for command '{requestBuffer[4]:X2}' failed.", null, "");
 
                     //If the checksum is bad, return a 5 byte NACK with ERR_BAD_CHECKSUM.
                     responseBuffer = new byte[5];
