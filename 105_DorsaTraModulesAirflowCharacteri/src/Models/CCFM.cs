@@ -166,7 +166,8 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
                         {
                             // Only enabled points enter the score, but every point, enabled or
                             // not, has TorqueEstimated and ErrorPerc overwritten here. After the
-                            // loop they are written again from the set finally chosen.
+                            // loop they reflect the last trial that got this far, which need not
+                            // be the set finally chosen.
                             List<double> torquesMeasured = new List<double>();
                             List<double> torquesEstimated = new List<double>();
                             foreach (Common.Point datum in data)
@@ -217,11 +218,6 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.Models
                 A2 = successParams[indexOfResult][1];
                 A3 = successParams[indexOfResult][2];
                 A4 = successParams[indexOfResult][3];
-                foreach (Common.Point datum in data)
-                {
-                    datum.TorqueEstimated = (A2 * Scaling.Speed(datum.Speed) + A3 * Math.Pow(Scaling.Speed(datum.Speed), A4) * Math.Pow(Scaling.Airflow(datum.MeasuredAirflow, maxAirflow), A1)) * 100.0 / 65535.0;
-                    datum.ErrorPerc = (Math.Abs(datum.Torque - datum.TorqueEstimated) * 100.0) / datum.Torque;
-                }
                 return true;
             }
             else
