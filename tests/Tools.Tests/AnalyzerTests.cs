@@ -35,11 +35,13 @@ namespace Tools.Tests
 {
     public class AnalyzerTests
     {
-        [Fact]
-        public void SelectingASavedProgram_ShowsItsSummary()
+        /// <summary>
+        /// The analyzer pane over EON+ program "Blower" saved in application "Furnace", with the summary view models
+        /// registered as EonPlusMotorProgramModule registers them and the application list as the program loads it at
+        /// start (MotorTypesService over the program service).
+        /// </summary>
+        private static AnalyzerViewModel AnalyzerOverASavedProgram(EonPlusHarness harness, IUnityContainer c)
         {
-            var harness = new EonPlusHarness();
-            var c = ServiceLocator.Current.GetInstance<IUnityContainer>();
             var name = EonPlusHarness.ProductTypeName;
             c.RegisterType(typeof(DevelopmentUnitAndAnalyzerSharedModel), new ContainerControlledLifetimeManager());
             c.RegisterType<ProgramSummaryViewModelBase, EonPlusProgramSummaryViewModel>(name, new InjectionConstructor(
@@ -52,17 +54,24 @@ namespace Tools.Tests
             program.Voltage = "115V";
             Assert.True(harness.Service.SaveApplication(EonPlusHarness.NewApplication("Furnace")));
             Assert.True(harness.Service.AddProgramData(program, "Furnace"));
-            // The application list as the program loads it at start (MotorTypesService over the program service).
             var shared = c.Resolve<ISharedVariablesService>();
             var motor = shared.RegisteredMotors.First(m => m.MotorTypeEnum == ProductTypes.EonPlus);
             motor.Applications.Clear();
             motor.Applications.Add(harness.Service.ReadMotorTypeApplicationInformation(new FileInfo(harness.FileOf("Furnace"))));
             shared.ApplicationCreationSupported = new[] { ProductTypes.EonPlus };
+            return new AnalyzerViewModel(c.Resolve<ICommunicationService>(), null, shared, harness.ConfigurationLogic,
+                harness.Service, (IApplicationSettingsService)c.Resolve<IApplicationSettingsServiceBase>(), new HelpDouble(), c.Resolve<ICommManager>());
+        }
+
+        [Fact]
+        public void SelectingASavedProgram_ShowsItsSummary()
+        {
+            var harness = new EonPlusHarness();
+            var c = ServiceLocator.Current.GetInstance<IUnityContainer>();
+            var vm = AnalyzerOverASavedProgram(harness, c);
             DevUnitAnalyzerDataLoadedEventArgs loaded = null;
             c.Resolve<ICommunicationService>().SubscribeToEvent<DevUnitAnalyzerDataLoadedEvent, DevUnitAnalyzerDataLoadedEventArgs>(a => loaded = a);
 
-            var vm = new AnalyzerViewModel(c.Resolve<ICommunicationService>(), null, shared, harness.ConfigurationLogic,
-                harness.Service, (IApplicationSettingsService)c.Resolve<IApplicationSettingsServiceBase>(), new HelpDouble(), c.Resolve<ICommManager>());
             vm.SelectedProgram = vm.MotorProgramInformations.Single(p => p.Name == "Blower");
             vm.SelectedProgramChangedCommand.Execute();
 
@@ -81,26 +90,11 @@ namespace Tools.Tests
         {
             var harness = new EonPlusHarness();
             var c = ServiceLocator.Current.GetInstance<IUnityContainer>();
-            var name = EonPlusHarness.ProductTypeName;
-            c.RegisterType(typeof(DevelopmentUnitAndAnalyzerSharedModel), new ContainerControlledLifetimeManager());
-            c.RegisterType<ProgramSummaryViewModelBase, EonPlusProgramSummaryViewModel>(name, new InjectionConstructor(
-                harness.ConfigurationLogic, c.Resolve<IApplicationSettingsServiceBase>(), harness.Service, c.Resolve<DevelopmentUnitAndAnalyzerSharedModel>()));
-            c.RegisterType<ProgramAnalysisGraphViewModelBase, ProgramAnalysisGraphViewModel>(name, new InjectionConstructor(c.Resolve<DevelopmentUnitAndAnalyzerSharedModel>()));
-            var program = (EonPlusConfigurationModel)harness.ConfigurationLogic.GetMetaDataAsConfigurationModel();
-            program.Initialize();
-            program.Name = "Blower";
-            Assert.True(harness.Service.SaveApplication(EonPlusHarness.NewApplication("Furnace")));
-            Assert.True(harness.Service.AddProgramData(program, "Furnace"));
-            var shared = c.Resolve<ISharedVariablesService>();
-            var motor = shared.RegisteredMotors.First(m => m.MotorTypeEnum == ProductTypes.EonPlus);
-            motor.Applications.Clear();
-            motor.Applications.Add(harness.Service.ReadMotorTypeApplicationInformation(new FileInfo(harness.FileOf("Furnace"))));
-            shared.ApplicationCreationSupported = new[] { ProductTypes.EonPlus };
-            var vm = new AnalyzerViewModel(c.Resolve<ICommunicationService>(), null, shared, harness.ConfigurationLogic,
-                harness.Service, (IApplicationSettingsService)c.Resolve<IApplicationSettingsServiceBase>(), new HelpDouble(), c.Resolve<ICommManager>());
+            var vm = AnalyzerOverASavedProgram(harness, c);
             Assert.Contains(vm.MotorProgramInformations, p => p.Name == "Blower");
 
             // As the application list (037) publishes a status change: the program's model first takes the new status.
+            var motor = c.Resolve<ISharedVariablesService>().RegisteredMotors.First(m => m.MotorTypeEnum == ProductTypes.EonPlus);
             var blower = motor.Applications[0].Programs.Single(p => p.Name == "Blower");
             blower.Status = MotorProgramPublicationStatus.Archived;
             c.Resolve<ICommunicationService>().PublishEvent<ProgramChangeStatusEvent, ProgramChangeStatusEventArgs>(new ProgramChangeStatusEventArgs { ProgramInformation = blower });
