@@ -1,5 +1,5 @@
 /*
- * The IMotorProgramService members that the other pieces of this class leave out: the base
+ * The default IMotorProgramService members and virtual hooks: the base
  * CreateUserMemory the motor families override, connected-motor detection, the cable tests, the
  * paste target of PasteProgramToApplicationEvent, the program/application validity checks that
  * families narrow by licence, and ProgramAMotor, which programs a motor in one call from a program
