@@ -83,7 +83,7 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                             // to one decimal, so 10 gives 1.0667 and then 1.1.
                             if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
                             {
-                                (row.Data.Value as object[])[i] = Math.Round(Convert.ToDouble((row.Data.Value as object[])[i]) * 6.4f / 60, 1);
+                                (row.Data.Value as object[])[i] = Math.Round(Convert.ToDouble((row.Data.Value as object[])[i]) * TIME_CONVERSION_FACTOR / 60, 1);
                             }
                             else
                             {

@@ -283,7 +283,7 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                             // gives 1.07, shown as 1.1.
                             var time = ((object[]) row.Data.Value)[i];
                             ((object[]) row.Data.Value)[i] =
-                                Math.Round(Convert.ToDouble(time)*6.4f/60, 1);
+                                Math.Round(Convert.ToDouble(time)*TIME_CONVERSION_FACTOR/60, 1);
                         }
                         else
                         {
