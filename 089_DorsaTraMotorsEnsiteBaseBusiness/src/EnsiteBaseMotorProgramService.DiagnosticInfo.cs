@@ -73,10 +73,10 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             // The raw counters are used unless all four equal 65535 (ushort.MaxValue). If even one
             // differs, all four are shown as they are. For example, 3, 65535, 0, 1 is charted
             // unchanged, while 65535 in every slot becomes four zeros.
-            if (secondaryUserMemory.RetriesWithTimeout != (int)ushort.MaxValue ||
-                secondaryUserMemory.RetriesWithRAS != (int)ushort.MaxValue ||
-                secondaryUserMemory.RetriesWithUndervoltage != (int)ushort.MaxValue ||
-                secondaryUserMemory.RetriesWithCoherenceFail != (int)ushort.MaxValue)
+            if (secondaryUserMemory.RetriesWithTimeout != ushort.MaxValue ||
+                secondaryUserMemory.RetriesWithRAS != ushort.MaxValue ||
+                secondaryUserMemory.RetriesWithUndervoltage != ushort.MaxValue ||
+                secondaryUserMemory.RetriesWithCoherenceFail != ushort.MaxValue)
             {
                 // Rows[0] is the group's only row, so this indexing depends on AddGroupRow above
                 // having put the row into the group.

@@ -42,10 +42,10 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             // the rescaling and in the ratio selection, so a header renamed here must also be
             // changed there.
             var baselinemmpowslgg = new List<Tuple<string, string>> { new Tuple<string, string>("Max Power", "Shaft Watts (W)"), new Tuple<string, string>("Speed", "RPM"), new Tuple<string, string>("Demand", "Percentage (%)") };
-            // The cast treats each array element as one month's three key/value pairs. Only the
+            // Each array element holds one month's three key/value pairs. Only the
             // keys are used, and they become the parameter names of the rows.
-            var baselinemmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Baseline", (Tuple<KeyValuePair<string, uint>, KeyValuePair<string, uint>, KeyValuePair<string, uint>>[])baselinedata);
-            var currentmmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Current", (Tuple<KeyValuePair<string, uint>, KeyValuePair<string, uint>, KeyValuePair<string, uint>>[])currentdata);
+            var baselinemmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Baseline", baselinedata);
+            var currentmmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Current", currentdata);
 
             // Just display the data as on month column names.
             var monthlyNames = Enumerable.Range(1, 12).Select(x =>
