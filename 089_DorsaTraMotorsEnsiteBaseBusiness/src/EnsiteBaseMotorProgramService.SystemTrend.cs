@@ -41,11 +41,11 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             // demand, and both years reuse it. The headers are matched as strings later, both in
             // the rescaling and in the ratio selection, so a header renamed here must also be
             // changed there.
-            var baselinemmpowslgg = new List<Tuple<string, string>> { new Tuple<string, string>("Max Power", "Shaft Watts (W)"), new Tuple<string, string>("Speed", "RPM"), new Tuple<string, string>("Demand", "Percentage (%)") };
+            var headersAndUnits = new List<Tuple<string, string>> { new Tuple<string, string>("Max Power", "Shaft Watts (W)"), new Tuple<string, string>("Speed", "RPM"), new Tuple<string, string>("Demand", "Percentage (%)") };
             // Each array element holds one month's three key/value pairs. Only the
             // keys are used, and they become the parameter names of the rows.
-            var baselinemmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Baseline", baselinedata);
-            var currentmmpowslgc = CreateMaxPowerSpeedDemandRows(presentationType, baselinemmpowslgg, "Current", currentdata);
+            var baselineRows = CreateMaxPowerSpeedDemandRows(presentationType, headersAndUnits, "Baseline", baselinedata);
+            var currentRows = CreateMaxPowerSpeedDemandRows(presentationType, headersAndUnits, "Current", currentdata);
 
             // Just display the data as on month column names.
             var monthlyNames = Enumerable.Range(1, 12).Select(x =>
@@ -60,14 +60,14 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             // we always start with the default number of months.
 
             if (!AddGroupColumns(secondaryUserMemory, monthlyNames,
-                baselinemmpowslgc.Concat(currentmmpowslgc).ToList(), trendGroupMM, out List<int> baselineDecodeErrors)) return null;
+                baselineRows.Concat(currentRows).ToList(), trendGroupMM, out List<int> baselineDecodeErrors)) return null;
 
 
             // Both loads receive the same decode-error list from AddGroupColumns, and the baseline
             // rows are loaded before the current rows. The row count check that follows shows
             // whether either call added anything.
-            LoadProfileGroupData(secondaryUserMemory, trendGroupMM, baselinemmpowslgc, baselinedata, baselineDecodeErrors);
-            LoadProfileGroupData(secondaryUserMemory, trendGroupMM, currentmmpowslgc, currentdata, baselineDecodeErrors);
+            LoadProfileGroupData(secondaryUserMemory, trendGroupMM, baselineRows, baselinedata, baselineDecodeErrors);
+            LoadProfileGroupData(secondaryUserMemory, trendGroupMM, currentRows, currentdata, baselineDecodeErrors);
 
             // With no rows loaded, the caller gets null instead of an empty table.
             if (trendGroupMM.Rows.Count == 0) return null;
@@ -125,29 +125,29 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             });
 
             // Adding calculate values for baseline
-            if (trendGroupMM.Rows.Any(row => row.Header == baselinemmpowslgg[2].Item1))
+            if (trendGroupMM.Rows.Any(row => row.Header == headersAndUnits[2].Item1))
             {
                 // Must run after the rescaling, because the Max Power and Demand rows passed here
                 // already hold watts and percentages. The guard tests for a Demand row in either
                 // year, not only the baseline.
-                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Baseline" && new[] { baselinemmpowslgg[0].Item1, baselinemmpowslgg[2].Item1 }.Contains(row.Header)).ToList(),
+                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Baseline" && new[] { headersAndUnits[0].Item1, headersAndUnits[2].Item1 }.Contains(row.Header)).ToList(),
                     trendGroupMM.Rows, "Baseline", "Power / Demand", DataPresentationType.Detail);
 
                 // Pairs the baseline Speed row, already in RPM, with the Demand row, and the
                 // result is added to the same Rows collection as a Detail row.
-                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Baseline" && new[] { baselinemmpowslgg[1].Item1, baselinemmpowslgg[2].Item1 }.Contains(row.Header)).ToList(),
+                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Baseline" && new[] { headersAndUnits[1].Item1, headersAndUnits[2].Item1 }.Contains(row.Header)).ToList(),
                     trendGroupMM.Rows, "Baseline", "RPM / Demand", DataPresentationType.Detail);
             }
 
             // Adding calculate values for current
-            if (trendGroupMM.Rows.Any(row => row.Header == baselinemmpowslgg[2].Item1))
+            if (trendGroupMM.Rows.Any(row => row.Header == headersAndUnits[2].Item1))
             {
                 // Mirrors the baseline step with the rows whose RowGroup is "Current".
-                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Current" && new[] { baselinemmpowslgg[0].Item1, baselinemmpowslgg[2].Item1 }.Contains(row.Header)).ToList(),
+                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Current" && new[] { headersAndUnits[0].Item1, headersAndUnits[2].Item1 }.Contains(row.Header)).ToList(),
                     trendGroupMM.Rows, "Current", "Power / Demand", DataPresentationType.Detail);
 
                 // Pairs the current Speed and Demand rows for the RPM-to-demand figure.
-                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Current" && new[] { baselinemmpowslgg[1].Item1, baselinemmpowslgg[2].Item1 }.Contains(row.Header)).ToList(),
+                AddCalculatedRow(trendGroupMM.Rows.Where(row => row.RowGroup == "Current" && new[] { headersAndUnits[1].Item1, headersAndUnits[2].Item1 }.Contains(row.Header)).ToList(),
                     trendGroupMM.Rows, "Current", "RPM / Demand", DataPresentationType.Detail);
             }
 
