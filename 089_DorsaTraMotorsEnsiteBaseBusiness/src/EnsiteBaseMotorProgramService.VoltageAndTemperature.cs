@@ -164,7 +164,7 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             };
 
             //Create row names
-            MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType> newRow = new MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType>
+            MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType> temperatureRangeRow = new MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType>
             {
                 PresentationType = DataPresentationType.String
             };
@@ -191,8 +191,8 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 PresentationType = DataPresentationType.String
             };
 
-            // This row only carries the voltage band labels, doing for voltage what newRow does
-            // for temperature.
+            // This row only carries the voltage band labels, doing for voltage what
+            // temperatureRangeRow does for temperature.
             MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType> voltageRangeRow = new MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType>
             {
                 PresentationType = DataPresentationType.String
@@ -225,15 +225,15 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             List<int> skippedColumns;
             // All five rows are passed in display order, including the label and spacer rows that
             // have no parameter names.
-            bool result = AddGroupColumns(secondaryUserMemory, columns, new[] {newRow, temperatureRow, spacerRow, voltageRangeRow, voltageRow}, group, out skippedColumns);
+            bool result = AddGroupColumns(secondaryUserMemory, columns, new[] {temperatureRangeRow, temperatureRow, spacerRow, voltageRangeRow, voltageRow}, group, out skippedColumns);
 
             if (!result)
                 return null;
 
             // The temperature band labels are fixed text, so this row goes straight into
             // group.Rows and skips AddGroupRow.
-            newRow.Data = new MotorMemoryTypeText(new[] {"45 - 65 ºC", "65 - 75 ºC", "75 - 85 ºC", "> 85 ºC"});
-            group.Rows.Add(newRow);
+            temperatureRangeRow.Data = new MotorMemoryTypeText(new[] {"45 - 65 ºC", "65 - 75 ºC", "75 - 85 ºC", "> 85 ºC"});
+            group.Rows.Add(temperatureRangeRow);
 
             // The empty-string fill only sizes the array, and the four lines after it overwrite
             // each slot in column order from Low to High.
