@@ -99,7 +99,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     // once; a communication failure takes priority and suppresses the invalid-data
                     // popup.
                     if ((verificationRecoveryStatus & VerificationRecoveryStatus.CommFailure) == VerificationRecoveryStatus.CommFailure) {  // if we got an exception or if we did not get an exception but checksum verification is failing
-                        DisplayPopupErrorMessage(10, Resource.Msg_UnableToEstablishCommunicationsWithTheMotor);
+                        DisplayPopupErrorMessage((int)ErrorMessageCodes.CommunicationsError_UnableToGetConnectedMotorToEnterTestMode, Resource.Msg_UnableToEstablishCommunicationsWithTheMotor);
                         return false;
                     }
 
@@ -160,7 +160,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                         // for that case.
                         if ((verificationRecoveryStatus & VerificationRecoveryStatus.CommFailure) == VerificationRecoveryStatus.CommFailure)   // if we got an exception or if we did not get an exception but checksum verification is failing
                         {
-                            DisplayPopupErrorMessage(10, Resource.Msg_UnableToEstablishCommunicationsWithTheMotor);
+                            DisplayPopupErrorMessage((int)ErrorMessageCodes.CommunicationsError_UnableToGetConnectedMotorToEnterTestMode, Resource.Msg_UnableToEstablishCommunicationsWithTheMotor);
                             return false;
                         }
 

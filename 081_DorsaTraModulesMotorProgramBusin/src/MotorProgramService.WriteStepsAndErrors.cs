@@ -479,7 +479,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     {
                         // A write that succeeded but fails verification on the third attempt ends
                         // with error 200 before the error-code switch is reached.
-                        DisplayPopupErrorMessage(200, Resource.Msg_FailedAttemptAtValidatingDataWrittenToMotor, null);
+                        DisplayPopupErrorMessage((int)ErrorMessageCodes.UnableToValidateDataWritten, Resource.Msg_FailedAttemptAtValidatingDataWrittenToMotor, null);
                         return false;
                     }
                 }
@@ -501,7 +501,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                         break;
                     case WriteUserMemoryErrorCode.EXPRESS_FLASH_GENERAL:
                     default:
-                        DisplayPopupErrorMessage(80, null, commResponse);
+                        DisplayPopupErrorMessage((int)ErrorMessageCodes.UnableToWriteDataToMotor, null, commResponse);
                         break;
                 }
                 return false;   // exhausted the tries or failed
