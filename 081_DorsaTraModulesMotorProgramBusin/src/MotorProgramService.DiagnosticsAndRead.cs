@@ -121,9 +121,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     secondaryMemoryReadingAtNew.SEE.ToArray()))
                     return null;
 
-                var blakboxData = ProcessSecondaryMemory(secondaryMemoryReadingAtNew);
-
-                return blakboxData;
+                return ProcessSecondaryMemory(secondaryMemoryReadingAtNew);
             }
             catch (Exception ex)
             {
@@ -542,7 +540,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
                     // and hands UpdateVEE the count actually read.
                     if (CommManager.ReadUserMemory(out dataResult, out numBytesRead, userMemory.UserMemoryStartingOffsetLow, userMemory.UserMemoryStartingOffsetHigh, 640))
                     {
-                        ((UserMemory)userMemory).UpdateVEE(dataResult, numBytesRead);
+                        userMemory.UpdateVEE(dataResult, numBytesRead);
                     }
                     else
                     {
