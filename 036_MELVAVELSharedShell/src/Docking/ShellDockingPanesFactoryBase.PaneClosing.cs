@@ -1,5 +1,5 @@
 /*
- * Added (the missing piece of the partial ShellDockingPanesFactoryBase): closing a pane. A pane
+ * Closing a pane of ShellDockingPanesFactoryBase (its RadDocking PreviewClose handler). A pane
  * whose model hides on close (the Tools, Utilities, Applications and My Devices panels) is not
  * closed by the docking; its panel is reported closed, so the owner of the panel takes it out of
  * the region and clears its view-menu item. Any other pane's view is removed from the content
