@@ -1,5 +1,5 @@
 /*
- * Second half of SerialLogService: the services its constructor keeps and the contract it serves
+ * The services SerialLogService's constructor keeps and the contract it serves
  * (ISerialLogService, resolved by the serial box helpers through the service locator).
  */
 using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
