@@ -145,10 +145,8 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             // motor-specific actions changes it.
             readCode = MotorReadCode.ReadFailed;
 
-            var isSerialTypeInterface = this.IsSerialTypeInterface;
-
             // check for correct interface
-            if (isSerialTypeInterface)
+            if (this.IsSerialTypeInterface)
             {
                 // The NFC path applies only to non-serial interfaces, so a serial-type interface
                 // throws instead of returning false.

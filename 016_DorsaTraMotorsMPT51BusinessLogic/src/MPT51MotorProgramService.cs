@@ -249,9 +249,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         /// </summary>
         private SecondaryUserMemoryMPT51 GetSecondaryMemory(SecondaryMemoryReadType readMode = SecondaryMemoryReadType.Firmware3)
         {
-            SecondaryUserMemoryMPT51 secondaryUserMemory = new SecondaryUserMemoryMPT51(MemoryMapHelper.GetSecondaryMemoryMap(), readMode);
-
-            return secondaryUserMemory;
+            return new SecondaryUserMemoryMPT51(MemoryMapHelper.GetSecondaryMemoryMap(), readMode);
         }
 
         #endregion
