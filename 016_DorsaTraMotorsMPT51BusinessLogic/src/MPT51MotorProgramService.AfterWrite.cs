@@ -197,14 +197,14 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             if (!prodMem.SpeedMap.HasSpeedSet())
             {
                 //this is a not supported secondary memory type. This is an old MotorMemory.
-                prodMem.SpeedMap[0][SpeedMap.MapIndex.Speed] = (ushort)(prodMem.SeeMap[0][SpeedMap.MapIndex.Speed]);
+                prodMem.SpeedMap[0][SpeedMap.MapIndex.Speed] = prodMem.SeeMap[0][SpeedMap.MapIndex.Speed];
                 // Each of the three speed points takes Speed and AccelDelay from the same index in
-                // SeeMap, cast to ushort.
-                prodMem.SpeedMap[0][SpeedMap.MapIndex.AccelDelay] = (ushort)(prodMem.SeeMap[0][SpeedMap.MapIndex.AccelDelay]);
-                prodMem.SpeedMap[1][SpeedMap.MapIndex.Speed] = (ushort)(prodMem.SeeMap[1][SpeedMap.MapIndex.Speed]);
-                prodMem.SpeedMap[1][SpeedMap.MapIndex.AccelDelay] = (ushort)(prodMem.SeeMap[1][SpeedMap.MapIndex.AccelDelay]);
-                prodMem.SpeedMap[2][SpeedMap.MapIndex.Speed] = (ushort)(prodMem.SeeMap[2][SpeedMap.MapIndex.Speed]);
-                prodMem.SpeedMap[2][SpeedMap.MapIndex.AccelDelay] = (ushort)(prodMem.SeeMap[2][SpeedMap.MapIndex.AccelDelay]);
+                // SeeMap.
+                prodMem.SpeedMap[0][SpeedMap.MapIndex.AccelDelay] = prodMem.SeeMap[0][SpeedMap.MapIndex.AccelDelay];
+                prodMem.SpeedMap[1][SpeedMap.MapIndex.Speed] = prodMem.SeeMap[1][SpeedMap.MapIndex.Speed];
+                prodMem.SpeedMap[1][SpeedMap.MapIndex.AccelDelay] = prodMem.SeeMap[1][SpeedMap.MapIndex.AccelDelay];
+                prodMem.SpeedMap[2][SpeedMap.MapIndex.Speed] = prodMem.SeeMap[2][SpeedMap.MapIndex.Speed];
+                prodMem.SpeedMap[2][SpeedMap.MapIndex.AccelDelay] = prodMem.SeeMap[2][SpeedMap.MapIndex.AccelDelay];
             }
 
             // A single overridden entry in newUserMemory's map is enough to trigger

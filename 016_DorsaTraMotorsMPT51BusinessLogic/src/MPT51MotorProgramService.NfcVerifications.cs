@@ -460,7 +460,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             {
                 // The start offset is built from two bytes, high byte first: High 0x02 and Low
                 // 0x10 give 0x0210, which is 528.
-                var offset = ((int)(motorMemory.UserMemoryStartingOffsetHigh) << 8) + (int)motorMemory.UserMemoryStartingOffsetLow;
+                var offset = (motorMemory.UserMemoryStartingOffsetHigh << 8) + motorMemory.UserMemoryStartingOffsetLow;
                 // Places the production bytes at their map offset in the SEE image before the
                 // serial is read from that same memory object. SEE must hold offset plus the read
                 // length, or Array.Copy throws.
@@ -504,7 +504,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
             // Same high/low composition as in MotorRecoveryGetRecoveryInfo; for example, High 0x01
             // with Low 0x00 gives 256.
-            var offset = ((int)(sEE.UserMemoryStartingOffsetHigh) << 8) + (int)sEE.UserMemoryStartingOffsetLow;
+            var offset = (sEE.UserMemoryStartingOffsetHigh << 8) + sEE.UserMemoryStartingOffsetLow;
             // before we copy the recovery data from the map to the undefined motor we must verify
             // the restored RAM checksum so we know that it was valid
             userMemory.SecondaryUserMemory.UpdateEE(sEE.SEE, offset, (int)sEE.UserMemoryBytesToReadWrite);
