@@ -27,6 +27,7 @@ using DorsaTra.Motors.Ensite.Infrastructure.Models;
 using DorsaTra.Motors.EnsiteBase;
 using DorsaTra.Motors.EnsiteBase.BusinessLogic;
 using DorsaTra.Motors.MPT51.Infrastructure.BusinessLogic.Interfaces;
+using DorsaTra.Motors.MPT51.Infrastructure.Enums;
 using DorsaTra.Motors.MPT51.Infrastructure.Models;
 using DorsaTra.Utilities.Logging;
 
@@ -340,7 +341,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                 }
 
                 // let's check if the feature set prevents Endura mode from having effect in the motor
-                if (((UserMemoryMPT51)programMemoryData).EnduraTorqueEmulation && (motorUserMemory.SecondaryUserMemory.FeatureSet3 & 0x04) == 0)
+                if (((UserMemoryMPT51)programMemoryData).EnduraTorqueEmulation && (motorUserMemory.SecondaryUserMemory.FeatureSet3 & (byte)FeatureSetBit3.EnduraDisabled) == 0)
                 {
                     // Reached when the program enables Endura torque emulation and bit 0x04 of the
                     // motor's FeatureSet3 is clear. The cast in the condition throws
