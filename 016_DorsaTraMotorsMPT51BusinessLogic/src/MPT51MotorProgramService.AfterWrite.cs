@@ -224,7 +224,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
             // Captured before the reread and base step below, so the value from the written memory
             // is what later ends up in LastProgrammedBy.
-            var userActionsAndUserCompletion = writtenUserMemory.SecondaryUserMemory.ByteValueAt("eeProgBy");
+            var lastProgrammedBy = writtenUserMemory.SecondaryUserMemory.ByteValueAt("eeProgBy");
 
             Logger.Log(LogTypes.DownloadToMotor, LogLevels.Warning, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION,
                                  "Read NFC+production section from secondary.", null, "");
@@ -249,7 +249,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             {
                 ((SecondaryUserMemoryMPT51)prodMem).Guid = newUserMemory.GUID_EE;
                 (prodMem as SecondaryUserMemoryMPT51).CustomerLetters = LicenseProvider.CustomerID;
-                (prodMem as SecondaryUserMemoryMPT51).LastProgrammedBy = userActionsAndUserCompletion;
+                (prodMem as SecondaryUserMemoryMPT51).LastProgrammedBy = lastProgrammedBy;
                 // A fresh SecondaryUserMemoryMPT51 on the helper's secondary map is loaded with
                 // prodMem's SEE content, then written and verified; a failure there returns false.
                 var runMfrMem = new SecondaryUserMemoryMPT51(MemoryMapHelper.GetSecondaryMemoryMap());

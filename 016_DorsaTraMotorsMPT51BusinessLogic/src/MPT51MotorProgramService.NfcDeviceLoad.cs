@@ -151,9 +151,9 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             secondaryMemory.CustomerLetters = LicenseProvider.CustomerID;
             // The low bits are fixed at 9 and the interface type bits are ORed in; if
             // GetProgByInterfaceType returned 0x10 the stored byte would be 0x19.
-            var runByteByte = (byte)(9 |
+            var progByByte = (byte)(9 |
                                      GetProgByInterfaceType());
-            secondaryMemory.LastProgrammedBy = runByteByte;
+            secondaryMemory.LastProgrammedBy = progByByte;
             // Copies the primary _nvMPT byte into the secondary eeMPT field.
             secondaryMemory.ByteValueAt("eeMPT", userMemory.GetByteValueAt("_nvMPT"));
 
@@ -238,7 +238,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             nfcSegments.Add(new NfcDataSectionEntry()
             {
                 Address = (uint)secondaryMemory.EEMap.OffsetOfParameter("eeProgBy"),
-                Data = new byte[] { runByteByte }
+                Data = new byte[] { progByByte }
             });
 
             // add the toolbox version

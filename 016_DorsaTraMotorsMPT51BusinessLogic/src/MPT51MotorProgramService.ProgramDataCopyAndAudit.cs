@@ -248,7 +248,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         /// </summary>
         protected override bool IsProgramValidForExtraDataFilter(MotorProgramInformation program, ProgramConfigurationModel configurationModel)
         {
-            MPT51ConfigurationModel hp7_5 =
+            MPT51ConfigurationModel filterModel =
                 (MPT51ConfigurationModel)configurationModel;
 
             var directoryInfo = new DirectoryInfo(ApplicationSettingService.FilePaths.ApplicationPath);
@@ -265,7 +265,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             Encryption.Decode(model);
             model.InitializeUserMemory();
 
-            return (hp7_5.Taps.Count == model.Taps.Count && hp7_5.HP != model.HP);
+            return (filterModel.Taps.Count == model.Taps.Count && filterModel.HP != model.HP);
         }
 
         /// <summary>

@@ -346,13 +346,13 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
         {
             // The same offset is used as the index into SEE and as the motor address, so the image
             // and the motor's memory use one numbering.
-            var offsetLow = secondaryUserMemory.EEMap.OffsetOfParameter(paramName);
+            var offset = secondaryUserMemory.EEMap.OffsetOfParameter(paramName);
 
-            byte[] writeBuffer = secondaryUserMemory.SEE.Skip(offsetLow).Take(length).ToArray();
+            byte[] writeBuffer = secondaryUserMemory.SEE.Skip(offset).Take(length).ToArray();
 
             // The offset is split into a low and a high byte. An offset of 300 (0x12C) is sent as
             // low byte 0x2C (44) and high byte 0x01.
-            if (!CommManager.WriteSecondaryUserMemory((byte)offsetLow, (byte)((offsetLow >> 8) & 0xFF), length,
+            if (!CommManager.WriteSecondaryUserMemory((byte)offset, (byte)((offset >> 8) & 0xFF), length,
                 writeBuffer))
             {
                 Logger.Log(LogTypes.Error, LogLevels.Error, Resource.LOGGING_MODULE_NAME_MOTOR_COMMUNICATION, errorMsg);
@@ -374,7 +374,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
 
                 // The retry sends the same buffer to the same address. Failing it shows the
                 // write-failure dialog, but errorMsg is not logged a second time.
-                if (!CommManager.WriteSecondaryUserMemory((byte)offsetLow, (byte)((offsetLow >> 8) & 0xFF), length,
+                if (!CommManager.WriteSecondaryUserMemory((byte)offset, (byte)((offset >> 8) & 0xFF), length,
                     writeBuffer))
                 {
                     InteractivityService.ErrorDialog(CommonResource.Msg_ApplicationDataWriteFailure,
