@@ -112,7 +112,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
             {
                 if ((inputLinesSignal & Tap4SignalInput) == Tap4SignalInput)
                 {
-                    //open: corrected the OpenLine5 issue #401
+                    //open: not flagged while tap 5 is on and its line reads present
                     if (!isTap5On || (inputLinesSignal & Tap5SignalInput) != Tap5SignalInput)
                     {
                         tapSignal |= TapSignalStatus.OpenLine4;
