@@ -108,8 +108,7 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.BusinessLogic
         {
             var userMem = userMemory as UserMemoryMELVAVEL142RII460;
             var maxDiscreteSpeedsSupported = userMem.MaxDiscreteSpeeds;
-            var model = new Outdoor460ConfigurationModel(userMem, maxDiscreteSpeedsSupported);
-            return model;
+            return new Outdoor460ConfigurationModel(userMem, maxDiscreteSpeedsSupported);
         }
 
         /// <summary>

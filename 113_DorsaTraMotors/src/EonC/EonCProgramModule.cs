@@ -313,8 +313,7 @@ namespace DorsaTra.Motors.EonC
         protected override MotorProgramModel InitializeProgramModel(UserMemoryEonC userMemory)
         {
             var config = new EonCConfigurationModel(userMemory);
-            var programModel = new MotorProgramModel(userMemory, config);
-            return programModel;
+            return new MotorProgramModel(userMemory, config);
         }
 
         /// <summary>
