@@ -124,7 +124,7 @@ namespace DorsaTra.Motors.MPT51.BusinessLogic
                     // reading the version fields from primary memory. Every other value gives
                     // "N/A".
                     int nvProgMacFlg = (UserMem.GetByteValueAt("_nvProgBy") & 0x1F);
-                    if (nvProgMacFlg == 3 || nvProgMacFlg == 4 || nvProgMacFlg == 5)
+                    if (nvProgMacFlg == (int)ProgByValues.DesignTestVehicle || nvProgMacFlg == (int)ProgByValues.MAFProgTool_NA || nvProgMacFlg == (int)ProgByValues.MBFeBus_NA)
                     {
                         if (UserMem.GetByteValueAt("TB_ver_rev") != 0 && UserMem.GetByteValueAt("TB_ver_rev") != 0xFF)
                         {

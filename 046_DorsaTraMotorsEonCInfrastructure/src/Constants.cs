@@ -12,11 +12,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure
     {
         public const string ModuleName = "EonCMotorProgramModule";
 
-        /// <summary>
-        /// Casting an integer to ProductTypes makes the value valid even if the enum has no member
-        /// with that number, and callers compare against it like any other enum value.
-        /// </summary>
-        public const ProductTypes MotorTypeIdentifier = (ProductTypes) 40;
+        public const ProductTypes MotorTypeIdentifier = ProductTypes.EonC;
 
         /// <summary>
         /// These identifiers are static fields rather than const, so callers read them at run time
