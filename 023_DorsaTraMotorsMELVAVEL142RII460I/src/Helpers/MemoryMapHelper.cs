@@ -135,11 +135,11 @@ namespace DorsaTra.Motors.MELVAVEL142RII460.Infrastructure.Helpers
                     userMemoryFeatureSet3.Parameter_Default = (maxDiscreteSpeeds == MaxDiscreteSpeeds.Max5Speeds ? FEATURE_SET3_DISABLED : FEATURE_SET3_ENABLED).ToString();
                     userMemoryFeatureSet3.Parameter_Default_Hex = maxDiscreteSpeeds == MaxDiscreteSpeeds.Max5Speeds ? FEATURE_SET3_HEX_DISABLED : FEATURE_SET3_HEX_ENABLED;
 
-                    var userMemoryEccEnsite = userMemory as UserMemoryMELVAVEL142RII460;
+                    var userMemory142RII460 = userMemory as UserMemoryMELVAVEL142RII460;
 
-                    if (userMemoryEccEnsite != null)
+                    if (userMemory142RII460 != null)
                     {
-                        userMemoryEccEnsite.SupportingAdditionalSpeeds = maxDiscreteSpeeds != MaxDiscreteSpeeds.Max5Speeds;
+                        userMemory142RII460.SupportingAdditionalSpeeds = maxDiscreteSpeeds != MaxDiscreteSpeeds.Max5Speeds;
                     }
                 }
                 
