@@ -1044,9 +1044,7 @@ namespace DorsaTra.Motors.EonC.Infrastructure.Models.MotorMemory
                 return value;
 
             var valueInBaseUnits = ConvertDemandToBaseUnits((float)value, fromUnits);
-            var retVal = ConvertDemandFromBaseUnits(valueInBaseUnits, toUnits);
-
-            return retVal;
+            return ConvertDemandFromBaseUnits(valueInBaseUnits, toUnits);
         }
 
         #endregion
