@@ -133,7 +133,7 @@ namespace DorsaTra.Motors.Outdoor460
             // The motor-specific service is stored in the base-typed property; handlers below cast
             // it back to IOutdoor460MotorProgramService to reach the speed, validity, move and
             // filter operations.
-            MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<IOutdoor460MotorProgramService>();
+            MotorProgramService = ServiceLocator.Current.GetInstance<IOutdoor460MotorProgramService>();
 
             // The three subscriptions below are private handlers that run for every motor module's
             // event; each one returns early unless the event is still unhandled and concerns this
@@ -693,7 +693,7 @@ namespace DorsaTra.Motors.Outdoor460
                 newViewModel.FactoryLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
                 newViewModel.DistributorLabelEditorViewModel = new LabelEditorViewModel(Logger, ApplicationSettingsService, InteractivityService);
 
-                Outdoor460MotorProgramViewModel viewModel = newViewModel as Outdoor460MotorProgramViewModel;
+                Outdoor460MotorProgramViewModel viewModel = newViewModel;
 
                 // The view model can ask for further program views through this module.
                 viewModel.RequestOpeningNewProgramView += OpenNewMotorProgramView;

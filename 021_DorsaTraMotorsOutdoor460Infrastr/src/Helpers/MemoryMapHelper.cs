@@ -208,7 +208,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Helpers
                 if (featureSet != null)
                 {
                     featureSet.Parameter_Default =
-                        ((byte) (maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_DISABLED : FEATURE_SET3_ENABLED)).ToString();
+                        (maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_DISABLED : FEATURE_SET3_ENABLED).ToString();
 
                     featureSet.Parameter_Default_Hex = maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_HEX_DISABLED : FEATURE_SET3_HEX_ENABLED;
 
@@ -229,7 +229,7 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Helpers
                 if (featureSetSecondary != null)
                 {
                     featureSetSecondary.Parameter_Default =
-                        ((byte) (maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_DISABLED : FEATURE_SET3_ENABLED)).ToString();
+                        (maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_DISABLED : FEATURE_SET3_ENABLED).ToString();
                     featureSetSecondary.Parameter_Default_Hex = maxDiscreteSpeeds == MaxDiscreteSpeeds.Five ? FEATURE_SET3_HEX_DISABLED : FEATURE_SET3_HEX_ENABLED;
                 }
             }

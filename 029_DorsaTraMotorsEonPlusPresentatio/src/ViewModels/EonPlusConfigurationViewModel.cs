@@ -389,7 +389,7 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
         /// </summary>
         public double MaximumDutyCycle {
             get => _maximumDutyCycle;
-            set => SetProperty(ref _maximumDutyCycle, (double) Math.Round(value, 1));
+            set => SetProperty(ref _maximumDutyCycle, Math.Round(value, 1));
         }
 
         /// <summary>
@@ -397,12 +397,12 @@ namespace DorsaTra.Motors.EonPlus.Presentation.ViewModels {
         /// </summary>
         public double OnDemand {
             get => _onDemand;
-            set => SetProperty(ref _onDemand, (double) Math.Round(value));
+            set => SetProperty(ref _onDemand, Math.Round(value));
         }
 
         public double OffDemand {
             get => _offDemand;
-            set => SetProperty(ref _offDemand, (double) Math.Round(value));
+            set => SetProperty(ref _offDemand, Math.Round(value));
         }
 
         public double MinimumDemand {

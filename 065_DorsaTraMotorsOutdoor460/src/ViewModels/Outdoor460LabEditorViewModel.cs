@@ -76,7 +76,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
                         int currentValue = UserMemory.GetWordValueAt(labEditorParameterViewModel.Offset_Dec);
                         // SlmValue flags a memory value that differs from the horsepower default,
                         // and an equal value is marked Static.
-                        labEditorParameterViewModel.Overridden = currentValue != (short)int16DefaultValue
+                        labEditorParameterViewModel.Overridden = currentValue != int16DefaultValue
                             ? LabParameterOverrides.SlmValue
                             : LabParameterOverrides.Static;
                         break;

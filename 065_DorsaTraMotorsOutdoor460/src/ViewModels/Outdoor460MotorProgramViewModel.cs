@@ -180,7 +180,7 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
         protected override bool CanOverWriteOpenedMotor(UserMemory userMemory)
         {
             var incomingUserMemory = userMemory as UserMemoryOutdoor460;
-            var incomingOpMode = ((UserMemory)incomingUserMemory).OpMode;
+            var incomingOpMode = incomingUserMemory.OpMode;
             var currentOpMode = ConfigurationViewModel.Model.UserMemory.OpMode;
             return currentOpMode != incomingOpMode;
         }

@@ -42,7 +42,7 @@ namespace DorsaTra.Motors.Outdoor460.Views
 
         }
         public ConfigurationView(Outdoor460ConfigurationViewModel viewModel, ProductTypes product)
-            : base((IViewModel)viewModel)
+            : base(viewModel)
         {
             this.InitializeComponent();
             IsChartVisible = ApplicationSettingsService.MiscellaneousSettings.ShowProgramConfigCharts;

@@ -404,7 +404,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
             }
             else
             {
-                this.UserMemory.SlewOn(tap, (int)tapvalue.Value);
+                this.UserMemory.SlewOn(tap, tapvalue.Value);
             }
         }
 
@@ -416,7 +416,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Models
             }
             else
             {
-                this.UserMemory.SlewOff(tap, (int)tapvalue.Value);
+                this.UserMemory.SlewOff(tap, tapvalue.Value);
             }
         }
 
