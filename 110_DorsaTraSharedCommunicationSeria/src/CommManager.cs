@@ -404,7 +404,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             // Preset so the out values are defined when the method returns false before the motor
             // is asked.
             rev = 0xFF;
-            mpt = 0xFE;
+            mpt = SerialBox.Constants.MPT_NOT_READ;
 
             //Validate operation
             string msg;
@@ -443,7 +443,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         /// <returns>MotorProductTypeRevision struct or null if the request has failed.</returns>
         public bool GetExpressMotorProductType(out byte mpt)
         {
-            mpt = 0xFE;
+            mpt = SerialBox.Constants.MPT_NOT_READ;
             byte rev = 0xFF;
 
             //Validate operation
@@ -786,7 +786,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             // Preset so the out values are defined when the method returns false before the motor
             // is asked.
             rev = 0xFF;
-            mpt = 0xFE;
+            mpt = SerialBox.Constants.MPT_NOT_READ;
 
             version = string.Empty;
 

@@ -1800,11 +1800,11 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
 
             if (response == null)
             {
-                return 65535;
+                return Constants.READ_SPEED_TIMEOUT;
             }
             if (requestSpeed[0] != response[0])
             {
-                return 65534;
+                return Constants.READ_SPEED_ERROR_RESPONSE;
             }
 
             // The raw count is read low byte first from bytes 2 and 3 and divided by SPEED_FACTOR
@@ -2153,9 +2153,9 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
         /// </summary>
         private static void SetPortBaud(ICommSerialPort serialPort)
         {
-            if (serialPort != null && serialPort.BaudRate != 4800)
+            if (serialPort != null && serialPort.BaudRate != Constants.MOTOR_COMM_BAUD_RATE)
             {
-                serialPort.BaudRate = 4800;
+                serialPort.BaudRate = Constants.MOTOR_COMM_BAUD_RATE;
             }
         }
         #endregion

@@ -364,7 +364,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             try
             {
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return DoTestPositiveDirectionConnections(serialPort, out testData);
             }
             finally
@@ -387,7 +387,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             try
             {
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return DoTestNegativeDirectionConnections(serialPort, out testData);
             }
             finally
@@ -411,7 +411,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             try
             {
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
 
                 // A second purge after the baud change drops anything received during the switch,
                 // so the read below sees only bytes that arrive after the write.
@@ -493,7 +493,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             try
             {
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return DoPerformOptoTest(serialPort, out result);
             }
             finally
@@ -622,7 +622,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             {
                 // purge before setting baud rate as many comport changes reset the USB bridge and clear the buffer.
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 // Exceptions from the worker propagate to the caller after the baud rate has been
                 // restored. Only workers that catch exceptions themselves turn them into false.
                 return func(arg);
@@ -661,7 +661,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             {
                 // purge before setting baud rate as many comport changes reset the USB bridge and clear the buffer.
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return func(arg1, arg2);
             }
             finally
@@ -689,7 +689,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             {
                 // purge before setting baud rate as many comport changes reset the USB bridge and clear the buffer.
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return func(arg1, arg2, arg3);
             }
             finally
@@ -717,7 +717,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             {
                 // purge before setting baud rate as many comport changes reset the USB bridge and clear the buffer.
                 serialPort.Purge(PurgeScope.AllBuffers);
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 return func(arg1, arg2, arg3, arg4, arg5);
             }
             finally
@@ -802,7 +802,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
 
                 // The test-mode exit frame is written at 4800 baud. This change lasts only until
                 // the enclosing runner's finally block restores the caller's rate.
-                serialPort.BaudRate = 4800;
+                serialPort.BaudRate = Constants.MOTOR_COMM_BAUD_RATE;
                 serialPort.Purge(PurgeScope.AllBuffers);
                 byte[] cmdParam = TestModeProtocol.BuildRequest(TestModeProtocol.MotorTestCommand.EXIT_TEST_MODE);
                 serialPort.Write(cmdParam, cmdParam.Length);
@@ -1031,7 +1031,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 serialPort.Purge(PurgeScope.AllBuffers);
                 // Same purge-then-2400-baud order as SerialBoxRunner, done inline because the out
                 // parameters cannot pass through a Func.
-                serialPort.BaudRate = 2400;
+                serialPort.BaudRate = Constants.SERIAL_BOX_COMM_BAUD_RATE;
                 byte[] txbuf = new byte[2];
                 txbuf[0] = (byte)'t';
                 txbuf[1] = COMMAND_TERMINATOR;
