@@ -196,9 +196,7 @@ namespace DorsaTra.Common
 
             // This MemoryStream wraps buffer without copying, is not resizable and starts at
             // position 0, so callers can read it at once.
-            var outputStream = new MemoryStream(buffer, 0, actualLength);
-
-            return outputStream;
+            return new MemoryStream(buffer, 0, actualLength);
         }
 
         /// <summary>

@@ -426,8 +426,7 @@ namespace DorsaTra.Shared.Navigation
 
         public object GetViewWithBaseCheck(string regionName, Type viewType)
         {
-            var res = GetRegionViewTypeWithBaseCheck(_regionManager, regionName, viewType);
-            return res;
+            return GetRegionViewTypeWithBaseCheck(_regionManager, regionName, viewType);
         }
 
         /// <summary>
