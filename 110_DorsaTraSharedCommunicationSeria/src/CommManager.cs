@@ -3199,7 +3199,7 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             {
                 try
                 {
-                    var maximumTestCount = (int)torqueTestInputs.Count;
+                    var maximumTestCount = torqueTestInputs.Count;
                     var currentTestCount = 0;
 
                     foreach (var torqueValue in torqueTestInputs)

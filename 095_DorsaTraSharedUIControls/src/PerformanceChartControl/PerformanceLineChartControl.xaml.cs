@@ -191,7 +191,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
                     }
 
                     // Determine how much of the zoom range each point takes
-                    valueToPassToAdjustingMethod = (double)maxChartWidthInTicks / (double)_totalPointsCount;
+                    valueToPassToAdjustingMethod = maxChartWidthInTicks / (double)_totalPointsCount;
                     
 
                     // Update the labels in the control
@@ -219,7 +219,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
                 case NotifyCollectionChangedAction.Remove:
                     // If we remove a point, we want to remove it from the count total to keep the left side lined up
                     _totalPointsCount--;
-                    valueToPassToAdjustingMethod = (double)maxChartWidthInTicks / (double)_totalPointsCount;
+                    valueToPassToAdjustingMethod = maxChartWidthInTicks / (double)_totalPointsCount;
                     break;
                 default:
                     break;
