@@ -22,8 +22,8 @@ namespace DorsaTra.Utilities.IntegrityVerification.Implementation
 
             // The final two bytes hold the stored pair, low byte then high byte, and the loop
             // below leaves them out.
-            byte checksumBottyLowByte = byteArray[byteArray.Length - 2];
-            byte checksumBottyHighByte = byteArray[byteArray.Length - 1];
+            byte storedChecksumLowByte = byteArray[byteArray.Length - 2];
+            byte storedChecksumHighByte = byteArray[byteArray.Length - 1];
             int checksumLowByte = 0;
             int checksumHighByte = 0;
             for (int i = 0; i < byteArray.Length - 2; i++)
@@ -43,7 +43,7 @@ namespace DorsaTra.Utilities.IntegrityVerification.Implementation
             byte checksumLow = (byte)(255 - ((checksumLowByte + checksumHighByte) % 255));
             byte checksumHigh = (byte)(255 - ((checksumLowByte + checksumLow) % 255));
 
-            if ((checksumBottyLowByte == checksumLow) && (checksumBottyHighByte == checksumHigh))
+            if ((storedChecksumLowByte == checksumLow) && (storedChecksumHighByte == checksumHigh))
             {
                 return true;
             }

@@ -118,11 +118,11 @@ namespace DorsaTra.Shared.MVVM.ViewModels
             Validator.TryValidateObject(this, context, validationErrorResults, true);
             if (validationErrorResults.Any())
             {
-                foreach (var errorPropCorr in validationErrorResults.SelectMany(r => r.MemberNames).Distinct().ToList())
+                foreach (var errorPropertyName in validationErrorResults.SelectMany(r => r.MemberNames).Distinct().ToList())
                 {
-                    Errors[errorPropCorr] = validationErrorResults.Where(r => r.MemberNames.Contains(errorPropCorr)).Select(c => c.ErrorMessage)
+                    Errors[errorPropertyName] = validationErrorResults.Where(r => r.MemberNames.Contains(errorPropertyName)).Select(c => c.ErrorMessage)
                         .Distinct().ToList();
-                    OnErrorChanged(errorPropCorr);
+                    OnErrorChanged(errorPropertyName);
                 }
             }
             // Only IsValid is announced; HasErrors gets no PropertyChanged of its own.
