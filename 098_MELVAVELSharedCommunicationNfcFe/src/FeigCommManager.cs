@@ -539,7 +539,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
 
             // First align to a block boundary if necessary
             var blockCounter = 0;
-            while (realAddress % 4 != 0)
+            while (realAddress % BlockSize != 0)
             {
                 realAddress--;
                 blockCounter++;
@@ -554,14 +554,14 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
                     var preData = tmp.ToList().Take(blockCounter).ToList();
                     preData.AddRange(section.Data);
 
-                    return WriteMultipleBlocks((ushort)(realAddress / 4), (ushort)((preData.Count + BlockSize - 1) / BlockSize), preData.ToArray());
+                    return WriteMultipleBlocks((ushort)(realAddress / BlockSize), (ushort)((preData.Count + BlockSize - 1) / BlockSize), preData.ToArray());
                 }
 
                 return false;
             }
 
             // Aligned addresses convert directly to a block index, so address 8 becomes block 2.
-            return WriteMultipleBlocks((ushort)(section.Address / 4), (ushort)requiredBlocks, section.Data);
+            return WriteMultipleBlocks((ushort)(section.Address / BlockSize), (ushort)requiredBlocks, section.Data);
         }
 
         /// <summary>
@@ -621,13 +621,13 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         {
             var other = address;
             int originalAlignmentOffset = 0;
-            while (other % 4 != 0)
+            while (other % BlockSize != 0)
             {
                 other--;
                 originalAlignmentOffset++;
             }
 
-            other = (ushort)(other / 4);
+            other = (ushort)(other / BlockSize);
 
             byte[] internalRequestData = new byte[] { 0x02, 0x1F, 0x0A, 0x20, (byte)((other) & 0xFF), (byte)((other >> 8) & 0xFF) };
 
