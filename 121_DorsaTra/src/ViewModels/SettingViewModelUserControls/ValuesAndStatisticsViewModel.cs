@@ -158,7 +158,7 @@ namespace DorsaTra.ViewModels.SettingViewModelUserControls
         /// The attribute only reports validation errors; it does not block the assignment in the
         /// setter.
         /// </summary>
-        [IntegerTextRangeValidation(1, 6000, ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "TimeSlewRangeValidationMessage")]
+        [IntegerTextRangeValidation(1, Constants.MaximumTimeSlew, ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "TimeSlewRangeValidationMessage")]
         public string TorqueControllerDefaultSlewTimeText
         {
             get
