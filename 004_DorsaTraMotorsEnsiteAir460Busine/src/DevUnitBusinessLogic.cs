@@ -1,6 +1,6 @@
 /*
- * Development unit descriptor of the EnsiteAir460 motor (registered by the EnduraProII460 module,
- * 013): the Ensite tap signal lines and decoding, as the Outdoor460 descriptor (136) uses them.
+ * Development unit descriptor of the EnsiteAir460 motor (registered by the EnduraProII460 module):
+ * the Ensite tap signal lines and decoding, as the Outdoor460 descriptor uses them.
  */
 namespace DorsaTra.Motors.EnsiteAir460.BusinessLogic
 {

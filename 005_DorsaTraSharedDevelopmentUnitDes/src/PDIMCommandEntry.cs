@@ -27,7 +27,7 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         RESET_SERIAL_BOX,
         PDIM_SET_POLARITY_AND_AMPLITUDE,
 
-        // Names the serial box's dev-unit message processor (110) and CommManager use for the same commands.
+        // Names the serial box's dev-unit message processor and CommManager use for the same commands.
         SetFreqDutyCycle = SET_FREQ_AND_DUTY_CYCLE,
         SetFreqAmplitude = SET_FREQUENCY_AND_AMPLITUDE,
         SetOptoGroups = SET_OPTO_GROUPS,
@@ -46,7 +46,7 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         ResetDevUnit = RESET_SERIAL_BOX,
         ConfigureTachs = PDIM_SET_POLARITY_AND_AMPLITUDE,
 
-        // The same box steps under the names the EON+ (129), EonC (048) and 142RR (107) descriptors
+        // The same box steps under the names the EON+, EonC and 142RR descriptors
         // give them; each family lists them in one order: box reset (also the whole stop), tach
         // polarity and drive volts, opto groups, 24V on, duty cycle, signal frequency, input lines.
         PDIMPWMOutputMode = RESET_SERIAL_BOX,

@@ -31,7 +31,7 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
 
         TAP5_OFF_SIGNAL_ON = 0x200,
 
-        // Names the EonC descriptor (048) uses: TapNOff = tap on but its signal off, TapNOn the reverse.
+        // Names the EonC descriptor uses: TapNOff = tap on but its signal off, TapNOn the reverse.
         Tap1Off = TAP1_ON_SIGNAL_OFF,
         Tap1On = TAP1_OFF_SIGNAL_ON,
         Tap2Off = TAP2_ON_SIGNAL_OFF,
@@ -49,20 +49,20 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         T4Detected = TAP4_OFF_SIGNAL_ON,
         T5Failed = TAP5_ON_SIGNAL_OFF,
         T5Detected = TAP5_OFF_SIGNAL_ON,
-        // Names the MPT51 descriptor (016) uses: ShortLineN = tap on but its signal off, OpenLineN the reverse.
+        // Names the MPT51 descriptor uses: ShortLineN = tap on but its signal off, OpenLineN the reverse.
         ShortLine1 = TAP1_ON_SIGNAL_OFF, OpenLine1 = TAP1_OFF_SIGNAL_ON,
         ShortLine2 = TAP2_ON_SIGNAL_OFF, OpenLine2 = TAP2_OFF_SIGNAL_ON,
         ShortLine3 = TAP3_ON_SIGNAL_OFF, OpenLine3 = TAP3_OFF_SIGNAL_ON,
         ShortLine4 = TAP4_ON_SIGNAL_OFF, OpenLine4 = TAP4_OFF_SIGNAL_ON,
         ShortLine5 = TAP5_ON_SIGNAL_OFF, OpenLine5 = TAP5_OFF_SIGNAL_ON,
-        // Names the EnduraProII descriptor (109) uses: TapNBroken = tap on but its signal off, TapNShorted the reverse.
+        // Names the EnduraProII descriptor uses: TapNBroken = tap on but its signal off, TapNShorted the reverse.
         TapsNone = NONE,
         Tap1Broken = TAP1_ON_SIGNAL_OFF, Tap1Shorted = TAP1_OFF_SIGNAL_ON,
         Tap2Broken = TAP2_ON_SIGNAL_OFF, Tap2Shorted = TAP2_OFF_SIGNAL_ON,
         Tap3Broken = TAP3_ON_SIGNAL_OFF, Tap3Shorted = TAP3_OFF_SIGNAL_ON,
         Tap4Broken = TAP4_ON_SIGNAL_OFF, Tap4Shorted = TAP4_OFF_SIGNAL_ON,
         Tap5Broken = TAP5_ON_SIGNAL_OFF, Tap5Shorted = TAP5_OFF_SIGNAL_ON,
-        // Names the 142RR descriptor (107) uses: Pending = nothing found yet, TapNOnShorts.. = tap on but its signal off,
+        // Names the 142RR descriptor uses: Pending = nothing found yet, TapNOnShorts.. = tap on but its signal off,
         // TapNOffShorts.. the reverse.
         Pending = NONE,
         Tap1OnShortsToTaps4and5 = TAP1_ON_SIGNAL_OFF,
@@ -71,7 +71,7 @@ namespace DorsaTra.Shared.DevelopmentUnitDescriptor
         Tap2OffShortsToTaps3and5 = TAP2_OFF_SIGNAL_ON,
         Tap3OnShortsToTaps2and4 = TAP3_ON_SIGNAL_OFF,
         Tap3OffShortsToTaps2and4 = TAP3_OFF_SIGNAL_ON,
-        // Names the Outdoor460 dev unit (065) uses: TapNHigh = signal on while the tap is off, TapNLow = tap on but its signal off.
+        // Names the Outdoor460 dev unit uses: TapNHigh = signal on while the tap is off, TapNLow = tap on but its signal off.
         Tap1High = TAP1_OFF_SIGNAL_ON, Tap1Low = TAP1_ON_SIGNAL_OFF,
         Tap2High = TAP2_OFF_SIGNAL_ON, Tap2Low = TAP2_ON_SIGNAL_OFF,
         Tap3High = TAP3_OFF_SIGNAL_ON, Tap3Low = TAP3_ON_SIGNAL_OFF,

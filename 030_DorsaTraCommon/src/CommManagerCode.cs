@@ -1,5 +1,5 @@
 /*
- * Result codes of the serial comm manager (110 CommManager, CommMotor) and of the motor modules
+ * Result codes of the serial comm manager (CommManager, CommMotor) and of the motor modules
  * that check them. Callers name the same outcome in several ways, so those names share one value:
  * the motor's vEE checksum pass is the manager's Pass and the modules' Success/OK; an unanswered
  * checksum request (inconclusive) is the Timeout the manager retries; a failed checksum is

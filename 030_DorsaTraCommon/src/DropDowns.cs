@@ -560,10 +560,10 @@ namespace DorsaTra.Common
         CCW,
         [Description("CW")]
         CW,
-        // Written by the EnduraPro converter (043) for a source program without a rotation.
+        // Written by the EnduraPro converter for a source program without a rotation.
         [Description("Not Supported")]
         NotSupported,
-        // Default direction of a new 142RR tap (034) and the cleared direction of a removed Outdoor460 tap (065).
+        // Default direction of a new 142RR tap and the cleared direction of a removed Outdoor460 tap.
         [Description("Brake")]
         Brake,
         [Description("Undefined")]

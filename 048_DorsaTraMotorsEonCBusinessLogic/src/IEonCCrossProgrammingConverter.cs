@@ -1,6 +1,6 @@
 /*
  * The converter that turns another family's program into an EonC program (EonCCrossProgrammingConverter
- * in 113); EonCProgramModule registers it as the default for this interface.
+ * in DorsaTra.Motors); EonCProgramModule registers it as the default for this interface.
  */
 using DorsaTra.Modules.MotorProgram.Interfaces;
 

@@ -1,5 +1,5 @@
 /*
- * The serial port type of this namespace, as 017 AldazaCommManager names it
+ * The serial port type of this namespace, as AldazaCommManager names it
  * (Communication.Base.SerialPort). It is the System.IO.Ports port unchanged, so CommSerialPort,
  * which names SerialPort inside this namespace, gets the same port and static GetPortNames.
  */

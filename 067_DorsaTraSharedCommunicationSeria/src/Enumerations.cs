@@ -32,35 +32,35 @@ namespace DorsaTra.Shared.Communication.SerialBox
 		ProgrammableSection = ApplicationSettings,
 		ControlSection1 = ProductionSettings,
 		ControlSection2 = ExtendedSettings,
-		// The three sections the motor program module (064) has verified before factory programming.
+		// The three sections the motor program module has verified before factory programming.
 		Factory = MotorSettings,
 		User = ApplicationSettings,
 		SecondaryUser = ExtendedSettings,
-		// The EON+ service (129) names the same three sections by their start address.
+		// The EON+ service names the same three sections by their start address.
 		A100 = ApplicationSettings,
 		A120 = ProductionSettings,
 		A140 = ExtendedSettings,
-		// The EonC service (048) names its three: the primary EE, then the two secondary sections.
+		// The EonC service names its three: the primary EE, then the two secondary sections.
 		EE = ApplicationSettings,
 		EESecondary = ProductionSettings,
 		EESecondary3 = ExtendedSettings,
-		// The EnduraPro service (074) names the X13 checksum sections 0-2 as Endura (082) does with Section0..Section2.
+		// The EnduraPro service names the X13 checksum sections 0-2 as Endura does with Section0..Section2.
 		UserMemory = MotorSettings,
 		Eeprom1 = ApplicationSettings,
 		Eeprom2 = ProductionSettings,
-		// The MPT51 service (016) names checksum sections 0-2 MemorySection0..MemorySection2.
+		// The MPT51 service names checksum sections 0-2 MemorySection0..MemorySection2.
 		MemorySection0 = MotorSettings,
 		MemorySection1 = ApplicationSettings,
 		MemorySection2 = ProductionSettings,
-		// The EnduraProII service (109) names the same three AppInfo, UserSpace, UserSpaceSec.
+		// The EnduraProII service names the same three AppInfo, UserSpace, UserSpaceSec.
 		AppInfo = MotorSettings,
 		UserSpace = ApplicationSettings,
 		UserSpaceSec = ProductionSettings,
-		// The 142R service (006) names the same three.
+		// The 142R service names the same three.
 		User_Memory_Section = MotorSettings,
 		Secondary_User_Memory_Section = ApplicationSettings,
 		Third_User_Memory_Section = ProductionSettings,
-		// The MELVAVEL142RII460 service (050) names its three: RAM, FLASH, EEPROM.
+		// The MELVAVEL142RII460 service names its three: RAM, FLASH, EEPROM.
 		RAM_49 = MotorSettings,
 		FLASH_50 = ApplicationSettings,
 		EEPROM_51 = ProductionSettings,

@@ -1,5 +1,5 @@
 /*
- * Motor program service of the MELVAVEL142RR motor (product type 42), as the 142RR module (033)
+ * Motor program service of the MELVAVEL142RR motor (product type 42), as the 142RR module
  * registers it for I142RRMotorProgramService, IMotorProgramService and IMotorPWMSupport: fixes the
  * motor type, the secondary memory mapping file (vEE_MPT42 / sEE_Type4_142RR) and the three
  * checksummed memory sections, builds UserMemory142RR images and MELVAVEL142RRConfigurationModels,

@@ -1,4 +1,4 @@
-// Help page address of the analyzer pane, named by its caller (117 AnalyzerViewModel.HelpCommandExecute:
+// Help page address of the analyzer pane, named by its caller (AnalyzerViewModel.HelpCommandExecute:
 // Resource.DevUnitAnalysisHelpPageUrl, namespace DorsaTra.Modules.DevelopmentUnitAndAnalyzer). Written like a
 // resource designer class: the property reads the string of its name from DorsaTra.Modules.DevelopmentUnitAndAnalyzer.Resource.resources.
 namespace DorsaTra.Modules.DevelopmentUnitAndAnalyzer

@@ -1,5 +1,5 @@
 /*
- * Texts of the Outdoor460 business logic (the log source name its services and 050 log under) and
+ * Texts of the Outdoor460 business logic (the log source name its services and MELVAVEL142RII460MotorProgramService log under) and
  * the help pages of the Outdoor460 development unit (the dev unit's page of the help file).
  */
 namespace DorsaTra.Motors.Outdoor460.BusinessLogic

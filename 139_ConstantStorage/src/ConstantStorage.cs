@@ -1,8 +1,8 @@
 /*
  * The project's own helper for storing airflow/demand constants as half-precision words (namespace System,
- * beside Half, as its callers name it: 068 UserMemoryEon, 105 AFSessionFileManager). Not part of the SystemHalf
+ * beside Half, as its callers name it: UserMemoryEon, AFSessionFileManager). Not part of the SystemHalf
  * package. Only the members the callers use: RoundToNearestHalf gives the half nearest to a double (also called
- * as an extension, 105 ConstantCalcViewModel); ToStorage/FromStorage (105 CCFM2, AirflowDataRepository) turn
+ * as an extension, ConstantCalcViewModel); ToStorage/FromStorage (CCFM2, AirflowDataRepository) turn
  * the CCFM2 constants between the form fitted on rpm, cfm and torque percent (a0, a1, a2, a4, a3, a5, a6 of
  * T = a0 + a1*q + a2*s + a4*s^a6 + a3*q^1.95 + a5*q*s) and the stored form the motor works in: the same
  * model with torque in counts (percent * 655.35) and airflow (cfm * airflow ratio) and speed (rpm * 22) as Q15

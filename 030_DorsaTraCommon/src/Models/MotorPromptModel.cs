@@ -1,4 +1,4 @@
-// The motor-type choice shown by the motor prompt dialog (099 fills it, 064 MotorTypePromptViewModel
+// The motor-type choice shown by the motor prompt dialog (AdvancedDiagnosticsViewModel fills it, MotorTypePromptViewModel
 // shows it and writes the chosen motor back).
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Texts of the application list screens (037); no designer file came with the part.
+// Texts of the application list screens; no designer file came with the part.
 // Written like a Visual Studio resource designer class: each property reads the string of the same
 // name from the embedded DorsaTra.Modules.ApplicationList.Presentation.Properties.Resources.resources.
 namespace DorsaTra.Modules.ApplicationList.Presentation.Properties

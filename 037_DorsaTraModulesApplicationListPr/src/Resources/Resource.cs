@@ -1,4 +1,4 @@
-// Module-wide texts of the application list (log module name, help page, corrupted-file warning) used by 037 and 101.
+// Module-wide texts of the application list (log module name, help page, corrupted-file warning) used by DorsaTra.Modules.ApplicationList and its Presentation.
 // Written like a Visual Studio resource designer class: each property reads the string of the same
 // name from the embedded DorsaTra.Modules.ApplicationList.Resources.Resource.resources.
 namespace DorsaTra.Modules.ApplicationList.Resources

@@ -1,5 +1,5 @@
 /*
- * Declares the EonC program service (EonCMotorProgramService, 048) as the EonC module and view
+ * Declares the EonC program service (EonCMotorProgramService) as the EonC module and view
  * models resolve it: the general motor-program service plus a filter on its typed configuration model.
  */
 using System;

@@ -1,5 +1,5 @@
 // Help page addresses of the shared panes (connected motors, serial log, output), named by their callers
-// (066 Shared.MVVM.Resources.Resource.ConnectedMotorsTestHelpPageUrl, 039, 087). Written like a resource
+// (the connected-motors view models' Shared.MVVM.Resources.Resource.ConnectedMotorsTestHelpPageUrl, SerialLogViewModel, OutputViewModel). Written like a resource
 // designer class: each property reads the string of its name from DorsaTra.Shared.MVVM.Resources.Resource.resources.
 namespace DorsaTra.Shared.MVVM.Resources
 {

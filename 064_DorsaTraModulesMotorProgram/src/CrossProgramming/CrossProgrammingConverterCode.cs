@@ -11,27 +11,27 @@ namespace DorsaTra.Modules.MotorProgram.CrossProgramming
         XProgrammingConversionGeneralFailure,
         XProgrammingConversionOverridesNotAllowed,
         XProgrammingConversionXProgrammingNotAllowedWithInfo,
-        // Names the EnduraPro converter (043) returns.
+        // Names the EnduraPro converter returns.
         Success = XProgrammingConversionSuccess,
         None = XProgrammingConversionNotRequired,
         Unable = XProgrammingConversionGeneralFailure,
         Skipped = XProgrammingConversionOverridesNotAllowed,
-        // Names the Ensite converter (086) returns.
+        // Names the Ensite converter returns.
         ProgramAlreadyInMptFormat = XProgrammingConversionNotRequired,
         ProgramConvertedSuccessfully = XProgrammingConversionSuccess,
         CannotConvert = XProgrammingConversionGeneralFailure,
         UnsupportedOverrides = XProgrammingConversionOverridesNotAllowed,
-        // Names the EnsiteAir converter (031) returns.
+        // Names the EnsiteAir converter returns.
         NotRequired = XProgrammingConversionNotRequired,
         Unsupported = XProgrammingConversionGeneralFailure,
         OverridesNotAllowed = XProgrammingConversionOverridesNotAllowed,
-        // Name the MPT51 service (016) checks.
+        // Name the MPT51 service checks.
         NoConversion = XProgrammingConversionNotRequired,
-        // Names the EnduraProII460 converter (013) returns.
+        // Names the EnduraProII460 converter returns.
         FileIssues = XProgrammingConversionGeneralFailure,
         NoRunFileIssue = XProgrammingConversionXProgrammingNotAllowedWithInfo,
         OverrideIssue = XProgrammingConversionOverridesNotAllowed,
-        // Names the MELVAVEL142RII460 converter (020) returns.
+        // Names the MELVAVEL142RII460 converter returns.
         NotNecessary = XProgrammingConversionNotRequired,
         Fail = XProgrammingConversionGeneralFailure,
         CannotOverride = XProgrammingConversionOverridesNotAllowed,

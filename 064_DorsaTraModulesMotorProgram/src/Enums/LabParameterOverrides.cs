@@ -16,7 +16,7 @@ namespace DorsaTra.Modules.MotorProgram.Enums
 		[Description("In Memory Overridden")]
 		InMemoryOverridden = 2,
 
-		// Names the Outdoor460 lab editor (065) uses: a memory value other than the horsepower
+		// Names the Outdoor460 lab editor uses: a memory value other than the horsepower
 		// default, and one equal to it.
 		SlmValue = InMemoryOverridden,
 		Static = NotOverridden,

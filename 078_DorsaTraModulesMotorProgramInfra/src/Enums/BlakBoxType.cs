@@ -6,10 +6,10 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         Type1 = 1,
         Type4 = 4,
         Type6 = 6,
-        // Names the EonPlus (114) and EonC (046) constants use.
+        // Names the EonPlus and EonC constants use.
         BlackBox10 = 10,
         EonC = 40,
-        // 142RR (034) BlaKBox layout (033 Constants.BLAK_BOX_TYPE = 4).
+        // 142RR BlaKBox layout (DorsaTra.Motors._142RR.Constants.BLAK_BOX_TYPE = 4).
         VariableSpeed = Type4
     }
 }

@@ -31,7 +31,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         ProgToolAndToolRevCompatibilityProblem = 260,
         MotorAlreadyProgrammedByPt = 270,
         ControlModeNotUsable = 290,
-        // Names the EonC program service (048) uses.
+        // Names the EonC program service uses.
         Err_Msg_Code_50_Could_Not_Read_Data_From_Motor = UnableToReadDataFromMotor,
         Err_Msg_Code_80_Could_No_Write_Data_To_Motor = UnableToWriteDataToMotor,
         Err_Msg_Code_200_Could_Not_Verify_The_Data_Written_To_The_Motor = UnableToValidateDataWritten,
@@ -41,7 +41,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Enums
         MELVAVEL_PROGRAM_IS_FOR_A_DIFFERENT_CUSTOMER_THAN_THE_MOTOR_BEING_PROGRAMMED = CustomerMismatch,
         EonC_DiscreteMotorNotAllowed = ControlModeNotUsable,
         EonC_MotorDoesNotSupportBraking = FeatureSet3Mismatch,
-        // Names the MPT51 program service (016) uses.
+        // Names the MPT51 program service uses.
         E050_MOTOR_NFC_READ_FAILED = UnableToReadDataFromMotor,
         E080_MOTOR_NFC_WRITE_FAILED = UnableToWriteDataToMotor,
         E200_VERIFICATION_ERROR = UnableToValidateDataWritten,

@@ -28,15 +28,15 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         Reserved = 7,
         Short = Word,
         Long = LongWord,
-        // Names the lab editor (064) uses.
+        // Names the lab editor uses.
         BYTE = Byte,
         WORD = Word,
         LONG_WORD = LongWord,
         DWord = LongWord,
-        // Names the MPT51 program service (016) uses.
+        // Names the MPT51 program service uses.
         ASCII = Ascii,
         AsciiString = Ascii,
-        // Names the Outdoor460 lab editor (065) uses.
+        // Names the Outdoor460 lab editor uses.
         MemWord = Word,
         MemLongWord = LongWord
     }

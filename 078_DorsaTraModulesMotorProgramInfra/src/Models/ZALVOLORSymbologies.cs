@@ -38,7 +38,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         /// </summary>
         QRCode = 0x0A,
 
-        // Names the label editor (064) uses: Empty = not set; the others name the codes above,
+        // Names the label editor uses: Empty = not set; the others name the codes above,
         // Pharmacode/Pharmacode2Tracks are label-editor-only symbologies with no ZALVOLOR code.
         Empty = 0,
         Barcode128 = Code128,
@@ -76,7 +76,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
         /// </summary>
         TextFromFile1 = 0x05,
 
-        // Names the label editor (064) uses: Empty = not set; String and DefinedText = the shape's
+        // Names the label editor uses: Empty = not set; String and DefinedText = the shape's
         // own (fixed) text; Date, DateTime, Motor, TextFromFile = the generated contents above.
         Empty = 0,
         String = Fixed,

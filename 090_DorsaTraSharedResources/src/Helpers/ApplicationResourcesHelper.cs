@@ -1,6 +1,6 @@
 /*
- * Added (missing; used by the software updater 057, the shell 036 and the output module 087):
- * looks up a text of the application's own resources, DorsaTra.Properties.Resources (121's
+ * Added (missing; used by the software updater, the shell and the output module):
+ * looks up a text of the application's own resources, DorsaTra.Properties.Resources (the DorsaTra assembly's
  * Properties/Resources.resx, whose keys are the ones callers pass). They are read from the loaded
  * assembly that carries them, which is the program's exe; a key the resources lack gives null.
  */

@@ -1,6 +1,6 @@
 /*
- * Converts images to and from Base64 text, the form in which logos, splash screens (121 settings)
- * and label-editor images (064) are stored: encoded as PNG; decoded into a frozen BitmapImage.
+ * Converts images to and from Base64 text, the form in which logos, splash screens (LookAndFeelViewModel settings)
+ * and label-editor images are stored: encoded as PNG; decoded into a frozen BitmapImage.
  */
 using System;
 using System.IO;

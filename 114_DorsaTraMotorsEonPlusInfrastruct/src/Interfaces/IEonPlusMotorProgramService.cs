@@ -1,6 +1,6 @@
 /*
  * The EON+ motor program service as the EON+ module and development-unit view model resolve it
- * (EonPlusMotorProgramService, 129). It adds nothing to the general motor program service.
+ * (EonPlusMotorProgramService). It adds nothing to the general motor program service.
  */
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;
 

@@ -162,7 +162,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         MELVAVEL30_28_050_0007_EC_OC = 0x1C,
         [System.ComponentModel.Description("TRANCO EC 3P000 3/8 7.1 M5/8 IL")]
         TRANCO_EC_3P000_3_8_7_1_M5_8_IL = 0x1D,
-        // Endura (Hp*) and EnduraPro (hp*) ratings of the audit torque tables (082, 074); codes are stand-ins of this build.
+        // Endura (Hp*) and EnduraPro (hp*) ratings of the audit torque tables; codes are stand-ins of this build.
         [System.ComponentModel.Description("5 HP")]
         Hp5 = 0x30,
         [System.ComponentModel.Description("7 HP")]
@@ -195,7 +195,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         hp3_8 = 0x3E,
         [System.ComponentModel.Description("5.1 HP")]
         hp5_1 = 0x3F,
-        // Ensite (086): its 1/3-1 HP rating and the X13/Endura ratings its cross-programming converter accepts.
+        // Ensite: its 1/3-1 HP rating and the X13/Endura ratings its cross-programming converter accepts.
         [System.ComponentModel.Description("1/3 - 1 HP")]
         OneThirdToOneHP = 0x50,
         [System.ComponentModel.Description("12")]

@@ -110,7 +110,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         // The EonC three-tap names (Max, Medium, Min = TAP_1..TAP_3 = Tap1..Tap3).
         [System.Xml.Serialization.XmlIgnore] Max = T1, [System.Xml.Serialization.XmlIgnore] Medium = T2, [System.Xml.Serialization.XmlIgnore] Min = T3,
         [System.Xml.Serialization.XmlIgnore] TAP_1 = T1, [System.Xml.Serialization.XmlIgnore] TAP_2 = T2, [System.Xml.Serialization.XmlIgnore] TAP_3 = T3,
-        // 142RR (034) tap names: high, medium, low, extra-low speed and the large-turbine tap.
+        // 142RR tap names: high, medium, low, extra-low speed and the large-turbine tap.
         [System.Xml.Serialization.XmlIgnore]
         HighSpeed = T1,
         [System.Xml.Serialization.XmlIgnore]
@@ -230,25 +230,25 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("Voltage230")]
         [System.ComponentModel.Description("230 V")]
         Voltage230 = 4,
-        // Outdoor460 (021): low/high control voltage, the same bit 7 of _nvFlg1 as AC/DC.
+        // Outdoor460: low/high control voltage, the same bit 7 of _nvFlg1 as AC/DC.
         [System.Xml.Serialization.XmlIgnore]
         LowVoltage = AC,
         [System.Xml.Serialization.XmlIgnore]
         HighVoltage = DC,
-        // Ensite (086) input types.
+        // Ensite input types.
         [System.ComponentModel.Description("Phase")]
         Phase = 5,
         [System.ComponentModel.Description("Manual Control Voltage Disconnect")]
         ManualControlVoltageDisconnect = 6,
-        // 142RR (011) tap input: 28 V DC.
+        // 142RR tap input: 28 V DC.
         [System.Xml.Serialization.XmlEnum("F28VDC")]
         [System.ComponentModel.Description("28 VDC")]
         F28VDC = 7,
-        // MPT51 (120) 0-10 V input type.
+        // MPT51 0-10 V input type.
         [System.Xml.Serialization.XmlEnum("Volts_0_10")]
         [System.ComponentModel.Description("0-10 V")]
         Volts_0_10 = 8,
-        // Outdoor460 (065) input types: the 0-10 V input, the device power detect input, none.
+        // Outdoor460 input types: the 0-10 V input, the device power detect input, none.
         [System.Xml.Serialization.XmlIgnore]
         V0_10 = Volts_0_10,
         [System.Xml.Serialization.XmlEnum("DevicePowerDetect")]
@@ -287,7 +287,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         [System.Xml.Serialization.XmlEnum("V_3_3")]
         [System.ComponentModel.Description("3.3 V")]
         V_3_3 = 5,
-        // 142RR (034): the input voltage of the motor's specification.
+        // 142RR: the input voltage of the motor's specification.
         SpecificationVoltage = 6,
     }
 

@@ -387,7 +387,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
 
         public bool IsCrcData { get; set; }
 
-        // What the MPT51 service's raw diagnostic reader (016) filters by: the definition's kind
+        // What the MPT51 service's raw diagnostic reader filters by: the definition's kind
         // (MemoryMapDefinition.HostReport for host-report entries), its data type, byte offset and size.
         public string DefinitionType { get; set; }
 

@@ -1409,7 +1409,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory {
         /// </summary>
         public int CheckSum2 => WordValueAt("eeChecksum2");
 
-        // The speed points (see SpeedMap) the MPT51 service (016) checks and fills after a write.
+        // The speed points (see SpeedMap) the MPT51 service checks and fills after a write.
         public SpeedMap SpeedMap => new SpeedMap(this, "eeSpd0");
         public SpeedMap SeeMap => new SpeedMap(this, "eeSeeSpd0");
 

@@ -2,7 +2,7 @@
  * The three speed points (speed and acceleration delay, one word each) that secondary memory holds
  * 32 bytes apart from a first entry, as the MPT51 service's NFC verifications address eeSpd0,
  * eeSpd0 + 32 and eeSpd0 + 64. SecondaryUserMemory.SpeedMap reads them from eeSpd0, SeeMap from
- * the older copy that MotorSpecificActionsAfterWrite (016) moves into it on old motors.
+ * the older copy that MotorSpecificActionsAfterWrite (MPT51MotorProgramService) moves into it on old motors.
  * The entry names are not confirmed by a memory-map definition (none is in the repository).
  */
 namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
