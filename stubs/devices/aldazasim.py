@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-# Device stand-in: the Aldaza NFC handheld (PROTOCOL.md section 3.1, part 017) on a pty linked as
+# Device stand-in: the Aldaza NFC handheld (AldazaProtocol, as AldazaCommManager speaks it) on a pty linked as
 # COMn at 115200 (started by devices.sh behind socat). Frames 02 cmd lenH lenL data ckL ckH
 # (Fletcher over cmd..data); replies 02 cmd status lenH lenL data ckL ckH (errors: 02 21 status
 # 00 00 ckL ckH). It keeps the tag memory (M24LR-style, password-protected writes), the loaded

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Device stand-in: the serial box (PDIM/TIB, 2400 baud) and the motor behind it (test-mode
-# protocol, 4800 baud), as PROTOCOL.md sections 2.2/2.3 describe them. Runs behind
+# protocol, 4800 baud), as CommSerialBox and CommMotor (TestModeProtocol) speak them. Runs behind
 # `socat PTY,link=<dir>/COM7,raw,echo=0 EXEC:"python3 boxsim.py ..."` (see devices.sh). Modes:
 # Box (after the RTS reset pulse), Passthru (after 'r': motor frames), Transparent (after 's').
 # The motor keeps a memory image (user/vEE memory and secondary/BlakBox memory): writes are

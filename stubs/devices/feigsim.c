@@ -1,5 +1,5 @@
-/* Device stand-in: the Feig USB NFC reader's native libraries FEUSB.dll / FEISC.dll (part 098,
- * PROTOCOL.md section 3.2), only the entry points the code calls. One reader in the scan list
+/* Device stand-in: the Feig USB NFC reader's native libraries FEUSB.dll / FEISC.dll (FeUsbNativeMethods,
+ * FeIscNativeMethods), only the entry points the code calls. One reader in the scan list
  * (Device-ID "00A1B2C3"), soft version with a supported hardware type, configuration blocks in
  * memory, and an ISO-15693 tag (4-byte blocks, 16-bit block numbers) behind 0xBF_ISOTranspCmd:
  * read single block (raw), write single block and present sector password (ASCII hex).

@@ -9,7 +9,7 @@ import time
 
 
 def fletcher(data):
-    """Check bytes (lo, hi) of the Fletcher sum the program uses (FletcherChecksum, part 106)."""
+    """Check bytes (lo, hi) of the Fletcher sum the program uses (FletcherChecksum in DorsaTra.Utilities.IntegrityVerification)."""
     lo = hi = 0
     for b in data:
         lo = (lo + b) % 255

@@ -1,10 +1,10 @@
 #!/usr/bin/env python3
 # Server stand-in (no real server can be had here) for the two outside services the program reaches:
-#  (a) the FileOperations .asmx SOAP service (part 062's proxy; SERVICES.md 1.1): LoadFile stores the
+#  (a) the FileOperations .asmx SOAP service (the proxy in DorsaTra.Shared.WebServicesProxy): LoadFile stores the
 #      uploaded application under the customer's (OEM) code, GetFilesByOEMCode lists that customer's
 #      stored files back as ProgramMetadata (MPTID read from the file's MotorProductType). Other
 #      operations get a SOAP fault. SRA/SRD are not checked (their salt is scrubbed from the code).
-#  (b) the Azure table and blob storage the software updater reads (SERVICES.md 1.3):
+#  (b) the Azure table and blob storage the software updater reads (SoftwareUpdaterService):
 #      GET /<account>/<table>(PartitionKey='p',RowKey='r') -> <data>/tables/<table>/<p>/<r>.json as an
 #      OData JSON entity; GET/HEAD /<account>/<container>/<blob> -> <data>/blobs/<container>/<blob>.
 #      No authentication check.

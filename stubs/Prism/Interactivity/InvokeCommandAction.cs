@@ -1,5 +1,5 @@
 // Stands in for Prism 6 (Prism.Interactivity.InvokeCommandAction): a trigger action that runs a bound
-// command (used by 117's dev-unit and analyzer views for their Loaded/Unloaded commands).
+// command (used by DevelopmentUnitAndAnalyzerView and AnalyzerView for their Loaded/Unloaded commands).
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;

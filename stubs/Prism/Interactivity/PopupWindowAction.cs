@@ -1,7 +1,7 @@
 // Stands in for Prism 6 (Prism.Interactivity.PopupWindowAction): the trigger action that shows an
 // interaction request in a window. WindowContent (or its DataContext) that is IInteractionRequestAware gets
 // the notification and a FinishInteraction that closes the window; the request's callback runs when the
-// window closes. Used by 080's software rollback (ArchivedInstallersView).
+// window closes. Used by the software rollback (ArchivedInstallersView).
 using System.Windows;
 using System.Windows.Interactivity;
 using Prism.Interactivity.InteractionRequest;
