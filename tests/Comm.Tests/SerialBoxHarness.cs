@@ -1,5 +1,5 @@
 /*
- * Builds the serial chain the way the program's Bootstrapper (121 ConfigureContainer) does: a
+ * Builds the serial chain the way the program's Bootstrapper (ConfigureContainer) does: a
  * Unity container behind the service locator, with AppLogger, CommunicationService over the
  * event aggregator, FletcherChecksum, SharedVariablesService, SerialLogService and CommManager as
  * singletons, and a settings double standing in for the settings service. It also starts and

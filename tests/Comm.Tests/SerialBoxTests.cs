@@ -31,7 +31,7 @@ namespace Comm.Tests
         {
             var cm = _harness.CommManager;
 
-            // The sequence of ConnectedMotorsViewModel.TestConnection (066).
+            // The sequence of ConnectedMotorsViewModel.TestConnection.
             Assert.True(cm.OpenCommunication());
             Assert.True(cm.IsSerialBoxConnected());
             Assert.Equal(25, cm.GetSerialBoxVersion());
@@ -66,7 +66,7 @@ namespace Comm.Tests
             var bad = cm.RequestMotorMemoryChecksumVerification(new[] { MemorySectionNumber.MotorSettings, MemorySectionNumber.ProductionSettings }, out var failedSections);
             cm.CloseCommunication();
 
-            // The names the motor program service compares with (081 ValidateBeforeRead).
+            // The names the motor program service compares with (MotorProgramService.ValidateBeforeRead).
             Assert.Equal(CommManagerCode.MotorInternalMemoryChecksumVerificationSuccess, good);
             Assert.Equal(CommManagerCode.MotorMemoryInvalidChecksums, bad);
             Assert.NotEmpty(failedSections);
@@ -110,7 +110,7 @@ namespace Comm.Tests
 
             List<SerialLogEntity> log;
             lock (_harness.SerialLog) log = _harness.SerialLog.ToList();
-            // Test-mode request "method A" and stop motor as sent (PROTOCOL.md 2.3), and the replies.
+            // Test-mode request "method A" and stop motor as sent (TestModeProtocol), and the replies.
             Assert.Contains(log, e => e.SerialLogType == SerialLogType.Sent && e.Message.EndsWith("71,0A,02,00,A1,53,B8,30,A4,0D"));
             Assert.Contains(log, e => e.SerialLogType == SerialLogType.Sent && e.Message.EndsWith("51,04,04,A6"));
             Assert.Contains(log, e => e.SerialLogType == SerialLogType.Received);

@@ -189,7 +189,7 @@ namespace Families.Tests
             }
         }
 
-        /// <summary>The Aldaza panel (066) over this harness's services, with a connected motor of its own (it re-queries its commands on the WPF dispatcher when that motor changes).</summary>
+        /// <summary>The Aldaza panel over this harness's services, with a connected motor of its own (it re-queries its commands on the WPF dispatcher when that motor changes).</summary>
         public ConnectedAldazaDeviceViewModel AldazaPanel() => new ConnectedAldazaDeviceViewModel(Resolve<IAppLogger>(), NfcCommManager, null, Interactivity,
             Resolve<ICommunicationService>(), new SharedVariablesService(), Settings, null);
 

@@ -1,10 +1,10 @@
-// Advanced diagnostics wizard (012/099) from its view model down, against the serial box + EON+ motor
+// Advanced diagnostics wizard (DorsaTra.Modules.AdvancedDiagnostics and its Presentation) from its view model down, against the serial box + EON+ motor
 // stand-in (J41): the connectivity step checks the motor memory, runs the opto and cable tests and reads
 // the motor's type, firmware and memory; the test-mode run runs the motor and Stop stops it. (The step's
 // row in the day's aggregate CSV is written after GetMotorErrors, whose DataTable.AsDataView Mono does not
 // implement: PlatformNotSupportedException, so that row is not checked here.)
-// AdvancedDiagnosticsService (019) needs every motor family's business logic, which does not all
-// compile yet: the service here pairs EON+ with its diagnostics as 019 does (the only type the test
+// AdvancedDiagnosticsService needs every motor family's business logic, which does not all
+// compile yet: the service here pairs EON+ with its diagnostics as AdvancedDiagnosticsService does (the only type the test
 // motor is).
 using System;
 using System.Diagnostics;

@@ -1,6 +1,6 @@
-// J47 (tools): the analyzer pane (117 AnalyzerViewModel) summarises a saved EON+ program through the EON+ summary
-// view model (029), registered as EonPlusMotorProgramModule (113) registers it, from the EON+ family's files.
-// A saved EonC program selected in the pane is analysed by the EonC unit (111) once it is powered on an EonC motor.
+// J47 (tools): the analyzer pane (AnalyzerViewModel) summarises a saved EON+ program through the EON+ summary
+// view model (EonPlusProgramSummaryViewModel), registered as EonPlusMotorProgramModule registers it, from the EON+ family's files.
+// A saved EonC program selected in the pane is analysed by the EonC unit once it is powered on an EonC motor.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -93,7 +93,7 @@ namespace Tools.Tests
             var vm = AnalyzerOverASavedProgram(harness, c);
             Assert.Contains(vm.MotorProgramInformations, p => p.Name == "Blower");
 
-            // As the application list (037) publishes a status change: the program's model first takes the new status.
+            // As the application list publishes a status change: the program's model first takes the new status.
             var motor = c.Resolve<ISharedVariablesService>().RegisteredMotors.First(m => m.MotorTypeEnum == ProductTypes.EonPlus);
             var blower = motor.Applications[0].Programs.Single(p => p.Name == "Blower");
             blower.Status = MotorProgramPublicationStatus.Archived;

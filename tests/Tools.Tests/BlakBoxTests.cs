@@ -1,10 +1,10 @@
-// BlaKBox report (054/075/102) from its services down, against the serial box + motor stand-in with an
+// BlaKBox report (DorsaTra.Modules.BlakBoxReport and its BusinessLogic and Presentation) from its services down, against the serial box + motor stand-in with an
 // EON+ motor: as the report's Read does, the connected motor's type is determined (DetermineConnectedMotorTypeEvent,
-// answered by the motor program's MotorIdentityService), then the family's motor program service (EON+, 129, as
-// the family module calls it) reads the secondary memory into the report model (J36); the report service (075)
+// answered by the motor program's MotorIdentityService), then the family's motor program service (EON+, as
+// the family module calls it) reads the secondary memory into the report model (J36); the report service
 // writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
-// The report panel (102) offers the factory reset to an internal-use licence from the start (L7). Every parameter the
+// The report panel offers the factory reset to an internal-use licence from the start (L7). Every parameter the
 // BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map. An EonC record (BlaKBox type 6,
 // on the EonC family harness) imports through the EonC service, and an EonC motor read over the box (J36) gives the values
 // seeded in its secondary memory.
@@ -63,7 +63,7 @@ namespace Tools.Tests
                 license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null);
         }
 
-        /// <summary>The Ensite program service as the Ensite module registers it (134), behind a licence for Ensite only.</summary>
+        /// <summary>The Ensite program service as the Ensite module registers it, behind a licence for Ensite only.</summary>
         public static EnsiteMotorProgramService<UserMemoryEnsite, SecondaryUserMemoryEnsite> EnsiteService(bool internalUse = false)
         {
             var c = SerialBox(ProductTypes.Ensite, out var license, internalUse);
@@ -72,7 +72,7 @@ namespace Tools.Tests
                 c.Resolve<ICommManager>(), license, ToolsHarness.Interactivity, c.Resolve<IIntegrityVerification>(), null, null);
         }
 
-        /// <summary>The MELVAVEL142RR program service as its module registers it (107), behind a licence for 142RR only.</summary>
+        /// <summary>The MELVAVEL142RR program service as its module registers it, behind a licence for 142RR only.</summary>
         public static MELVAVEL142RRMotorProgramService Service142RR(bool internalUse = false)
         {
             var c = SerialBox((ProductTypes)42, out var license, internalUse);

@@ -1,10 +1,10 @@
-// J46 (tools): a development-unit variable-speed run on the EON+ descriptor (129) against the serial box + motor
-// stand-in on COM7. The EON+ dev-unit view model (029) powers on through Application.Current (absent in Mono):
+// J46 (tools): a development-unit variable-speed run on the EON+ descriptor against the serial box + motor
+// stand-in on COM7. The EON+ dev-unit view model powers on through Application.Current (absent in Mono):
 // the test makes the comm manager calls it makes in its order (PWM run command, the descriptor's variable-speed
 // test, a duty cycle applied through the descriptor, speed read by its reading timer), then powers off.
-// The Ensite-family descriptors (134 and those deriving from it) keep the base descriptor's (005) box steps: a discrete
+// The Ensite-family descriptors (Ensite.BusinessLogic.DevUnitBusinessLogic and those deriving from it) keep the base descriptor's (DevelopmentUnitDescriptorBase) box steps: a discrete
 // speeds run with a tap on reports the motor's speed through the descriptor's reading event.
-// The EonC unit (111), built as EonCProgramModule (113) builds it over the EonC family's services, drives an EonC motor
+// The EonC unit, built as EonCProgramModule builds it over the EonC family's services, drives an EonC motor
 // (40) from its commands: the checked tap in discrete speeds, the applied duty cycle in variable speed (the duty cycle
 // the last step of the start), and all stop stops the motor with the power left on.
 using System;

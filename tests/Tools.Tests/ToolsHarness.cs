@@ -1,4 +1,4 @@
-// Builds the services as the program's Bootstrapper (121 ConfigureContainer) registers them: a Unity
+// Builds the services as the program's Bootstrapper (ConfigureContainer) registers them: a Unity
 // container behind the service locator with AppLogger, CommunicationService over the event aggregator,
 // FletcherChecksum, SharedVariablesService, SerialLogService, CommManager and NfcCommManager as
 // singletons; the shell's own services (settings, dialogs, help, licence) are doubles (TestDoubles.cs).
@@ -47,7 +47,7 @@ namespace Tools.Tests
         private readonly DeviceStandIns _devices = new DeviceStandIns(
             "--box-args \"--mpt 0x33 --firmware 010203 --box-version 29 --map-type 3 --blakbox-type 2\" --aldaza-args \"--firmware 1.4.2 --tag-image " + TagImage() + "\"");
 
-        /// <summary>A 2 KiB motor tag whose last 16 bytes are the footer MotorIdentityService (081) looks for: magic E73B, product type.</summary>
+        /// <summary>A 2 KiB motor tag whose last 16 bytes are the footer MotorIdentityService looks for: magic E73B, product type.</summary>
         private static string TagImage()
         {
             var image = new byte[2048];

@@ -1,4 +1,4 @@
-// Torque controller (044/119) from its view model down, against the serial box + motor stand-in
+// Torque controller (DorsaTra.Modules.TorqueController and its Presentation) from its view model down, against the serial box + motor stand-in
 // (J40): Run starts a torque test on the connected motor, the comm manager reads its speed while it
 // runs, Stop ends the test and frees the motor.
 using System;

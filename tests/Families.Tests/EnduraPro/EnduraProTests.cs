@@ -1,5 +1,5 @@
 /*
- * EnduraPro family (002, 015, 082, 038, 074, 043): a program of a legacy Endura (X13) application
+ * EnduraPro family (the DorsaTra.Motors.EnduraBase, Endura and EnduraPro assemblies): a program of a legacy Endura (X13) application
  * file is cross-programmed by the converter the EnduraPro module registers
  * (IEnduraCrossProgrammingConverter) into a new EnduraPro application holding the same program;
  * a file of a type it cannot take is refused; a program made from the EnduraPro configuration is

@@ -1,5 +1,5 @@
 /*
- * EnduraProII family (137, 056, 109; module 084): its configuration logic over the shipped
+ * EnduraProII family (the DorsaTra.Motors.EnduraProII assemblies): its configuration logic over the shipped
  * EnduraProII metadata, built as the module registers it, refuses what the licence does not grant;
  * a new EnduraProII program, opened in its editor as the module opens it, is written from the
  * editor to the simulated EnduraProII motor (product type 54) and read back.

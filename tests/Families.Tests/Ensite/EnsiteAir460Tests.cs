@@ -1,5 +1,5 @@
 /*
- * EnsiteAir460 (112, 127, 004; module 059): a program made from the EnsiteAir460 configuration is
+ * EnsiteAir460 (the DorsaTra.Motors.EnsiteAir460 assemblies): a program made from the EnsiteAir460 configuration is
  * written to the simulated EnsiteAir460 motor (product type 49, the vEE_MPT50 maps) through the
  * family's program service and read back with the same settings; the editor's configuration view
  * model, as the program editor builds it for a new program, takes an On duty cycle with inverted PWM.

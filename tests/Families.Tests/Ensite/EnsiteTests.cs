@@ -1,5 +1,5 @@
 /*
- * Ensite family (077, 092, 134, 089; module 086): a program made from the Ensite configuration is
+ * Ensite family (the DorsaTra.Motors.Ensite and EnsiteBase assemblies): a program made from the Ensite configuration is
  * written to the simulated Ensite motor (product type 34) through the family's program service and
  * read back with the same settings; a motor's memory is read into a new program; the configuration
  * logic refuses the settings the licence does not grant; a saved program is loaded into the

@@ -5,7 +5,7 @@
  * EonMotorProgramService<UserMemoryEon, SecondaryUserMemoryEon>; MELVAVEL142RMotorProgramModule:
  * I142RMotorProgramService; EnduraProMotorProgramModule: IMotorProgramService under its product
  * type's name). The licence supports EON+ and Eon2.
- * The memory-map definitions the families read beside the program are the ones the parts ship (068, 072, 051, ...).
+ * The memory-map definitions the families read beside the program are the ones the families' Infrastructure assemblies ship (Eon, _142R, MELVAVEL30, ...).
  */
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;

@@ -1,5 +1,5 @@
 /*
- * Eon family (068, 108, 055): a program made from the Eon configuration is written to the simulated
+ * Eon family (the DorsaTra.Motors.Eon assemblies): a program made from the Eon configuration is written to the simulated
  * Eon motor (product type 0) through the Eon program service and read back with the same settings;
  * the simulated Eon motor's memory is read into a new program; a new Eon program is written from its
  * editor and read back with its program identifier; a new program saved from the editor is opened

@@ -2,7 +2,7 @@
  * The EonC family's harness (FamilyHarness): the registrations of EonCProgramModule.DependenciesSetup
  * that need no view (IEonCMotorProgramService, IMotorProgramService and the configuration logic over
  * the EonC metadata repository, by the product type's name) and the motor type the module publishes. The licence supports EonC only. The
- * memory-map definitions and the metadata are the files the EonC parts ship (046, 048, 113 data/).
+ * memory-map definitions and the metadata are the files the EonC assemblies and DorsaTra.Motors ship (their data/).
  */
 using DorsaTra.Common;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;

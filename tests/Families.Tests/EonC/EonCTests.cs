@@ -1,5 +1,5 @@
 /*
- * EonC family (046, 048, 113): a program made from the EonC configuration logic is written to the
+ * EonC family (the DorsaTra.Motors.EonC assemblies, EonCProgramModule in DorsaTra.Motors): a program made from the EonC configuration logic is written to the
  * simulated EonC motor (box simulator, product type 40) and read back with the same settings (an
  * EonC write goes into the sEE NFC area, as the shipped vEE-to-sEE map names it, and the motor takes
  * it from there); the same over NFC, through the Aldaza handheld stand-in (COM8) to the motor's tag;

@@ -3,7 +3,7 @@
  * .DependenciesSetup (program service, configuration logic over the EON+ metadata repository, by the
  * product type's name) and the motor type the module publishes. The licence supports EON+ only.
  * The files the family reads beside the program (memory-map definitions, EON+ metadata) are the ones
- * the parts ship (114, 068).
+ * DorsaTra.Motors.EonPlus.Infrastructure and DorsaTra.Motors.Eon.Infrastructure ship.
  */
 using System.Collections.Generic;
 using DorsaTra.Common;

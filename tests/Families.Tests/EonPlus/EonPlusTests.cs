@@ -1,5 +1,5 @@
 /*
- * EON+ family (114, 129, 042): a program made from the EON+ configuration logic is saved into an
+ * EON+ family (the DorsaTra.Motors.EonPlus assemblies): a program made from the EON+ configuration logic is saved into an
  * application file and read back through the EON+ program service with the same settings; it is
  * written to the simulated EON+ motor (box simulator, product type 0x20) and read back; a motor is
  * read into a program; a new program is written from its editor (EonPlusMotorProgramViewModel) and

@@ -64,7 +64,7 @@ namespace Families.Tests.MELVAVEL142R
             motor.Horsepower = HorsePower.OneHalf;
             using (Motor(harness, motor))
             {
-                // As the module's handler (064 OnProgrammingMotorStarting) goes: the 142R module's converter (the base
+                // As the module's handler (MotorProgramModuleBase.OnProgrammingMotorStarting) goes: the 142R module's converter (the base
                 // one) answers that the program needs no conversion, so it is programmed from its own file.
                 Assert.Equal(CrossProgrammingConverterCode.XProgrammingConversionNotRequired, new CrossProgrammingConverterBase().Convert(harness.FileOf("Exhaust"), "Roof fan").Item1);
                 var programmed = harness.Service142R.ProgramAMotor<MELVAVEL142RConfigurationModel>(harness.FileOf("Exhaust"), "Roof fan", true,

@@ -1,5 +1,5 @@
 /*
- * MELVAVEL142R family (072, 006, 100): a program made from the 142R configuration is written to the
+ * MELVAVEL142R family (the DorsaTra.Motors._142R assemblies): a program made from the 142R configuration is written to the
  * simulated 142R motor (product type 10) through the 142R program service and read back from the
  * motor with the same settings; a new program saved from the editor is opened again with them.
  */

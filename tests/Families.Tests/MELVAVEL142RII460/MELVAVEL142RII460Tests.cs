@@ -1,5 +1,5 @@
 /*
- * MELVAVEL142RII460 family (023, 050; module 020) on the Outdoor460 base the Outdoor460 tests
+ * MELVAVEL142RII460 family (the DorsaTra.Motors.MELVAVEL142RII460 assemblies) on the Outdoor460 base the Outdoor460 tests
  * cover: its own program service, as MELVAVEL142RII460MotorProgramModule registers it, writes a
  * program to a simulated 142R II 460 motor and reads the motor back into a program; its
  * configuration logic applies the licence's lower-speed gate for its own product type.

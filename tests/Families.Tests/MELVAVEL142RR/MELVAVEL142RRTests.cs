@@ -1,5 +1,5 @@
 /*
- * MELVAVEL142RR family (034, 107, 033; module 033, screens 011): a program made from the 142RR
+ * MELVAVEL142RR family (the DorsaTra.Motors._142RR assemblies; screens DorsaTra.Motors.142RR.Presentation): a program made from the 142RR
  * configuration is written to the simulated 142RR motor (product type 42) through the family's
  * program service and read back with the same settings; a motor's memory is read into a new
  * program with the motor's taps, its editor in the motor's regulation mode; the configuration logic refuses the

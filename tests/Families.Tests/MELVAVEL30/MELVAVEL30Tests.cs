@@ -1,5 +1,5 @@
 /*
- * MELVAVEL30 family (051, 024, 122): its advanced diagnostics pass the cable test only when the
+ * MELVAVEL30 family (the DorsaTra.Motors.MELVAVEL30 assemblies): its advanced diagnostics pass the cable test only when the
  * serial box reports the motor's answer bit, and fail it on a broken cable (simulated serial box).
  */
 using DorsaTra.Motors.MELVAVEL30.BusinessLogic;

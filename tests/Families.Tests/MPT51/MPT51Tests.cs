@@ -1,5 +1,5 @@
 /*
- * MPT51 family (070, 016, 045; module 120) through the services and configuration logic its module
+ * MPT51 family (the DorsaTra.Motors.MPT51 assemblies) through the services and configuration logic its module
  * registers, against the serial box stand-in with an MPT51 motor (product type 0x33) behind it: a
  * program made from the MPT51 configuration is written to the motor and read back with the same
  * settings; a new program set to Airflow in the editor has the airflow mode in its memory and

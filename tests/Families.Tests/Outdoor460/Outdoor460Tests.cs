@@ -1,5 +1,5 @@
 /*
- * Outdoor460 family (021, 027, 136; module 065): a program made from the Outdoor460 configuration is
+ * Outdoor460 family (the DorsaTra.Motors.Outdoor460 assemblies): a program made from the Outdoor460 configuration is
  * written to the simulated Outdoor460 motor through the family's program service and read back with
  * the same settings; a motor's memory is read into a new program; the configuration logic refuses
  * the variable speed modes and extended delays the licence does not grant; the editor's configuration
