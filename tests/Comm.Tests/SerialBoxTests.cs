@@ -1,7 +1,7 @@
 /*
- * Serial box + motor jobs through CommManager against the device stand-in on COM7 (J28 connection
- * test, J17/J16 user memory write and read and the vEE checksum check before it, J24 cable test,
- * J40 torque test, J34 serial log), and
+ * Serial box + motor jobs through CommManager against the device stand-in on COM7 (connection
+ * test, user memory write and read and the vEE checksum check before it, cable test,
+ * torque test, serial log), and
  * the connection test's failure on a port that does not exist.
  */
 using System;

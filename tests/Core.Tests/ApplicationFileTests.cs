@@ -16,7 +16,7 @@ using Xunit;
 namespace Core.Tests
 {
     /// <summary>
-    /// Jobs J11-J14 on the file side: an application is saved with its programs, listed and opened
+    /// On the file side: an application is saved with its programs, listed and opened
     /// again; programs are renamed, copied and deleted; the rules the service checks refuse what
     /// they should.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Core.Tests
 {
     /// <summary>
-    /// J23: the lab editor's Save/Load hex file commands (UserMemory.SaveToMotorolaHexFile into the
+    /// The lab editor's Save/Load hex file commands (UserMemory.SaveToMotorolaHexFile into the
     /// save dialog's stream, LoadFromMotorolaHexFile from the opened path): a program's memory saved
     /// as Motorola HEX and loaded into a new memory holds the same bytes.
     /// </summary>

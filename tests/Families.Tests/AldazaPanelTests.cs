@@ -1,5 +1,5 @@
 /*
- * J27: the Aldaza panel's Download Logs button asks the motor program modules for the handheld's logs
+ * The Aldaza panel's Download Logs button asks the motor program modules for the handheld's logs
  * (NfcDeviceDownloadLogsEvent, handled by MotorProgramModuleBase, which holds WPF views).
  */
 using System;

@@ -194,7 +194,7 @@ namespace Families.Tests
             Resolve<ICommunicationService>(), new SharedVariablesService(), Settings, null);
 
         /// <summary>
-        /// Reads the motor from the Aldaza panel (J16), its tag (Aldaza stand-in on COM8) holding <paramref name="see"/> and a
+        /// Reads the motor from the Aldaza panel, its tag (Aldaza stand-in on COM8) holding <paramref name="see"/> and a
         /// footer naming <paramref name="productType"/>: the panel's ReadFromMotorCommand has the motor identified
         /// (MotorIdentityService, which the service builds) and publishes ReadFromMotorEvent; the handler here reads as the
         /// family module's OnReadFromMotor does with an NFC reader chosen (the module holds WPF views). Null: no read asked.

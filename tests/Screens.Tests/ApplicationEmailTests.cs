@@ -1,5 +1,5 @@
 /*
- * J15: "send by e-mail" on an application in the list hands its application file to the e-mail
+ * The "send by e-mail" action on an application in the list hands its application file to the e-mail
  * service (the program's EmailService, with a recorder standing in for the desktop's xdg-open) for
  * the addresses in the metadata of the configuration logic registered under the motor's product name.
  */

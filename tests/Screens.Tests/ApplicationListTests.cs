@@ -10,8 +10,8 @@ using Xunit;
 namespace Screens.Tests
 {
     /// <summary>
-    /// J13 into J10: a program saved from the editor appears under its motor type in the application
-    /// list (ApplicationListModule), unless the motor's module refuses it; J11/J13: the editor's
+    /// A program saved from the editor appears under its motor type in the application
+    /// list (ApplicationListModule), unless the motor's module refuses it; the editor's
     /// application data refuses names the application file cannot have.
     /// </summary>
     public class ApplicationListTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace Screens.Tests
 {
     /// <summary>
-    /// J22: the factory programmer's error label (MotorProgramModuleBase.PrintErrorLabel/PrintErrorLabelToFile): the
+    /// The factory programmer's error label (MotorProgramModuleBase.PrintErrorLabel/PrintErrorLabelToFile): the
     /// helper fills the label templates shipped beside the program. (The label editor service that turns the XML into
     /// the printed picture names WPF types in its signatures and cannot load without WPF, so the filled XML is read as
     /// the label picture's serialized form.)

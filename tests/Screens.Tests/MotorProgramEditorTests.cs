@@ -17,7 +17,7 @@ using Xunit;
 namespace Screens.Tests
 {
     /// <summary>
-    /// J12/J13: a new program opens in the editor (MotorProgramViewModel) as the Eon module opens it
+    /// A new program opens in the editor (MotorProgramViewModel) as the Eon module opens it
     /// (MotorProgramModuleBase.OpenNewMotorProgramConfigurationView) and is changed there: the tab is
     /// marked unsaved, and the application and program the editor holds are saved by the calls its
     /// OnSave makes. (OnSave itself names the label editors, whose diagram collection is a WPF type,

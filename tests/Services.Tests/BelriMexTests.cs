@@ -6,7 +6,7 @@ using Xunit;
 namespace Services.Tests
 {
     /// <summary>
-    /// J49: the BelriMex console program starts install_PN7462AU_vcom.bat from beside the program; a
+    /// The BelriMex console program starts install_PN7462AU_vcom.bat from beside the program; a
     /// recorder script of that name stands in for the driver installer while the test runs.
     /// </summary>
     public class BelriMexTests

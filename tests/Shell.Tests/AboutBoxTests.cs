@@ -1,5 +1,5 @@
 /*
- * J6: the About box's view model (AboutViewModelBase, as AboutView.xaml creates it) shows the
+ * The About box's view model (AboutViewModelBase, as AboutView.xaml creates it) shows the
  * licence's customer and NDA details and the program version once the shell's about request hands
  * it its notification.
  */

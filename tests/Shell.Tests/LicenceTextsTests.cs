@@ -1,5 +1,5 @@
 /*
- * J2 and J3: the program's texts that the licence screens fill or hand on. The activation request
+ * The program's texts that the licence screens fill or hand on. The activation request
  * that "get activation key" e-mails carries the machine's licence number; changing the licence file
  * opens a dialog whose filter WPF parses as description|pattern pairs.
  */

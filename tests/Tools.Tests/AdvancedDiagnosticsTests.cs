@@ -1,5 +1,5 @@
 // Advanced diagnostics wizard (DorsaTra.Modules.AdvancedDiagnostics and its Presentation) from its view model down, against the serial box + EON+ motor
-// stand-in (J41): the connectivity step checks the motor memory, runs the opto and cable tests and reads
+// stand-in: the connectivity step checks the motor memory, runs the opto and cable tests and reads
 // the motor's type, firmware and memory; the test-mode run runs the motor and Stop stops it. (The step's
 // row in the day's aggregate CSV is written after GetMotorErrors, whose DataTable.AsDataView Mono does not
 // implement: PlatformNotSupportedException, so that row is not checked here.)

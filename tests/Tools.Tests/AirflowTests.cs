@@ -1,4 +1,4 @@
-// J44/J45 (tools17): the airflow characterization tool from its view models down. A session is run
+// The airflow characterization tool from its view models down. A session is run
 // on the simulated motor (serial box + motor stand-in on COM7), recorded, saved and loaded again; the
 // CCFM2 constants are fitted from measured points by the constant calculator and checked by hand. An airflow
 // run drives the motor at the demand's share of the maximum airflow and follows a demand change, while a

@@ -1,4 +1,4 @@
-// J47 (tools): the analyzer pane (AnalyzerViewModel) summarises a saved EON+ program through the EON+ summary
+// The analyzer pane (AnalyzerViewModel) summarises a saved EON+ program through the EON+ summary
 // view model (EonPlusProgramSummaryViewModel), registered as EonPlusMotorProgramModule registers it, from the EON+ family's files.
 // A saved EonC program selected in the pane is analysed by the EonC unit once it is powered on an EonC motor.
 using System.Collections.Generic;

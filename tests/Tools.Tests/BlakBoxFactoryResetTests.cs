@@ -1,7 +1,7 @@
-// BlaKBox factory reset (J37): the EON+ motor program service (as the family module calls it on
+// BlaKBox factory reset: the EON+ motor program service (as the family module calls it on
 // BlaKBoxMotorFactoryResetEvent) resets the secondary memory of a motor holding BlaKBox data over the serial box
 // stand-in; a second read shows the fields the map lets the customer reset cleared and the others kept. The same
-// read (J36) and reset of an Ensite motor (BlaKBox type 4) through the Ensite family's service; an Ensite read
+// read and reset of an Ensite motor (BlaKBox type 4) through the Ensite family's service; an Ensite read
 // gives the values its secondary memory holds.
 using System.Linq;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Interfaces.BusinessLogic;

@@ -1,12 +1,12 @@
 // BlaKBox report (DorsaTra.Modules.BlakBoxReport and its BusinessLogic and Presentation) from its services down, against the serial box + motor stand-in with an
 // EON+ motor: as the report's Read does, the connected motor's type is determined (DetermineConnectedMotorTypeEvent,
 // answered by the motor program's MotorIdentityService), then the family's motor program service (EON+, as
-// the family module calls it) reads the secondary memory into the report model (J36); the report service
-// writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows (J38). The
+// the family module calls it) reads the secondary memory into the report model; the report service
+// writes it as CSV and reads it back, and the family rebuilds the same model from the imported rows. The
 // EON+ memory-map files are written by the EON+ family tests' own helper (tests/Families.Tests/EonPlus, linked in).
-// The report panel offers the factory reset to an internal-use licence from the start (L7). Every parameter the
+// The report panel offers the factory reset to an internal-use licence from the start. Every parameter the
 // BlaKBox groups of Ensite, MELVAVEL142RR and EON+ read is in the family's secondary map. An EonC record (BlaKBox type 6,
-// on the EonC family harness) imports through the EonC service, and an EonC motor read over the box (J36) gives the values
+// on the EonC family harness) imports through the EonC service, and an EonC motor read over the box gives the values
 // seeded in its secondary memory.
 using System;
 using System.Collections.Generic;
@@ -178,7 +178,7 @@ namespace Tools.Tests
             Assert.Equal("01.02.03", model.FirmwareVersion);
             Assert.NotEmpty(model.DiagnosticsInfo);
 
-            // J38: export (with header), import, and the family rebuilds the record from the rows.
+            // Export (with header), import, and the family rebuilds the record from the rows.
             var file = Path.Combine(Path.GetTempPath(), "blakbox-" + Guid.NewGuid().ToString("N") + ".csv");
             var reportService = new BlakBoxReportService(ToolsHarness.Container.Resolve<IApplicationSettingsService>());
             Assert.True(reportService.ExportToCSV(model, file, false));
@@ -239,7 +239,7 @@ namespace Tools.Tests
 
     public class EonCBlakBoxTests
     {
-        /// <summary>J38: an EonC record (BlaKBox type 6) imports through the EonC service as the EonC module resolves it, giving the record's values.</summary>
+        /// <summary>An EonC record (BlaKBox type 6) imports through the EonC service as the EonC module resolves it, giving the record's values.</summary>
         [Fact]
         public void Import_OfAnEonCRecord_GivesTheRecordsSerialNumberAndFirmware()
         {
@@ -257,7 +257,7 @@ namespace Tools.Tests
             }
         }
 
-        /// <summary>J36: an EonC motor's BlaKBox read over the serial box, through the EonC service as the EonC module resolves it, gives the values seeded in its secondary memory.</summary>
+        /// <summary>An EonC motor's BlaKBox read over the serial box, through the EonC service as the EonC module resolves it, gives the values seeded in its secondary memory.</summary>
         [Fact]
         public void ReadFromMotor_OfAnEonCMotorOverTheSerialBox_GivesTheSeededSecondaryMemory()
         {
@@ -283,7 +283,7 @@ namespace Tools.Tests
 
     public class BlakBoxReportPanelTests
     {
-        /// <summary>L7: the report panel offers the factory reset to an internal-use licence on the serial box as soon as it is built.</summary>
+        /// <summary>The report panel offers the factory reset to an internal-use licence on the serial box as soon as it is built.</summary>
         [Fact]
         public void FactoryReset_IsAllowedForAnInternalLicence_FromTheStart()
         {

@@ -1,4 +1,4 @@
-// J28/J29: the connection test of the My Devices panel through its view models, against the
+// The connection test of the My Devices panel through its view models, against the
 // serial box + motor simulator on COM7, the Aldaza simulator on COM8 (DevicesFixture) and the Feig stand-in library.
 using System;
 using System.Threading;

@@ -1,4 +1,4 @@
-// J46 (tools): a development-unit variable-speed run on the EON+ descriptor against the serial box + motor
+// A development-unit variable-speed run on the EON+ descriptor against the serial box + motor
 // stand-in on COM7. The EON+ dev-unit view model powers on through Application.Current (absent in Mono):
 // the test makes the comm manager calls it makes in its order (PWM run command, the descriptor's variable-speed
 // test, a duty cycle applied through the descriptor, speed read by its reading timer), then powers off.

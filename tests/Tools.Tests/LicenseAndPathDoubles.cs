@@ -1,4 +1,4 @@
-// Doubles for the airflow, dev-unit and PWM tests (tools17): the licence the tests start behind
+// Doubles for the airflow, dev-unit and PWM tests: the licence the tests start behind
 // (ILicenseProvider, granting only the listed product types), the settings' file paths and appearance.
 using System;
 using System.Collections.Generic;

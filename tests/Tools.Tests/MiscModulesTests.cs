@@ -1,4 +1,4 @@
-// J31 (DorsaTra.Modules.MiscModules.Presentation): Link to Log opens the logs folder from the system settings; a folder that is not there is
+// DorsaTra.Modules.MiscModules.Presentation: Link to Log opens the logs folder from the system settings; a folder that is not there is
 // reported in the log instead (nothing is started).
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// J30 (DorsaTra.Modules.MiscModules.Presentation): the Output Motor Memory button, against the device stand-ins (DevicesFixture): the motor type
+// DorsaTra.Modules.MiscModules.Presentation: the Output Motor Memory button, against the device stand-ins (DevicesFixture): the motor type
 // is found by the motor program's MotorIdentityService (as every MotorProgramService builds it) and the
 // request goes out to the motor's family in OutputMotorMemoryEvent (over the serial box with the memory-map
 // types read from the motor, over NFC with the type from the tag footer); nothing starts while the motor is busy.

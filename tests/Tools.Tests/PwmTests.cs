@@ -1,4 +1,4 @@
-// J48 (tools17): the PWM controller test (PWMViewModel) against the serial box + motor stand-in on COM7:
+// The PWM controller test (PWMViewModel) against the serial box + motor stand-in on COM7:
 // duty cycle applied and the motor's speed (non-zero: the box's auto PWM turns it) read by the view model's
 // reading timer, points charted and logged to CSV, then powered off. The reading timer is a DispatcherTimer
 // (WindowsBase, which Mono has); the test runs it by pumping the test thread's dispatcher. Power-on itself

@@ -1,5 +1,5 @@
-// Torque controller (DorsaTra.Modules.TorqueController and its Presentation) from its view model down, against the serial box + motor stand-in
-// (J40): Run starts a torque test on the connected motor, the comm manager reads its speed while it
+// Torque controller (DorsaTra.Modules.TorqueController and its Presentation) from its view model down, against the serial box + motor stand-in:
+// Run starts a torque test on the connected motor, the comm manager reads its speed while it
 // runs, Stop ends the test and frees the motor.
 using System;
 using System.Collections.ObjectModel;

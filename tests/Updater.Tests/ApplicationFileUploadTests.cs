@@ -22,7 +22,7 @@ namespace Updater.Tests
 {
     public class ApplicationFileUploadTests
     {
-        /// <summary>J43: the selected local application files are uploaded for the licensed customer and
+        /// <summary>The selected local application files are uploaded for the licensed customer and
         /// the Dealer Toolbox then lists them back for that customer, grouped by motor type.</summary>
         [Fact]
         public async Task UploadedApplicationFilesAreListedBackForTheCustomer()

@@ -16,7 +16,7 @@ namespace Updater.Tests
         /// <summary>The row the updater reads (the UpdatesRowKey setting).</summary>
         private const string UpdatesRowKey = "ENR-G-RITER";
 
-        /// <summary>J33, as the module's timer and toast run it: a newer stored version is found, and
+        /// <summary>As the module's timer and toast run it: a newer stored version is found, and
         /// "download" fetches its installer archive and unpacks it into the updates folder.</summary>
         [Fact]
         public async Task NewerStoredVersionIsFoundAndItsInstallerDownloadedAndUnpacked()
@@ -49,7 +49,7 @@ namespace Updater.Tests
             }
         }
 
-        /// <summary>J33: the same version as the running program is no update: the user is told so and
+        /// <summary>The same version as the running program is no update: the user is told so and
         /// nothing is downloaded.</summary>
         [Fact]
         public async Task NoUpdateIsFoundWhenTheStoredVersionIsNotNewer()

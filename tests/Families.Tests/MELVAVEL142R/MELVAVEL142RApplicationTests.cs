@@ -1,7 +1,7 @@
 /*
  * MELVAVEL142R family, factory-programmer jobs against the simulated 142R motor: a program stored in
- * an application file is programmed into the motor (J18: the module's converter, then ProgramAMotor) and
- * an audit finds the application and program the motor holds by its program identifier (J25, GetAuditData).
+ * an application file is programmed into the motor (the module's converter, then ProgramAMotor) and
+ * an audit finds the application and program the motor holds by its program identifier (GetAuditData).
  */
 using System;
 using System.Collections.Generic;
@@ -85,7 +85,7 @@ namespace Families.Tests.MELVAVEL142R
         public void AuditFindsTheProgramTheMotorHolds()
         {
             var harness = new EonHarness();
-            // L10: the audit is for internal-use (or LAB) licences.
+            // The audit is for internal-use (or LAB) licences.
             harness.Container.RegisterInstance<ILicenseProvider>(new TestLicense(internalUse: true));
             var program = SaveApplicationWithProgram(harness);
 

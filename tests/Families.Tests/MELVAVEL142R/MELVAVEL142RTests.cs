@@ -50,7 +50,7 @@ namespace Families.Tests.MELVAVEL142R
             using (new DeviceStandIns("--no-aldaza --timeout 120 --box-args \"--mpt 0x0A --image " + image + "\""))
             {
                 harness.CommManager.OpenPortName = "COM7";
-                // As the connected-motors panel leaves it before a write (J28 test connection).
+                // As the connected-motors panel leaves it before a write (connection test).
                 harness.CommManager.OpenCommunication();
                 var written = harness.Service142R.WriteToMotor(program.UserMemory, null, memory => memory, program,
                     out var errorMessage, out var writeCode, out _, out _, out _);
