@@ -25,7 +25,7 @@ namespace DorsaTra.Motors.MPT51.Infrastructure.Enums
 {
     /// <summary>
     /// eeFeatureSet3 bits the MPT51 write checks test (0x02 customer letters must match, 0x04 the
-    /// motor allows Endura emulation), the same masks MPT51MotorProgramService.3 uses as literals.
+    /// motor allows Endura emulation), the same masks the MPT51MotorProgramService NFC write uses.
     /// </summary>
     public enum FeatureSetBit3 : byte
     {

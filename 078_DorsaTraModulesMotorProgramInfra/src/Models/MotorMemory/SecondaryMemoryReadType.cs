@@ -62,7 +62,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         UserReadWrite,
         WriteMemory,
         // The BlaKBox read (Old: the motor's current data) and the reset/import/read-back memories (New)
-        // cover the whole secondary memory, as a Full read does (MotorProgramService.3); so does the
+        // cover the whole secondary memory, as a Full read does (MotorProgramService.DiagnosticsAndRead); so does the
         // EON+ motor's secondary memory (Motor), which its service reads and writes back whole.
         Old = Full,
         New = Full,
