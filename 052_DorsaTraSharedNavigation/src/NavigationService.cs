@@ -131,7 +131,7 @@ namespace DorsaTra.Shared.Navigation
         /// region asks for it. The selection pass runs only if the region already exists, because
         /// GetRegion needs it by name.
         /// </summary>
-        public object RegisterViewWByTypeithRegion(string regionName, Type viewType)
+        public object RegisterViewByTypeWithRegion(string regionName, Type viewType)
         {
             var view = ServiceLocator.Current.GetInstance(viewType);
             Func<object> getView = () => view;
@@ -216,7 +216,7 @@ namespace DorsaTra.Shared.Navigation
             var view = GetRegionViewType(_regionManager, regionName, viewType);
             if (view == null)
             {
-                view = RegisterViewWByTypeithRegion(regionName, viewType);
+                view = RegisterViewByTypeWithRegion(regionName, viewType);
             }
             else
             {
