@@ -1148,9 +1148,9 @@ namespace DorsaTra.Motors.EnduraProII460
                 // Here the X13 extension is the fallback for any motor type whose .MELVAVEL_Application
                 // file is missing.
                 var applicationFileName = File.Exists(Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, $"{args.ApplicationName}.MELVAVEL_Application")) ? $"{args.ApplicationName}.MELVAVEL_Application" : $"{args.ApplicationName}.X13_Application";
-                var siamPagumApplication = Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, applicationFileName);
+                var applicationPath = Path.Combine(ApplicationSettingsService.FilePaths.ApplicationPath, applicationFileName);
 
-                var result = CrossProgrammingConverter.GetSerializedFactoryLabel(siamPagumApplication, args.ProgramName);
+                var result = CrossProgrammingConverter.GetSerializedFactoryLabel(applicationPath, args.ProgramName);
 
                 if (!result.Item1)
                 {
