@@ -279,7 +279,7 @@ namespace DorsaTra.Motors.EnduraPro.CrossProgramming
             var mpt = (int)ProductTypes.ENDURA_PRO;
             var motorPrograms = new XElement("motorPrograms");
 
-            var enduraXml = new XElement("application", new object[]
+            return new XElement("application", new object[]
             {
                 new XElement("TBVer"),
                 new XElement("filter", filter),
@@ -290,7 +290,6 @@ namespace DorsaTra.Motors.EnduraPro.CrossProgramming
                 new XElement("MotorProductType", mpt),
                 motorPrograms
             });
-            return enduraXml;
         }
 
         /// <summary>
@@ -540,9 +539,7 @@ namespace DorsaTra.Motors.EnduraPro.CrossProgramming
         private static string EncodeValue(string value)
         {
             var plainTextBytes = Encoding.UTF8.GetBytes(value);
-            var base64Value = System.Convert.ToBase64String(plainTextBytes);
-
-            return base64Value;
+            return System.Convert.ToBase64String(plainTextBytes);
         }
         #endregion
     }

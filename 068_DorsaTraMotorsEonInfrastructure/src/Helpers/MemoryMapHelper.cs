@@ -71,8 +71,7 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Helpers
         {
             // Returns the CloneJson result instead of the static field, so the stored map object
             // itself is never handed to a caller.
-            var map = ObjectsCloning.CloneJson(UserMemoryMap);
-            return map;
+            return ObjectsCloning.CloneJson(UserMemoryMap);
         }        
 
         /// <summary>
@@ -98,8 +97,7 @@ namespace DorsaTra.Motors.Eon.Infrastructure.Helpers
         /// <returns></returns>
         public static UserMemoryEon CreateUserMemory(byte[] memoryData)
         {
-            var userMemory = new UserMemoryEon(memoryData);            
-            return userMemory;
+            return new UserMemoryEon(memoryData);
         }
     }
 }
