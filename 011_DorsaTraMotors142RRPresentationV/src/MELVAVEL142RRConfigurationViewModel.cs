@@ -123,7 +123,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels
                 // Runs before _isInitialized is set, so RefreshPWMDisplayValues inside the binding
                 // skips its work. The chart is covered by BindModel's own SetChartAxis and
                 // DrawChart calls.
-                BindModel((MELVAVEL142RRConfigurationModel)Model, true);
+                BindModel(Model, true);
 
                 // Only a motor read rebuilds the tap list; edit mode keeps the taps already held
                 // by the model.

@@ -1082,7 +1082,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                 // The user memory is initialised before it is read, so the cast model's UserMemory
                 // is populated at this point.
                 comProgramConfigurationModel.InitializeUserMemory();
-                var melvavelProgramConfigurationModel = comProgramConfigurationModel as MELVAVEL142RRConfigurationModel;
+                var melvavelProgramConfigurationModel = comProgramConfigurationModel;
                 var umTmp = melvavelProgramConfigurationModel.UserMemory;
 
                 if (umTmp != null)
@@ -1394,7 +1394,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                 return;
             // Packs the three line bytes into one value, Line0 highest: 0x01, 0x02, 0x03 give
             // 0x010203.
-            var read = (uint)((((uint)e.Line0) << 16) + (((uint)e.Line1) << 8) + e.Line2);
+            var read = ((((uint)e.Line0) << 16) + (((uint)e.Line1) << 8) + e.Line2);
             // Decoding is given the checked taps, so the returned flags can depend on which taps
             // the user asked for as well as on the raw lines.
             var tapSignalStatus = _devUnitDescriptor.DecodeReceivedSignals(read, IsTap1Checked, IsTap2Checked, IsTap3Checked, false, false);

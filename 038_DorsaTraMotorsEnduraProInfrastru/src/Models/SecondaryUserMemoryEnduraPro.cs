@@ -177,7 +177,7 @@ namespace DorsaTra.Motors.EnduraPro.Infrastructure.Models
             // goes to eeGUID_0 through eeGUID_15.
             set
             {
-                var guid = (Guid)value;
+                var guid = value;
                 var guidBytes = guid.ToByteArray();
 
                 for (int i = 0; i < guidBytes.Length; ++i)

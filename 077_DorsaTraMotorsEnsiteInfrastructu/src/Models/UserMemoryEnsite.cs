@@ -470,7 +470,7 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
 
             // Growing clears the taps past the old count: converting 5 taps to logic 9 sets demand
             // and both delays to 0 for taps 6 to 9.
-            for (int iii = NumOfTaps + 1; iii <= (int)targetSpeedLogic; iii++)
+            for (int iii = NumOfTaps + 1; iii <= targetSpeedLogic; iii++)
             {
                 Demand((MotorTap)iii, 0d);
                 OffDelay((MotorTap)iii, (short)0);
@@ -676,7 +676,7 @@ namespace DorsaTra.Motors.Ensite.Infrastructure.Models
             // << 1 = 10 in bits 1 to 3 of _nvDelFlg. Mask 241 keeps the off-delay nibble and bit
             // 0.
             UpdateByteValueAt("_nvSpd" + tapNo, (byte)(Convert.ToInt16(value) >> 3));
-            UpdateByteValueAt("_nvDelFlg" + tapNo, (byte)((int)(GetByteValueAt("_nvDelFlg" + tapNo) & 241) | ((Convert.ToInt16(value) & 7) << 1)));
+            UpdateByteValueAt("_nvDelFlg" + tapNo, (byte)((GetByteValueAt("_nvDelFlg" + tapNo) & 241) | ((Convert.ToInt16(value) & 7) << 1)));
         }
     }
 }

@@ -572,7 +572,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                     }
                     else
                     {
-                        ((UserMemory)UserMemory).LowSpeedLimitFlag((int)int.Parse(value));
+                        ((UserMemory)UserMemory).LowSpeedLimitFlag(int.Parse(value));
                     }
                 }
             }

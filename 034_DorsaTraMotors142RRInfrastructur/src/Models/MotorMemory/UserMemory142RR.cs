@@ -223,13 +223,13 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             switch (tapNo)
             {
                 case MotorTap.HighSpeed:
-                    return (((int)((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 1.ToString())) << 3) +
+                    return ((((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 1.ToString())) << 3) +
                                     ((Convert.ToInt16(GetByteValueAt(DELAY_PREFFIX + 1.ToString())) >> 1) & 0x07))));
                 case MotorTap.MediumSpeed:
-                    return (((int)((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 3.ToString())) << 3) +
+                    return ((((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 3.ToString())) << 3) +
                                     ((Convert.ToInt16(GetByteValueAt(DELAY_PREFFIX + 3.ToString())) >> 1) & 0x07))));
                 case MotorTap.LowSpeed:
-                    return (((int)((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 4.ToString())) << 3) +
+                    return ((((Convert.ToInt16(GetByteValueAt(SPEED_PREFFIX + 4.ToString())) << 3) +
                                     ((Convert.ToInt16(GetByteValueAt(DELAY_PREFFIX + 4.ToString())) >> 1) & 0x07))));
             }
 
@@ -1422,8 +1422,8 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
                 // Discrete means bit 1 of _nvFlg1 is set and bit 0 is clear: OR-ing a bit into the
                 // byte leaves it unchanged only when that bit is already set. Example: 0x02 is
                 // Discrete, 0x01 is PWM and 0x03 is neither.
-                return (byte)GetByteValueAt("_nvFlg1") == (byte)(GetByteValueAt("_nvFlg1") | Convert.ToByte(0x02))
-                       && (byte)GetByteValueAt("_nvFlg1") != (byte)(GetByteValueAt("_nvFlg1") | Convert.ToByte(0x01));
+                return GetByteValueAt("_nvFlg1") == (byte)(GetByteValueAt("_nvFlg1") | Convert.ToByte(0x02))
+                       && GetByteValueAt("_nvFlg1") != (byte)(GetByteValueAt("_nvFlg1") | Convert.ToByte(0x01));
             }
 
             set
