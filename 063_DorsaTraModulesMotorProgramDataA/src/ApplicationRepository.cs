@@ -278,9 +278,9 @@ namespace DorsaTra.Modules.MotorProgram.DataAccess
       bool flag = false;
       foreach (XElement xcontainer in elements)
       {
-        xcontainer.SetElementValue("publicationStatus", (object)MotorProgramPublicationStatus.Deleted.ToString());
-        xcontainer.SetElementValue("lastEdited", (object)(editedDateTime.ToShortDateString() + " " + editedDateTime.ToString("HH:mm:ss")));
-        xcontainer.SetElementValue("editedBy", (object)userName);
+        xcontainer.SetElementValue("publicationStatus", MotorProgramPublicationStatus.Deleted.ToString());
+        xcontainer.SetElementValue("lastEdited", editedDateTime.ToShortDateString() + " " + editedDateTime.ToString("HH:mm:ss"));
+        xcontainer.SetElementValue("editedBy", userName);
         flag = true;
       }
       if (flag)

@@ -591,7 +591,7 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             // IsDirty then gates publishing in OnChangeStatusCommandExecute.
             if (args.SourceApplicationName.ToLower() == Application.Name.ToLower() && args.SourceProgramName.ToLower() == Name.ToLower())
             {
-                IsDirty = (bool)args.SourceIsDirty;
+                IsDirty = args.SourceIsDirty;
             }
         }
 

@@ -242,7 +242,7 @@ namespace DorsaTra.Modules.SerialLog.Presentation.ViewModels
                 // enables once the list has entries.
                 SerialLogEntities.Add(serialLogEntity);
 
-                ((DelegateCommandBase)ClearContent).RaiseCanExecuteChanged();
+                ClearContent.RaiseCanExecuteChanged();
 
             }).BeginStart();
         }

@@ -252,7 +252,7 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.ViewModels
             ReportingService = reportingService;
             _advancedDiagnosticsService = advancedDiagnosticsService;
 
-            ((ModelBindableBase) SharedVariableService.ConnectedMotor).PropertyChanged += ConnectedMotor_PropertyChanged;
+            SharedVariableService.ConnectedMotor.PropertyChanged += ConnectedMotor_PropertyChanged;
 
             // Every motor command is disabled while the connected motor reports IsBusy. Only
             // RunConnectivityTest is re-queried when the motor's properties change, in
@@ -755,7 +755,7 @@ namespace DorsaTra.Modules.AdvancedDiagnostics.Presentation.ViewModels
             {
             }
 
-            ((ModelBindableBase) SharedVariableService.ConnectedMotor).PropertyChanged -= ConnectedMotor_PropertyChanged;
+            SharedVariableService.ConnectedMotor.PropertyChanged -= ConnectedMotor_PropertyChanged;
             CommService.UnsubscribeFrom<CommInterfaceSettingsChangedEvent, CommunicationEventArgsBase>(HandleCommInterfaceChangedEvent);
 
             // Pairs with the IsActive setter, telling other modules the tool is no longer active.

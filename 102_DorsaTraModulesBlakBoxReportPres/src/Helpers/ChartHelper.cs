@@ -31,8 +31,8 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.Helpers
             // Every row's object array must have exactly ColumnNames.Count entries, so the minimum
             // and the maximum width must both equal it; with 3 column names and rows of widths 3
             // and 4, the maximum 4 fails and the method returns null.
-            if (diagnosticInfo.ColumnNames.Count != diagnosticInfo.Rows.Min(row => ((object[])row.Data.Value).Length)
-                || diagnosticInfo.ColumnNames.Count != diagnosticInfo.Rows.Max(row => ((object[])row.Data.Value).Length))
+            if (diagnosticInfo.ColumnNames.Count != diagnosticInfo.Rows.Min(row => row.Data.Value.Length)
+                || diagnosticInfo.ColumnNames.Count != diagnosticInfo.Rows.Max(row => row.Data.Value.Length))
                 return null;
 
             // Only rows flagged Chart reach the table; the width check above still covers every
@@ -97,7 +97,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.Helpers
                     // With grouping and 3 columns, the header goes to index 1 and the data to
                     // indexes 2 to 4; without grouping they go to 0 and 1 to 3.
                     rowValues[seed - 1] = row.Header; 
-                    for (int i = 0; i < ((object[])row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
                         rowValues[i + seed] = row.Data[i];
                     }

@@ -11,7 +11,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.Helpers
     {
         public static object GetCellValue(MotorMemoryDiagnosticRow<IMotorMemoryDiagnosticDataType> row, int columnIndex, object defaultValue)
         {
-            if (((object[])row.Data.Value).Length <= columnIndex)
+            if (row.Data.Value.Length <= columnIndex)
                 return defaultValue;
 
             return row.Data[columnIndex];

@@ -84,7 +84,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
                 Clear();
                 foreach (
                     var item in
-                    ((List<MotorTapModel>) value).Select(
+                    value.Select(
                         motorTapModel =>
                             new MotorTapViewModel(motorTapModel, _tapsCount, _torqueUnit, _voltageInputType, _userMemory,
                                 _maxTorque)))

@@ -820,14 +820,14 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
         /// </summary>
         private void SerialPort_PortsListChangedEvent(object sender, EventArgs e)
         {
-            ((IOperation)_miscellaneous.AsyncUIOperation((t, m) =>
+            _miscellaneous.AsyncUIOperation((t, m) =>
             {
                 UpdateSerialPortNames();
 
                 OnPropertyChanged(nameof(IsTestConnectionEnabled));
 
                 UpdateConnectedMotorStatus();
-            })).Start();
+            }).Start();
         }
     }
 }

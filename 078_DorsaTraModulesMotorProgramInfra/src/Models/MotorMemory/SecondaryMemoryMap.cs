@@ -104,7 +104,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         public short OffsetOfParameter(string parameterName)
         {
             // A missing entry leaves offset null, which is distinct from a real offset of 0.
-            short? offset = (short?)ParameterByName(parameterName)?.Offset_Dec;
+            short? offset = ParameterByName(parameterName)?.Offset_Dec;
 
             if (offset == null)
             {

@@ -1936,7 +1936,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                         {
                             case "S0":
                                 {
-                                    int checkSumRead = (byte)0;
+                                    int checkSumRead = 0;
                                     // The checksum covers every hex pair from character 2 up to,
                                     // but not including, the last pair, which holds the stored
                                     // checksum.
@@ -1956,7 +1956,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                                 break;
                             case "S1":
                                 {
-                                    int checkSumRead = (byte)0;
+                                    int checkSumRead = 0;
                                     for (short j = 2; j <= Convert.ToInt16(strLine.Length - 4); j += 2)
                                     {
                                         checkSumRead += int.Parse(strLine.Substring(j, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
@@ -1999,7 +1999,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                                 break;
                             case "S2":
                                 {
-                                    int checkSumRead = (byte)0;
+                                    int checkSumRead = 0;
                                     for (short j = 2; j <= Convert.ToInt16(strLine.Length - 4); j += 2)
                                     {
                                         checkSumRead += int.Parse(strLine.Substring(j, 2), System.Globalization.NumberStyles.AllowHexSpecifier);

@@ -3452,7 +3452,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
                 byteVal = (byte)Math.Min(value * 128.0, 255);
             }
             
-            UpdateByteValueAt(LookupMultKTag(factor), (byte)(byteVal));
+            UpdateByteValueAt(LookupMultKTag(factor), byteVal);
         }
 
         /// <summary>

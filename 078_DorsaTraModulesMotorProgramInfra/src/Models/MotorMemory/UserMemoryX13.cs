@@ -1098,7 +1098,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     {
       // Takes the enum's numeric value and keeps its low four bits, so a value of 0x12 becomes
       // 0x2.
-      var lValue = (byte) (Convert.ToByte((object) value) & 0xF);
+      var lValue = (byte) (Convert.ToByte(value) & 0xF);
       switch (tapNo)
       {
         case MotorTap.T1:
@@ -1161,7 +1161,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     {
       // Shifts the numeric value into the high nibble and trims it to a byte, so 3 becomes 0x30
       // and 0x12 becomes 0x20. Tap grouping and the exception for T0 match the off-slew setter.
-      var lValue = (byte) ((Convert.ToByte((object) value) << 4) & 0xFF);
+      var lValue = (byte) ((Convert.ToByte(value) << 4) & 0xFF);
       switch (tapNo)
       {
         case MotorTap.T1:
