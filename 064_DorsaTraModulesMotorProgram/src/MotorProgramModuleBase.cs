@@ -1917,8 +1917,7 @@ namespace DorsaTra.Modules.MotorProgram
             // TProgramConfigurationModel must have a constructor taking the user memory. The
             // result pairs the memory with the configuration built from it.
             var programConfigurationModel = (TProgramConfigurationModel)Activator.CreateInstance(typeof(TProgramConfigurationModel), userMemory);
-            var programModel = new MotorProgramModel(userMemory, programConfigurationModel);
-            return programModel;
+            return new MotorProgramModel(userMemory, programConfigurationModel);
         }
 
         protected virtual void OnReadFromMotor(ReadFromMotorEventArgs args)

@@ -131,8 +131,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
                     {
                         string serializedString = reader.ReadToEnd();
 
-                        var drawablePicture = this.GetDrawablePicture(Utility.Decode(serializedString));
-                        return drawablePicture;
+                        return this.GetDrawablePicture(Utility.Decode(serializedString));
                     }
                 }
             }

@@ -106,8 +106,7 @@ namespace DorsaTra.Modules.MotorProgram.Business.LabelEditor
             // Throws FormatException for text that is not valid base64, and callers such as Import
             // catch it.
             byte[] b = Convert.FromBase64String(s);
-            string result = System.Text.Encoding.UTF8.GetString(b);
-            return result;
+            return System.Text.Encoding.UTF8.GetString(b);
         }
 
     }

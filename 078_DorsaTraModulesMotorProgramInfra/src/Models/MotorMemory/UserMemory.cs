@@ -2297,8 +2297,7 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
         {
             // Base64 of the UTF-8 bytes. Decode reverses it and throws FormatException on text
             // that is not valid Base64.
-            var encode = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));
-            return encode;
+            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));
         }
 
         public static string Decode(string s)
