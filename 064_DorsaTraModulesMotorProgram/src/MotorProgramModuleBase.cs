@@ -708,7 +708,7 @@ namespace DorsaTra.Modules.MotorProgram
             if (args.MotorTypeId == null)
             {
                 ProductTypes productType = CommManager.GetMotorProductType();
-                if ((int)productType == -1)
+                if (productType == ProductTypes.NoMotor)
                 {
                     args.Success = false;
                     args.Message = "Unable to get motor product type";

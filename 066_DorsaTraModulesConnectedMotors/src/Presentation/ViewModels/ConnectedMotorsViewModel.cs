@@ -371,7 +371,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
 
                         // Example: stored id 12 and read type 12 publishes at once. Stored 12 and
                         // read 7, or a NoMotor read, falls through to a full reprobe.
-                        if (mpt != ProductTypes.NoMotor && MotorProductTypeId > 0 && MotorProductTypeId != 255 && (int)mpt == MotorProductTypeId)
+                        if (mpt != ProductTypes.NoMotor && MotorProductTypeId > 0 && MotorProductTypeId != (int)ProductTypes.Unknown && (int)mpt == MotorProductTypeId)
                         {
                             PublishReadFromMotor((ProductTypes)MotorProductTypeId);
                         }
@@ -437,7 +437,7 @@ namespace DorsaTra.Modules.ConnectedMotors.Presentation.ViewModels
                     _logger.Log(LogTypes.All, LogLevels.Warning, Resources.LOGGING_MODULE_NAME, DorsaTra.Common.CommonResource.Msg_MptCouldNotBeRead);
                     return;
                 }
-                if ((int)motorProductType != 255)
+                if (motorProductType != ProductTypes.Unknown)
                 {
                     _interactivityService.ErrorDialog(DorsaTra.Common.CommonResource.Msg_ReadAbortedMotorNotSupported, DorsaTra.Common.CommonResource.Title_MotorTypeNotSupported);
                     _logger.Log(LogTypes.All, LogLevels.Warning, Resources.LOGGING_MODULE_NAME, DorsaTra.Common.CommonResource.Msg_ReadAbortedMotorNotSupported);
