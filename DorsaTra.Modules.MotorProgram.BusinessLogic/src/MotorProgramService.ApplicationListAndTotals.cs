@@ -422,9 +422,9 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             foreach (var row in rows.Where(item => item.IncludeInExport))
             {
                 object value = null;
-                if (((object[]) row.Data.Value).Length > 0)
+                if (row.Data.Value.Length > 0)
                 {
-                    value = ((object[]) row.Data.Value)[0];
+                    value = row.Data.Value[0];
                 }
 
                 // Newlines become "|" so that each exported value stays on one line. Example: the

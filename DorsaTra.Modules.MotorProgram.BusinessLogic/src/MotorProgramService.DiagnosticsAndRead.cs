@@ -288,7 +288,7 @@ namespace DorsaTra.Modules.MotorProgram.BusinessLogic
             if (diagnosticGroup == null)
                 return;
 
-            if (diagnosticGroup.Rows.Any(row => ((object[])row.Data.Value).Length != 0)
+            if (diagnosticGroup.Rows.Any(row => row.Data.Value.Length != 0)
                 && diagnosticGroup.ColumnNames.Count > 0)
             {
                 diagnosticInfo.Groups.Add(diagnosticGroup);

@@ -992,18 +992,18 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
             {
                 if (row.Header.Contains("Time"))
                 {
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
                         // A raw 255 becomes 0. Any other value is unboxed as double and converted
                         // to minutes. For example, raw 30 gives 30 * 6.4 / 60 = 3.2.
-                        if (Convert.ToUInt32((((object[]) row.Data.Value)[i])) != 255)
+                        if (Convert.ToUInt32((row.Data.Value[i])) != 255)
                         {
-                            ((object[]) row.Data.Value)[i] =
-                                Math.Round(((double) ((object[]) row.Data.Value)[i] * TIME_CONVERSION_FACTOR / 60), 1);
+                            row.Data.Value[i] =
+                                Math.Round(((double) row.Data.Value[i] * TIME_CONVERSION_FACTOR / 60), 1);
                         }
                         else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }
@@ -1012,16 +1012,16 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                     // A raw 255 becomes 0. Otherwise the value is multiplied by 256 and passed to
                     // ComputeShaftPower, so the cell changes from a double to a uint. For example,
                     // raw 4 at rating _1_2 gives 1024 * 0.0323 = 33.08, shown as 33.
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
-                        if (Convert.ToUInt32((((object[])row.Data.Value)[i])) != 255)
+                        if (Convert.ToUInt32((row.Data.Value[i])) != 255)
                         {
-                            ((object[])row.Data.Value)[i] = ComputeShaftPower((Convert.ToUInt32((((object[])row.Data.Value)[i])) * 256),
+                            row.Data.Value[i] = ComputeShaftPower((Convert.ToUInt32((row.Data.Value[i])) * 256),
                                 secondaryUserMemory.HorsePower);
                         }
                         else
                         {
-                            ((object[])row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }
@@ -1121,16 +1121,16 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // 2560 / 22 = 116.4, shown as 116.
                 if (row.Header.Equals("Speed", StringComparison.CurrentCulture))
                 {
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
-                        if (Convert.ToUInt32((((object[]) row.Data.Value)[i])) != 255)
+                        if (Convert.ToUInt32((row.Data.Value[i])) != 255)
                         {
-                            ((object[]) row.Data.Value)[i] =
-                                (uint) (Math.Round((double)((Convert.ToUInt32((((object[]) row.Data.Value)[i])) * 256) / (float)22.0), 0));
+                            row.Data.Value[i] =
+                                (uint) (Math.Round((double)((Convert.ToUInt32((row.Data.Value[i])) * 256) / (float)22.0), 0));
                         }
                         else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
 
@@ -1141,17 +1141,17 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // Power in the run profile.
                 if (row.Header.Equals("Max Power", StringComparison.CurrentCulture))
                 {
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
-                        if (Convert.ToUInt32((((object[]) row.Data.Value)[i])) != 255)
+                        if (Convert.ToUInt32((row.Data.Value[i])) != 255)
                         {
-                            ((object[]) row.Data.Value)[i] = ComputeShaftPower(
-                                (Convert.ToUInt32((((object[]) row.Data.Value)[i])) * 256),
+                            row.Data.Value[i] = ComputeShaftPower(
+                                (Convert.ToUInt32((row.Data.Value[i])) * 256),
                                 secondaryUserMemory.HorsePower);
                         }
                         else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
 
@@ -1162,16 +1162,16 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // 50.2, shown as 50, and raw 254 gives 99.6, shown as 100.
                 if (row.Header.Equals("Demand", StringComparison.CurrentCulture))
                 {
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
-                        if (Convert.ToUInt32((((object[]) row.Data.Value)[i])) != 255)
+                        if (Convert.ToUInt32((row.Data.Value[i])) != 255)
                         {
-                            ((object[]) row.Data.Value)[i] =
-                                (uint) Math.Round((double)((float)(Convert.ToUInt32((((object[]) row.Data.Value)[i]))* 100) / 255f),
+                            row.Data.Value[i] =
+                                (uint) Math.Round((double)((float)(Convert.ToUInt32((row.Data.Value[i]))* 100) / 255f),
                                     0);
                         }else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }

@@ -77,34 +77,34 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                     // minutes conversion.
                     if (row.Header.Contains("Time"))
                     {
-                        for (var i = 0; i < (row.Data.Value as object[]).Length; i++)
+                        for (var i = 0; i < row.Data.Value.Length; i++)
                         {
                             // A raw 255 becomes 0; any other value v becomes v * 6.4 / 60 rounded
                             // to one decimal, so 10 gives 1.0667 and then 1.1.
-                            if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
+                            if (Convert.ToUInt32(row.Data.Value[i]) != byte.MaxValue)
                             {
-                                (row.Data.Value as object[])[i] = Math.Round(Convert.ToDouble((row.Data.Value as object[])[i]) * TIME_CONVERSION_FACTOR / 60, 1);
+                                row.Data.Value[i] = Math.Round(Convert.ToDouble(row.Data.Value[i]) * TIME_CONVERSION_FACTOR / 60, 1);
                             }
                             else
                             {
-                                (row.Data.Value as object[])[i] = 0;
+                                row.Data.Value[i] = 0;
                             }
                         }
                     }
                     else if (row.Header.Contains("Avg Power"))
                     {
-                        for (var i = 0; i < (row.Data.Value as object[]).Length; i++)
+                        for (var i = 0; i < row.Data.Value.Length; i++)
                         {
                             // A raw 255 becomes 0; any other value is multiplied by 256 before the
                             // horsepower scaling, so with HorsePower.Two a raw 10 gives 2560 and
                             // then 41 W.
-                            if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
+                            if (Convert.ToUInt32(row.Data.Value[i]) != byte.MaxValue)
                             {
-                                (row.Data.Value as object[])[i] = this.ComputeShaftPower(Convert.ToUInt32((row.Data.Value as object[])[i]) * 256U, secondaryUserMemory.HorsePower);
+                                row.Data.Value[i] = this.ComputeShaftPower(Convert.ToUInt32(row.Data.Value[i]) * 256U, secondaryUserMemory.HorsePower);
                             }
                             else
                             {
-                                (row.Data.Value as object[])[i] = 0;
+                                row.Data.Value[i] = 0;
                             }
                         }
                     }
@@ -197,49 +197,49 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // Profile group.
                 if (row.Header.Equals("Speed", StringComparison.CurrentCulture))
                 {
-                    for (var i = 0; i < (row.Data.Value as object[]).Length; i++)
+                    for (var i = 0; i < row.Data.Value.Length; i++)
                     {
                         // A raw 255 becomes 0; any other value v becomes v * 256 / 22 rounded, so
                         // 100 gives 25600 / 22 = 1163.6 and then 1164 RPM.
-                        if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
+                        if (Convert.ToUInt32(row.Data.Value[i]) != byte.MaxValue)
                         {
-                            (row.Data.Value as object[])[i] = (uint)Math.Round((Convert.ToUInt32((row.Data.Value as object[])[i]) * 256U / 22.0f), 0);
+                            row.Data.Value[i] = (uint)Math.Round((Convert.ToUInt32(row.Data.Value[i]) * 256U / 22.0f), 0);
                         }
                         else
                         {
-                            (row.Data.Value as object[])[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }
                 else if (row.Header.Equals("Max Power", StringComparison.CurrentCulture))
                 {
-                    for (var i = 0; i < (row.Data.Value as object[]).Length; i++)
+                    for (var i = 0; i < row.Data.Value.Length; i++)
                     {
                         // Same conversion as Avg Power: a raw 255 becomes 0, and other values are
                         // scaled by 256 and then by the horsepower constant.
-                        if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
+                        if (Convert.ToUInt32(row.Data.Value[i]) != byte.MaxValue)
                         {
-                            (row.Data.Value as object[])[i] = this.ComputeShaftPower(Convert.ToUInt32((row.Data.Value as object[])[i]) * 256U, secondaryUserMemory.HorsePower);
+                            row.Data.Value[i] = this.ComputeShaftPower(Convert.ToUInt32(row.Data.Value[i]) * 256U, secondaryUserMemory.HorsePower);
                         }
                         else
                         {
-                            (row.Data.Value as object[])[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }
                 else if (row.Header.Equals("Demand", StringComparison.CurrentCulture))
                 {
-                    for (var i = 0; i < (row.Data.Value as object[]).Length; i++)
+                    for (var i = 0; i < row.Data.Value.Length; i++)
                     {
                         // A raw value v becomes v * 100 / 255 rounded, so 128 gives 50; because
                         // 255 is caught first, it becomes 0 and not 100.
-                        if (Convert.ToUInt32((row.Data.Value as object[])[i]) != byte.MaxValue)
+                        if (Convert.ToUInt32(row.Data.Value[i]) != byte.MaxValue)
                         {
-                            (row.Data.Value as object[])[i] = (uint)Math.Round(Convert.ToUInt32((row.Data.Value as object[])[i]) * 100U / 255.0f, 0);
+                            row.Data.Value[i] = (uint)Math.Round(Convert.ToUInt32(row.Data.Value[i]) * 100U / 255.0f, 0);
                         }
                         else
                         {
-                            (row.Data.Value as object[])[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }

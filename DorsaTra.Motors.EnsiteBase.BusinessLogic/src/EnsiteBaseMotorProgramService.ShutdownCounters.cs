@@ -272,22 +272,22 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // conversion.
                 if (row.Header.Contains("Time"))
                 {
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
                         // A raw 0xFF byte marks an unwritten month and is shown as 0, not
                         // converted.
-                        if (Convert.ToUInt32(((object[]) row.Data.Value)[i]) != 0xFF)
+                        if (Convert.ToUInt32(row.Data.Value[i]) != 0xFF)
                         {
                             // Each raw unit is 6.4 seconds, rounded to one decimal place in
                             // minutes. For example, raw 75 gives 75 × 6.4 / 60 = 8.0, and raw 10
                             // gives 1.07, shown as 1.1.
-                            var time = ((object[]) row.Data.Value)[i];
-                            ((object[]) row.Data.Value)[i] =
+                            var time = row.Data.Value[i];
+                            row.Data.Value[i] =
                                 Math.Round(Convert.ToDouble(time)*TIME_CONVERSION_FACTOR/60, 1);
                         }
                         else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }
@@ -296,16 +296,16 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                     // The stored power byte is scaled by 256 before ComputeShaftPower is called
                     // with the motor's HorsePower. For example, raw 3 is passed as 768, and 0xFF
                     // becomes 0.
-                    for (int i = 0; i < ((object[]) row.Data.Value).Length; i++)
+                    for (int i = 0; i < row.Data.Value.Length; i++)
                     {
-                        if (Convert.ToUInt32(((object[]) row.Data.Value)[i]) != 0xFF)
+                        if (Convert.ToUInt32(row.Data.Value[i]) != 0xFF)
                         {
-                            ((object[])row.Data.Value)[i] =
-                                ComputeShaftPower(Convert.ToUInt32(((object[])row.Data.Value)[i]) * 256, secondaryUserMemory.HorsePower);
+                            row.Data.Value[i] =
+                                ComputeShaftPower(Convert.ToUInt32(row.Data.Value[i]) * 256, secondaryUserMemory.HorsePower);
                         }
                         else
                         {
-                            ((object[]) row.Data.Value)[i] = 0;
+                            row.Data.Value[i] = 0;
                         }
                     }
                 }

@@ -82,17 +82,17 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 {
                     // Data.Value must be an object array; any other type throws an
                     // InvalidCastException here.
-                    for (int x = 0; x < ((object[])row.Data.Value).Length; x++)
+                    for (int x = 0; x < row.Data.Value.Length; x++)
                     {
                         // Convert.ToUInt32 accepts whatever boxed numeric type the loader stored.
-                        if (Convert.ToUInt32(((object[])row.Data.Value)[x]) != 255)
+                        if (Convert.ToUInt32(row.Data.Value[x]) != 255)
                         {
                             // Rescaling from Hz to RPM.
                             // The 255 value means that the speed is unknown.
-                            ((object[])row.Data.Value)[x] = (uint)(Math.Round((float)(Convert.ToUInt32(((object[])row.Data.Value)[x]) * 256) / 22));
+                            row.Data.Value[x] = (uint)(Math.Round((float)(Convert.ToUInt32(row.Data.Value[x]) * 256) / 22));
                         }
                         else
-                            ((object[])row.Data.Value)[x] = 0;
+                            row.Data.Value[x] = 0;
                     }
                 }
 
@@ -100,13 +100,13 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // ComputeShaftPower, and the result replaces the raw value.
                 if (row.Header.Equals("Max Power", StringComparison.CurrentCulture))
                 {
-                    for (int x = 0; x < ((object[])row.Data.Value).Length; x++)
+                    for (int x = 0; x < row.Data.Value.Length; x++)
                     {
-                        if (Convert.ToUInt32(((object[])row.Data.Value)[x]) != 255)
+                        if (Convert.ToUInt32(row.Data.Value[x]) != 255)
 
-                            ((object[])row.Data.Value)[x] = ComputeShaftPower(Convert.ToUInt32(((object[])row.Data.Value)[x]) * 256, secondaryUserMemory.HorsePower);
+                            row.Data.Value[x] = ComputeShaftPower(Convert.ToUInt32(row.Data.Value[x]) * 256, secondaryUserMemory.HorsePower);
                         else
-                            ((object[])row.Data.Value)[x] = 0;
+                            row.Data.Value[x] = 0;
                     }
                 }
 
@@ -114,12 +114,12 @@ namespace DorsaTra.Motors.EnsiteBase.BusinessLogic
                 // and 254 gives 100.
                 if (row.Header.Equals("Demand", StringComparison.CurrentCulture))
                 {
-                    for (int x = 0; x < ((object[])row.Data.Value).Length; x++)
+                    for (int x = 0; x < row.Data.Value.Length; x++)
                     {
-                        if (Convert.ToUInt32(((object[])row.Data.Value)[x]) != 255)
-                            ((object[])row.Data.Value)[x] = (uint)(Math.Round((float)(Convert.ToUInt32(((object[])row.Data.Value)[x]) * 100) / 255));
+                        if (Convert.ToUInt32(row.Data.Value[x]) != 255)
+                            row.Data.Value[x] = (uint)(Math.Round((float)(Convert.ToUInt32(row.Data.Value[x]) * 100) / 255));
                         else
-                            ((object[])row.Data.Value)[x] = 0;
+                            row.Data.Value[x] = 0;
                     }
                 }
             });
