@@ -166,7 +166,7 @@ namespace DorsaTra.Motors.Ensite
             // GetApplicationSpeed, ApplicationIsValid or FilterPrograms cast it back to
             // IEnsiteMotorProgramService, so the registered implementation must implement both
             // interfaces or these casts throw.
-            MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<IEnsiteMotorProgramService>();
+            MotorProgramService = ServiceLocator.Current.GetInstance<IEnsiteMotorProgramService>();
 
             // CanIHandleThisProgram reads this list to decide whether a file of another motor type
             // can be cross-programmed into this motor family.

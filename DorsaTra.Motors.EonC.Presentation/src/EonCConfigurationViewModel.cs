@@ -821,7 +821,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
                     // The torque ceiling is the motor's full output torque, converted from English
                     // into the torque unit from settings.
                     maxDemand = this.ConvertDemand(
-                        ((UserMemoryEonC)this.Model.UserMemory).GetFullOutputTorque(),
+                        this.Model.UserMemory.GetFullOutputTorque(),
                         UnitsType.ENGLISH_UNITS,
                         this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
 
@@ -1632,7 +1632,7 @@ namespace DorsaTra.Motors.EonC.Presentation.ViewModels
 
             if (this.Model.UserMemory.RegMode == RegulationMode.Torque)
             {
-                maxDemand = this.ConvertDemand(((UserMemoryEonC)this.Model.UserMemory).GetFullOutputTorque(),
+                maxDemand = this.ConvertDemand(this.Model.UserMemory.GetFullOutputTorque(),
                         UnitsType.ENGLISH_UNITS,
                         this._applicationSettingsService.ValuesAndStatistics.TorqueDemandUnits);
             }

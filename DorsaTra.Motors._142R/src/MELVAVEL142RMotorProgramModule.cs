@@ -58,7 +58,7 @@ namespace DorsaTra.Motors._142R
                 BlaKBoxType = Constants.BLAK_BOX_TYPE
             };
 
-            MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<I142RMotorProgramService>();
+            MotorProgramService = ServiceLocator.Current.GetInstance<I142RMotorProgramService>();
         }
 
         protected override void HandleOnOutputMotorMemoryService(OutputMotorMemoryEventArgs args)

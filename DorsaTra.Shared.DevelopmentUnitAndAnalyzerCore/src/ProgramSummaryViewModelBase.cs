@@ -178,7 +178,7 @@ namespace DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore
             this.SetOperatingMode(this.MetadataConfigurations.Modes.Where(mode => mode.Selected == true).FirstOrDefault().Value);
 
             this.Volts = this.MetadataConfigurations.Voltages.Where(volt => volt.Selected == true).FirstOrDefault().Text;
-            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(horsepower => ((IdValueText)horsepower).Selected == true).FirstOrDefault()).Text;
+            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(horsepower => horsepower.Selected == true).FirstOrDefault()).Text;
             // Returns null on both paths; only the display properties are changed.
             return null;
         }
@@ -196,7 +196,7 @@ namespace DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore
             this.Volts = this.MetadataConfigurations.Voltages.Where(volt =>(volt.Value.ToLower() == DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Voltage.ToLower())).FirstOrDefault().Text;
             // When no entry matches, First throws InvalidOperationException, whereas the
             // FirstOrDefault lookups above end in a NullReferenceException when .Text is read.
-            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(hp => ((IdValueText)hp).Value.ToLower() == DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.HP.ToString().ToLower()).First()).Text;
+            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(hp => hp.Value.ToLower() == DevelopmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.HP.ToString().ToLower()).First()).Text;
         }
 
         private void _developmentUnitAndAnalyzerSharedModel_DataReadedEvent(object sender, EventArgs e)
@@ -213,7 +213,7 @@ namespace DorsaTra.Shared.DevelopmentUnitAndAnalyzerCore
         {
             this.SetOperatingMode(developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.OpMode.ToString());
             this.Volts = this.MetadataConfigurations.Voltages.Where(volt => (volt.Value.ToLower() == developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.Voltage.ToLower())).FirstOrDefault().Text;
-            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(hp => ((IdValueText)hp).Value.ToLower() == developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.HP.ToString().ToLower()).First()).Text;
+            this.HorsePower = ((IdValueText)this.MetadataConfigurations.Horsepowers.Where(hp => hp.Value.ToLower() == developmentUnitAndAnalyzerSharedModel.ProgramConfigurationModel.HP.ToString().ToLower()).First()).Text;
         }
         public virtual void SetOperatingMode(string operatingMode)
         {

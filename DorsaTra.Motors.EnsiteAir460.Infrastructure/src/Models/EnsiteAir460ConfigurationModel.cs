@@ -123,7 +123,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
             {
                 // Nine speeds needs both the memory flag and more than five taps. For example, the
                 // flag set with NumOfTaps 5 gives _5, and the flag set with 9 taps gives _9.
-                if (userMemory.SupportingAdditionalSpeeds && ((UserMemory)userMemory).NumOfTaps > DEFAULT_TAPS_COUNT)
+                if (userMemory.SupportingAdditionalSpeeds && userMemory.NumOfTaps > DEFAULT_TAPS_COUNT)
                 {
                     MaxDiscreteSpeedsSupported = MaxDiscreteSpeeds._9;
                 }
@@ -136,7 +136,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // SupportingAdditionalSpeeds into the passed memory.
                 UserMemory = userMemory;
                 // The GUID flows from memory to model here, the opposite of the null branch.
-                Guid = ((UserMemory)userMemory).GUID_EE;
+                Guid = userMemory.GUID_EE;
             }
         }
 
@@ -147,20 +147,20 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         /// </summary>
         protected override void ConfigurationModelToUserMemory()
         {
-            ((UserMemory)UserMemory).SetControlVoltage(InputType);
-            ((UserMemory)UserMemory).BrakingOption(string.Equals(BrakingEnabled, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
+            UserMemory.SetControlVoltage(InputType);
+            UserMemory.BrakingOption(string.Equals(BrakingEnabled, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
             // Text that is exactly "True" or "False" goes in as a flag, and any other text is
             // parsed as an integer; for example, "2" calls LowSpeedLimitFlag(2).
             if (LowSpeedLimit == VALUE_TRUE || LowSpeedLimit == VALUE_FALSE)
             {
-                ((UserMemory)UserMemory).LowSpeedLimitFlag(string.Equals(LowSpeedLimit, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
+                UserMemory.LowSpeedLimitFlag(string.Equals(LowSpeedLimit, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
             }
             else
             {
-                ((UserMemory)UserMemory).LowSpeedLimitFlag(int.Parse(LowSpeedLimit));
+                UserMemory.LowSpeedLimitFlag(int.Parse(LowSpeedLimit));
             }
-            ((UserMemory)UserMemory).NumOfTaps = (byte)Taps.Count;
-            ((UserMemory)UserMemory).MaxOffDelay = MaxOffDelay;
+            UserMemory.NumOfTaps = (byte)Taps.Count;
+            UserMemory.MaxOffDelay = MaxOffDelay;
             // Written directly even though the EnduraEmulation setter has already mirrored it, so
             // memory matches the model at the time of the call.
             UserMemory.EnduraTorqueEmulation = EnduraEmulation;
@@ -186,10 +186,10 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         {
             // Braking is stored as the exact strings "True"/"False"; if Initialized is true, the
             // setter writes the same value straight back to memory.
-            BrakingEnabled = ((UserMemory)UserMemory).IsBrakingOn ? VALUE_TRUE : VALUE_FALSE;
-            InputType = ((UserMemory)UserMemory).GetControlVoltage();
-            LowSpeedLimit = ((UserMemory)UserMemory).GetLowSpeedLimitFlag1().ToString();
-            MaxOffDelay = ((UserMemory)UserMemory).MaxOffDelay;
+            BrakingEnabled = UserMemory.IsBrakingOn ? VALUE_TRUE : VALUE_FALSE;
+            InputType = UserMemory.GetControlVoltage();
+            LowSpeedLimit = UserMemory.GetLowSpeedLimitFlag1().ToString();
+            MaxOffDelay = UserMemory.MaxOffDelay;
             // The collection is replaced rather than cleared, so AddTap numbers the rebuilt taps
             // from 1.
             Taps = new MotorTapsModel();
@@ -198,13 +198,13 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
             // Captured before the loop because each AddTap rewrites NumOfTaps to the growing
             // Taps.Count, to 1, 2, 3 and so on; reading it inside the loop would end the loop
             // early.
-            byte numTaps = ((UserMemory)UserMemory).NumOfTaps;
+            byte numTaps = UserMemory.NumOfTaps;
             for (var i = 1; i <= numTaps; i++)
             {
                 // Tap numbers start at 1, and AddTap takes its arguments in the order off delay,
                 // on delay, demand. Because Taps is empty at the start, the MotorTap that AddTap
                 // assigns equals i.
-                AddTap(((UserMemory)UserMemory).OffDelay((MotorTap)i), ((UserMemory)UserMemory).OnDelay((MotorTap)i), ((UserMemory)UserMemory).Demand((MotorTap)i));
+                AddTap(UserMemory.OffDelay((MotorTap)i), UserMemory.OnDelay((MotorTap)i), UserMemory.Demand((MotorTap)i));
             }
 
             base.UserMemoryToConfigurationModel();
@@ -231,7 +231,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
 
             if (UserMemory != null)
             {
-                ((UserMemory)UserMemory).NumOfTaps = (byte)Taps.Count;
+                UserMemory.NumOfTaps = (byte)Taps.Count;
             }
             // Set last, so that from here on the InputType, BrakingEnabled and LowSpeedLimit
             // setters write through to memory.
@@ -277,7 +277,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         {
             // An inactive tap always gets demand 0, whatever the model holds. An active tap with a
             // null demand also gets 0 through GetValueOrDefault.
-            if (((UserMemory)UserMemory).TapActive((MotorTap)tap, numtaps) == TapState.Active)
+            if (UserMemory.TapActive((MotorTap)tap, numtaps) == TapState.Active)
             {
                 UserMemory.Demand(tap, tapValue.GetValueOrDefault(), MaxDiscreteSpeedsSupported);
             }
@@ -373,7 +373,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
             // UpdateTapDemandAndDelay.
             tap.OnTapValueChanged += OnTapValueChanged;
             Taps.Add(tap);
-            ((UserMemory)UserMemory).NumOfTaps = (byte)Taps.Count;
+            UserMemory.NumOfTaps = (byte)Taps.Count;
 
             // The same instance that was added, so callers can edit it and have the change pushed
             // to memory.
@@ -394,7 +394,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // later.
                 tap.OnTapValueChanged -= OnTapValueChanged;
                 Taps.Remove(tap);
-                ((UserMemory)UserMemory).NumOfTaps = (byte)Taps.Count;
+                UserMemory.NumOfTaps = (byte)Taps.Count;
             }
         }
         #endregion
@@ -517,7 +517,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // lag until ConfigurationModelToUserMemory runs.
                 if (Initialized)
                 {
-                    ((UserMemory)UserMemory).SetControlVoltage((ControlVoltage)Convert.ToInt32(value));
+                    UserMemory.SetControlVoltage((ControlVoltage)Convert.ToInt32(value));
                     _serializedInput = _inputType.ToString();
                 }
             }
@@ -542,7 +542,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 _brakingEnabled = value;
                 if (Initialized)
                 {
-                    ((UserMemory)UserMemory).BrakingOption(string.Equals(value, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
+                    UserMemory.BrakingOption(string.Equals(value, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
                 }
             }
         }
@@ -568,11 +568,11 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 {
                     if (value == VALUE_TRUE || value == VALUE_FALSE)
                     {
-                        ((UserMemory)UserMemory).LowSpeedLimitFlag(string.Equals(value, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
+                        UserMemory.LowSpeedLimitFlag(string.Equals(value, VALUE_TRUE, StringComparison.CurrentCultureIgnoreCase));
                     }
                     else
                     {
-                        ((UserMemory)UserMemory).LowSpeedLimitFlag(int.Parse(value));
+                        UserMemory.LowSpeedLimitFlag(int.Parse(value));
                     }
                 }
             }
@@ -630,7 +630,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 _serializedMaxOffDelay = value.ToString();
                 if (UserMemory != null)
                 {
-                    ((UserMemory)UserMemory).MaxOffDelay = value;
+                    UserMemory.MaxOffDelay = value;
                 }
             }
         }
@@ -710,7 +710,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // This cached unit, not the memory's DemandUnits, is what SpeedMinimumValue and
                 // SpeedMaxValue convert into, so the two can differ if memory is changed directly.
                 _demandUnit = value;
-                ((UserMemory)UserMemory).DemandUnits = value;
+                UserMemory.DemandUnits = value;
             }
         }
 
@@ -724,18 +724,18 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
             get
             {
                 // In torque mode the limit is a fixed 1200, with no unit conversion.
-                if (((UserMemory)UserMemory).RegMode == RegulationMode.TORQUE)
+                if (UserMemory.RegMode == RegulationMode.TORQUE)
                 {
                     return 1200d;
                 }
                 // In airflow mode, full-output airflow is converted from CF_M into the memory's
                 // demand units; any other mode uses full-output torque in the same way.
-                if (((UserMemory)UserMemory).RegMode == RegulationMode.AIRFLOW)
+                if (UserMemory.RegMode == RegulationMode.AIRFLOW)
                 {
-                    return UserMemory.ConvertDemand(((UserMemory)UserMemory).GetFullOutputAirflow(), UnitsType.CF_M, ((UserMemory)UserMemory).DemandUnits);
+                    return UserMemory.ConvertDemand(UserMemory.GetFullOutputAirflow(), UnitsType.CF_M, UserMemory.DemandUnits);
                 }
 
-                return UserMemory.ConvertDemand(((UserMemory)UserMemory).GetFullOutputTorque(), UnitsType.CF_M, ((UserMemory)UserMemory).DemandUnits);
+                return UserMemory.ConvertDemand(UserMemory.GetFullOutputTorque(), UnitsType.CF_M, UserMemory.DemandUnits);
             }
         }
 
@@ -749,7 +749,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
             get
             {
                 // The memory's minimum speed converted from CF_M into DemandUnit.
-                return UserMemory.ConvertDemand(((UserMemory)UserMemory).GetMinSpeed(), UnitsType.CF_M, DemandUnit);
+                return UserMemory.ConvertDemand(UserMemory.GetMinSpeed(), UnitsType.CF_M, DemandUnit);
             }
         }
 
@@ -799,8 +799,8 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         public byte VariableSpeedMinDemand
         {
             // Read and written directly on memory's VspMin, so it always matches the image.
-            get { return ((UserMemory)UserMemory).VspMin; }
-            set { ((UserMemory)UserMemory).VspMin = value; }
+            get { return UserMemory.VspMin; }
+            set { UserMemory.VspMin = value; }
         }
 
         /// <summary>
@@ -833,8 +833,8 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
         public byte VariableSpeedMaxDemand
         {
             // Read and written directly on memory's VspMax.
-            get { return ((UserMemory)UserMemory).VspMax; }
-            set { ((UserMemory)UserMemory).VspMax = value; }
+            get { return UserMemory.VspMax; }
+            set { UserMemory.VspMax = value; }
         }
 
         /// <summary>
@@ -865,7 +865,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalValue) || double.TryParse(value, out decimalValue))
                 {
                     _variableSpeedOn = decimalValue;
-                    ((UserMemory)UserMemory).PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn,0);
+                    UserMemory.PwmTurnOnPoint = (short)Math.Round(_variableSpeedOn,0);
                 }
             }
         }
@@ -887,7 +887,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // limits, which force ".".
                 _variableSpeedOn = value;
                 _serializedVariableSpeedOn = _variableSpeedOn.ToString();
-                ((UserMemory)UserMemory).PwmTurnOnPoint = (short)Math.Round(value,0);
+                UserMemory.PwmTurnOnPoint = (short)Math.Round(value,0);
             }
         }
 
@@ -919,7 +919,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalValue) || double.TryParse(value, out decimalValue))
                 {
                     _variableSpeedOff = decimalValue;                    
-                    ((UserMemory)UserMemory).PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff,0);
+                    UserMemory.PwmTurnOffPoint = (short)Math.Round(_variableSpeedOff,0);
                 }
             } 
         }
@@ -941,7 +941,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // together.
                 _variableSpeedOff = value;
                 _serializedVariableSpeedOff = _variableSpeedOff.ToString();
-                ((UserMemory)UserMemory).PwmTurnOffPoint = (short)Math.Round(value,0);
+                UserMemory.PwmTurnOffPoint = (short)Math.Round(value,0);
             }
         }
 
@@ -973,7 +973,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 if (bool.TryParse(value, out booleanValue))
                 {
                     _onDemandInterpolation = booleanValue;
-                    ((UserMemory)UserMemory).OnDemandInterpolation = _onDemandInterpolation;
+                    UserMemory.OnDemandInterpolation = _onDemandInterpolation;
                 }
             }
         }
@@ -994,7 +994,7 @@ namespace DorsaTra.Motors.EnsiteAir460.Infrastructure.Models
                 // The field, its text and memory are set together, so memory must be attached.
                 _onDemandInterpolation = value;
                 _serializedOnDemandInterpolation = _onDemandInterpolation.ToString();
-                ((UserMemory)UserMemory).OnDemandInterpolation = _onDemandInterpolation;
+                UserMemory.OnDemandInterpolation = _onDemandInterpolation;
             }
         }
 

@@ -102,7 +102,7 @@ namespace DorsaTra.Motors.EonC
              // changes neither the other nor the converter.
              MotorType.CrossTypesSupported = new List<int>(CrossProgrammingConverter.CrossProgrammingTypesSupported);
              _configurationBusinessLogic = ServiceLocator.Current.GetInstance<IConfigurationBusinessLogic>(_productTypeName);
-             MotorProgramService = (IMotorProgramService)ServiceLocator.Current.GetInstance<IEonCMotorProgramService>();
+             MotorProgramService = ServiceLocator.Current.GetInstance<IEonCMotorProgramService>();
              MotorProgramService.CrossProgrammingTypesSupported = new List<int>(CrossProgrammingConverter.CrossProgrammingTypesSupported);
              FileWatcher = ServiceLocator.Current.GetInstance<IApplicationFilesWatcher>();
              ConfigurationViewType = typeof(ConfigurationView);

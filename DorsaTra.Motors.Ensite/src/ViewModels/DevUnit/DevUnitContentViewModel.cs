@@ -43,7 +43,7 @@ namespace DorsaTra.Motors.Ensite.ViewModels.DevUnit
             productType = ProductTypes.Ensite;
             _userMemory = MemoryMapHelper.CreateUserMemory();
             MetadataConfigurations = (EnsiteMetadataConfiguration)configurationBusinessLogic.GetMetadataConfiguration();
-            SelectedMode = ((MetadataConfiguration)MetadataConfigurations).Modes.FirstOrDefault(mode => mode.Selected);
+            SelectedMode = MetadataConfigurations.Modes.FirstOrDefault(mode => mode.Selected);
             SelectedFrequency = MetadataConfigurations.Frequencies.FirstOrDefault(frequency => frequency.Selected);
             IsVariableSpeedSelected = SelectedMode != null && SelectedMode.Id == (int)OperatingMode.PWM;
         }

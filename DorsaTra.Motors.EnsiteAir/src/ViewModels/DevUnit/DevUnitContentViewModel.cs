@@ -77,7 +77,7 @@ namespace DorsaTra.Motors.EnsiteAir.ViewModels.DevUnit
             // Takes the first mode whose Selected flag is set, in the order of the Modes list. If
             // no mode is selected, SelectedMode becomes null, and any further selected modes are
             // ignored. For example, with A unselected and both B and C selected, B is chosen.
-            SelectedMode = ((MetadataConfiguration)MetadataConfigurations).Modes.Where(mode => mode.Selected)
+            SelectedMode = MetadataConfigurations.Modes.Where(mode => mode.Selected)
                 .FirstOrDefault();
         }
 
