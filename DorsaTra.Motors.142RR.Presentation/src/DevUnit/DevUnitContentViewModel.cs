@@ -1079,15 +1079,14 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
 
             if (comProgramConfigurationModel != null)
             {
-                // The user memory is initialised before it is read, so the cast model's UserMemory
+                // The user memory is initialised before it is read, so the model's UserMemory
                 // is populated at this point.
                 comProgramConfigurationModel.InitializeUserMemory();
-                var melvavelProgramConfigurationModel = comProgramConfigurationModel;
-                var umTmp = melvavelProgramConfigurationModel.UserMemory;
+                var umTmp = comProgramConfigurationModel.UserMemory;
 
                 if (umTmp != null)
                 {
-                    userMemory = melvavelProgramConfigurationModel.UserMemory;
+                    userMemory = comProgramConfigurationModel.UserMemory;
 
                 }
             }
@@ -1394,7 +1393,7 @@ namespace DorsaTra.Motors._142RR.Presentation.ViewModels.DevUnit
                 return;
             // Packs the three line bytes into one value, Line0 highest: 0x01, 0x02, 0x03 give
             // 0x010203.
-            var read = ((((uint)e.Line0) << 16) + (((uint)e.Line1) << 8) + e.Line2);
+            var read = (((uint)e.Line0) << 16) + (((uint)e.Line1) << 8) + e.Line2;
             // Decoding is given the checked taps, so the returned flags can depend on which taps
             // the user asked for as well as on the raw lines.
             var tapSignalStatus = _devUnitDescriptor.DecodeReceivedSignals(read, IsTap1Checked, IsTap2Checked, IsTap3Checked, false, false);
