@@ -305,24 +305,24 @@ namespace DorsaTra.Modules.MotorProgram.CustomControls.LabelEditorDiagram
             {
                 this.ShowText = Convert.ToBoolean(info[nameof(ShowText)]);
             }
-            // Padding is restored through Convert.ToInt32, so each side comes back as a whole
-            // number. Each assignment fires the padding callback, so Padding is rebuilt once per
+            // Padding is restored through Convert.ToDouble, so each side comes back as it was
+            // saved. Each assignment fires the padding callback, so Padding is rebuilt once per
             // restored side.
             if (info[nameof(PaddingBottom)] != null)
             {
-                PaddingBottom = Convert.ToInt32(info[nameof(PaddingBottom)]);
+                PaddingBottom = Convert.ToDouble(info[nameof(PaddingBottom)]);
             }
             if (info[nameof(PaddingLeft)] != null)
             {
-                PaddingLeft = Convert.ToInt32(info[nameof(PaddingLeft)]);
+                PaddingLeft = Convert.ToDouble(info[nameof(PaddingLeft)]);
             }
             if (info[nameof(PaddingRight)] != null)
             {
-                PaddingRight = Convert.ToInt32(info[nameof(PaddingRight)]);
+                PaddingRight = Convert.ToDouble(info[nameof(PaddingRight)]);
             }
             if (info[nameof(PaddingTop)] != null)
             {
-                PaddingTop = Convert.ToInt32(info[nameof(PaddingTop)]);
+                PaddingTop = Convert.ToDouble(info[nameof(PaddingTop)]);
             }
         }
 
