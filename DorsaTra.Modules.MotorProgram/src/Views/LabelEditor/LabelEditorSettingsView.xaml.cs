@@ -124,7 +124,7 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
         /// </summary>
         private void TabImageSource_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if ((Visibility)e.NewValue == Visibility.Collapsed)
+            if (((RadTabItem)sender).Visibility == Visibility.Collapsed)
             {
                 var parent = ((RadTabItem)sender).Parent as RadTabControl;
                 foreach (var item in parent.Items)
