@@ -1306,6 +1306,13 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
             // in-progress flag is raised.
             this.TorqueTestVerifyArguments(direction, this._torqueTestInProgress);
 
+            // A running test is left as it is: a second ramp would dispose its token source under
+            // its loop and drive the motor beside it.
+            if (this._torqueTestInProgress)
+            {
+                return false;
+            }
+
             // Raised before the ramp is built. The catch lowers it if building or scheduling
             // fails, and the ramp loop's finally block lowers it when the ramp ends.
             this._torqueTestInProgress = true;
@@ -1439,8 +1446,13 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 }
             }
 
-            // Raised after the motor commands and before the ramp is built. A call made while a
-            // test runs skips the motor commands and goes straight to building a ramp.
+            // As in the non-Express overload, a running test is left as it is.
+            if (this._torqueTestInProgress)
+            {
+                return false;
+            }
+
+            // Raised after the motor commands and before the ramp is built.
             this._torqueTestInProgress = true;
 
             try

@@ -1,7 +1,7 @@
 /*
  * Serial box + motor jobs through CommManager against the device stand-in on COM7 (connection
  * test, user memory write and read and the vEE checksum check before it, cable test,
- * torque test, serial log), and
+ * torque test and a ramp refused while it runs, serial log), and
  * the connection test's failure on a port that does not exist.
  */
 using System;
@@ -97,6 +97,25 @@ namespace Comm.Tests
             Assert.InRange(speed, 1, 65533);
             Assert.Empty(failures);
             Assert.True(cm.IsOperationAllowed(out _));
+        }
+
+        [Fact]
+        public void TorqueTest_Running_RefusesARamp_AndKeepsRunning()
+        {
+            var cm = _harness.CommManager;
+            var failures = new List<string>();
+
+            Assert.True(cm.RunTorqueTest(RotationDirection.CW, 50f, failures.Add));
+            var ramp = cm.RunTorqueTest(RotationDirection.CW, 10f, 60f, 5, (t, v) => { }, failures.Add);
+            var rampExpress = cm.RunTorqueTestExpress(RotationDirection.CW, 10f, 60f, 5, (t, v) => { }, failures.Add);
+            Thread.Sleep(1500);
+            var running = !cm.IsOperationAllowed(out _);
+            Assert.True(cm.EndTorqueTest());
+
+            Assert.False(ramp);
+            Assert.False(rampExpress);
+            Assert.True(running);
+            Assert.Empty(failures);
         }
 
         [Fact]
