@@ -512,32 +512,31 @@ namespace DorsaTra.Modules.Output.Presentation
         /// <summary>
         /// Trims before adding: while the list holds LOGGER_MAX_SIZE or more entries, the oldest
         /// entry at index 0 is removed, leaving room for one more. With the default of 1000 and
-        /// 1000 entries, one removal gives 999 and the add brings the count back to 1000. The trim
-        /// runs even when logEntity is null.
+        /// 1000 entries, one removal gives 999 and the add brings the count back to 1000.
         /// </summary>
         private void LoggerCallback(LogEntity logEntity)
         {
-            while(this.LogEntities.Count >= LOGGER_MAX_SIZE)
-            {
-                if (this.LogEntities.Count > 0)
-                {
-                    lock (_synchObject)
-                    {
-                        this.LogEntities.RemoveAt(0);
-                    }
-                }
-            }
-
             if (logEntity == null)
             {
                 return;
             }
 
-            // The add itself is passed to AsyncUIOperation as a delegate and started with
-            // BeginStart, rather than done here. It locks on the same object as the removals
-            // above.
+            // The trim and the add are passed to AsyncUIOperation as a delegate and started with
+            // BeginStart, rather than done here, so the list changes only on the UI thread and
+            // each trim counts the entries added before it. Both lock on the same object.
             this._miscellaneous.AsyncUIOperation((e, f) =>
             {
+                while(this.LogEntities.Count >= LOGGER_MAX_SIZE)
+                {
+                    if (this.LogEntities.Count > 0)
+                    {
+                        lock (_synchObject)
+                        {
+                            this.LogEntities.RemoveAt(0);
+                        }
+                    }
+                }
+
                 lock (_synchObject)
                 {
                     this.LogEntities.Add(logEntity);
