@@ -98,26 +98,24 @@ namespace DorsaTra.ViewModels
         {
             get
             {
-                // A non-empty LogoImagePath takes priority and is also copied into headerImage, so
-                // later reads and the setter's comparison use that path. Otherwise the file at the
-                // application base directory joined with headerImage is converted by
-                // ImageHelper.ImageSourceToBase64String; with the default field value this reads
-                // Images\HeaderImage.png under the base directory.
+                // A non-empty LogoImagePath takes priority and is also copied into headerImage.
+                // Otherwise the default file, Images\HeaderImage.png under the application base
+                // directory, is converted by ImageHelper.ImageSourceToBase64String.
                 if (!string.IsNullOrEmpty(LogoImagePath))
                 {
                     headerImage = LogoImagePath;
                     return headerImage;
                 }
                 
-                return ImageHelper.ImageSourceToBase64String(AppDomain.CurrentDomain.BaseDirectory + headerImage);
+                return ImageHelper.ImageSourceToBase64String(AppDomain.CurrentDomain.BaseDirectory + DefaultHeaderImage);
             }
             set
             {
                
-                // A value equal to the converted form of the current headerImage file clears
+                // A value equal to the converted form of the default header image file clears
                 // LogoImagePath, and any other value becomes LogoImagePath. Either way headerImage
                 // takes the value and the model is marked dirty, even when the value is unchanged.
-                LogoImagePath = ImageHelper.ImageSourceToBase64String(AppDomain.CurrentDomain.BaseDirectory + headerImage) == value ? string.Empty : value;
+                LogoImagePath = ImageHelper.ImageSourceToBase64String(AppDomain.CurrentDomain.BaseDirectory + DefaultHeaderImage) == value ? string.Empty : value;
                 SetProperty(ref headerImage, value);
                 IsDirty = true;
             }
@@ -140,10 +138,11 @@ namespace DorsaTra.ViewModels
         #region CTOR
 
         /// <summary>
-        /// Relative path that HeaderImage joins to the application base directory until a custom
-        /// path replaces it.
+        /// Relative path of the default header image, which HeaderImage joins to the application
+        /// base directory while no custom image is set.
         /// </summary>
-        private string headerImage = @"Images\HeaderImage.png";
+        private const string DefaultHeaderImage = @"Images\HeaderImage.png";
+        private string headerImage = DefaultHeaderImage;
         public ShellViewModel(ICommunicationService communicationService, ISharedVariablesService sharedVariablesService, IApplicationSettingsService applicationSettingsService, IHelpService helpService, INavigationService navigationservice, IInteractivityService interactivityService, IMiscellaneous micsellaneous)
         {
             _communicationService = communicationService;
