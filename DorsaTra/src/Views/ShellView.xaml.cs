@@ -2,7 +2,7 @@
  * Main application window: it subscribes layout handlers to the bootstrapper-completed and
  * application-closing events. Once loaded inside a WPF Window, it becomes the application's main
  * window, titled, maximized and given an icon read from the install folder. The view model
- * receives this window's Close method, while every close request that reaches PreviewClosed is
+ * receives a close for this window; every other close request that reaches PreviewClosed is
  * cancelled.
  */
 using Microsoft.Practices.ServiceLocation;
@@ -32,6 +32,11 @@ namespace DorsaTra.Views
         /// </summary>
         public const string DockingLayoutFileName = "DockingLayoutFileName";
 
+        /// <summary>
+        /// Set by the close handed to the view model, so that PreviewClosed lets that close through.
+        /// </summary>
+        private bool _closeRequested;
+
         #region Constructors
 
         public ShellView(ICommunicationService communicationService)
@@ -41,14 +46,14 @@ namespace DorsaTra.Views
         }
 
         /// <summary>
-        /// Close is handed to the view model before the XAML loads, so the view model can close
+        /// A close is handed to the view model before the XAML loads, so the view model can close
         /// this window without a reference to it; DataContext is then set to the same object given
         /// to the base.
         /// </summary>
         public ShellView(ICommunicationService communicationService, ShellViewModel viewModle)
             : base(viewModle)
         {
-            viewModle.CloseAssociatedWindow = Close;
+            viewModle.CloseAssociatedWindow = () => { _closeRequested = true; Close(); };
 
             InitializeComponent();
             this.DataContext = viewModle;
@@ -134,7 +139,7 @@ namespace DorsaTra.Views
 
         private void RadWindowViewBase_PreviewClosed(object sender, WindowPreviewClosedEventArgs e)
         {
-            e.Cancel = true;
+            e.Cancel = !_closeRequested;
         }
     }
 }
