@@ -134,8 +134,8 @@ namespace DorsaTra.Shared.MVVM.Views
             // when the key is missing or does not hold a Style.
             wrapperWindow.Style = Application.Current.Resources["CustomRadWindowStyle"] as Style;
             wrapperWindow.ResizeMode = CanResize ? ResizeMode.CanResize : ResizeMode.NoResize;
-            wrapperWindow.HideMaximizeButton = CanMaximize;
-            wrapperWindow.HideMinimizeButton = CanMinimize;
+            wrapperWindow.HideMaximizeButton = !CanMaximize;
+            wrapperWindow.HideMinimizeButton = !CanMinimize;
             // The window sizes itself to its content and does not use a fixed size.
             wrapperWindow.SizeToContent = true;
 
