@@ -1773,7 +1773,7 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
                 case RegulationMode.Vacuum:
                     return TorqueInByte(dmnd, truncate);
                 case RegulationMode.Airflow:
-                    return SpeedInByte(dmnd, Convert.ToInt16(truncate));
+                    return SpeedInByte(dmnd, DemandSpeedFactor);
                 default:
                     return dmnd;
             }
@@ -1905,8 +1905,8 @@ namespace DorsaTra.Motors._142RR.Infrastructure.Models.MotorMemory
             // only the low eight bits of the converted speed.
             try
             {
-                SpeedInByte(value, Convert.ToInt16(truncate));
-                UpdateByteValueAt("_nvCutOff", (byte)SpeedInByte(value, Convert.ToInt16(truncate)));
+                SpeedInByte(value, DemandSpeedFactor);
+                UpdateByteValueAt("_nvCutOff", (byte)SpeedInByte(value, DemandSpeedFactor));
             }
             catch (Exception)
             {
