@@ -180,15 +180,15 @@ namespace DorsaTra.Motors._142R.Infrastructure
                     // case, change OutputState. The text is compared directly instead of going
                     // through Enum.TryParse, so numeric strings do not select a mode here. Any
                     // other text leaves the previous output state in memory.
-                    if (_serializedOutput.Equals("Output_ON", StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(_serializedOutput, "Output_ON", StringComparison.InvariantCultureIgnoreCase))
                     {
                         ModelUserMemory.OutputState = OutputMode.Output_ON;
                     }
-                    else if (_serializedOutput.Equals("Output_OFF", StringComparison.InvariantCultureIgnoreCase))
+                    else if (string.Equals(_serializedOutput, "Output_OFF", StringComparison.InvariantCultureIgnoreCase))
                     {
                         ModelUserMemory.OutputState = OutputMode.Output_OFF;
                     }
-                    else if (_serializedOutput.Equals("Output_Tach", StringComparison.InvariantCultureIgnoreCase))
+                    else if (string.Equals(_serializedOutput, "Output_Tach", StringComparison.InvariantCultureIgnoreCase))
                     {
                         ModelUserMemory.OutputState = OutputMode.Output_Tach;
                     }

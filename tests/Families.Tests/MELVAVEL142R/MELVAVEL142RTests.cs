@@ -1,7 +1,8 @@
 /*
  * MELVAVEL142R family (the DorsaTra.Motors._142R assemblies): a program made from the 142R configuration is written to the
  * simulated 142R motor (product type 10) through the 142R program service and read back from the
- * motor with the same settings; a new program saved from the editor is opened again with them.
+ * motor with the same settings; a new program saved from the editor is opened again with them; an
+ * output left empty leaves the output state in memory as it was.
  */
 using System.IO;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory;
@@ -28,6 +29,20 @@ namespace Families.Tests.MELVAVEL142R
             var saved = harness.SaveAndReopen<MELVAVEL142RConfigurationModel>(harness.Service142R, new ConfigurationViewModelBase(program, null, false, false), 10);
 
             Assert.Equal(0x20, saved.UserMemory.GetByteValueAt("_nvMFlg1") & 0x20);   // speed range High
+        }
+
+        [Fact]
+        public void OutputLeftEmptyKeepsTheOutputStateInMemory()
+        {
+            var harness = new EonHarness();
+            var program = new MELVAVEL142RConfigurationModel((UserMemory142R)harness.Service142R.CreateUserMemory());
+            var outputState = program.UserMemory.OutputState;
+
+            // As a copy from a model whose output was never assigned sets it.
+            program.SerializedOutput = null;
+
+            Assert.Null(program.SerializedOutput);
+            Assert.Equal(outputState, program.UserMemory.OutputState);
         }
 
         [Fact]
