@@ -214,11 +214,11 @@ namespace DorsaTra.Motors.EnduraBase.Infrastructure.Models
                 // stored and saved back, but the output state in memory stays as it was.
                 if (!(UserMemory is null))
                 {
-                    if (_serializedOutput.Equals("Output_ON", StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(_serializedOutput, "Output_ON", StringComparison.InvariantCultureIgnoreCase))
                     {
                         UserMemory.OutputState = OutputMode.OutputOn;
                     }
-                    else if (_serializedOutput.Equals("Output_OFF", StringComparison.InvariantCultureIgnoreCase))
+                    else if (string.Equals(_serializedOutput, "Output_OFF", StringComparison.InvariantCultureIgnoreCase))
                     {
                         UserMemory.OutputState = OutputMode.OutputOff;
                     }

@@ -5,7 +5,8 @@
  * a file of a type it cannot take is refused; a program made from the EnduraPro configuration is
  * written to the simulated EnduraPro motor (product type 26) and read back with the same settings;
  * a new EnduraPro program is written from its editor with the variable-speed demands changed; a
- * new program saved from the editor is opened again with its horsepower.
+ * new program saved from the editor is opened again with its horsepower; an output left empty leaves
+ * the output state in memory as it was.
  */
 using System.IO;
 using System.Xml.Linq;
@@ -97,6 +98,19 @@ namespace Families.Tests.EnduraPro
                 Assert.Equal(MotorReadCode.Success, readCode);
                 Assert.Equal(RotationDirection.CCW, read.PwmRotation);
             }
+        }
+
+        [Fact]
+        public void OutputLeftEmptyKeepsTheOutputStateInMemory()
+        {
+            new EonHarness();
+            var program = new EnduraProConfigurationModel();
+            program.Initialize();
+            var outputState = program.UserMemory.OutputState;
+
+            program.SerializedOutput = null;
+
+            Assert.Equal(outputState, program.UserMemory.OutputState);
         }
 
         [Fact]
