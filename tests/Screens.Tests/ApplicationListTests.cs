@@ -1,10 +1,13 @@
 using System.IO;
 using System.Linq;
 using DorsaTra.Common;
+using DorsaTra.Modules.ApplicationList.Presentation.ViewModels;
 using DorsaTra.Modules.MotorProgram.Infrastructure.Models;
 using DorsaTra.Modules.MotorProgram.ViewModels;
 using DorsaTra.Shared.ModulesCommunication.Events;
 using DorsaTra.Shared.ModulesCommunication.Events.Args;
+using DorsaTra.Utilities.Logging.Interfaces;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Screens.Tests
@@ -12,7 +15,8 @@ namespace Screens.Tests
     /// <summary>
     /// A program saved from the editor appears under its motor type in the application
     /// list (ApplicationListModule), unless the motor's module refuses it; the editor's
-    /// application data refuses names the application file cannot have.
+    /// application data refuses names the application file cannot have; copying a program node
+    /// copies the program under a new id and leaves the original as it was.
     /// </summary>
     public class ApplicationListTests
     {
@@ -71,6 +75,29 @@ namespace Screens.Tests
             }
 
             Assert.Empty(harness.Motor.Applications.Single(a => a.Name == "Fan").Programs);
+        }
+
+        [Fact]
+        public void CopyingAProgramNode_CopiesTheProgram_AndLeavesTheOriginalsId()
+        {
+            var harness = new ScreensHarness();
+            var original = new MotorProgramInformation
+            {
+                Id = "program-1",
+                Name = "Low speed",
+                Application = new MotorApplicationInformation { Name = "Pump", MotorTypeId = ScreensHarness.MotorTypeId }
+            };
+            var node = new MotorProgramInformationViewModel(original, null, harness.Service, harness.CommunicationService,
+                harness.Container.Resolve<IAppLogger>());
+
+            node.CopyCommand.Execute();
+
+            var copied = Assert.IsType<MotorProgramInformation>(harness.SharedVariables.CopiedWorkItem.CopiedItem);
+            Assert.NotSame(original, copied);
+            Assert.Equal("program-1", original.Id);
+            Assert.NotEqual("program-1", copied.Id);
+            Assert.Equal("Low speed", copied.Name);
+            Assert.Same(original.Application, copied.Application);
         }
 
         [Theory]

@@ -465,12 +465,21 @@ namespace DorsaTra.Modules.ApplicationList.Presentation.ViewModels
             {
                 return _copyCommand ?? (_copyCommand = new Command(() =>
                 {
-                    // Assigns a fresh Guid Id to the model held in MotorProgram and stores it in
-                    // the shared variables service as a Program work item.
+                    // Stores a copy of the model held in MotorProgram, with a fresh Guid Id, in
+                    // the shared variables service as a Program work item; the model keeps its Id.
                     // CopyPastApplicationListItemEvent then announces that a copied item is
                     // available.
-                    var program = MotorProgram;
-                    program.Id = Guid.NewGuid().ToString();
+                    var program = new MotorProgramInformation
+                    {
+                        Id = Guid.NewGuid().ToString(),
+                        Name = MotorProgram.Name,
+                        Status = MotorProgram.Status,
+                        Application = MotorProgram.Application,
+                        EditedBy = MotorProgram.EditedBy,
+                        LastEdited = MotorProgram.LastEdited,
+                        PartNumber = MotorProgram.PartNumber,
+                        Notes = MotorProgram.Notes
+                    };
                     _sharedVariablesService.CopiedWorkItem =
                         new MELVAVEL.Shared.ApplicationSettings.Base.Models.CopiedWorkItem
                         {
