@@ -1,6 +1,6 @@
 // The airflow characterization tool from its view models down. A session is run
 // on the simulated motor (serial box + motor stand-in on COM7), recorded, saved and loaded again; the
-// CCFM2 constants are fitted from measured points by the constant calculator and checked by hand. An airflow
+// cutback slope is saved as the session option of that slope; the CCFM2 constants are fitted from measured points by the constant calculator and checked by hand. An airflow
 // run drives the motor at the demand's share of the maximum airflow and follows a demand change, while a
 // row picked during a torque run keeps the row's torque; CCFM1 constants copied in the tool paste into an
 // MPT51 configuration.
@@ -123,6 +123,23 @@ namespace Tools.Tests
             Assert.InRange(point.Speed, 1, 65533);
             Assert.Equal(AlgorithmVersionEnum.CCFM1, loaded.AlgorithmVersion);
             Assert.Equal(new[] { 1.5, 0.25, 0.0004, 0.8 }, new[] { loaded.CCFM1_A1, loaded.CCFM1_A2, loaded.CCFM1_A3, loaded.CCFM1_A4 });
+            Directory.Delete(folder, true);
+        }
+
+        [Theory]
+        [InlineData(0.2, Info.CutbackSlopeOptions.TwoTenths)]
+        [InlineData(1.2, Info.CutbackSlopeOptions.OnePointTwo)]
+        public void Session_SavedWithAFractionalCutbackSlope_KeepsThatSlopesOption(double slope, Info.CutbackSlopeOptions option)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "afsessions-" + Guid.NewGuid().ToString("N"));
+            var vm = NewAirflowViewModel(new AirflowDataRepository(), folder);
+            vm.Name = "Blower B";
+            vm.CutbackSlope = slope;
+
+            vm.SaveCommandExecute();
+
+            var info = (Info)new AFSessionFileManager().GetSessionInfos(Path.Combine(folder, "Blower B." + AFSessionFileManager.FileExt))[0];
+            Assert.Equal(option, info.CutbackSlope);
             Directory.Delete(folder, true);
         }
 

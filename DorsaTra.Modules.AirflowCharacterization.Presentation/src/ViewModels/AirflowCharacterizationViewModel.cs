@@ -176,6 +176,11 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
         /// </summary>
         private int _cutbackSpeed = 1300;
         private double _cutbackSlope = 0.2;
+        /// <summary>
+        /// The slope of each session option, indexed by Info.CutbackSlopeOptions: a session stores
+        /// the option nearest to CutbackSlope and loads the slope of its option.
+        /// </summary>
+        private static readonly double[] CutbackSlopeOptionValues = { 0.05, 0.1, 0.15, 0.2, 0.25, 0.3, 0.35, 0.4, 0.45, 0.5, 0.55, 0.6, 0.8, 1, 1.2, 1.4, 1.6, 1.8, 2, 2.2, 2.4, 2.6, 2.8, 100 };
 
         /// <summary>
         /// Path of the last session file chosen in the open dialog, used to read that file's
@@ -1055,7 +1060,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
                     Name = info.Name;
                     MotorProductType = info.MotorProductType;
                     Rotation = info.DirectionOfRotation;
-                    CutbackSlope = Convert.ToDouble(info.CutbackSlope);
+                    CutbackSlope = CutbackSlopeOptionValues[(int)info.CutbackSlope];
                     CutbackSpeed = Convert.ToInt32(info.CutbackSpeed);
                     AlgorithmVersion = info.AlgorithmVersion;
                 }
@@ -1127,7 +1132,7 @@ namespace DorsaTra.Modules.AirflowCharacterization.Presentation.ViewModels
 
                 session.Info.Name = Name;
                 session.Info.CutbackSpeed = CutbackSpeed.ToString();
-                session.Info.CutbackSlope = (Info.CutbackSlopeOptions)(int)CutbackSlope;
+                session.Info.CutbackSlope = (Info.CutbackSlopeOptions)Array.IndexOf(CutbackSlopeOptionValues, CutbackSlopeOptionValues.OrderBy(v => Math.Abs(v - CutbackSlope)).First());
                 session.Info.DirectionOfRotation = Rotation;
                 session.Info.MotorProductType = MotorProductType;
                 session.Info.Horsepower = HorsePower.OneExtraSpecial; // Defaulting to 70.
