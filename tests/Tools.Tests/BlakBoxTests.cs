@@ -299,6 +299,32 @@ namespace Tools.Tests
             Assert.True(panelScope.Resolve<BlakBoxReportViewModel>().ToolBarViewModel.FactoryResetAllowed);
         }
 
+        /// <summary>E-mailing a report that cannot be built (no record loaded) logs the error instead of dropping it.</summary>
+        [Fact]
+        public void Email_ThatFails_LogsTheError()
+        {
+            var c = ToolsHarness.Container;
+            c.RegisterType<IReportingService, ReportingService>();
+            c.RegisterType<IEmailService, EmailService>();
+            var panelScope = c.CreateChildContainer();
+            panelScope.RegisterInstance<ILicenseProvider>(new TestLicense());
+            panelScope.RegisterType<IBlakBoxReportService, BlakBoxReportService>();
+            var panel = panelScope.Resolve<BlakBoxReportViewModel>();
+            var logged = new List<LogEntity>();
+            var logger = c.Resolve<ICallbackLogger>();
+            logger.Callback = logged.Add;
+            try
+            {
+                panel.ToolBarViewModel.OnEmailCommand();
+            }
+            finally
+            {
+                logger.Callback = null;
+            }
+
+            Assert.Contains(logged, entry => entry.Level == LogLevels.Error);
+        }
+
         [Fact]
         public void SelectingAGroupWithoutRows_ShowsNoTable()
         {

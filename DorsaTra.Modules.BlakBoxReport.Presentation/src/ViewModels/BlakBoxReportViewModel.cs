@@ -465,9 +465,9 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 				_emailService.SendingEmail(string.Empty, Resources.BlackBox_EmailSubject,
 					new List<string> { pathAndFileName });
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				_logger.Error(LogTypes.Ui, Resources.LOGGING_MODULE_NAME, ex.Message, ex);
 			}
 		}
 
