@@ -31,7 +31,7 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
 
         /// <summary>
         /// Counts Add events minus Remove events seen on the bound collection rather than reading
-        /// PointsSource.Count, so any other collection action leaves it unchanged.
+        /// PointsSource.Count; the Reset raised by Clear sets it back to 0.
         /// </summary>
         private int _totalPointsCount;
         /// <summary>
@@ -46,8 +46,8 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
         /// </summary>
         private double _horizontalZoomRangeStart;
         /// <summary>
-        /// Running peak of VerticalValue. It starts at 0 and only rises, so if every value is
-        /// negative the peak label shows 0.
+        /// Running peak of VerticalValue. It starts at 0 and only rises until a Clear, so if every
+        /// value is negative the peak label shows 0.
         /// </summary>
         private double _maximumPointValue;
         #endregion
@@ -169,8 +169,8 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
             // it is widened to double: 1000 ms at a rate value of 300 gives 3, not 3.33.
             double valueToPassToAdjustingMethod = 0;
 
-            // Only Add and Remove change state. Replace, Move and the Reset raised by Clear fall
-            // through to default and leave the count, peak, labels and zoom as they were.
+            // Add and Remove change state, and the Reset raised by Clear starts the count, peak
+            // and zoom again as the constructor does. Replace and Move fall through to default.
             switch (e.Action)
             {
                 // ObservableCollection raises one Add event per item, after the item is inserted.
@@ -220,6 +220,14 @@ namespace DorsaTra.Shared.UIControls.PerformanceChartControl
                     // If we remove a point, we want to remove it from the count total to keep the left side lined up
                     _totalPointsCount--;
                     valueToPassToAdjustingMethod = maxChartWidthInTicks / (double)_totalPointsCount;
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    _totalPointsCount = 0;
+                    _maximumPointValue = 0;
+                    _horizontalZoomRangeStart = 0;
+                    _horizontalZoomRangeEnd = HORIZONTAL_ZOOM_RANGE_END_DEFAULT;
+                    chartControlChart.HorizontalZoomRangeStart = _horizontalZoomRangeStart;
+                    chartControlChart.HorizontalZoomRangeEnd = _horizontalZoomRangeEnd;
                     break;
                 default:
                     break;
