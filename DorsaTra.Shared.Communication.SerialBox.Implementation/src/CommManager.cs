@@ -1302,9 +1302,9 @@ namespace DorsaTra.Shared.Communication.SerialBox.Implementation
                 throw new ArgumentNullException("progressDelegate");
             }
 
-            // When no test is running, this opens and prepares the link and throws before the
-            // in-progress flag is raised.
-            this.TorqueTestVerifyArguments(direction, this._torqueTestInProgress);
+            // A slew below MIN_TORQUE_TEST_SLEW_DURATION throws first. When no test is running,
+            // this opens and prepares the link and throws before the in-progress flag is raised.
+            this.TorqueTestVerifyArguments(direction, this._torqueTestInProgress, startTorquePercentage, endTorquePercentage, timeSlew);
 
             // A running test is left as it is: a second ramp would dispose its token source under
             // its loop and drive the motor beside it.

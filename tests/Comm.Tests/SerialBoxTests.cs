@@ -1,7 +1,7 @@
 /*
  * Serial box + motor jobs through CommManager against the device stand-in on COM7 (connection
  * test, user memory write and read and the vEE checksum check before it, cable test,
- * torque test and a ramp refused while it runs, serial log), and
+ * torque test and a ramp refused while it runs or with a zero slew, serial log), and
  * the connection test's failure on a port that does not exist.
  */
 using System;
@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading;
 using DorsaTra.Common;
 using DorsaTra.Shared.Communication.SerialBox;
+using DorsaTra.Shared.Communication.SerialBox.Exceptions;
 using DorsaTra.Shared.Communication.SerialLog.Enums;
 using DorsaTra.Shared.Communication.SerialLog.Models;
 using Xunit;
@@ -116,6 +117,15 @@ namespace Comm.Tests
             Assert.False(rampExpress);
             Assert.True(running);
             Assert.Empty(failures);
+        }
+
+        [Fact]
+        public void TorqueRamp_WithZeroSlew_IsRefused()
+        {
+            var cm = _harness.CommManager;
+
+            Assert.Throws<TorqueTestException>(() => cm.RunTorqueTest(RotationDirection.CW, 0f, 50f, 0, (t, v) => { }, _ => { }));
+            Assert.True(cm.IsOperationAllowed(out _));
         }
 
         [Fact]
