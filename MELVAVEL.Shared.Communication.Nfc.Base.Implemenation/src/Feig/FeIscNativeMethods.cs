@@ -154,7 +154,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
 
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0x21_ReadBuffer (Int32 iReaderHnd, Byte cBusAdr, Byte cSets, Byte cTrData,
-                                                           Byte cRecSets, Byte[] cRecDataSets, Int32 iDataType);
+                                                           ref Byte cRecSets, Byte[] cRecDataSets, Int32 iDataType);
 
         /// <summary>
         /// Unlike 0x21, the set counts here are Int32 and the transmit data is an array rather than
@@ -162,7 +162,7 @@ namespace MELVAVEL.Shared.Communication.Nfc.Feig.Implementation
         /// </summary>
         [DllImport("FEISC.dll")]
         internal static extern Int32 FEISC_0x22_ReadBuffer (Int32 iReaderHnd, Byte cBusAdr, Int32 iSets, Byte[] cTrData,
-                                                           Int32 iRecSets, Byte[] cRecDataSets, Int32 iDataType);
+                                                           ref Int32 iRecSets, Byte[] cRecDataSets, Int32 iDataType);
 
         /// <summary>
         /// Three separate output arrays are filled in one call. Each must be allocated by the
