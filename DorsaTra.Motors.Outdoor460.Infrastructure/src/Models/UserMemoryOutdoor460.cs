@@ -1402,8 +1402,8 @@ namespace DorsaTra.Motors.Outdoor460.Infrastructure.Models
                 return 0;
             }
             var memoryIndex = memoryIndexes[0];
-            // Returns bit 4 of the first slot's _nvDelFlg byte, or 0 when the tap has no slots.
-            return (short)((Convert.ToInt16(GetByteValueAt("_nvDelFlg" + memoryIndex)) >> 4) & 0x01);
+            // Returns bit 0 of the first slot's _nvDelFlg byte, or 0 when the tap has no slots.
+            return (short)(Convert.ToInt16(GetByteValueAt("_nvDelFlg" + memoryIndex)) & 0x01);
         }
 
         public override bool Checksums_OK()

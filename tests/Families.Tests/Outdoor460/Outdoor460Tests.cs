@@ -6,7 +6,8 @@
  * view model, as the program editor builds it for a new program, sets the model's regulation mode and
  * shows the demand unit of the torque and speed regulation modes and takes a rescue demand in each;
  * a turn-on point saved under a decimal point opens under a decimal comma; the editor bound to a
- * program read from the motor takes that program's memory.
+ * program read from the motor takes that program's memory; a tap's rotation direction reads apart from
+ * its off delay.
  */
 using System.Globalization;
 using System.IO;
@@ -130,6 +131,16 @@ namespace Families.Tests.Outdoor460
             // 600 rpm at the map's speed exponent (8) and the default speed factor (44).
             editor.RescueModeDemand = 600;
             Assert.Equal(103, program.UserMemory.RescueModeDemand);
+        }
+
+        [Fact]
+        public void TapRotationDirectionIsReadApartFromAnOddOffDelay()
+        {
+            var memory = NewProgram(new Outdoor460Harness(new TestLicense()), 600).UserMemory;
+            memory.OffDelay(MotorTap.T1, 3);
+            memory.Rotation(MotorTap.T1, RotationDirection.CW);
+
+            Assert.Equal(0, memory.TapRotationDirection(MotorTap.T1));
         }
 
         [Fact]
