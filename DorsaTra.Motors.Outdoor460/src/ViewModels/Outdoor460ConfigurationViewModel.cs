@@ -559,9 +559,11 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
             }
             // Values above the mode's ceiling raise a dialog, and the property is re-raised so the
             // bound editor shows the stored value again. In Speed the ceiling is the rpm of
-            // count 255, and the converted count is clamped to 255. Otherwise the ceiling is full
-            // output torque in display units, and the value goes to percent and then to a count.
-            // For example, 50% gives 127.5, which Math.Round turns into 128.
+            // count 255, and the converted count is clamped to 255. In OpenLoop the ceiling is
+            // AirflowDemandMax in airflow display units, and the value is that fraction of 255.
+            // Otherwise the ceiling is full output torque in display units, and the value goes to
+            // percent and then to a count. For example, 50% gives 127.5, which Math.Round turns
+            // into 128.
             set
             {
                 double maximumDemand = 0;
@@ -577,6 +579,17 @@ namespace DorsaTra.Motors.Outdoor460.ViewModels
 
                     var demandValue = Model.UserMemory.SpeedInByte((int)value, Model.UserMemory.DemandSpeedFactor);
                     Model.UserMemory.RescueModeDemand = (short)(demandValue > 255 ? 255 : demandValue);
+                }
+                else if (Model.RegMode == RegulationMode.OpenLoop)
+                {
+                    maximumDemand = ConvertDemand(Model.UserMemory.AirflowDemandMax, UnitsType.FractionalDemand, _applicationSettingsService.ValuesAndStatistics.AirFlowDemandUnits);
+                    if (value > maximumDemand)
+                    {
+                        _interactivityService.MessageDialog(string.Format(CommonResource.Msg_MaxDemandValue, maximumDemand), CommonResource.Title_EnrGRiterInputError);
+                        OnPropertyChanged(() => RescueModeDemand);
+                        return;
+                    }
+                    Model.UserMemory.RescueModeDemand = (short)Math.Round(value * 255 / maximumDemand);
                 }
                 else
                 {

@@ -7,7 +7,7 @@
  * shows the demand unit of the torque and speed regulation modes and takes a rescue demand in each;
  * a turn-on point saved under a decimal point opens under a decimal comma; the editor bound to a
  * program read from the motor takes that program's memory; a tap's rotation direction reads apart from
- * its off delay.
+ * its off delay; a rescue demand typed in open-loop regulation is stored as the airflow it shows.
  */
 using System.Globalization;
 using System.IO;
@@ -141,6 +141,22 @@ namespace Families.Tests.Outdoor460
             memory.Rotation(MotorTap.T1, RotationDirection.CW);
 
             Assert.Equal(0, memory.TapRotationDirection(MotorTap.T1));
+        }
+
+        [Fact]
+        public void RescueDemandInOpenLoopIsStoredAsTheAirflowItShows()
+        {
+            var harness = new Outdoor460Harness(new TestLicense());
+            var program = new Outdoor460ConfigurationModel();
+            program.Initialize();
+            var editor = new Outdoor460ConfigurationViewModel(harness.ConfigurationLogic, program, harness.Interactivity,
+                harness.Resolve<ICommunicationService>(), harness.Resolve<IApplicationSettingsServiceBase>(), harness.Resolve<ILicenseProvider>());
+            program.RegMode = RegulationMode.OpenLoop;
+            program.UserMemory.AirflowDemandMax = 510;
+
+            // 204 of the 510 airflow maximum, in the airflow percent the getter shows: 102 of 255.
+            editor.RescueModeDemand = 204 * 100 / program.UserMemory.GetFullOutputTorque();
+            Assert.Equal(102, program.UserMemory.RescueModeDemand);
         }
 
         [Fact]
