@@ -368,8 +368,11 @@ namespace DorsaTra.Motors.EnduraProII460
         {
             base.HandleOnProgramCanMoveValidation(args);
 
-            // Whatever the base handler put in CanMove is replaced by the program service's answer
-            // for this program and target application.
+            // A program of another motor type keeps the base handler's answer. For this module's
+            // own type, CanMove is the program service's answer for this program and target
+            // application.
+            if (args.ProgramInformation.Application.MotorTypeId != MotorTypeIdentifier)
+                return;
             args.CanMove = ((IEnduraProII460MotorProgramService)MotorProgramService).ProgramCanMoveValidation(args.ProgramInformation, args.ApplicationName);
         }
 

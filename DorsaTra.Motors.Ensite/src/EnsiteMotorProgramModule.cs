@@ -408,9 +408,12 @@ namespace DorsaTra.Motors.Ensite
         /// <param name="args">The args<see cref="ProgramCanMoveValidationEventArgs"/></param>
         protected override void HandleOnProgramCanMoveValidation(ProgramCanMoveValidationEventArgs args)
         {
-            // Whatever the base placed in CanMove is replaced by the answer the service gives for
-            // this program and the target application name.
+            // A program of another motor type keeps the base's answer. For this module's own
+            // type, CanMove is the answer the service gives for this program and the target
+            // application name.
             base.HandleOnProgramCanMoveValidation(args);
+            if (args.ProgramInformation.Application.MotorTypeId != MotorTypeIdentifier)
+                return;
 
             //make the call to the inside
             args.CanMove = ((IEnsiteMotorProgramService)MotorProgramService).ProgramCanMoveValidation(args.ProgramInformation, args.ApplicationName);

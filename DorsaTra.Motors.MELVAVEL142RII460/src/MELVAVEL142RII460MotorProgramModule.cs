@@ -125,6 +125,9 @@ namespace DorsaTra.Motors.MELVAVEL142RII460
         protected override void HandleOnProgramCanMoveValidation(ProgramCanMoveValidationEventArgs args)
         {
             base.HandleOnProgramCanMoveValidation(args);
+            // A program of another motor type keeps the base handler's answer.
+            if (args.ProgramInformation.Application.MotorTypeId != MotorTypeIdentifier)
+                return;
 
             args.CanMove = Service.ProgramCanMoveValidation(args.ProgramInformation, args.ApplicationName);
         }

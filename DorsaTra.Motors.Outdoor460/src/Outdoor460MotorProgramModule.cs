@@ -327,12 +327,15 @@ namespace DorsaTra.Motors.Outdoor460
         }
 
         /// <summary>
-        /// The base handler runs first, but its CanMove answer is always replaced by the service's
-        /// verdict for this program and target application.
+        /// The base handler runs first. For a program of this module's own type its CanMove answer
+        /// is replaced by the service's verdict for this program and target application; a program
+        /// of another motor type keeps the base handler's answer.
         /// </summary>
         protected override void HandleOnProgramCanMoveValidation(ProgramCanMoveValidationEventArgs args)
         {
             base.HandleOnProgramCanMoveValidation(args);
+            if (args.ProgramInformation.Application.MotorTypeId != MotorTypeIdentifier)
+                return;
 
             args.CanMove = ((IOutdoor460MotorProgramService)MotorProgramService)
                 .ProgramCanMoveValidation(args.ProgramInformation, args.ApplicationName);
