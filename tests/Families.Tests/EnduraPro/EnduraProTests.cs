@@ -6,7 +6,7 @@
  * written to the simulated EnduraPro motor (product type 26) and read back with the same settings;
  * a new EnduraPro program is written from its editor with the variable-speed demands changed; a
  * new program saved from the editor is opened again with its horsepower; an output left empty leaves
- * the output state in memory as it was.
+ * the output state in memory as it was; an on-delay set on a tap reads back.
  */
 using System.IO;
 using System.Xml.Linq;
@@ -111,6 +111,18 @@ namespace Families.Tests.EnduraPro
             program.SerializedOutput = null;
 
             Assert.Equal(outputState, program.UserMemory.OutputState);
+        }
+
+        [Fact]
+        public void OnDelaySetOnATapReadsBack()
+        {
+            new EonHarness();
+            var program = new EnduraProConfigurationModel();
+            program.Initialize();
+
+            program.UserMemory.OnDelay(MotorTap.T1, 3);
+
+            Assert.Equal(3, program.UserMemory.OnDelay(MotorTap.T1));
         }
 
         [Fact]

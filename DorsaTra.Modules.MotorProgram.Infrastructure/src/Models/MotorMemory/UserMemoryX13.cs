@@ -554,25 +554,25 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models.MotorMemory
     }
 
     /// <summary>
-    /// Returns the low nibble, 0-15, of the same _nvDelFlg slots that the off-delay getter reads.
-    /// Example: a stored 0x3A gives 10.
+    /// Returns the high nibble, 0-15, that the on-delay setter writes, from the _nvOnDel_ bytes
+    /// at the slots the off-delay getter reads. Example: a stored 0x3A gives 3.
     /// </summary>
     public override short OnDelay(MotorTap tapNo)
     {
       switch (tapNo)
       {
         case MotorTap.T0:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg0"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_0"))) >> 4) & 0xf);
         case MotorTap.T1:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg1"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_1"))) >> 4) & 0xf);
         case MotorTap.T2:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg2"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_2"))) >> 4) & 0xf);
         case MotorTap.T3:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg4"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_4"))) >> 4) & 0xf);
         case MotorTap.T4:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg6"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_6"))) >> 4) & 0xf);
         case MotorTap.T5:
-          return (short) ((Convert.ToInt16(GetByteValueAt("_nvDelFlg12"))) & 0xf);
+          return (short) (((Convert.ToInt16(GetByteValueAt("_nvOnDel_12"))) >> 4) & 0xf);
         default:
           throw new InvalidEnumArgumentException();
       }
