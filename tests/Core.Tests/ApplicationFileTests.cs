@@ -147,6 +147,16 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void RotationSetOnAProgramWithoutMemoryIsKept()
+        {
+            var program = CoreHarness.NewProgram("Fan", "notes of Fan");
+
+            program.DirectionOfRotation = RotationDirection.CCW;
+
+            Assert.Equal("CCW", program.SerializedRotationDirection);
+        }
+
+        [Fact]
         public void ApplicationsOfAnotherCustomerAreListedOnlyForInternalUse()
         {
             var harness = new CoreHarness();

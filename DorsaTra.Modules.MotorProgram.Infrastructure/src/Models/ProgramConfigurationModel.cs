@@ -222,10 +222,12 @@ namespace DorsaTra.Modules.MotorProgram.Infrastructure.Models
             get { return _directionOfRotation; }
             set
             {
-                // This setter has no Initialized check, so it needs a UserMemory already assigned.
+                // This setter has no Initialized check; without a UserMemory the direction is kept
+                // in the model only.
                 _directionOfRotation = value;
                 _serializedRotationDirection = _directionOfRotation.ToString();
-                UserMemory.RotationDirection = _directionOfRotation;
+                if (UserMemory != null)
+                    UserMemory.RotationDirection = _directionOfRotation;
             }
         }
         [XmlElement(ElementName = "horsepower")]
