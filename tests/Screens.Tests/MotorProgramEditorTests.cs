@@ -10,6 +10,7 @@ using DorsaTra.Motors.Eon.Infrastructure.Models.MotorMemory;
 using DorsaTra.Shared.HelpService.Interfaces;
 using DorsaTra.Shared.ReportingService.Interfaces;
 using DorsaTra.Utilities.Miscellaneous.Interfaces;
+using MELVAVEL.Shared.ApplicationSettings.Base.Interfaces;
 using Microsoft.Practices.Unity;
 using Moq;
 using Xunit;
@@ -21,7 +22,8 @@ namespace Screens.Tests
     /// (MotorProgramModuleBase.OpenNewMotorProgramConfigurationView) and is changed there: the tab is
     /// marked unsaved, and the application and program the editor holds are saved by the calls its
     /// OnSave makes. (OnSave itself names the label editors, whose diagram collection is a WPF type,
-    /// so the Save command cannot run without WPF.)
+    /// so the Save command cannot run without WPF.) The editor's toolbar counts a connected motor
+    /// of another type as not connected.
     /// </summary>
     public class MotorProgramEditorTests
     {
@@ -57,6 +59,28 @@ namespace Screens.Tests
             Assert.Equal((int)ProductTypes.Eon2, application.MotorProductType);
             Assert.Equal("4711", saved.PartNumber);
             Assert.Equal("RampDown", saved.TestMode);
+        }
+
+        [Fact]
+        public void ToolbarCountsOnlyAMotorOfItsOwnTypeAsConnected()
+        {
+            var harness = new ScreensHarness();
+            var motor = harness.SharedVariables.ConnectedMotor;
+            motor.Connected((int)ProductTypes.Eon2, "Eon");
+            try
+            {
+                var toolBar = new MotorProgramToolBarViewModel(harness.SharedVariables,
+                    harness.Container.Resolve<IApplicationSettingsServiceBase>(), ScreensHarness.MotorTypeId);
+
+                Assert.False(toolBar.MotorTypeConnected);
+                motor.MotorTypeIdentifier = ScreensHarness.MotorTypeId;
+                Assert.True(toolBar.MotorTypeConnected);
+                toolBar.Dispose();
+            }
+            finally
+            {
+                motor.Disconnected();
+            }
         }
     }
 }

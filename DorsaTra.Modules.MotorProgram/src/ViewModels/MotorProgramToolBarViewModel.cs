@@ -60,8 +60,8 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
         }
 
         /// <summary>
-        /// True while the connected motor is not busy; for example, IsBusy true gives false, and
-        /// SetProperty raises the change notification.
+        /// True while the connected motor is of the given motor type and not busy; for example,
+        /// IsBusy true gives false, and SetProperty raises the change notification.
         /// </summary>
         public bool MotorTypeConnected
         {
@@ -208,9 +208,9 @@ namespace DorsaTra.Modules.MotorProgram.ViewModels
 
         private void UpdatedConnectedMotor()
         {
-            // Only IsBusy is read, so a MotorTypeIdentifier change recomputes the same value that
-            // IsBusy currently gives.
-            MotorTypeConnected = !_sharedVariablesService.ConnectedMotor.IsBusy;
+            // True only while the connected motor is of this toolbar's motor type and not busy.
+            MotorTypeConnected = _sharedVariablesService.ConnectedMotor.MotorTypeIdentifier == _motorTypeIdentifier &&
+                                 !_sharedVariablesService.ConnectedMotor.IsBusy;
         }
     }
 }
