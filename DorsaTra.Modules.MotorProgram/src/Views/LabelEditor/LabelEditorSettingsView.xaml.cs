@@ -22,6 +22,9 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.IO;
 using Microsoft.Win32;
+using Microsoft.Practices.ServiceLocation;
+using DorsaTra.Utilities.Logging;
+using DorsaTra.Utilities.Logging.Interfaces;
 
 
 namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
@@ -222,7 +225,8 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
 
         private void btnImageBrowse_Click(object sender, RoutedEventArgs e)
         {
-            // Null means the dialog was cancelled, so the selection is left untouched.
+            // Null means the dialog was cancelled or the file could not be loaded, so the
+            // selection is left untouched.
             var src = this.BrowseAndGetImage();
 
             if (src == null)
@@ -271,26 +275,34 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
 
             // The whole file is read into memory first, so the bitmap is decoded from bytes and
             // not from the file path.
-            byte[] imageData = System.IO.File.ReadAllBytes(openFileDlg.FileName);
-            var bitmapImage = new BitmapImage();
-
-            using (var ms = new MemoryStream(imageData))
+            try
             {
-                ms.Position = MEMORY_STREAM_POSITION;
-                bitmapImage.BeginInit();
-                // PreservePixelFormat keeps the file's own pixel format instead of letting WPF
-                // convert it.
-                bitmapImage.CreateOptions = BitmapCreateOptions.PreservePixelFormat;
-                // OnLoad decodes the full image during EndInit, which is what lets the stream be
-                // disposed when the using block ends while the bitmap stays usable. A file that
-                // cannot be decoded makes EndInit throw to the caller.
-                bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
-                bitmapImage.UriSource = null;
-                bitmapImage.StreamSource = ms;
-                bitmapImage.EndInit();
-            }
+                byte[] imageData = System.IO.File.ReadAllBytes(openFileDlg.FileName);
+                var bitmapImage = new BitmapImage();
 
-            return bitmapImage;
+                using (var ms = new MemoryStream(imageData))
+                {
+                    ms.Position = MEMORY_STREAM_POSITION;
+                    bitmapImage.BeginInit();
+                    // PreservePixelFormat keeps the file's own pixel format instead of letting WPF
+                    // convert it.
+                    bitmapImage.CreateOptions = BitmapCreateOptions.PreservePixelFormat;
+                    // OnLoad decodes the full image during EndInit, which is what lets the stream
+                    // be disposed when the using block ends while the bitmap stays usable.
+                    bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                    bitmapImage.UriSource = null;
+                    bitmapImage.StreamSource = ms;
+                    bitmapImage.EndInit();
+                }
+
+                return bitmapImage;
+            }
+            catch (Exception ex)
+            {
+                // A file that cannot be read or decoded is reported and treated like a cancel.
+                ServiceLocator.Current.GetInstance<IAppLogger>().Error(LogTypes.Notification, Properties.Resources.LOGGING_MODULE_NAME, "Cannot load the image '" + openFileDlg.FileName + "'.", ex, string.Empty);
+                return null;
+            }
         }
     }
 }
