@@ -171,8 +171,8 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
         }
 
         /// <summary>
-        /// Size of the first page item produced by the service, used later as the base for
-        /// rescaling images when zoom changes.
+        /// Size of the first page item produced by the service, taken back to a factor of 1, used
+        /// later as the base for rescaling images when zoom changes.
         /// </summary>
         double initaialHeight = 0;
         double initialWidth = 0;
@@ -186,7 +186,7 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
             // divided by ScaleDownFactor, and its image becomes the first recorded size divided by
             // the same factor. A page height of 1100 with a factor of 0.5 gives an item 2200 high.
             // Without items, the service builds them for the current factor and the first one's
-            // size is recorded.
+            // size is recorded multiplied by that factor, so the record holds the unzoomed size.
             var viewModel = DataContext as LabelPrintPreviewViewModel;
 
             if (this.Viewer.Children.Count > 0)
@@ -213,8 +213,8 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
                 this.Viewer.Children.Add(child);
             }
 
-            initaialHeight = childrenList[0].Height;
-            initialWidth = childrenList[0].Width;
+            initaialHeight = childrenList[0].Height * this.ScaleDownFactor;
+            initialWidth = childrenList[0].Width * this.ScaleDownFactor;
         }
 
         /// <summary>
