@@ -213,6 +213,13 @@ namespace DorsaTra.Modules.MotorProgram.Views.LabelEditor
                 this.Viewer.Children.Add(child);
             }
 
+            // With no printer or page size selected the service builds no page, and nothing
+            // is recorded until a later settings change builds one.
+            if (childrenList.Count == 0)
+            {
+                return;
+            }
+
             initaialHeight = childrenList[0].Height * this.ScaleDownFactor;
             initialWidth = childrenList[0].Width * this.ScaleDownFactor;
         }
