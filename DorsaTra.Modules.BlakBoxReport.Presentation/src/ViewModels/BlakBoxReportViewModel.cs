@@ -393,8 +393,8 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 
 		/// <summary>
 		/// Builds a Telerik report bound through an ObjectDataSource to a model of the current
-		/// record. It needs a current record with at least one diagnostic group, because index 0 is
-		/// read directly.
+		/// record. It needs a current record; with no diagnostic group the top-level DataView is
+		/// null.
 		/// </summary>
 		private InstanceReportSource GetInstanceReportSource()
 		{
@@ -405,7 +405,7 @@ namespace DorsaTra.Modules.BlakBoxReport.Presentation.ViewModels
 			BlakBoxReportModel reportData  = GetReportModelData();
 			// The top-level DataView comes from the first diagnostic group only; every group also
 			// gets its own table in GetReportModelData.
-			reportData.DataView = ChartHelper.GetDiagnosticDataView(PagerViewModel.CurrentItem.DiagnosticsInfo[0]);
+			reportData.DataView = ChartHelper.GetDiagnosticDataView(PagerViewModel.CurrentItem.DiagnosticsInfo.FirstOrDefault());
 			List<BoxValues> list = new List<BoxValues>()
 			{
 				new BoxValues()
